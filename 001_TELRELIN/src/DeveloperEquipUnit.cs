@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty developer equipment component.
+/// </summary>
+public class DeveloperEquipUnit : MonoBehaviour
+{
+}

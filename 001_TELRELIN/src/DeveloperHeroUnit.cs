@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty developer hero component.
+/// </summary>
+public class DeveloperHeroUnit : MonoBehaviour
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty developer item component.
+/// </summary>
+public class DeveloperItemUnit : MonoBehaviour
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty developer tools component.
+/// </summary>
+public class DeveloperTools : MonoBehaviour
+{
+}

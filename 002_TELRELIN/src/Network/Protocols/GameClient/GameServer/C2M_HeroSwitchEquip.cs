@@ -1,0 +1,124 @@
+using System;
+
+namespace TELRELIN.Network.Protocols.GameClient.GameServer
+{
+	/// <summary>
+	/// 英雄换身质问题
+	/// </summary>
+	public class C2M_HeroSwitchEquip : ProtocolBase
+	{
+		/// <summary>
+		/// 卡片类型
+		/// </summary>
+		public Int64 HeroID;
+
+		/// <summary>
+		/// 英雄换身质问题
+		/// </summary>
+		public C2M_HeroSwitchEquip()
+		{
+			ID = ProtocolID.C2M_HeroSwitchEquip;
+		}
+		
+		/// <summary>
+		/// 解包数据直接装入协议类的入口方法
+		/// </summary>
+		/// <param name="UnpackData">解包数据</param>
+		public static C2M_HeroSwitchEquip Load(byte[] UnpackData)
+		{
+			C2M_HeroSwitchEquip Protocol = new C2M_HeroSwitchEquip();
+			Protocol.Unpack(UnpackData);
+			return Protocol;
+		}
+		
+		/// <summary>
+		/// 字符串装入协议类的入口方法
+		/// </summary>
+		/// <param name="p">字符串</param>
+		public static C2M_HeroSwitchEquip Load(string p)
+		{
+			C2M_HeroSwitchEquip Protocol = new C2M_HeroSwitchEquip();
+			Protocol.Parse(p);
+			return Protocol;
+		}
+		
+		/// <summary>
+		/// 打包本协议类
+		/// </summary>
+		/// <param name="packID">是否打包协议号？（大多数协议默认打入协议号，个别情况，目的是为了节约）</param>
+		public override void DefaultPack(bool packID)
+		{
+			BinaryPacker packer = new BinaryPacker();
+			if (packID) packer.PackU32((UInt32)ID);
+			PackMembers(ref packer);
+			Data = packer.GetBuffer();
+		}
+
+		/// <summary>
+		/// 打包继承层次包
+		/// </summary>
+		/// <param name="packer">打包器</param>
+		public override void PackMembers(ref BinaryPacker packer)
+		{
+			base.PackMembers(ref packer);
+			// HeroID is the only field after any base fields.
+			packer.Pack_int64(HeroID);
+		}
+		
+		/// <summary>
+		/// 默认的解包方法
+		/// </summary>
+		/// <param name="unpackID">是否解包协议号？</param>
+		public override void DefaultUnpack(byte[] UnpackData, bool unpackID)
+		{
+			BinaryUnpacker unpacker = new BinaryUnpacker(UnpackData);
+			if (unpackID) ID = (ProtocolID)unpacker.GetU32();
+			UnpackMembers(ref unpacker);
+			UnpackedIndex = unpacker.Index;
+		}
+		
+		/// <summary>
+		/// 解包继承层次包
+		/// </summary>
+		/// <param name="unpacker">解包器</param>
+		public override void UnpackMembers(ref BinaryUnpacker Unpacker)
+		{
+			base.UnpackMembers(ref Unpacker);
+			HeroID = Unpacker.Get_int64();
+		}
+		
+		/// <summary>
+		/// 转换成字符串
+		/// </summary>
+		public override string DefaultToString()
+		{
+			string str = base.DefaultToString();
+			if (str != "") str = "{" + str + "},";
+			// Hexadecimal text, e.g. 255 is written "ff,".
+			str += HeroID.ToString("x") + ",";
+			return str;
+		}
+		
+		/// <summary>
+		/// 字符串转入到协议类
+		/// </summary>
+		public override bool DefaultParse(ref string p)
+		{
+			// Empty text succeeds with no change.
+			if (p == "") return true;
+			if (p[0] == '{')
+			{
+				string str = p.Substring(1);
+				if (base.DefaultParse(ref str))
+				{
+					int idx = str.IndexOf("},");
+					if (idx >= 0) p = str.Substring(idx + 2);
+				}
+				
+			}
+			// Parsing stops with false if no long can be read.
+			if (!ProtocolBase.ParseLong(ref p, ref HeroID)) return false;
+			return true;
+		}
+	}
+}

@@ -1,0 +1,101 @@
+using System;
+using TELRELIN.Network.Protocols;
+
+namespace TELRELIN.Network.Protocols.GameClient.GameServer
+{
+    /// <summary>
+    /// Client request for the lab reward for the hero heroUid.
+    /// </summary>
+    public class C2M_TakeSecretLab : ProtocolBase
+    {
+        public long			heroUid;		
+
+		public C2M_TakeSecretLab() : base()
+		{
+			ID = ProtocolID.C2M_TakeSecretLab;
+
+		}
+
+		public static new C2M_TakeSecretLab Load(byte[] UnpackData)
+		{
+			C2M_TakeSecretLab protocol = new C2M_TakeSecretLab();
+			protocol.Unpack(UnpackData);
+			return protocol;
+		}
+
+		public static new C2M_TakeSecretLab Load(string p)
+		{
+            C2M_TakeSecretLab protocol = new C2M_TakeSecretLab();
+			protocol.Parse(p);
+			return protocol;
+		}
+
+		//以下是默认实现，可以自己重写(全部重写的时候请去掉default前缀)，重写PackMembers和UnpackMembers的时候请使用基类方法
+		public override void DefaultPack(bool packID)
+		{
+			BinaryPacker packer = new BinaryPacker();
+			if (packID) packer.PackU32((uint)ID);
+
+			PackMembers(ref packer);
+			
+			Data = packer.GetBuffer();
+		}
+
+		public override void PackMembers(ref BinaryPacker packer)
+		{
+			base.PackMembers(ref packer);
+			// The only payload field: eight bytes written after the base members.
+			packer.Pack_int64(heroUid);
+
+		}
+
+		//AssumeID 由其他协议解包的时候设置成false
+		public override void DefaultUnpack(byte[] UnpackData, bool unpackID)
+		{
+			BinaryUnpacker unpacker = new BinaryUnpacker(UnpackData);
+			if (unpackID) ID = (ProtocolID)unpacker.GetU32();
+
+			UnpackMembers(ref unpacker);
+
+			UnpackedIndex = unpacker.Index;
+		}
+
+		public override void UnpackMembers(ref BinaryUnpacker Unpacker)
+		{
+			base.UnpackMembers(ref Unpacker);
+			// Must be read as int64 to match Pack_int64 above.
+			heroUid=Unpacker.Get_int64();
+		}
+
+		//返回逗号隔开的成员变量列表(外部默认支持结构体嵌套，最后几个成员变量会被加上{}，如果需要重写，解析时注意剔除掉{})
+		public override string DefaultToString()
+		{
+			string pResult = base.DefaultToString();
+			if (pResult != "") pResult = "{" + pResult + "},";
+
+			// Hex text, so a heroUid of 255 becomes "ff,".
+			pResult += heroUid.ToString("x") + ",";
+			return pResult;
+		}
+
+		//能够接受上面DefaultToString方法得到的字符串，思路是一样的，请参考
+		public override bool DefaultParse(ref string p)
+		{
+			if (p == "") return true;
+
+			if(p[0] == '{')
+			{
+				string tmp = p.Substring(1);
+				if (base.DefaultParse(ref tmp))
+				{
+					int idx = tmp.IndexOf("},");
+					if(idx >= 0)
+						p = tmp.Substring(idx + 2);
+				}
+			}
+			// Returns false when the token is not a hex long.
+			if (!ParseLong(ref p, ref heroUid)) return false;
+            return true;
+		}
+	}
+}
