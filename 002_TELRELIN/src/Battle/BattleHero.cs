@@ -569,10 +569,10 @@ namespace TELRELIN.Battle
         public bool CanAction()
         {
             if (m_iHP <= 0
-                || m_BattleBuffs.ContainsKey((byte)BattleBuff.ClearBuffType.Freeze)
-                || m_BattleBuffs.ContainsKey((byte)BattleBuff.ClearBuffType.Petrifaction)
-                || m_BattleBuffs.ContainsKey((byte)BattleBuff.ClearBuffType.Silence)
-                || m_BattleBuffs.ContainsKey((byte)BattleBuff.ClearBuffType.DontMove))
+                || m_BattleBuffs.ContainsKey((byte)_SKILLDATA_.Effect.Freeze)
+                || m_BattleBuffs.ContainsKey((byte)_SKILLDATA_.Effect.Petrifaction)
+                || m_BattleBuffs.ContainsKey((byte)_SKILLDATA_.Effect.Silence)
+                || m_BattleBuffs.ContainsKey((byte)_SKILLDATA_.Effect.DontMove))
             {
                 return false;
             }
@@ -765,18 +765,18 @@ namespace TELRELIN.Battle
             if (m_iHP <= 0)
                 return tInfo;
 
-            if (m_BattleBuffs.ContainsKey((byte)BattleBuff.ClearBuffType.Immurity) ||
-                m_BattleBuffs.ContainsKey((byte)BattleBuff.ClearBuffType.BeginningImmurity))
+            if (m_BattleBuffs.ContainsKey((byte)_SKILLDATA_.Effect.Invincible) ||
+                m_BattleBuffs.ContainsKey((byte)_SKILLDATA_.Effect.ReviveInvincible))
             {
                 return tInfo;
             }
 
-            if (m_HeroSkill.eAttackType == _SKILLDATA_.AttackType.PhysicalAttack && m_BattleBuffs.ContainsKey((byte)BattleBuff.ClearBuffType.PhysicalImmurity))
+            if (m_HeroSkill.eAttackType == _SKILLDATA_.AttackType.PhysicalAttack && m_BattleBuffs.ContainsKey((byte)_SKILLDATA_.Effect.PhysicalResist))
             {
                 return tInfo;
             }
 
-            if (m_HeroSkill.eAttackType == _SKILLDATA_.AttackType.MagicAttack && m_BattleBuffs.ContainsKey((byte)BattleBuff.ClearBuffType.MagicImmurity))
+            if (m_HeroSkill.eAttackType == _SKILLDATA_.AttackType.MagicAttack && m_BattleBuffs.ContainsKey((byte)_SKILLDATA_.Effect.MagicResist))
             {
                 return tInfo;
             }
@@ -827,7 +827,7 @@ namespace TELRELIN.Battle
             // The element table rows are 10301 plus the attacker's element. Val1 to Val6 hold
             // percents for the defender's element, where 100 is neutral and the excess becomes the
             // prevalence value.
-            uint nId = 10301 + (byte)holderType;
+            uint nId = (uint)(10301 + (byte)holderType);
             _GAMEVAL_ ProFessPreLessenHurt = _GAMEDATA_<uint, _GAMEVAL_>.GetData(nId);
             _GAMEVAL_ tEquipExceed = _GAMEDATA_<uint, _GAMEVAL_>.GetData(10759u);
             //根据属性值大小判断伤害增减
@@ -931,14 +931,14 @@ namespace TELRELIN.Battle
             }
             //屏障
             BattleBuff tBuff;
-            if (m_BattleBuffs.TryGetValue((byte)BattleBuff.ClearBuffType.Barrier, out tBuff))
+            if (m_BattleBuffs.TryGetValue((byte)_SKILLDATA_.Effect.Barrier, out tBuff))
             {
                 fLPScale *= tBuff.fEffectScale;
                 LPInt += tBuff.iEffectAdd;
             }
 
             //职业系别加成
-            nId = 10400 + (byte)hitHolderProfessionType;
+            nId = (uint)(10400 + (byte)hitHolderProfessionType);
             ProFessPreLessenHurt = _GAMEDATA_<uint, _GAMEVAL_>.GetData(nId);
             if (ProFessPreLessenHurt != null)
             {
@@ -998,7 +998,7 @@ namespace TELRELIN.Battle
                     }
                 }
             }
-            if (attacker != null && attacker.m_BattleBuffs.TryGetValue((byte)BattleBuff.ClearBuffType.HurtAdd, out tBuff))
+            if (attacker != null && attacker.m_BattleBuffs.TryGetValue((byte)_SKILLDATA_.Effect.HurtAdd, out tBuff))
             {
                 if (tBuff.fEffectScale != 0)
                     scale = Convert.ToInt32(Math.Round(scale * tBuff.fEffectScale));
@@ -1074,18 +1074,18 @@ namespace TELRELIN.Battle
                 return tInfo;
             if (targetHero.m_iHP <= 0)
                 iHurt = 0;
-            if (targetHero.m_BattleBuffs.ContainsKey((byte)BattleBuff.ClearBuffType.Immurity) ||
-                targetHero.m_BattleBuffs.ContainsKey((byte)BattleBuff.ClearBuffType.BeginningImmurity))
+            if (targetHero.m_BattleBuffs.ContainsKey((byte)_SKILLDATA_.Effect.Invincible) ||
+                targetHero.m_BattleBuffs.ContainsKey((byte)_SKILLDATA_.Effect.ReviveInvincible))
             {
                 iHurt = 0;
             }
 
-            if (skill.eAttackType == _SKILLDATA_.AttackType.PhysicalAttack && targetHero.m_BattleBuffs.ContainsKey((byte)BattleBuff.ClearBuffType.PhysicalImmurity))
+            if (skill.eAttackType == _SKILLDATA_.AttackType.PhysicalAttack && targetHero.m_BattleBuffs.ContainsKey((byte)_SKILLDATA_.Effect.PhysicalResist))
             {
                 iHurt = 0;
             }
 
-            if (skill.eAttackType == _SKILLDATA_.AttackType.MagicAttack && targetHero.m_BattleBuffs.ContainsKey((byte)BattleBuff.ClearBuffType.MagicImmurity))
+            if (skill.eAttackType == _SKILLDATA_.AttackType.MagicAttack && targetHero.m_BattleBuffs.ContainsKey((byte)_SKILLDATA_.Effect.MagicResist))
             {
                 iHurt = 0;
             }
@@ -1147,7 +1147,7 @@ namespace TELRELIN.Battle
         public float GetBuffMoveSpeed(float f_MoveSpeed)
         {
             BattleBuff tBuff;
-            if (m_BattleBuffs.TryGetValue((byte)BattleBuff.ClearBuffType.Speed, out tBuff))
+            if (m_BattleBuffs.TryGetValue((byte)_SKILLDATA_.Effect.Speed, out tBuff))
             {
                 if (tBuff.fEffectScale != 0)
                     f_MoveSpeed *= tBuff.fEffectScale;

@@ -5,7 +5,6 @@ using System.Threading;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using TELRELIN.GameData;
 using TELRELIN.Network;
-using TELRELIN.Debugger;
 
 namespace TELRELIN.CommonFunction
 {

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using TELRELIN.Debugger;
 
 namespace TELRELIN.Coroutine
 {

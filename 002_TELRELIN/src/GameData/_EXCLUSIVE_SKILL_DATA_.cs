@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using PB;
 
 /*
  * CLASS : _EXCLUSIVE_SKILL_DATA_

@@ -43,6 +43,15 @@ namespace TELRELIN.GameData
 			Shield = 26,
 			AttackSpeed = 27,
 			DisableHeroSkill = 28,
+			// Named by the battle code's lookups but given no value by any table yet; kept above
+			// the table's values so that no current skill triggers them.
+			DontMove = 29,
+			Barrier = 30,
+			HurtAdd = 31,
+			Speed = 32,
+			HolyLight = 33,
+			Spriteslow = 34,
+			Petri = 35,
 		};
         public enum EffectRange : byte { None = 0, Single = 1, All = 2, Circle = 3, Line = 4, Arrow = 5 }; // 技能范围
         public enum SkillType : byte { None = 0, NormalAttackSingel = 1, Initiative = 2, Passive = 3, NormalAttackPlural = 4, AddHP_Near = 5, AddHP_LessHP = 6, Equip_Passive_Ability = 7, Explode = 99 };

@@ -6,8 +6,6 @@ using System.Linq;
 using System.Text;
 using System.Data;
 
-using TELRELIN.IO;
-using eProperty = _MAP_DATA_UNIT_TYPE_;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 
 namespace TELRELIN.GameData

@@ -4,8 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Data;
 
-using TELRELIN.IO;
-using eProperty = _MAP_DATA_UNIT_TYPE_;
 
 namespace TELRELIN.GameData
 {

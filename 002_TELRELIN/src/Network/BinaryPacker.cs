@@ -83,7 +83,7 @@ namespace TELRELIN.Network
         /// </summary>
         public void PackS8(sbyte value)
         {
-            PackData(BitConverter.GetBytes(value), 1);
+            PackData(BitConverter.GetBytes((short)value), 1);
         }
         /// <summary>
         /// 将一个有符号的 16-bit byte 值打包。
@@ -212,7 +212,7 @@ namespace TELRELIN.Network
             for (int i = 0; i < values.Length; ++i)
             {
                 sbyte value = values[i];
-                PackData(BitConverter.GetBytes(value));
+                PackData(BitConverter.GetBytes((short)value), 1);
             }
         }
         /// <summary>

@@ -49,7 +49,7 @@ namespace TELRELIN.Network.Protocols.LogServer
             packer.Pack_int16(cActionType);
             packer.Pack_string(pPlayerName);
             // The array is written with its length, so MAX_DB_SIZE is not enforced here.
-            packer.PackArray<long>(lParam);
+            packer.PackArray(lParam);
             packer.Pack_string(pArg);
             packer.Pack_byte(cServer);
         }

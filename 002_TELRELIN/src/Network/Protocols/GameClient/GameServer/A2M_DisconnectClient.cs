@@ -1,9 +1,7 @@
 using System;
 using TELRELIN.Network;
 using TELRELIN.Network.Protocols;
-using TELRELIN.Network.Protocols.Base;
 
-using TELRELIN.Network.Protocols.GameAccount;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer{
 	/// <summary>

@@ -1,5 +1,4 @@
 using System;
-using TELRELIN.Game;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {

@@ -9,7 +9,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
     {
         public long accountID = 0;
         public long fueledAccountID = 0;
-        public TELRELIN.DBDefine.DB_GUILD_GYM_DATA dbGuildGymData = new TELRELIN.DBDefine.DB_GUILD_GYM_DATA();
+        public DB_GUILD_GYM_DATA dbGuildGymData = new DB_GUILD_GYM_DATA();
         public A2M_GuildGymRandomFuel()
         {
             ID = ProtocolID.A2M_GuildGymRandomFuel;
@@ -66,7 +66,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
         {
             base.UnpackMembers(ref Unpacker);
             accountID = Unpacker.Get_int64();
-			dbGuildGymData = Unpacker.GetProtocolBase<TELRELIN.DBDefine.DB_GUILD_GYM_DATA>();
+			dbGuildGymData = Unpacker.GetProtocolBase<DB_GUILD_GYM_DATA>();
 			fueledAccountID = Unpacker.Get_int64();
         }
         /// <summary>
@@ -107,7 +107,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			if(false == ProtocolBase.ParseLong(ref p, ref accountID))
 				return false;
 
-			if(false == ProtocolBase.ParseProtocol<TELRELIN.DBDefine.DB_GUILD_GYM_DATA>(ref p, out dbGuildGymData))
+			if(false == ProtocolBase.ParseProtocol<DB_GUILD_GYM_DATA>(ref p, out dbGuildGymData))
 				return false;
 			if(false == ProtocolBase.ParseLong(ref p, ref fueledAccountID))
 				return false;

@@ -9,13 +9,13 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
     {
         public long accountID = 0;
         public long fueledMachineID = 0;
-        public TELRELIN.DBDefine.DB_GUILD_GYM_DATA ownDbGuildGymData = new TELRELIN.DBDefine.DB_GUILD_GYM_DATA();
-        public TELRELIN.DBDefine.DB_GUILD_GYM_DATA otherDbGuildGymData = new TELRELIN.DBDefine.DB_GUILD_GYM_DATA();
+        public DB_GUILD_GYM_DATA ownDbGuildGymData = new DB_GUILD_GYM_DATA();
+        public DB_GUILD_GYM_DATA otherDbGuildGymData = new DB_GUILD_GYM_DATA();
         /// <summary>
         /// Starts as an empty array rather than null, so packing and ToString work on a newly built
         /// message.
         /// </summary>
-        public TELRELIN.DBDefine.DB_GUILD_GYM_MACHINE_DATA[] dbGuildGymMachineDatas = new TELRELIN.DBDefine.DB_GUILD_GYM_MACHINE_DATA[0];
+        public DB_GUILD_GYM_MACHINE_DATA[] dbGuildGymMachineDatas = new DB_GUILD_GYM_MACHINE_DATA[0];
         public A2M_GuildMemberGymHeroFuel()
         {
             ID = ProtocolID.A2M_GuildMemberGymHeroFuel;
@@ -76,9 +76,9 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
         {
             base.UnpackMembers(ref Unpacker);
             accountID = Unpacker.Get_int64();
-			ownDbGuildGymData = Unpacker.GetProtocolBase<TELRELIN.DBDefine.DB_GUILD_GYM_DATA>();
-			otherDbGuildGymData = Unpacker.GetProtocolBase<TELRELIN.DBDefine.DB_GUILD_GYM_DATA>();
-			dbGuildGymMachineDatas = Unpacker.GetArray_ProtocolBase<TELRELIN.DBDefine.DB_GUILD_GYM_MACHINE_DATA>();
+			ownDbGuildGymData = Unpacker.GetProtocolBase<DB_GUILD_GYM_DATA>();
+			otherDbGuildGymData = Unpacker.GetProtocolBase<DB_GUILD_GYM_DATA>();
+			dbGuildGymMachineDatas = Unpacker.GetArray_ProtocolBase<DB_GUILD_GYM_MACHINE_DATA>();
 			fueledMachineID = Unpacker.Get_int64();
         }
         /// <summary>
@@ -123,14 +123,14 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			if(false == ProtocolBase.ParseLong(ref p, ref accountID))
 				return false;
 
-			if(false == ProtocolBase.ParseProtocol<TELRELIN.DBDefine.DB_GUILD_GYM_DATA>(ref p, out ownDbGuildGymData))
+			if(false == ProtocolBase.ParseProtocol<DB_GUILD_GYM_DATA>(ref p, out ownDbGuildGymData))
 				return false;
-			if(false == ProtocolBase.ParseProtocol<TELRELIN.DBDefine.DB_GUILD_GYM_DATA>(ref p, out otherDbGuildGymData))
+			if(false == ProtocolBase.ParseProtocol<DB_GUILD_GYM_DATA>(ref p, out otherDbGuildGymData))
 				return false;
 
 			// The element type is given explicitly so that each entry is parsed as a machine
 			// record.
-			if(false == ProtocolBase.ParseArray<TELRELIN.DBDefine.DB_GUILD_GYM_MACHINE_DATA>(ref p, out dbGuildGymMachineDatas))
+			if(false == ProtocolBase.ParseArray<DB_GUILD_GYM_MACHINE_DATA>(ref p, out dbGuildGymMachineDatas))
 				return false;
 			if(false == ProtocolBase.ParseLong(ref p, ref fueledMachineID))
 				return false;

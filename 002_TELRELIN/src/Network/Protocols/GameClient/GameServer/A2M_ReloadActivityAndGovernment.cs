@@ -1,7 +1,6 @@
 using System;
 using TELRELIN.Network;
 using TELRELIN.Network.Protocols;
-using TELRELIN.Network.Protocols.Base;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer{
 	/// <summary>

@@ -13,8 +13,8 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
         /// </summary>
         public long[] heroIDs = new long[0];
         public long[] addExps = new long[0];
-        public TELRELIN.DBDefine.DB_GUILD_GYM_DATA dbGuildGymData = new TELRELIN.DBDefine.DB_GUILD_GYM_DATA();
-        public TELRELIN.DBDefine.DB_GUILD_GYM_MACHINE_DATA[] dbGuildGymMachineDatas = new TELRELIN.DBDefine.DB_GUILD_GYM_MACHINE_DATA[0];
+        public DB_GUILD_GYM_DATA dbGuildGymData = new DB_GUILD_GYM_DATA();
+        public DB_GUILD_GYM_MACHINE_DATA[] dbGuildGymMachineDatas = new DB_GUILD_GYM_MACHINE_DATA[0];
         public A2M_SettleGuildGymMachines()
         {
             ID = ProtocolID.A2M_SettleGuildGymMachines;
@@ -76,8 +76,8 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             accountID = Unpacker.Get_int64();
             heroIDs = Unpacker.GetArray_int64();
             addExps = Unpacker.GetArray_int64();
-			dbGuildGymData = Unpacker.GetProtocolBase<TELRELIN.DBDefine.DB_GUILD_GYM_DATA>();
-			dbGuildGymMachineDatas = Unpacker.GetArray_ProtocolBase<TELRELIN.DBDefine.DB_GUILD_GYM_MACHINE_DATA>();
+			dbGuildGymData = Unpacker.GetProtocolBase<DB_GUILD_GYM_DATA>();
+			dbGuildGymMachineDatas = Unpacker.GetArray_ProtocolBase<DB_GUILD_GYM_MACHINE_DATA>();
         }
         /// <summary>
         /// Primitive arrays go straight to ArrayToString; only the record array goes through a
@@ -127,10 +127,10 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			if(false == ProtocolBase.ParseArray(ref p, out addExps))
 				return false;
 
-			if(false == ProtocolBase.ParseProtocol<TELRELIN.DBDefine.DB_GUILD_GYM_DATA>(ref p, out dbGuildGymData))
+			if(false == ProtocolBase.ParseProtocol<DB_GUILD_GYM_DATA>(ref p, out dbGuildGymData))
 				return false;
 
-			if(false == ProtocolBase.ParseArray<TELRELIN.DBDefine.DB_GUILD_GYM_MACHINE_DATA>(ref p, out dbGuildGymMachineDatas))
+			if(false == ProtocolBase.ParseArray<DB_GUILD_GYM_MACHINE_DATA>(ref p, out dbGuildGymMachineDatas))
 				return false;
 
              return true;

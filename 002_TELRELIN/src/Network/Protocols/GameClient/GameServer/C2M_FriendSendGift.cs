@@ -2,7 +2,6 @@ using System;
 
 
 using TELRELIN.Network.Protocols;
-using TELRELIN.Network.Protocols.DataDefinition;
 using TELRELIN;
 
 

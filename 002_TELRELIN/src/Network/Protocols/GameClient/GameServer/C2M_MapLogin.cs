@@ -7,7 +7,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
     /// Login request from client to map server. The binary field order is login_id, account,
     /// invite_id, verify, bIsChangeMap, and the text order is the same.
     /// </summary>
-    public class C2M_MapLogin : TELRELIN.Network.Protocols.ProtocolBase
+    public class C2M_MapLogin : TELRELIN.Network.ProtocolBase
     {
         public long login_id;
         public String account = "";

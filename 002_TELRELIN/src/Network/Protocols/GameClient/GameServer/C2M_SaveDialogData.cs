@@ -6,7 +6,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
     /// <summary>
     /// Client request naming one dialog entry by an unsigned 32-bit ID.
     /// </summary>
-    public class C2M_SaveDialogData : TELRELIN.Network.Protocols.ProtocolBase
+    public class C2M_SaveDialogData : TELRELIN.Network.ProtocolBase
     {
         public UInt32 unDialogXmlID;
 

@@ -6,7 +6,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
     /// <summary>
     /// Client request carrying one event-book ID as an unsigned 32-bit value.
     /// </summary>
-    public class C2M_SaveEventBook : TELRELIN.Network.Protocols.ProtocolBase
+    public class C2M_SaveEventBook : TELRELIN.Network.ProtocolBase
     {
         public UInt32 uEventBookID;
 

@@ -6,7 +6,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
     /// <summary>
     /// Client message carrying one intro text string.
     /// </summary>
-    public class C2M_SetIntroMessage : TELRELIN.Network.Protocols.ProtocolBase
+    public class C2M_SetIntroMessage : TELRELIN.Network.ProtocolBase
     {
         public string pIntroMessage = "";
 

@@ -44,7 +44,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
         {
             base.PackMembers(ref packer);
             packer.Pack_int64(lUniqueID);
-            packer.PackArray<string>(CommonVitem);
+            packer.PackArray(CommonVitem);
         }
 
         public override void DefaultUnpack(byte[] UnpackData, bool unpackID)

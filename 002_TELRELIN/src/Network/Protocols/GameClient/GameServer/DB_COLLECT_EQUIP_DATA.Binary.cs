@@ -47,7 +47,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             packer.Pack_string(sHaveRank);
             // The byte array is written with its length, so its size follows the number of
             // collected kinds.
-            packer.PackArray<byte>(cHaveRankS);
+            packer.PackArray(cHaveRankS);
         }
 
         public override void DefaultUnpack(byte[] UnpackData, bool unpackID)

@@ -53,7 +53,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             packer.Pack_boolean(bFakeData);
             // The achievements array is written with its length, so any size round-trips, not only
             // the three-element default.
-            packer.PackArray<byte>(bAchievements);
+            packer.PackArray(bAchievements);
             packer.Pack_int32(nDailyNum);
             packer.Pack_datetime(lDailyUpTime);
         }
@@ -125,7 +125,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
                 if (!ParseByte(ref p, ref cRank)) return false;
                 if (!ParseTime(ref p, ref lClearTime)) return false;
                 if (!ParseBool(ref p, ref bFakeData)) return false;
-                if (!ParseArray<byte>(ref p, out bAchievements)) return false;
+                if (!ParseArray(ref p, out bAchievements)) return false;
                 if (!ParseInt(ref p, ref nDailyNum)) return false;
                 if (!ParseTime(ref p, ref lDailyUpTime)) return false;
             }

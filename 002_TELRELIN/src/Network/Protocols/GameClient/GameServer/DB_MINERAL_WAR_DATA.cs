@@ -83,13 +83,13 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 
         public override void DefaultPack(bool packID)
         {
-            TELRELIN.BinaryPacker packer = new TELRELIN.BinaryPacker();
+            TELRELIN.Network.BinaryPacker packer = new TELRELIN.Network.BinaryPacker();
             if (packID) packer.PackU32((uint)ID);
             PackMembers(ref packer);
             Data = packer.GetBuffer();
         }
 
-        public override void PackMembers(ref TELRELIN.BinaryPacker packer)
+        public override void PackMembers(ref TELRELIN.Network.BinaryPacker packer)
         {
             base.PackMembers(ref packer);
             packer.Pack_int64(lAccountID);
@@ -115,12 +115,12 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 
         public override void DefaultUnpack(byte[] UnpackData, bool unpackID)
         {
-            TELRELIN.BinaryUnpacker unpacker = new TELRELIN.BinaryUnpacker(UnpackData);
+            TELRELIN.Network.BinaryUnpacker unpacker = new TELRELIN.Network.BinaryUnpacker(UnpackData);
             if (unpackID) ID = (ProtocolID)unpacker.GetU32();
             UnpackMembers(ref unpacker);
             UnpackedIndex = unpacker.Index;
         }
-        public override void UnpackMembers(ref TELRELIN.BinaryUnpacker Unpacker)
+        public override void UnpackMembers(ref TELRELIN.Network.BinaryUnpacker Unpacker)
         {
             base.UnpackMembers(ref Unpacker);
             lAccountID = Unpacker.Get_int64();

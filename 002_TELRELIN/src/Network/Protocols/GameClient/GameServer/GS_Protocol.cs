@@ -1,7 +1,6 @@
 using System;
 using System.Net.Sockets;
 
-using TELRELIN.Network.Packers;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {

@@ -50,7 +50,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             // Base members are written before this type's own, and UnpackMembers reads them in the
             // same order.
             base.PackMembers(ref packer);
-            packer.PackArray<ProtocolBase>(maps);
+            packer.PackArray(maps);
         }
         public override void DefaultUnpack(byte[] UnpackData, bool unpackID)
         {
@@ -392,7 +392,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             base.PackMembers(ref packer);
             // The array is written through the ProtocolBase element type. Unpacking names
             // DB_GOVERNMENT_DATA, so elements come back as that type.
-            packer.PackArray<ProtocolBase>(governmentlist);
+            packer.PackArray(governmentlist);
         }
         public override void DefaultUnpack(byte[] UnpackData, bool unpackID)
         {
@@ -1028,8 +1028,8 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             // Award comes first, then ActivityAward, then uInviteNumber. Each array is
             // self-delimiting, so the uint that follows lines up only if both arrays unpack
             // completely.
-            packer.PackArray<ProtocolBase>(Award);
-            packer.PackArray<ProtocolBase>(ActivityAward);
+            packer.PackArray(Award);
+            packer.PackArray(ActivityAward);
             packer.Pack_uint32(uInviteNumber);
         }
         public override void DefaultUnpack(byte[] UnpackData, bool unpackID)

@@ -9,7 +9,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
     {
         public long accountID = 0;
         public long memberAccountID = 0;
-        public TELRELIN.DBDefine.DB_HERO_DATA dbHeroData = new TELRELIN.DBDefine.DB_HERO_DATA();
+        public DB_HERO_DATA dbHeroData = new DB_HERO_DATA();
         public M2A_GuildMemberGymHeroFuel()
         {
             ID = ProtocolID.M2A_GuildMemberGymHeroFuel;
@@ -68,7 +68,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             base.UnpackMembers(ref Unpacker);
             accountID = Unpacker.Get_int64();
             memberAccountID = Unpacker.Get_int64();
-			dbHeroData = Unpacker.GetProtocolBase<TELRELIN.DBDefine.DB_HERO_DATA>();
+			dbHeroData = Unpacker.GetProtocolBase<DB_HERO_DATA>();
         }
         /// <summary>
         /// The nested hero record is wrapped as "{...}," so that ParseProtocol can find where it
@@ -112,7 +112,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 				return false;
 
 			// ParseProtocol assigns through out, so dbHeroData is replaced on this call.
-			if(false == ProtocolBase.ParseProtocol<TELRELIN.DBDefine.DB_HERO_DATA>(ref p, out dbHeroData))
+			if(false == ProtocolBase.ParseProtocol<DB_HERO_DATA>(ref p, out dbHeroData))
 				return false;
 
              return true;

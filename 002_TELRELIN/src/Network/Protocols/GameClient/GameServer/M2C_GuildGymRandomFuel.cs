@@ -8,7 +8,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
     public class M2C_GuildGymRandomFuel : ProtocolBase
     {
         public long fueledAccountID = 0;
-        public TELRELIN.DBDefine.DB_GUILD_GYM_DATA dbGuildGymData = new TELRELIN.DBDefine.DB_GUILD_GYM_DATA();
+        public DB_GUILD_GYM_DATA dbGuildGymData = new DB_GUILD_GYM_DATA();
         public M2C_GuildGymRandomFuel()
         {
             ID = ProtocolID.M2C_GuildGymRandomFuel;
@@ -62,7 +62,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
         public override void UnpackMembers(ref BinaryUnpacker Unpacker)
         {
             base.UnpackMembers(ref Unpacker);
-			dbGuildGymData = Unpacker.GetProtocolBase<TELRELIN.DBDefine.DB_GUILD_GYM_DATA>();
+			dbGuildGymData = Unpacker.GetProtocolBase<DB_GUILD_GYM_DATA>();
 			fueledAccountID = Unpacker.Get_int64();
         }
         /// <summary>
@@ -100,7 +100,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 
 			// A gym record that is missing or malformed ends the parse before fueledAccountID is
 			// touched.
-			if(false == ProtocolBase.ParseProtocol<TELRELIN.DBDefine.DB_GUILD_GYM_DATA>(ref p, out dbGuildGymData))
+			if(false == ProtocolBase.ParseProtocol<DB_GUILD_GYM_DATA>(ref p, out dbGuildGymData))
 				return false;
 			if(false == ProtocolBase.ParseLong(ref p, ref fueledAccountID))
 				return false;

@@ -8,14 +8,14 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
     public class M2C_GuildMemberGymHeroFuel : ProtocolBase
     {
         public long fueledMachineID = 0;
-        public TELRELIN.DBDefine.DB_GUILD_GYM_DATA ownDbGuildGymData = new TELRELIN.DBDefine.DB_GUILD_GYM_DATA();
-        public TELRELIN.DBDefine.DB_GUILD_GYM_DATA otherDbGuildGymData = new TELRELIN.DBDefine.DB_GUILD_GYM_DATA();
-        public TELRELIN.DBDefine.DB_GUILD_GYM_MACHINE_DATA[] dbGuildGymMachineDatas = new TELRELIN.DBDefine.DB_GUILD_GYM_MACHINE_DATA[0];
+        public DB_GUILD_GYM_DATA ownDbGuildGymData = new DB_GUILD_GYM_DATA();
+        public DB_GUILD_GYM_DATA otherDbGuildGymData = new DB_GUILD_GYM_DATA();
+        public DB_GUILD_GYM_MACHINE_DATA[] dbGuildGymMachineDatas = new DB_GUILD_GYM_MACHINE_DATA[0];
         /// <summary>
         /// Initialized to an empty array so that PackArray and ArrayToString never see null on a
         /// fresh instance.
         /// </summary>
-        public TELRELIN.DBDefine.DB_HERO_DATA[] dbHeroDatas = new TELRELIN.DBDefine.DB_HERO_DATA[0];
+        public DB_HERO_DATA[] dbHeroDatas = new DB_HERO_DATA[0];
         public M2C_GuildMemberGymHeroFuel()
         {
             ID = ProtocolID.M2C_GuildMemberGymHeroFuel;
@@ -78,10 +78,10 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
         public override void UnpackMembers(ref BinaryUnpacker Unpacker)
         {
             base.UnpackMembers(ref Unpacker);
-			ownDbGuildGymData = Unpacker.GetProtocolBase<TELRELIN.DBDefine.DB_GUILD_GYM_DATA>();
-			otherDbGuildGymData = Unpacker.GetProtocolBase<TELRELIN.DBDefine.DB_GUILD_GYM_DATA>();
-			dbGuildGymMachineDatas = Unpacker.GetArray_ProtocolBase<TELRELIN.DBDefine.DB_GUILD_GYM_MACHINE_DATA>();
-			dbHeroDatas = Unpacker.GetArray_ProtocolBase<TELRELIN.DBDefine.DB_HERO_DATA>();
+			ownDbGuildGymData = Unpacker.GetProtocolBase<DB_GUILD_GYM_DATA>();
+			otherDbGuildGymData = Unpacker.GetProtocolBase<DB_GUILD_GYM_DATA>();
+			dbGuildGymMachineDatas = Unpacker.GetArray_ProtocolBase<DB_GUILD_GYM_MACHINE_DATA>();
+			dbHeroDatas = Unpacker.GetArray_ProtocolBase<DB_HERO_DATA>();
 			fueledMachineID = Unpacker.Get_int64();
         }
         /// <summary>
@@ -125,16 +125,16 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
                 }
             }
 
-			if(false == ProtocolBase.ParseProtocol<TELRELIN.DBDefine.DB_GUILD_GYM_DATA>(ref p, out ownDbGuildGymData))
+			if(false == ProtocolBase.ParseProtocol<DB_GUILD_GYM_DATA>(ref p, out ownDbGuildGymData))
 				return false;
-			if(false == ProtocolBase.ParseProtocol<TELRELIN.DBDefine.DB_GUILD_GYM_DATA>(ref p, out otherDbGuildGymData))
+			if(false == ProtocolBase.ParseProtocol<DB_GUILD_GYM_DATA>(ref p, out otherDbGuildGymData))
 				return false;
 
-			if(false == ProtocolBase.ParseArray<TELRELIN.DBDefine.DB_GUILD_GYM_MACHINE_DATA>(ref p, out dbGuildGymMachineDatas))
+			if(false == ProtocolBase.ParseArray<DB_GUILD_GYM_MACHINE_DATA>(ref p, out dbGuildGymMachineDatas))
 				return false;
 			// The hero list is parsed with its own element type; this must stay after the machine
 			// array.
-			if(false == ProtocolBase.ParseArray<TELRELIN.DBDefine.DB_HERO_DATA>(ref p, out dbHeroDatas))
+			if(false == ProtocolBase.ParseArray<DB_HERO_DATA>(ref p, out dbHeroDatas))
 				return false;
 			if(false == ProtocolBase.ParseLong(ref p, ref fueledMachineID))
 				return false;

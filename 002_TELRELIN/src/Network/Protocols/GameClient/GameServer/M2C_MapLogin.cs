@@ -6,7 +6,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
     /// <summary>
     /// Map server's reply to C2M_MapLogin, carrying two flags in a fixed order.
     /// </summary>
-    public class M2C_MapLogin : TELRELIN.Network.Protocols.ProtocolBase
+    public class M2C_MapLogin : TELRELIN.Network.ProtocolBase
     {
         public bool is_succeeded;
         public bool bFirstLogin;

@@ -1,10 +1,8 @@
 using System;
 using TELRELIN.Network;
 using TELRELIN.Network.Protocols;
-using TELRELIN.Network.Protocols.Base;
 
 
-using TELRELIN.Network.Protocols.GameDB;
 
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer{

@@ -6,7 +6,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
     /// <summary>
     /// Server reply holding zero or more event-book records. An empty array is the default.
     /// </summary>
-    public class M2C_SaveEventBook : TELRELIN.Network.Protocols.ProtocolBase
+    public class M2C_SaveEventBook : TELRELIN.Network.ProtocolBase
     {
         public DB_EVENTBOOK_DATA[] dbEventBookData = new DB_EVENTBOOK_DATA[0];
 

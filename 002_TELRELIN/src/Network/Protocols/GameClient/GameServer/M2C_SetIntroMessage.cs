@@ -7,7 +7,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
     /// Server message carrying one intro text string. Its layout is the same as
     /// C2M_SetIntroMessage.
     /// </summary>
-    public class M2C_SetIntroMessage : TELRELIN.Network.Protocols.ProtocolBase
+    public class M2C_SetIntroMessage : TELRELIN.Network.ProtocolBase
     {
         public string pIntroMessage = "";
 

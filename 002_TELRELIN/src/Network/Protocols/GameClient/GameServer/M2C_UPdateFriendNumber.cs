@@ -1,5 +1,4 @@
 using TELRELIN.Network.Protocols;
-using TELRELIN.Network.Protocols.DataDefinition;
 
 
 //----------------------------------------------------------------------------

@@ -6,7 +6,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
     /// <summary>
     /// Server message carrying award records, defaulting to an empty array.
     /// </summary>
-    public class M2C_UpdateAwardRecord : TELRELIN.Network.Protocols.ProtocolBase
+    public class M2C_UpdateAwardRecord : TELRELIN.Network.ProtocolBase
     {
         public DB_AWARD_RECORD[] AwardRecordDatas = new DB_AWARD_RECORD[0];
 

@@ -6,7 +6,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
     /// <summary>
     /// Server message carrying collected-equipment records, defaulting to an empty array.
     /// </summary>
-    public class M2C_UpdateCollectEquip : TELRELIN.Network.Protocols.ProtocolBase
+    public class M2C_UpdateCollectEquip : TELRELIN.Network.ProtocolBase
     {
         public DB_COLLECT_EQUIP_DATA[] CollectEquipData = new DB_COLLECT_EQUIP_DATA[0];
 

@@ -6,7 +6,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
     /// <summary>
     /// Server message carrying a list of dialog records, which may be empty.
     /// </summary>
-    public class M2C_UpdateDialogDatas : TELRELIN.Network.Protocols.ProtocolBase
+    public class M2C_UpdateDialogDatas : TELRELIN.Network.ProtocolBase
     {
         public DB_DIALOG_DATA[] dbDialogDatas = new DB_DIALOG_DATA[0];
 

@@ -7,7 +7,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
     /// Server message carrying event-book records. Its layout matches M2C_SaveEventBook, and only
     /// the ID differs.
     /// </summary>
-    public class M2C_UpdateEventBook : TELRELIN.Network.Protocols.ProtocolBase
+    public class M2C_UpdateEventBook : TELRELIN.Network.ProtocolBase
     {
         public DB_EVENTBOOK_DATA[] EventBookData = new DB_EVENTBOOK_DATA[0];
 

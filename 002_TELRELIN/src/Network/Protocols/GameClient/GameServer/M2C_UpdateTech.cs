@@ -6,7 +6,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
     /// <summary>
     /// Server message carrying zero or more technology records.
     /// </summary>
-    public class M2C_UpdateTech : TELRELIN.Network.Protocols.ProtocolBase
+    public class M2C_UpdateTech : TELRELIN.Network.ProtocolBase
     {
         public DB_TECH_DATA[] TechData = new DB_TECH_DATA[0];
 

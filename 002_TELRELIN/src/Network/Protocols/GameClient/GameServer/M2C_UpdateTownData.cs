@@ -7,7 +7,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
     /// Server message carrying one nested town record. The field defaults to a new instance rather
     /// than null.
     /// </summary>
-    public class M2C_UpdateTownData : TELRELIN.Network.Protocols.ProtocolBase
+    public class M2C_UpdateTownData : TELRELIN.Network.ProtocolBase
     {
         public DB_TOWN_DATA dbTownData = new DB_TOWN_DATA();
 

@@ -1,3 +1,5 @@
+using TELRELIN.Network.Protocols.LogServer;
+
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {
     /// <summary>

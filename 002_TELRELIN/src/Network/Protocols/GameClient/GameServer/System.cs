@@ -1,6 +1,5 @@
 using System;
 using System.Security.Cryptography;
-using Ionic.Zlib;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {
