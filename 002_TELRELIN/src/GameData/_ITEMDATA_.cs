@@ -52,6 +52,11 @@ namespace TELRELIN.GameData
             Num,
         }
 
+        /// <summary>
+        /// The _STRINGDATA_ id of each ITEMTYPE's display name, indexed by the type.
+        /// </summary>
+        public static uint[] g_uItemTypeXID = new uint[(int)ITEMTYPE.Num];
+
         public string pName = GetString("name");
         public string pAtlas = GetString("atlas");
         public string pSprite = GetString("sprite");

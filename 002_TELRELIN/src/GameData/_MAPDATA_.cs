@@ -12,6 +12,11 @@ namespace TELRELIN.GameData {
         public static SortedList<uint, List<uint>> g_MonsterIndex = new SortedList<uint, List<uint>>();
 
         /// <summary>
+        /// The difficulty byte of a map that the client builds itself for a battle.
+        /// </summary>
+        public enum MapBattleType : byte { NORMAL = 0, PVP_ARENA = 1 }
+
+        /// <summary>
         /// One entry per wave, sized by nMoney; entries stay null when aRounds is empty.
         /// </summary>
         public MapWaveData[] aMapWaveData;

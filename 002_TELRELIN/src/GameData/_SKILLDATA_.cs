@@ -52,6 +52,7 @@ namespace TELRELIN.GameData
 			HolyLight = 33,
 			Spriteslow = 34,
 			Petri = 35,
+			Transference = 36,
 		};
         public enum EffectRange : byte { None = 0, Single = 1, All = 2, Circle = 3, Line = 4, Arrow = 5 }; // 技能范围
         public enum SkillType : byte { None = 0, NormalAttackSingel = 1, Initiative = 2, Passive = 3, NormalAttackPlural = 4, AddHP_Near = 5, AddHP_LessHP = 6, Equip_Passive_Ability = 7, Explode = 99 };

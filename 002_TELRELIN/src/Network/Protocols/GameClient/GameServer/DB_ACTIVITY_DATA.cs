@@ -50,6 +50,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
         public const int RELEASE_CHAPTER = 39;
         public const int RELEASE_DAILY_AP = 40;
         public const int ACTIVITY_PURCHASE = 41;
+        public const int AT_AP_COST = 42;
         public uint target;
         public int param0;
         public int param1;
