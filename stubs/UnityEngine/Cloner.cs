@@ -1,0 +1,286 @@
+// Stand-in for the Unity engine: Instantiate's deep copy and the field filling that deserialization does.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+
+namespace UnityEngine
+{
+    internal static class Cloner
+    {
+        /// <summary>How deep placeholder children are made for Component/GameObject fields.</summary>
+        internal const int MaxFillDepth = 3;
+        internal const int PlaceholderListLength = 10;
+
+        sealed class RefComparer : IEqualityComparer<object>
+        {
+            public new bool Equals(object x, object y) { return ReferenceEquals(x, y); }
+            public int GetHashCode(object o) { return RuntimeHelpers.GetHashCode(o); }
+        }
+
+        // ================= Instantiate
+
+        internal static Object Instantiate(Object original, Transform parent, bool worldSpace, Vector3? position, Quaternion? rotation)
+        {
+            if (!Object.IsAlive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
+            GameObject srcGo = original as GameObject;
+            Component srcComp = original as Component;
+            if (srcComp != null) srcGo = srcComp.gameObject;
+            if (srcGo == null)
+            {
+                Object copy = original.ShallowClone();
+                copy.name = original.name + "(Clone)";
+                return copy;
+            }
+
+            Dictionary<object, object> map = new Dictionary<object, object>(new RefComparer());
+            List<KeyValuePair<Component, Component>> pairs = new List<KeyValuePair<Component, Component>>();
+            GameObject root = Shell(srcGo, null, map, pairs);
+            root.name = srcGo.name + "(Clone)";
+            foreach (var p in pairs) CopyComponent(p.Key, p.Value, map);
+
+            Transform rt = root.transform;
+            if (position.HasValue)
+            {
+                if (parent != null) rt.SetParent(parent, false);
+                rt.position = position.Value;
+                rt.rotation = rotation ?? Quaternion.identity;
+            }
+            else
+            {
+                rt.localPosition = srcGo.transform.localPosition;
+                rt.localRotation = srcGo.transform.localRotation;
+                rt.localScale = srcGo.transform.localScale;
+                if (parent != null)
+                {
+                    if (worldSpace)
+                    {
+                        rt.position = srcGo.transform.position;
+                        rt.rotation = srcGo.transform.rotation;
+                        rt.SetParent(parent, true);
+                    }
+                    else rt.SetParent(parent, false);
+                }
+            }
+            // everything is in place: now it wakes up (Awake/OnEnable) as a whole
+            if (srcGo.activeSelf) root.SetActive(true);
+
+            if (srcComp != null)
+            {
+                object c;
+                return map.TryGetValue(srcComp, out c) ? (Object)c : null;
+            }
+            return root;
+        }
+
+        static GameObject Shell(GameObject src, Transform parent, Dictionary<object, object> map, List<KeyValuePair<Component, Component>> pairs)
+        {
+            GameObject dst = new GameObject(src.name, false);
+            dst.SetActiveQuiet(parent == null ? false : src.activeSelf);
+            dst.layer = src.layer;
+            dst.tag = src.tag;
+            dst.m_Placeholder = src.m_Placeholder;
+            map[src] = dst;
+            map[src.transform] = dst.transform;
+            Transform dt = dst.transform;
+            if (parent != null)
+            {
+                dt.m_Parent = parent;
+                parent.m_Children.Add(dt);
+            }
+            dt.localPosition = src.transform.localPosition;
+            dt.localRotation = src.transform.localRotation;
+            dt.localScale = src.transform.localScale;
+            foreach (Component c in src.m_Components)
+            {
+                if (c is Transform || c.m_Destroyed) continue;
+                Component n = (Component)Activator.CreateInstance(c.GetType(), true);
+                n.m_GameObject = dst;
+                dst.m_Components.Add(n);
+                map[c] = n;
+                pairs.Add(new KeyValuePair<Component, Component>(c, n));
+                Engine.ComponentAdded(n);   // inactive for now: only registered
+            }
+            foreach (Transform t in src.transform.m_Children)
+                Shell(t.m_GameObject, dt, map, pairs);
+            return dst;
+        }
+
+        static void CopyComponent(Component src, Component dst, Dictionary<object, object> map)
+        {
+            Behaviour sb = src as Behaviour;
+            if (sb != null) ((Behaviour)dst).m_Enabled = sb.m_Enabled;
+            for (Type t = src.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+            {
+                bool own = t.Assembly == typeof(Object).Assembly;
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (own)
+                    {
+                        if (f.IsInitOnly) continue;
+                        f.SetValue(dst, CopyValue(f.GetValue(src), map, 0, true));
+                    }
+                    else if (IsSerialized(f))
+                        f.SetValue(dst, CopyValue(f.GetValue(src), map, 0, false));
+                }
+            }
+        }
+
+        static object CopyValue(object v, Dictionary<object, object> map, int depth, bool shallowOther)
+        {
+            if (v == null) return null;
+            Object uo = v as Object;
+            if (!ReferenceEquals(uo, null))
+            {
+                object m;
+                return map.TryGetValue(uo, out m) ? m : v;
+            }
+            Type t = v.GetType();
+            if (t.IsPrimitive || t.IsEnum || v is string || t.IsValueType) return v;
+            if (t.IsArray)
+            {
+                Array a = (Array)v;
+                if (a.Rank != 1) return shallowOther ? v : null;
+                Array r = Array.CreateInstance(t.GetElementType(), a.Length);
+                for (int i = 0; i < a.Length; i++) r.SetValue(CopyValue(a.GetValue(i), map, depth + 1, shallowOther), i);
+                return r;
+            }
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                IList src = (IList)v;
+                IList r = (IList)Activator.CreateInstance(t);
+                foreach (object o in src) r.Add(CopyValue(o, map, depth + 1, shallowOther));
+                return r;
+            }
+            if (t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t) && depth < 7)
+            {
+                object r = NewInstance(t);
+                if (r == null) return v;
+                for (Type bt = t; bt != null && bt != typeof(object); bt = bt.BaseType)
+                    foreach (FieldInfo f in bt.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (IsSerialized(f)) f.SetValue(r, CopyValue(f.GetValue(v), map, depth + 1, false));
+                return r;
+            }
+            return shallowOther ? v : null;
+        }
+
+        static object NewInstance(Type t)
+        {
+            try
+            {
+                if (t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                    return Activator.CreateInstance(t, true);
+                return RuntimeHelpers.GetUninitializedObject(t);
+            }
+            catch (Exception) { return null; }
+        }
+
+        // ================= what Unity serializes
+
+        internal static bool IsSerialized(FieldInfo f)
+        {
+            if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsNotSerialized) return false;
+            if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) return false;
+            return IsSerializableType(f.FieldType, 0);
+        }
+
+        static bool IsSerializableType(Type t, int depth)
+        {
+            if (t.IsPrimitive || t.IsEnum || t == typeof(string)) return true;
+            if (typeof(Object).IsAssignableFrom(t)) return true;
+            if (depth == 0 && t.IsArray && t.GetArrayRank() == 1) return IsSerializableType(t.GetElementType(), 1);
+            if (depth == 0 && t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializableType(t.GetGenericArguments()[0], 1);
+            if (t.IsArray || t.IsGenericType || t.IsInterface || t.IsAbstract || t.IsPointer) return false;
+            if (typeof(Delegate).IsAssignableFrom(t)) return false;
+            if (t.IsValueType && t.Assembly == typeof(Object).Assembly) return true;
+            return t.IsDefined(typeof(SerializableAttribute), false) && t != typeof(object) && !t.IsGenericTypeDefinition;
+        }
+
+        static bool IsPlain(Type t)
+        {
+            return t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsValueType || t == typeof(decimal);
+        }
+
+        // ================= placeholder fill
+
+        internal static void FillSerializedFields(Component c, int depth)
+        {
+            if (!Object.IsAlive(c)) return;
+            for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!IsSerialized(f)) continue;
+                    object cur = f.GetValue(c);
+                    if (cur is Object ? Object.IsAlive((Object)cur) : cur != null) continue;
+                    object v = FillValue(f.FieldType, f.Name, c, depth);
+                    if (v != null) f.SetValue(c, v);
+                }
+        }
+
+        static object FillValue(Type ft, string fieldName, Component owner, int depth)
+        {
+            if (ft == typeof(string)) return "";
+            if (ft.IsArray)
+            {
+                Type et = ft.GetElementType();
+                List<object> items = FillList(et, fieldName, owner, depth);
+                Array a = Array.CreateInstance(et, items.Count);
+                for (int i = 0; i < items.Count; i++) a.SetValue(items[i], i);
+                return a;
+            }
+            if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                IList l = (IList)Activator.CreateInstance(ft);
+                foreach (object o in FillList(ft.GetGenericArguments()[0], fieldName, owner, depth)) l.Add(o);
+                return l;
+            }
+            if (typeof(GameObject) == ft || typeof(Component).IsAssignableFrom(ft))
+                return depth < MaxFillDepth ? PlaceholderChild(ft, fieldName, owner, depth) : null;
+            if (typeof(Object).IsAssignableFrom(ft)) return null;
+            if (!ft.IsValueType && ft.IsDefined(typeof(SerializableAttribute), false) && depth < MaxFillDepth)
+            {
+                object r = NewInstance(ft);
+                if (r == null) return null;
+                FillPlainObject(r, owner, depth + 1);
+                return r;
+            }
+            return null;
+        }
+
+        static List<object> FillList(Type et, string fieldName, Component owner, int depth)
+        {
+            List<object> r = new List<object>();
+            if ((et == typeof(GameObject) || typeof(Component).IsAssignableFrom(et)) && depth < MaxFillDepth)
+                for (int i = 0; i < PlaceholderListLength; i++)
+                {
+                    object o = PlaceholderChild(et, fieldName + i, owner, depth);
+                    if (o == null) break;
+                    r.Add(o);
+                }
+            return r;
+        }
+
+        static void FillPlainObject(object o, Component owner, int depth)
+        {
+            for (Type t = o.GetType(); t != null && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!IsSerialized(f) || f.GetValue(o) != null) continue;
+                    object v = FillValue(f.FieldType, f.Name, owner, depth);
+                    if (v != null) f.SetValue(o, v);
+                }
+        }
+
+        static object PlaceholderChild(Type type, string childName, Component owner, int depth)
+        {
+            if (type != typeof(GameObject) && (type.IsAbstract || type.ContainsGenericParameters)) return null;
+            GameObject go = new GameObject(childName, false);
+            go.m_Placeholder = true;
+            go.transform.SetParent(owner.transform, false);
+            if (type == typeof(GameObject)) return go;
+            if (type == typeof(Transform)) return go.transform;
+            return go.AddComponentInternal(type, depth + 1);
+        }
+    }
+}
