@@ -132,7 +132,7 @@ public class ActivityPurchaseUnit : MonoBehaviour
     {
         if (GData.PlayerParams.GetPoint() < m_Cost)
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.Popup, PopupWnd.MinorType.Ok).SetMessageData(2801);
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(2801);
             return;
         }
 
@@ -149,7 +149,7 @@ public class ActivityPurchaseUnit : MonoBehaviour
         };
 
         _ITEMDATA_ kItem = m_GetItem.Key;
-        PopupWnd.Create(3904, PopupWnd.MainType.Purchase, PopupWnd.MinorType.YesNo, kCommodityYesFunc).SetCostData(501, m_Cost, 3905, new object[] { kItem.pName });
+        PopupWnd.Create(3904, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Cost, kCommodityYesFunc).SetCostData(501, m_Cost, 3905, new object[] { kItem.pName });
 
         // The info window is closed only after the cost popup is created, and it stays open when
         // points are short.

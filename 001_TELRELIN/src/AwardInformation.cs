@@ -113,7 +113,7 @@ public class AwardInformation : MonoBehaviour
                 m_HeroATKValue.text = hero.fATK.ToString();
                 m_HeroDEFValue.text = hero.fDEF.ToString();
 
-                bool isSage = hero.eProfessionType == _HERODATA_.ProfessionType.SAGE;
+                bool isSage = hero.eProfessionType == _HERODATA_.ProfessionType.Priest;
                 m_HeroHEALB.SetActive(isSage);
                 // The heal value is shown only for sages, as ATK divided by the sage nerf value
                 // and rounded up, e.g. 105 / 10 gives 11.

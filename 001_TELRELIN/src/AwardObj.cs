@@ -80,7 +80,7 @@ public class AwardObj : MonoBehaviour
 
         switch (m_SetPointXml.AwardType)
         {
-            case _SETPOINT_.Type.HERO:
+            case _SETPOINT_.Type.Hero:
                 {
                     var xml = _HERODATA_.GetData(m_SetPointXml.uAwardID);
                     if (xml == null) break;
@@ -107,7 +107,7 @@ public class AwardObj : MonoBehaviour
                 }
                 break;
 
-            case _SETPOINT_.Type.EQUIP:
+            case _SETPOINT_.Type.Equip:
                 {
                     var xml = _EQUIPDATA_.GetData(m_SetPointXml.uAwardID);
                     if (xml == null) break;
@@ -123,7 +123,7 @@ public class AwardObj : MonoBehaviour
                 }
                 break;
 
-            case _SETPOINT_.Type.ITEM:
+            case _SETPOINT_.Type.Item:
                 {
                     var xml = _ITEMDATA_.GetData(m_SetPointXml.uAwardID);
                     if (xml == null) break;

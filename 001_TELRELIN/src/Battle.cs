@@ -82,39 +82,39 @@ public class Battle : MonoBehaviour
 
 				switch (effectData.cType)
 				{
-					case TELRELIN.GameData._EFFECTDATA_.Type.JUMP_ATTACK:
+					case TELRELIN.GameData._EFFECTDATA_.Type.AttackerJumpAttack:
 						effectList.Add(attackerObj.AddComponent<EffectJumpAttack>());
 						break;
-					case TELRELIN.GameData._EFFECTDATA_.Type.ATTACK:
+					case TELRELIN.GameData._EFFECTDATA_.Type.AttackerAttack:
 						effectList.Add(attackerObj.AddComponent<EffectAttack>());
 						attacker.effectAction = effectData.pParam;
 						break;
-					case TELRELIN.GameData._EFFECTDATA_.Type.CAST:
+					case TELRELIN.GameData._EFFECTDATA_.Type.AttackerCast:
 						effectList.Add(attackerObj.AddComponent<EffectCast>());
 						attacker.effectAction = effectData.pParam;
 						break;
-					case TELRELIN.GameData._EFFECTDATA_.Type.ATTACKER_PARTICLE:
+					case TELRELIN.GameData._EFFECTDATA_.Type.CreateAttackerParticle:
 						effect = attackerObj.AddComponent<EffectAttackerParticle>();
 						effect._effectID = effectID;
 						effectList.Add(effect);
 						maxEndTime = Mathf.Max(maxEndTime, GetEffectEndTime(effectData, effectTimeScale, true));
 						effectID++;
 						break;
-					case TELRELIN.GameData._EFFECTDATA_.Type.ATTACKER_PARTICLE_1:
+					case TELRELIN.GameData._EFFECTDATA_.Type.CreateAttackerParticle1:
 						effect = attackerObj.AddComponent<EffectAttackerParticle1>();
 						effect._effectID = effectID;
 						effectList.Add(effect);
 						maxEndTime = Mathf.Max(maxEndTime, GetEffectEndTime(effectData, effectTimeScale, true));
 						effectID++;
 						break;
-					case TELRELIN.GameData._EFFECTDATA_.Type.WORLD_PARTICLE:
+					case TELRELIN.GameData._EFFECTDATA_.Type.CreateWorldParticle:
 						effect = attackerObj.AddComponent<EffectWorldParticle>();
 						effect._effectID = effectID;
 						effectList.Add(effect);
 						maxEndTime = Mathf.Max(maxEndTime, GetEffectEndTime(effectData, effectTimeScale, true));
 						effectID++;
 						break;
-					case TELRELIN.GameData._EFFECTDATA_.Type.POINT_PARTICLE:
+					case TELRELIN.GameData._EFFECTDATA_.Type.CreatePointParticle:
 						effect = attackerObj.AddComponent<EffectPointParticle>();
 						// Falls back to the attacker's current target when no target unit is
 						// passed in.
@@ -124,14 +124,14 @@ public class Battle : MonoBehaviour
 						maxEndTime = Mathf.Max(maxEndTime, GetEffectEndTime(effectData, effectTimeScale, true));
 						effectID++;
 						break;
-					case TELRELIN.GameData._EFFECTDATA_.Type.POINT_ALL_TARGET_PARTICLE:
+					case TELRELIN.GameData._EFFECTDATA_.Type.CreatePointAllTargetParticle:
 						effect = attackerObj.AddComponent<EffectPointAllTargetParticle>();
 						effect._effectID = effectID;
 						effectList.Add(effect);
 						maxEndTime = Mathf.Max(maxEndTime, GetEffectEndTime(effectData, effectTimeScale, true));
 						effectID++;
 						break;
-					case TELRELIN.GameData._EFFECTDATA_.Type.THROW_PARTICLE:
+					case TELRELIN.GameData._EFFECTDATA_.Type.CreateThrowParticle:
 						List<BattleUnit> attackTargets = attacker.GetAttackTarget();
 						// Spawns one projectile per attack target. All of them share one effect
 						// ID, so a later child case attaches to every one.
@@ -155,7 +155,7 @@ public class Battle : MonoBehaviour
 						maxEndTime = Mathf.Max(maxEndTime, GetEffectEndTime(effectData, effectTimeScale, true));
 						effectID++;
 						break;
-					case TELRELIN.GameData._EFFECTDATA_.Type.PARTICLE_MOVE_DIR:
+					case TELRELIN.GameData._EFFECTDATA_.Type.ParticleMoveDir:
 						foreach (Effect parent in FindLastCreated(effectList, effectID))
 						{
 							EffectParticleMoveDir moveDir = parent.gameObject.AddComponent<EffectParticleMoveDir>();
@@ -163,7 +163,7 @@ public class Battle : MonoBehaviour
 							effectList.Add(moveDir);
 						}
 						break;
-					case TELRELIN.GameData._EFFECTDATA_.Type.PARTICLE_TRACE_LINEAR:
+					case TELRELIN.GameData._EFFECTDATA_.Type.ParticleTraceLinear:
 						foreach (Effect parent in FindLastCreated(effectList, effectID))
 						{
 							EffectParticleTraceLinear trace = parent.gameObject.AddComponent<EffectParticleTraceLinear>();
@@ -183,7 +183,7 @@ public class Battle : MonoBehaviour
 							effectList.Add(trace);
 						}
 						break;
-					case TELRELIN.GameData._EFFECTDATA_.Type.PARTICLE_TRACE_ALL_TARGET:
+					case TELRELIN.GameData._EFFECTDATA_.Type.ParticleTraceAll:
 						foreach (Effect parent in FindLastCreated(effectList, effectID))
 						{
 							EffectParticleTraceLinear trace = parent.gameObject.AddComponent<EffectParticleTraceLinear>();
@@ -199,7 +199,7 @@ public class Battle : MonoBehaviour
 							effectList.Add(trace);
 						}
 						break;
-					case TELRELIN.GameData._EFFECTDATA_.Type.PARTICLE_PARABOLA:
+					case TELRELIN.GameData._EFFECTDATA_.Type.ParticleParabola:
 						foreach (Effect parent in FindLastCreated(effectList, effectID))
 						{
 							EffectParticleParabola parabola = parent.gameObject.AddComponent<EffectParticleParabola>();
@@ -207,7 +207,7 @@ public class Battle : MonoBehaviour
 							effectList.Add(parabola);
 						}
 						break;
-					case TELRELIN.GameData._EFFECTDATA_.Type.PARTICLE_PIERCE:
+					case TELRELIN.GameData._EFFECTDATA_.Type.ParticleTracePierce:
 						foreach (Effect parent in FindLastCreated(effectList, effectID))
 						{
 							// Changes existing traces and adds no effect of its own. initIndex
@@ -221,7 +221,7 @@ public class Battle : MonoBehaviour
 							}
 						}
 						break;
-					case TELRELIN.GameData._EFFECTDATA_.Type.PARTICLE_ROTATE:
+					case TELRELIN.GameData._EFFECTDATA_.Type.ParticleRotate:
 						foreach (Effect parent in FindLastCreated(effectList, effectID))
 						{
 							EffectParticleRotate rotate = parent.gameObject.AddComponent<EffectParticleRotate>();
@@ -229,7 +229,7 @@ public class Battle : MonoBehaviour
 							effectList.Add(rotate);
 						}
 						break;
-					case TELRELIN.GameData._EFFECTDATA_.Type.PARTICLE_PAUSE:
+					case TELRELIN.GameData._EFFECTDATA_.Type.ParticlePause:
 						foreach (Effect parent in FindLastCreated(effectList, effectID))
 						{
 							EffectParticlePause pause = parent.gameObject.AddComponent<EffectParticlePause>();
@@ -237,35 +237,35 @@ public class Battle : MonoBehaviour
 							effectList.Add(pause);
 						}
 						break;
-					case TELRELIN.GameData._EFFECTDATA_.Type.SOUND:
+					case TELRELIN.GameData._EFFECTDATA_.Type.PlaySound:
 						EffectSound sound = attackerObj.AddComponent<EffectSound>();
 						sound._isCrit = isCrit;
 						effectList.Add(sound);
 						break;
-					case TELRELIN.GameData._EFFECTDATA_.Type.EARTH_QUAKE:
+					case TELRELIN.GameData._EFFECTDATA_.Type.EarthQuake:
 						effectList.Add(attackerObj.AddComponent<EffectEarthQuake>());
 						break;
-					case TELRELIN.GameData._EFFECTDATA_.Type.DEFENDER_START:
+					case TELRELIN.GameData._EFFECTDATA_.Type.Hit:
 						// Only sets the flag. The loop stops before the next entry.
 						reachDefenderPart = true;
 						break;
-					case TELRELIN.GameData._EFFECTDATA_.Type.ATTACKER_EQUIP_CHANGE:
+					case TELRELIN.GameData._EFFECTDATA_.Type.AttackerEquipChange:
 						effectList.Add(attackerObj.AddComponent<EffectAttackerEquipChange>());
 						attacker.effectAction = effectData.pParam;
 						break;
-					case TELRELIN.GameData._EFFECTDATA_.Type.ATTACKER_EQUIP_HIDE:
+					case TELRELIN.GameData._EFFECTDATA_.Type.AttackerEquipHide:
 						effectList.Add(attackerObj.AddComponent<EffectAttackerEquipHide>());
 						attacker.effectAction = effectData.pParam;
 						break;
-					case TELRELIN.GameData._EFFECTDATA_.Type.ATTACKER_EQUIP_RESET:
+					case TELRELIN.GameData._EFFECTDATA_.Type.AttackerEquipReset:
 						effectList.Add(attackerObj.AddComponent<EffectAttackerEquipReset>());
 						attacker.effectAction = effectData.pParam;
 						break;
-					case TELRELIN.GameData._EFFECTDATA_.Type.ATTACKER_MOVE:
+					case TELRELIN.GameData._EFFECTDATA_.Type.AttackerMove:
 						effectList.Add(attackerObj.AddComponent<EffectAttackerMove>());
 						attacker.effectAction = effectData.pParam;
 						break;
-					case TELRELIN.GameData._EFFECTDATA_.Type.ATTACKER_BACK:
+					case TELRELIN.GameData._EFFECTDATA_.Type.AttackerBack:
 						effectList.Add(attackerObj.AddComponent<EffectAttackerBack>());
 						attacker.effectAction = effectData.pParam;
 						break;
@@ -308,7 +308,7 @@ public class Battle : MonoBehaviour
 				// no such entry, nothing is created.
 				if (!inDefenderPart)
 				{
-					if (effectData.cType == TELRELIN.GameData._EFFECTDATA_.Type.DEFENDER_START)
+					if (effectData.cType == TELRELIN.GameData._EFFECTDATA_.Type.Hit)
 						inDefenderPart = true;
 					continue;
 				}
@@ -317,10 +317,10 @@ public class Battle : MonoBehaviour
 
 				switch (effectData.cType)
 				{
-					case TELRELIN.GameData._EFFECTDATA_.Type.DEFENDER_SCALE:
+					case TELRELIN.GameData._EFFECTDATA_.Type.DefenderScale:
 						effectList.Add(attackerObj.AddComponent<EffectDefenderScale>());
 						break;
-					case TELRELIN.GameData._EFFECTDATA_.Type.DEFENDER_PARTICLE:
+					case TELRELIN.GameData._EFFECTDATA_.Type.CreateDefenderParticle:
 						effect = attackerObj.AddComponent<EffectDefenderParticle>();
 						effect._effectID = effectID;
 						effect._targetUnit = targetUnit;
@@ -328,7 +328,7 @@ public class Battle : MonoBehaviour
 						maxEndTime = Mathf.Max(maxEndTime, GetEffectEndTime(effectData, effectTimeScale, false));
 						effectID++;
 						break;
-					case TELRELIN.GameData._EFFECTDATA_.Type.WORLD_PARTICLE:
+					case TELRELIN.GameData._EFFECTDATA_.Type.CreateWorldParticle:
 						effect = attackerObj.AddComponent<EffectWorldParticle>();
 						effect._targetUnit = targetUnit;
 						effect._effectID = effectID;
@@ -336,7 +336,7 @@ public class Battle : MonoBehaviour
 						maxEndTime = Mathf.Max(maxEndTime, GetEffectEndTime(effectData, effectTimeScale, false));
 						effectID++;
 						break;
-					case TELRELIN.GameData._EFFECTDATA_.Type.PARTICLE_MOVE_DIR:
+					case TELRELIN.GameData._EFFECTDATA_.Type.ParticleMoveDir:
 						foreach (Effect parent in FindLastCreated(effectList, effectID))
 						{
 							EffectParticleMoveDir moveDir = parent.gameObject.AddComponent<EffectParticleMoveDir>();
@@ -344,7 +344,7 @@ public class Battle : MonoBehaviour
 							effectList.Add(moveDir);
 						}
 						break;
-					case TELRELIN.GameData._EFFECTDATA_.Type.PARTICLE_TRACE_LINEAR:
+					case TELRELIN.GameData._EFFECTDATA_.Type.ParticleTraceLinear:
 						foreach (Effect parent in FindLastCreated(effectList, effectID))
 						{
 							EffectParticleTraceLinear trace = parent.gameObject.AddComponent<EffectParticleTraceLinear>();
@@ -363,7 +363,7 @@ public class Battle : MonoBehaviour
 							effectList.Add(trace);
 						}
 						break;
-					case TELRELIN.GameData._EFFECTDATA_.Type.PARTICLE_PARABOLA:
+					case TELRELIN.GameData._EFFECTDATA_.Type.ParticleParabola:
 						foreach (Effect parent in FindLastCreated(effectList, effectID))
 						{
 							EffectParticleParabola parabola = parent.gameObject.AddComponent<EffectParticleParabola>();
@@ -371,7 +371,7 @@ public class Battle : MonoBehaviour
 							effectList.Add(parabola);
 						}
 						break;
-					case TELRELIN.GameData._EFFECTDATA_.Type.PARTICLE_ROTATE:
+					case TELRELIN.GameData._EFFECTDATA_.Type.ParticleRotate:
 						foreach (Effect parent in FindLastCreated(effectList, effectID))
 						{
 							EffectParticleRotate rotate = parent.gameObject.AddComponent<EffectParticleRotate>();
@@ -379,7 +379,7 @@ public class Battle : MonoBehaviour
 							effectList.Add(rotate);
 						}
 						break;
-					case TELRELIN.GameData._EFFECTDATA_.Type.PARTICLE_PAUSE:
+					case TELRELIN.GameData._EFFECTDATA_.Type.ParticlePause:
 						foreach (Effect parent in FindLastCreated(effectList, effectID))
 						{
 							EffectParticlePause pause = parent.gameObject.AddComponent<EffectParticlePause>();
@@ -387,12 +387,12 @@ public class Battle : MonoBehaviour
 							effectList.Add(pause);
 						}
 						break;
-					case TELRELIN.GameData._EFFECTDATA_.Type.SOUND:
+					case TELRELIN.GameData._EFFECTDATA_.Type.PlaySound:
 						EffectSound sound = attackerObj.AddComponent<EffectSound>();
 						sound._isCrit = isCrit;
 						effectList.Add(sound);
 						break;
-					case TELRELIN.GameData._EFFECTDATA_.Type.EARTH_QUAKE:
+					case TELRELIN.GameData._EFFECTDATA_.Type.EarthQuake:
 						effectList.Add(attackerObj.AddComponent<EffectEarthQuake>());
 						break;
 					default:
@@ -417,7 +417,7 @@ public class Battle : MonoBehaviour
 			{
 				if (flyIndex != 0 && effectData.nIndex != flyIndex)
 					continue;
-				if (effectData.cType != TELRELIN.GameData._EFFECTDATA_.Type.FLY_OBJECT_PARTICLE)
+				if (effectData.cType != TELRELIN.GameData._EFFECTDATA_.Type.CreateFlyObjectParticle)
 					continue;
 
 				effect = flyObj.gameObject.AddComponent<EffectFlyObjectParticle>();
@@ -869,7 +869,7 @@ public class Battle : MonoBehaviour
         }
         public List<float> _attackHitTime = new List<float>();
         public float _attackDisplayTime;
-        public TELRELIN.GameData._SKILLDATA_.AttackType _attackType = TELRELIN.GameData._SKILLDATA_.AttackType.SINGLE;
+        public TELRELIN.GameData._SKILLDATA_.AttackType _attackType = TELRELIN.GameData._SKILLDATA_.AttackType.SpecialAttack;
         public int _skillIndex;
 
         public int _weaponIndex = -1;
@@ -995,7 +995,7 @@ public class Battle : MonoBehaviour
             }
 
             // Skills that find their own target or need none have no minimum range.
-            if (_skillType == TELRELIN.GameData._SKILLDATA_.SkillType.FIND_TARGET || _skillType == TELRELIN.GameData._SKILLDATA_.SkillType.NON_TARGET)
+            if (_skillType == TELRELIN.GameData._SKILLDATA_.SkillType.AddHP_LessHP || _skillType == TELRELIN.GameData._SKILLDATA_.SkillType.AddHP_Near)
                 _minAttackDistance = 0;
 
             _buff_1 = skillData.eBuff_1;

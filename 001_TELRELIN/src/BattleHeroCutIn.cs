@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Linq;
 using TELRELIN.Battle;
-using GameServerCSharp;
 using UnityEngine;
 
 public class BattleHeroCutIn : MonoBehaviour {

@@ -301,7 +301,7 @@ public class BattleMain : Battle
     }
     IEnumerator ForcedShowReport(float time)
     {
-        if (_battleEndProtocol.cBattleType == (byte)C2M_CreateBattle.BattleType.MAPFIGHTBOSS)
+        if (_battleEndProtocol.cBattleType == (byte)C2M_CreateBattle.BattleType.ACTIVITY_FIGHT_BOSS)
         {
             if (BattleReportWin.g_Instance != null)
             {
@@ -314,7 +314,7 @@ public class BattleMain : Battle
             yield break;
         }
         StopAllCoroutines();
-        if (_battleEndProtocol.isLeftWin || _battleEndProtocol.cBattleType == (byte)C2M_CreateBattle.BattleType.MAPFIGHTBOSS)
+        if (_battleEndProtocol.isLeftWin || _battleEndProtocol.cBattleType == (byte)C2M_CreateBattle.BattleType.ACTIVITY_FIGHT_BOSS)
         {
             if (BattleReportWin.g_Instance == null)
             {
@@ -344,7 +344,7 @@ public class BattleMain : Battle
         //載入並Stack UI
         yield return GData.dataLoadManager.LoadUIAsync<BattleMain>("THSGUIEx/BattleWnd/BattleMainWnd", new Action<BattleMain>(wnd => _instance = wnd));
         _instance._battleMainUI = _instance.GetComponent<BattleMainUI>();
-        if (protocol.cBattleType == (byte)C2M_CreateBattle.BattleType.PVP || protocol.cBattleType == (byte)C2M_CreateBattle.BattleType.PVP_MONSTER || protocol.cBattleType == (byte)C2M_CreateBattle.BattleType.PVP_5V5)
+        if (protocol.cBattleType == (byte)C2M_CreateBattle.BattleType.MINERAL_WAR || protocol.cBattleType == (byte)C2M_CreateBattle.BattleType.PVP_1V1 || protocol.cBattleType == (byte)C2M_CreateBattle.BattleType.PVP_3V3)
         {
             _instance._battleMask.SetActive(true);
             _instance._PVPAutomaticSkill = _instance.GetComponent<PVPAutomaticSkill>();
@@ -372,7 +372,7 @@ public class BattleMain : Battle
         _battleMainUI.SetBattleWaveNumber(_currentWave, _maxWave);
         originPlayerUnit = protocol.aBSHero.Where(r => r.bLeft && r._currentWave == _currentWave).ToArray();
         StartCoroutine(SetPlayerUnitCo(originPlayerUnit));
-        if (_battleCreateProtocol.cBattleType == (byte)C2M_CreateBattle.BattleType.PVP || _battleCreateProtocol.cBattleType == (byte)C2M_CreateBattle.BattleType.PVP_MONSTER || _battleCreateProtocol.cBattleType == (byte)C2M_CreateBattle.BattleType.PVP_5V5)
+        if (_battleCreateProtocol.cBattleType == (byte)C2M_CreateBattle.BattleType.MINERAL_WAR || _battleCreateProtocol.cBattleType == (byte)C2M_CreateBattle.BattleType.PVP_1V1 || _battleCreateProtocol.cBattleType == (byte)C2M_CreateBattle.BattleType.PVP_3V3)
         {
             StartCoroutine(SetOtherPlayerHeroUnitCo(protocol.aBSHero.ToList().FindAll(r => !r.bLeft && r._currentWave == _currentWave), false));
             m_bOpenPVP = true;
@@ -408,7 +408,7 @@ public class BattleMain : Battle
                 {
                     SkillData _skillData = attackTarget._skillData;
                     if (_skillData == null) continue;
-                    if (_skillData._effectRange == _SKILLDATA_.EffectRange.RECTANGLE)
+                    if (_skillData._effectRange == _SKILLDATA_.EffectRange.Line)
                     {
                         Vector3 _AttackVector = attackTarget._AttackVector == Vector3.zero ? player.transform.localPosition : attackTarget.transform.localPosition + attackTarget._AttackVector;
                         Vector3 tempVec = _AttackVector - attackTarget.transform.localPosition;
@@ -441,7 +441,7 @@ public class BattleMain : Battle
                             flag = _skillData._attackRange > 0 && temp <= _skillData._attackRange * 1.5f;
                         }
                     }
-                    else if (_skillData._effectRange == _SKILLDATA_.EffectRange.CIRCLE)
+                    else if (_skillData._effectRange == _SKILLDATA_.EffectRange.Circle)
                     {
                         GameObject tarSkillHintCircle = attackTarget._unitRender.m_TarSkillHintCircle;
                         Vector3 _AttackVector = tarSkillHintCircle == null ? attackTarget._attackTarget.transform.position : tarSkillHintCircle.transform.position;
@@ -565,12 +565,12 @@ public class BattleMain : Battle
         {
             foreach (_EFFECTDATA_ effectdata in _EFFECTDATA_.Range(skill.uSkillGroup))
             {
-                if (effectdata.cType == _EFFECTDATA_.Type.BULLET || effectdata.cType == _EFFECTDATA_.Type.BULLET_STRIGHT
-                    || effectdata.cType == _EFFECTDATA_.Type.CHILD_BULLET
-                    || effectdata.cType == _EFFECTDATA_.Type.UNIT
-                    || effectdata.cType == _EFFECTDATA_.Type.ATTACK_RANGE
-                    || effectdata.cType == _EFFECTDATA_.Type.BULLET_ROTATE_CONS || effectdata.cType == _EFFECTDATA_.Type.BULLET_DIRECT_CONS
-                    || effectdata.cType == _EFFECTDATA_.Type.BULLET_SOMECONS)
+                if (effectdata.cType == _EFFECTDATA_.Type.CreateAttackerParticle || effectdata.cType == _EFFECTDATA_.Type.CreateAttackerParticle1
+                    || effectdata.cType == _EFFECTDATA_.Type.CreateDefenderParticle
+                    || effectdata.cType == _EFFECTDATA_.Type.CreateWorldParticle
+                    || effectdata.cType == _EFFECTDATA_.Type.CreatePointParticle
+                    || effectdata.cType == _EFFECTDATA_.Type.CreateThrowParticle || effectdata.cType == _EFFECTDATA_.Type.CreateFlyObjectParticle
+                    || effectdata.cType == _EFFECTDATA_.Type.CreatePointAllTargetParticle)
                 {
                     GameObject go = GData.dataLoadManager.LoadObject(effectdata.pParam);
                     if (go == null) continue;
@@ -633,13 +633,13 @@ public class BattleMain : Battle
             m_AutomaticPlaySkill = StartCoroutine(_PVPAutomaticSkill.AutomaticPlaySkill());
         }
         switch ((C2M_CreateBattle.BattleType)_battleCreateProtocol.cBattleType) {
-            case C2M_CreateBattle.BattleType.PVP:
-            case C2M_CreateBattle.BattleType.PVP_MONSTER:
+            case C2M_CreateBattle.BattleType.MINERAL_WAR:
+            case C2M_CreateBattle.BattleType.PVP_1V1:
                 m_EndCountdownTime = GData.ServerTime.AddSeconds(MINERAL_WAR_BATTLE_END_TIME);
                 InvokeRepeating("TimeCountdownEndBattle", 0.01f, m_LoopTime);
                 break;
-            case C2M_CreateBattle.BattleType.MAPFIGHTBOSS:
-            case C2M_CreateBattle.BattleType.PVP_5V5:
+            case C2M_CreateBattle.BattleType.ACTIVITY_FIGHT_BOSS:
+            case C2M_CreateBattle.BattleType.PVP_3V3:
                 m_EndCountdownTime = GData.ServerTime.AddSeconds(BATTLE_END_TIME);
                 InvokeRepeating("TimeCountdownEndBattle", 0.01f, m_LoopTime);
                 break;
@@ -766,7 +766,7 @@ public class BattleMain : Battle
             _GAMEVAL_ data = _GAMEDATA_<uint, _GAMEVAL_>.GetData(71);
             if (data == null)
             {
-                PopupWnd.Create(3006, PopupWnd.MainType.OK, PopupWnd.MinorType.EXIT).SetMessageData(1100);
+                PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(1100);
                 return;
             }
             if ((GData.PlayerParams.GetPoint() + GData.PlayerParams.GetFreePoint()) < data.Val1)
@@ -776,9 +776,9 @@ public class BattleMain : Battle
             }
             switch ((TELRELIN.Network.Protocols.GameClient.GameServer.C2M_CreateBattle.BattleType)_battleCreateProtocol.cBattleType)
             {
-                case TELRELIN.Network.Protocols.GameClient.GameServer.C2M_CreateBattle.BattleType.PVP:
-                case TELRELIN.Network.Protocols.GameClient.GameServer.C2M_CreateBattle.BattleType.MAPFIGHTBOSS:
-                case TELRELIN.Network.Protocols.GameClient.GameServer.C2M_CreateBattle.BattleType.PVP_MONSTER:
+                case TELRELIN.Network.Protocols.GameClient.GameServer.C2M_CreateBattle.BattleType.MINERAL_WAR:
+                case TELRELIN.Network.Protocols.GameClient.GameServer.C2M_CreateBattle.BattleType.ACTIVITY_FIGHT_BOSS:
+                case TELRELIN.Network.Protocols.GameClient.GameServer.C2M_CreateBattle.BattleType.PVP_1V1:
                 case TELRELIN.Network.Protocols.GameClient.GameServer.C2M_CreateBattle.BattleType.TOWER_BOSS:
                     OnReviveCancel();
                     return;
@@ -794,7 +794,7 @@ public class BattleMain : Battle
                 OnReviveCancel();
                 return true;
             };
-            m_PopupEndWnd = PopupWnd.Create(7018, PopupWnd.MainType.OKCANCEL, PopupWnd.MinorType.CANCEL, func, func2, delegate
+            m_PopupEndWnd = PopupWnd.Create(7018, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Cost, func, func2, delegate
             {
                 return false;
             });
@@ -806,7 +806,7 @@ public class BattleMain : Battle
             {
                 unit._unitRender.SwitchAniState(UnitState.IDLE);
             }
-            if (_battleCreateProtocol != null && _battleCreateProtocol.cBattleType == (byte)C2M_CreateBattle.BattleType.PVP_5V5 && !authDatas.Any(x => x.cTarget == (byte)_currentWave && x.cAction == 8))
+            if (_battleCreateProtocol != null && _battleCreateProtocol.cBattleType == (byte)C2M_CreateBattle.BattleType.PVP_3V3 && !authDatas.Any(x => x.cTarget == (byte)_currentWave && x.cAction == 8))
             {
                 BattleResultAuthData data = new BattleResultAuthData();
                 data.cTarget = (byte)_currentWave;
@@ -890,7 +890,7 @@ public class BattleMain : Battle
         m_SendBattleEnd.nRelatedSkillCount = nRelatedSkillCount;
         m_SendBattleEnd.cBattleType = _battleCreateProtocol.cBattleType;
         m_SendBattleEnd.lOtherPlayerID = _battleCreateProtocol.lOtherPlayerID;
-        if (_battleCreateProtocol.cBattleType == (byte)C2M_CreateBattle.BattleType.MAPFIGHTBOSS)
+        if (_battleCreateProtocol.cBattleType == (byte)C2M_CreateBattle.BattleType.ACTIVITY_FIGHT_BOSS)
         {
             m_SendBattleEnd.lActivityBossID = _battleCreateProtocol.lActivityBossID;
             // 因為是勝利時傳，怪已死，活動BossHP為0才對，所以乾脆直接給0
@@ -918,14 +918,14 @@ public class BattleMain : Battle
             {
                 item.SetExpression("emoticons_shiny");
                 BattleBuff addDef = new BattleBuff();
-                addDef.eEffect = _SKILLDATA_.Effect.FAIN;
-                addDef.eBuffType = BattleBuff.ClearBuffType.BATTLE;
+                addDef.eEffect = _SKILLDATA_.Effect.DontMove;
+                addDef.eBuffType = BattleBuff.ClearBuffType.None;
                 addDef.fContinueTime = 1.5f;
                 addDef.fTimeLeft = 1.5f;
                 AddBuff(addDef, item, null, 0);
                 BattleBuff addHit = new BattleBuff();
-                addHit.eEffect = _SKILLDATA_.Effect.COV_DEF;
-                addHit.eBuffType = BattleBuff.ClearBuffType.BATTLE;
+                addHit.eEffect = _SKILLDATA_.Effect.ReviveInvincible;
+                addHit.eBuffType = BattleBuff.ClearBuffType.None;
                 addHit.fContinueTime = 3f;
                 addHit.fTimeLeft = 3f;
                 AddBuff(addHit, item, null, 0);
@@ -970,7 +970,7 @@ public class BattleMain : Battle
         protocol.iRandSeed = _RandSeed;
         protocol.cBattleType = _battleCreateProtocol.cBattleType;
         protocol.lOtherPlayerID = _battleCreateProtocol.lOtherPlayerID;
-        if (_battleCreateProtocol.cBattleType == (byte)C2M_CreateBattle.BattleType.MAPFIGHTBOSS)
+        if (_battleCreateProtocol.cBattleType == (byte)C2M_CreateBattle.BattleType.ACTIVITY_FIGHT_BOSS)
         {
             protocol.lActivityBossID = _battleCreateProtocol.lActivityBossID;
             BattleUnit boss = _allMonsterUnitList.FirstOrDefault(x => x._unitData.IsMonster && x._unitData._monsterData.id == _mapData.uBoss);
@@ -1007,7 +1007,7 @@ public class BattleMain : Battle
         protocol.MapXid = GetMapDataID();
         protocol.iRandSeed = _RandSeed;
         protocol.lOtherPlayerID = _battleCreateProtocol.lOtherPlayerID;
-        if (_battleCreateProtocol.cBattleType == (byte)C2M_CreateBattle.BattleType.MAPFIGHTBOSS)
+        if (_battleCreateProtocol.cBattleType == (byte)C2M_CreateBattle.BattleType.ACTIVITY_FIGHT_BOSS)
         {
             protocol.lActivityBossID = _battleCreateProtocol.lActivityBossID;
             BattleUnit boss = _allMonsterUnitList.FirstOrDefault(x => x._unitData.IsMonster && x._unitData._monsterData.id == _mapData.uBoss);
@@ -1041,7 +1041,7 @@ public class BattleMain : Battle
         }
         m_IsEndAllEffect = true;
         _battleMask.SetActive(true);
-        if (_battleCreateProtocol != null && _battleCreateProtocol.cBattleType == (byte)C2M_CreateBattle.BattleType.PVP_5V5)
+        if (_battleCreateProtocol != null && _battleCreateProtocol.cBattleType == (byte)C2M_CreateBattle.BattleType.PVP_3V3)
         {
             LoadingBoard.Create(4f);
             yield return new WaitForSeconds(.5f);
@@ -1096,14 +1096,14 @@ public class BattleMain : Battle
         _sprite2DShow.m_Sprite2DAni.state.SetAnimation(0, aniName, false);
         yield return new WaitForSeconds(1);
         bool tutorFlag = TutorialWnd.g_Instance != null && TutorialWnd.g_Instance.TutorialXML.uGroupID == 1;
-        if (_battleCreateProtocol == null || _battleCreateProtocol.cBattleType != (byte)C2M_CreateBattle.BattleType.PVP_5V5)
+        if (_battleCreateProtocol == null || _battleCreateProtocol.cBattleType != (byte)C2M_CreateBattle.BattleType.PVP_3V3)
         {
             SetMonsterUnit(!tutorFlag);
         }
         _stateManager.SwitchState(1);
         if (_battleCreateProtocol != null)
         {
-            _battleMask.SetActive(_battleCreateProtocol.cBattleType == (byte)C2M_CreateBattle.BattleType.PVP_5V5);
+            _battleMask.SetActive(_battleCreateProtocol.cBattleType == (byte)C2M_CreateBattle.BattleType.PVP_3V3);
         }
         else
         {
@@ -1345,11 +1345,11 @@ public class BattleMain : Battle
             {
                 _PASSIVESKILLDATA_ tPASSIVESKILLDATA = _GAMEDATA_<uint, _PASSIVESKILLDATA_>.GetData(buffID);
                 if (tPASSIVESKILLDATA == null) continue;
-                if (tPASSIVESKILLDATA.cTarget == _PASSIVESKILLDATA_.TargetType.SELF)
+                if (tPASSIVESKILLDATA.cTarget == _PASSIVESKILLDATA_.TargetType.Self)
                 {
                     aBattleHero.AddPassiveSkill(tPASSIVESKILLDATA);
                 }
-                else if (tPASSIVESKILLDATA.cTarget == _PASSIVESKILLDATA_.TargetType.ALL)
+                else if (tPASSIVESKILLDATA.cTarget == _PASSIVESKILLDATA_.TargetType.All)
                 {
                     aGlobalPassiveSkills[tPASSIVESKILLDATA.id] = tPASSIVESKILLDATA;
                 }
@@ -1360,11 +1360,11 @@ public class BattleMain : Battle
             _PASSIVESKILLDATA_ tPASSIVESKILLDATA = _GAMEDATA_<uint, _PASSIVESKILLDATA_>.GetData(aBattleHero.m_XmlHeroData.uHeroBuff);
             if (tPASSIVESKILLDATA != null)
             {
-                if (tPASSIVESKILLDATA.cTarget == _PASSIVESKILLDATA_.TargetType.SELF)
+                if (tPASSIVESKILLDATA.cTarget == _PASSIVESKILLDATA_.TargetType.Self)
                 {
                     aBattleHero.AddPassiveSkill(tPASSIVESKILLDATA);
                 }
-                else if (tPASSIVESKILLDATA.cTarget == _PASSIVESKILLDATA_.TargetType.ALL)
+                else if (tPASSIVESKILLDATA.cTarget == _PASSIVESKILLDATA_.TargetType.All)
                 {
                     aGlobalPassiveSkills[tPASSIVESKILLDATA.id] = tPASSIVESKILLDATA;
                 }
@@ -1385,12 +1385,12 @@ public class BattleMain : Battle
                 {
                     continue;
                 }
-                if (passiveskill.cTarget == _PASSIVESKILLDATA_.TargetType.SELF)
+                if (passiveskill.cTarget == _PASSIVESKILLDATA_.TargetType.Self)
                 {
                     aBattleHero.AddPassiveSkill(passiveskill);
                     item._battleHero.AddPassiveSkill(passiveskill);
                 }
-                else if (passiveskill.cTarget == _PASSIVESKILLDATA_.TargetType.ALL)
+                else if (passiveskill.cTarget == _PASSIVESKILLDATA_.TargetType.All)
                 {
                     aGlobalPassiveSkills[passiveskill.id] = passiveskill;
                 }
@@ -1451,7 +1451,7 @@ public class BattleMain : Battle
             if (uHeroXID == _mapData.uBoss && _battleCreateProtocol != null)
             {
                 // BOSS怪血量增加
-                if (_battleCreateProtocol.cBattleType == (byte)C2M_CreateBattle.BattleType.MAPFIGHTBOSS
+                if (_battleCreateProtocol.cBattleType == (byte)C2M_CreateBattle.BattleType.ACTIVITY_FIGHT_BOSS
                     || _battleCreateProtocol.cBattleType == (byte)C2M_CreateBattle.BattleType.TOWER_BOSS)
                 {
                     aUnitData._hp = iBossHP;
@@ -1532,7 +1532,7 @@ public class BattleMain : Battle
             if (uHeroXID == _mapData.uBoss && _battleCreateProtocol != null)
             {
                 // BOSS怪血量增加
-                if (_battleCreateProtocol.cBattleType == (byte)C2M_CreateBattle.BattleType.MAPFIGHTBOSS || _battleCreateProtocol.cBattleType == (byte)C2M_CreateBattle.BattleType.TOWER_BOSS)
+                if (_battleCreateProtocol.cBattleType == (byte)C2M_CreateBattle.BattleType.ACTIVITY_FIGHT_BOSS || _battleCreateProtocol.cBattleType == (byte)C2M_CreateBattle.BattleType.TOWER_BOSS)
                 {
                     aUnitData._hp = iBossHP;
                 }
@@ -1686,7 +1686,7 @@ public class BattleMain : Battle
         {
             Destroy(BattleHeroCutIn.g_Instance.gameObject);
         }
-        if (protocol.cBattleType == (byte)C2M_CreateBattle.BattleType.MAPFIGHTBOSS || protocol.isLeftWin)
+        if (protocol.cBattleType == (byte)C2M_CreateBattle.BattleType.ACTIVITY_FIGHT_BOSS || protocol.isLeftWin)
         {
             _stateManager.SwitchState(3);
         }
@@ -1729,17 +1729,17 @@ public class BattleMain : Battle
         {
             switch (buff.eEffect)
             {
-                case TELRELIN.GameData._SKILLDATA_.Effect.LO_MON: // 召喚小怪
+                case TELRELIN.GameData._SKILLDATA_.Effect.CallBattleUnit: // 召喚小怪
                     for (int i = 0; i < buff.iEffectTotal; i++)
                     {
                         CreateMonster((uint)buff.iEffectAdd, buff.iFirstPosID, unit._battleHero.m_bLeft);
                     }
                     return isCmd;
-                case TELRELIN.GameData._SKILLDATA_.Effect.ATT_SHIELD:
+                case TELRELIN.GameData._SKILLDATA_.Effect.Shield:
                     unit.m_ShieldNum = buff.iEffectAdd;
                     StartCoroutine(SetShowShieldEffect(unit, BUFF_EFFECT_SHIELD));
                     return isCmd;
-                case TELRELIN.GameData._SKILLDATA_.Effect.DIZZY:
+                case TELRELIN.GameData._SKILLDATA_.Effect.Dizzy:
                     buff.fContinueTime = buff.fDizzyTime.ElementAtOrDefault(index);
                     break;
                 default:
@@ -1755,7 +1755,7 @@ public class BattleMain : Battle
             {
                 switch (buff.eEffect)
                 {
-                    case TELRELIN.GameData._SKILLDATA_.Effect.HP_HEAL:
+                    case TELRELIN.GameData._SKILLDATA_.Effect.AddHP:
                         SetBuffEffect(unit, buff);
                         if (buff.iEffectAdd != 0)
                         {
@@ -1767,7 +1767,7 @@ public class BattleMain : Battle
                             unit._unitData.HpDamge(unit, -healNum, UnitData.DamageType.EQUIP_SKILL);
                         }
                         break;
-                    case TELRELIN.GameData._SKILLDATA_.Effect.CLR_DEF:
+                    case TELRELIN.GameData._SKILLDATA_.Effect.ClearBuff:
                         hero.ClearBuff(buff.eClearBuffType);
                         unit.ReSetBuff();
                         foreach (var item in hero.m_BattleBuffs.Values)
@@ -1879,7 +1879,7 @@ public class BattleMain : Battle
     internal void SetBuffEffect(BattleUnit aHeroObj, BattleBuff buff, BattleUnit caster = null, int index = 0)
     {
         float continueTimer = buff.fContinueTime;
-        if (buff.eEffect == _SKILLDATA_.Effect.HP_HEAL || buff.eEffect == _SKILLDATA_.Effect.CLR_DEF)
+        if (buff.eEffect == _SKILLDATA_.Effect.AddHP || buff.eEffect == _SKILLDATA_.Effect.ClearBuff)
         {
             continueTimer = 1f;
         }
@@ -1887,7 +1887,7 @@ public class BattleMain : Battle
         aHeroObj.SetBuff(buff.eEffect, continueTimer, haveNumber);
         switch (buff.eEffect)
         {
-            case TELRELIN.GameData._SKILLDATA_.Effect.REPEL:
+            case TELRELIN.GameData._SKILLDATA_.Effect.Repel:
                 string repelPath = BUFF_EFFECT_REP;
                 if (caster != null && aHeroObj != null)
                 {
@@ -1898,31 +1898,31 @@ public class BattleMain : Battle
                 }
                 SetBuffEffectSubFunc(repelPath, aHeroObj, buff, buff.fContinueTime, 0);
                 break;
-            case TELRELIN.GameData._SKILLDATA_.Effect.POIS: // 中毒
+            case TELRELIN.GameData._SKILLDATA_.Effect.Poisoning: // 中毒
                 SetBuffEffectSubFunc(BUFF_EFFECT_POI, aHeroObj, buff, buff.fContinueTime, 1);
                 aHeroObj.SetExpression("emoticons_ghost");
                 break;
-            case TELRELIN.GameData._SKILLDATA_.Effect.FREE: // 冰凍
+            case TELRELIN.GameData._SKILLDATA_.Effect.Freeze: // 冰凍
                 SetBuffEffectSubFunc(BUFF_EFFECT_FRE, aHeroObj, buff, buff.fContinueTime, 0);
                 aHeroObj.SetExpression("emoticons_ghost");
                 break;
-            case TELRELIN.GameData._SKILLDATA_.Effect.PETR: // 石化
+            case TELRELIN.GameData._SKILLDATA_.Effect.Petrifaction: // 石化
                 SetBuffEffectSubFunc(BUFF_EFFECT_PET, aHeroObj, buff, buff.fContinueTime, 0);
                 aHeroObj.SetExpression("emoticons_ghost");
                 break;
-            case TELRELIN.GameData._SKILLDATA_.Effect.DEAD: // 死亡
+            case TELRELIN.GameData._SKILLDATA_.Effect.Dead: // 死亡
                 SetBuffEffectSubFunc(BUFF_EFFECT_DEA, aHeroObj, buff, buff.fContinueTime, 1);
                 break;
-            case TELRELIN.GameData._SKILLDATA_.Effect.DIZZY: // 暈眩
+            case TELRELIN.GameData._SKILLDATA_.Effect.Dizzy: // 暈眩
                 float curDizzyTime = buff.fDizzyTime.ElementAtOrDefault(index);
                 SetBuffEffectSubFunc(BUFF_EFFECT_DIZ, aHeroObj, buff, curDizzyTime, 2);
                 aHeroObj.SetExpression("emoticons_ghost");
                 break;
-            case TELRELIN.GameData._SKILLDATA_.Effect.PARA: // 麻痺
+            case TELRELIN.GameData._SKILLDATA_.Effect.Paralysis: // 麻痺
                 SetBuffEffectSubFunc(BUFF_EFFECT_PAR, aHeroObj, buff, buff.fContinueTime, 1);
                 aHeroObj.SetExpression("emoticons_ghost");
                 break;
-            case TELRELIN.GameData._SKILLDATA_.Effect.DEF_BUFF: // 加減防禦
+            case TELRELIN.GameData._SKILLDATA_.Effect.DefAddition: // 加減防禦
                 if (buff.iEffectAdd > 0 || buff.fEffectScale > 0)
                 {
                     SetBuffEffectSubFunc(BUFF_EFFECT_DEF, aHeroObj, buff, buff.fContinueTime, 1);
@@ -1932,7 +1932,7 @@ public class BattleMain : Battle
                     SetBuffEffectSubFunc(BUFF_EFFECT_NEGATIVE, aHeroObj, buff, buff.fContinueTime, 1);
                 }
                 break;
-            case TELRELIN.GameData._SKILLDATA_.Effect.ATT_BUFF: // 加減攻擊
+            case TELRELIN.GameData._SKILLDATA_.Effect.AtkAddition: // 加減攻擊
                 if (buff.iEffectAdd > 0 || buff.fEffectScale > 0)
                 {
                     SetBuffEffectSubFunc(BUFF_EFFECT_ATK, aHeroObj, buff, buff.fContinueTime, 0);
@@ -1942,21 +1942,21 @@ public class BattleMain : Battle
                     SetBuffEffectSubFunc(BUFF_EFFECT_NEGATIVE, aHeroObj, buff, buff.fContinueTime, 0);
                 }
                 break;
-            case TELRELIN.GameData._SKILLDATA_.Effect.SIL: // 封印
+            case TELRELIN.GameData._SKILLDATA_.Effect.Silence: // 封印
                 SetBuffEffectSubFunc(BUFF_EFFECT_SIL, aHeroObj, buff, buff.fContinueTime, 2);
                 aHeroObj.SetExpression("emoticons_ghost");
                 break;
-            case TELRELIN.GameData._SKILLDATA_.Effect.LUCK: // 幸運
+            case TELRELIN.GameData._SKILLDATA_.Effect.LessenHurt: // 幸運
                 SetBuffEffectSubFunc(BUFF_EFFECT_LES, aHeroObj, buff, buff.fContinueTime, 1);
                 break;
-            case TELRELIN.GameData._SKILLDATA_.Effect.CRITHIT: // 加減爆擊
+            case TELRELIN.GameData._SKILLDATA_.Effect.CritAddition: // 加減爆擊
                 SetBuffEffectSubFunc(BUFF_EFFECT_CRI, aHeroObj, buff, buff.fContinueTime, 0);
                 aHeroObj.SetExpression("emoticons_angry");
                 break;
-            case TELRELIN.GameData._SKILLDATA_.Effect.HP_HEAL: // 治療
+            case TELRELIN.GameData._SKILLDATA_.Effect.AddHP: // 治療
                 SetBuffEffectSubFunc(BUFF_EFFECT_ADD, aHeroObj, buff, 3f, 1);
                 break;
-            case TELRELIN.GameData._SKILLDATA_.Effect.HIT: // 加減命中
+            case TELRELIN.GameData._SKILLDATA_.Effect.AddHPContinue: // 加減命中
                 if (buff.iEffectTotal > 0)
                 {
                     SetBuffEffectSubFunc(BUFF_EFFECT_ADDC, aHeroObj, buff, buff.fContinueTime, 1);
@@ -1966,45 +1966,45 @@ public class BattleMain : Battle
                     SetBuffEffectSubFunc(BUFF_EFFECT_NEGATIVE_ADDC, aHeroObj, buff, buff.fContinueTime, 1);
                 }
                 break;
-            case TELRELIN.GameData._SKILLDATA_.Effect.FLEE: // 迴避
+            case TELRELIN.GameData._SKILLDATA_.Effect.Vampire: // 迴避
                 SetBuffEffectSubFunc(BUFF_EFFECT_VAM, aHeroObj, buff, buff.fContinueTime, 1);
                 break;
-            case TELRELIN.GameData._SKILLDATA_.Effect.CLR_DEF: // 清除Buff
+            case TELRELIN.GameData._SKILLDATA_.Effect.ClearBuff: // 清除Buff
                 SetBuffEffectSubFunc(BUFF_EFFECT_CLE, aHeroObj, buff, buff.fContinueTime, 0);
                 aHeroObj.SetExpression("emoticons_shiny");
                 break;
-            case TELRELIN.GameData._SKILLDATA_.Effect.FEAR: // 畏懼
+            case TELRELIN.GameData._SKILLDATA_.Effect.Fear: // 畏懼
                 SetBuffEffectSubFunc(BUFF_EFFECT_FEA, aHeroObj, buff, buff.fContinueTime, 1);
                 aHeroObj.SetExpression("emoticons_ghost");
                 break;
-            case TELRELIN.GameData._SKILLDATA_.Effect.INV_DEF: // 無敵
+            case TELRELIN.GameData._SKILLDATA_.Effect.Invincible: // 無敵
                 SetBuffEffectSubFunc(BUFF_EFFECT_INVC, aHeroObj, buff, buff.fContinueTime, 1);
                 break;
-            case TELRELIN.GameData._SKILLDATA_.Effect.PHY_DEF: // 免疫物攻
+            case TELRELIN.GameData._SKILLDATA_.Effect.PhysicalResist: // 免疫物攻
                 SetBuffEffectSubFunc(BUFF_EFFECT_PHY, aHeroObj, buff, buff.fContinueTime, 1);
                 break;
-            case TELRELIN.GameData._SKILLDATA_.Effect.MAG_DEF: // 免疫魔攻
+            case TELRELIN.GameData._SKILLDATA_.Effect.MagicResist: // 免疫魔攻
                 SetBuffEffectSubFunc(BUFF_EFFECT_MAG, aHeroObj, buff, buff.fContinueTime, 1);
                 break;
-            case TELRELIN.GameData._SKILLDATA_.Effect.CHG_ATT: // 改變普攻方向
+            case TELRELIN.GameData._SKILLDATA_.Effect.ChangeFaction: // 改變普攻方向
                 SetBuffEffectSubFunc(BUFF_EFFECT_CHG, aHeroObj, buff, buff.fContinueTime, 1);
                 break;
-            case TELRELIN.GameData._SKILLDATA_.Effect.FAIN: // 暈眩
+            case TELRELIN.GameData._SKILLDATA_.Effect.DontMove: // 暈眩
                 SetBuffEffectSubFunc(BUFF_EFFECT_CHG, aHeroObj, buff, buff.fContinueTime, 1);
                 break;
-            case TELRELIN.GameData._SKILLDATA_.Effect.COV_DEF: // 掩護
+            case TELRELIN.GameData._SKILLDATA_.Effect.ReviveInvincible: // 掩護
                 SetBuffEffectSubFunc(BUFF_EFFECT_INV, aHeroObj, buff, buff.fContinueTime, 1, 1);
                 break;
-            case TELRELIN.GameData._SKILLDATA_.Effect.ADD_ATTACK_SPEED:
+            case TELRELIN.GameData._SKILLDATA_.Effect.MobSpecialAtkAddition:
                 if (buff.iEffectAdd > 0 || buff.fEffectScale > 0)
                 {
                     SetBuffEffectSubFunc(BUFF_EFFECT_ATK, aHeroObj, buff, buff.fContinueTime, 0);
                 }
                 break;
-            case TELRELIN.GameData._SKILLDATA_.Effect.ATK_SPEED_BUFF:
+            case TELRELIN.GameData._SKILLDATA_.Effect.AttackSpeed:
                 SetBuffEffectSubFunc(BUFF_EFFECT_ATK_SPEED, aHeroObj, buff, buff.fContinueTime, 0);
                 break;
-            case TELRELIN.GameData._SKILLDATA_.Effect.DISABLE_HERO_SKILL:
+            case TELRELIN.GameData._SKILLDATA_.Effect.DisableHeroSkill:
                 SetBuffEffectSubFunc(BUFF_EFFECT_DISABLE_HERO_SKILL, aHeroObj, buff, buff.fContinueTime, 1);
                 break;
             default:
@@ -2039,7 +2039,7 @@ public class BattleMain : Battle
         tBuffEffectDic.TryGetValue(effectPath, out buffCode);
         if (aHeroObj.m_BuffEffectIDs.ContainsKey(buffCode))
         {
-            if (buff.eEffect != _SKILLDATA_.Effect.DEAD) // 死亡状态不可刷新
+            if (buff.eEffect != _SKILLDATA_.Effect.Dead) // 死亡状态不可刷新
             {
                 aHeroObj.m_BuffEffectIDs[buffCode] = Time.time + fContinueTime;
             }
@@ -2305,17 +2305,17 @@ public class BattleMain : Battle
 
     public void SetPlayerPrefs(DB_MAP_DATA mapData)
     {
-        if (_mapAreaData.type == _MAPAREADATA_.Type.MAIN_MAP || _mapAreaData.type == _MAPAREADATA_.Type.SUPPORT_MAP)
+        if (_mapAreaData.type == _MAPAREADATA_.Type.Main || _mapAreaData.type == _MAPAREADATA_.Type.Support)
         {
             _isLastMapNew = !GData.PlayerParams.m_Maps.ContainsKey(mapData.lUID);
             if (_isLastMapNew && _mapAreaData.uLastMap == _mapData.id)
             {
-                if (_mapAreaData.type == _MAPAREADATA_.Type.MAIN_MAP && _mapAreaData.uNextArea != 0)
+                if (_mapAreaData.type == _MAPAREADATA_.Type.Main && _mapAreaData.uNextArea != 0)
                 {
                     string key = string.Format("{0}_{1}", PlayerPrefs.GetString("Account"), "MainArea");
                     PlayerPrefs.SetInt(key, (int)_mapAreaData.uNextArea);
                 }
-                else if (_mapAreaData.type == _MAPAREADATA_.Type.MAIN_MAP)
+                else if (_mapAreaData.type == _MAPAREADATA_.Type.Main)
                 {
                     int tValue = _mapDifficulty + 1;
                     if (_mapData.nCostAP.Count() > tValue)
@@ -2344,9 +2344,9 @@ public class BattleMain : Battle
         UILabel battleTimer = null;
         switch ((C2M_CreateBattle.BattleType)_battleCreateProtocol.cBattleType)
         {
-            case C2M_CreateBattle.BattleType.PVP:/* pvp战斗*/
-            case C2M_CreateBattle.BattleType.PVP_MONSTER:
-            case C2M_CreateBattle.BattleType.PVP_5V5:
+            case C2M_CreateBattle.BattleType.MINERAL_WAR:/* pvp战斗*/
+            case C2M_CreateBattle.BattleType.PVP_1V1:
+            case C2M_CreateBattle.BattleType.PVP_3V3:
                 battleTimer = _battleMainUI.m_PVPTime;
                 break;
             default:
@@ -2404,7 +2404,7 @@ public class BattleMain : Battle
     {
         switch ((C2M_CreateBattle.BattleType)_battleCreateProtocol.cBattleType)
         {
-            case C2M_CreateBattle.BattleType.PVP_MONSTER:
+            case C2M_CreateBattle.BattleType.PVP_1V1:
                 //每次绘血时 我方双方总血量也会改变
                 //这边双方总血量改变时 就会重新写入
                 float leftPlayerHP = (float)_battleMainUI.LeftAllHP / _battleMainUI.LeftAllMaxHP;
@@ -2421,7 +2421,7 @@ public class BattleMain : Battle
                 }
                 OnReviveCancel();
                 break;
-            case C2M_CreateBattle.BattleType.PVP_5V5:
+            case C2M_CreateBattle.BattleType.PVP_3V3:
                 // 判斷Wave血量
                 float leftWaveHP = (float)_battleMainUI.LeftAllHP / _battleMainUI.LeftAllMaxHP;
                 float rightWaveHP = (float)_battleMainUI.RightAllHP / _battleMainUI.RightAllMaxHP;
@@ -2461,7 +2461,7 @@ public class BattleMain : Battle
 
     private bool CheckPVPEnd()
     {
-        if (_battleCreateProtocol.cBattleType == (byte)C2M_CreateBattle.BattleType.PVP_5V5)
+        if (_battleCreateProtocol.cBattleType == (byte)C2M_CreateBattle.BattleType.PVP_3V3)
         {
             if (_currentWave == _maxWave)
             {

@@ -52,7 +52,7 @@ public class BattleOptWnd : MonoBehaviour
             };
 
         //功能：弹出对话窗
-        PopupWnd.Create(2887, PopupWnd.MainType.PMT2ButtonMsg, PopupWnd.MinorType.PmtNull, functionOnYesClick, null, null)
+        PopupWnd.Create(2887, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Message, functionOnYesClick, null, null)
             .SetMessageData(7027);
         //如果点击了”是“的话执行方法FunctionOnYesClick,如果点击了”不是“什么都不做
     }

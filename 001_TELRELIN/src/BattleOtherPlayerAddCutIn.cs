@@ -1,5 +1,4 @@
 using System.Collections;
-using GameServerCSharp;
 using TELRELIN.Battle;
 using UnityEngine;
 

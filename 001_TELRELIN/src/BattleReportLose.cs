@@ -69,7 +69,7 @@ public class BattleReportLose : MonoBehaviour
         m_BattleEnd = protocol;
         // Siege and PVP reports return before m_MapType is set and before the links and leave
         // button are wired. Their only exit is the click handler on their own panel.
-        if (bMapType == _MAPAREADATA_.Type.THESIEGE)
+        if (bMapType == _MAPAREADATA_.Type.MineralWarPlunder)
         {
             SetMineralWar();
             return;
@@ -103,7 +103,7 @@ public class BattleReportLose : MonoBehaviour
         if (protocol.cBattleType == 9)
         {
             PopupWnd.Create(1009// 플레이어가 획득한 스테이지 전적 점수 :
-                , PopupWnd.MainType.Msg, PopupWnd.MinorType.YesNo).
+                , PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).
                 SetMessageData(string.Format(_STRINGDATA_.GetString(10502), protocol.nScore));
         }
 
@@ -188,18 +188,18 @@ public class BattleReportLose : MonoBehaviour
     {
         // A siege report normally leaves through its own panel, so this branch runs only if
         // m_MapType was set to THESIEGE some other way.
-        if (m_MapType == _MAPAREADATA_.Type.THESIEGE)
+        if (m_MapType == _MAPAREADATA_.Type.MineralWarPlunder)
         {
             C2M_GetMineralWarData packet = new C2M_GetMineralWarData();
             packet.bMapType = (byte)m_MapType;
             MainScreenControll.g_Instance.PostPacket(packet);
         }
-        else if (m_MapType == _MAPAREADATA_.Type.NORMAL)
+        else if (m_MapType == _MAPAREADATA_.Type.Main)
         {
-            MainScreenControll.g_Instance.OpenMainStageWindow(true);
+            MainScreenControll.g_Instance.OpenMainStageWindow(true, false);
         }
-        else if (m_MapType == _MAPAREADATA_.Type.SCENARIO_STAGE
-            || m_MapType == _MAPAREADATA_.Type.GATE_STAGE)
+        else if (m_MapType == _MAPAREADATA_.Type.Encounter
+            || m_MapType == _MAPAREADATA_.Type.Activity)
         {
             MainScreenControll.g_Instance.OpenMainStageWindow(false, true);
         }
@@ -241,16 +241,16 @@ public class BattleReportLose : MonoBehaviour
         }
         switch (m_MapType)
         {
-            case _MAPAREADATA_.Type.NORMAL:
-                MainScreenControll.g_Instance.OpenMainStageWindow(false);
+            case _MAPAREADATA_.Type.Main:
+                MainScreenControll.g_Instance.OpenMainStageWindow(false, false);
                 break;
-            case _MAPAREADATA_.Type.GATE_STAGE:
-            case _MAPAREADATA_.Type.SCENARIO_STAGE:
+            case _MAPAREADATA_.Type.Activity:
+            case _MAPAREADATA_.Type.Encounter:
                 MainScreenControll.g_Instance.OpenMainStageWindow(false, true);
                 break;
             // Reopens the hostel for the hero id saved in PlayerPrefs. The FirstOrDefault lookup
             // gives null when no owned hero matches.
-            case _MAPAREADATA_.Type.HERO_ARENA:
+            case _MAPAREADATA_.Type.Favorite:
                 if (Hostel.g_Instance == null)
                 {
 
@@ -261,13 +261,13 @@ public class BattleReportLose : MonoBehaviour
                 }
                 break;
 
-            case _MAPAREADATA_.Type.PVP:
-                MainScreenControll.g_Instance.CO_opOnClick();
+            case _MAPAREADATA_.Type.FightTogether:
+                MainScreenControll.g_Instance.CO_opOnClick(null);
                 break;
-            case _MAPAREADATA_.Type.DEBATE_STAGE:
-                MainScreenControll.g_Instance.MultiOnClick();
+            case _MAPAREADATA_.Type.Support:
+                MainScreenControll.g_Instance.MultiOnClick(null);
                 break;
-            case _MAPAREADATA_.Type.TOWERBATTLE:
+            case _MAPAREADATA_.Type.Tower:
                 MainScreenControll.g_Instance.EnterTower();
                 break;
 
@@ -308,7 +308,7 @@ public class BattleReportLose : MonoBehaviour
             DestroyImmediate(g_Instance.gameObject);
         }
 
-        MainScreenControll.g_Instance.DrawOnClick();
+        MainScreenControll.g_Instance.DrawOnClick(null);
         GData.PlayAudioClip("012b");
     }
 

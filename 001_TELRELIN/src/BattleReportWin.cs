@@ -107,17 +107,17 @@ public class BattleReportWin : MonoBehaviour {
         m_MapType = bMapType;
         // Boss and tower boss panels are filled in before the type branches below. Mineral and PvP
         // battles return early and never build boxes.
-        if (protocol.cBattleType == (byte)BattleType.EE_BATTLE_TYPE__PVP_BOSS)
+        if (protocol.cBattleType == (byte)C2M_CreateBattle.BattleType.ACTIVITY_FIGHT_BOSS)
             ShowBossInfo();
-        if (protocol.cBattleType == (byte)BattleType.EE_BATTLE_TYPE__PVP_TOWER_BOSS)
+        if (protocol.cBattleType == (byte)C2M_CreateBattle.BattleType.TOWER_BOSS)
             ShowTowerBossReport();
-        if (bMapType == _MAPAREADATA_.Type.MINERAL)
+        if (bMapType == _MAPAREADATA_.Type.MineralWarPlunder)
         {
             SetMineralWar();
             return;
         }
-        else if (m_SendData.cBattleType == (byte)BattleType.EE_BATTLE_TYPE__PVP_NORMAL
-            || m_SendData.cBattleType == (byte)BattleType.EE_BATTLE_TYPE__PVP_ONLY_HIGHT)
+        else if (m_SendData.cBattleType == (byte)C2M_CreateBattle.BattleType.PVP_1V1
+            || m_SendData.cBattleType == (byte)C2M_CreateBattle.BattleType.PVP_3V3)
         {
             SetPVP();
             return;
@@ -185,7 +185,7 @@ public class BattleReportWin : MonoBehaviour {
         // Battle type 9 also shows a popup with the score.
         if (m_SendData.cBattleType == 9)
         {
-            var pvpWin = PopupWnd.Create(1009, PopupWnd.MainType.Normal);
+            var pvpWin = PopupWnd.Create(1009, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message);
             pvpWin.SetMessageData(string.Format(_STRINGDATA_.GetString(10501), m_SendData.nScore));
         }
 
@@ -305,9 +305,9 @@ public class BattleReportWin : MonoBehaviour {
         if (BattleMain._instance != null)
         {
             int star = 0;
-            if (m_SendData.cBattleType == (byte)TELRELIN.Network.Protocols.GameClient.GameServer.BattleType.EE_BATTLE_TYPE__PVP_NORMAL)
+            if (m_SendData.cBattleType == (byte)TELRELIN.Network.Protocols.GameClient.GameServer.C2M_CreateBattle.BattleType.PVP_1V1)
             {
-                int iDeadNum = BattleMain._instance.authDatas.Where(x => x.cAction == (byte)TELRELIN.Network.Protocols.GameClient.GameServer.EventType.EE_EVENT_TYPE__DEAD).Where(x => x.cTarget == 0).Where(x => x.isLeft == true).ToList().Count;
+                int iDeadNum = BattleMain._instance.authDatas.Where(x => x.cAction == (byte)TELRELIN.Network.Protocols.GameClient.GameServer.BattleResultAuthData.Action.DEATH).Where(x => x.cTarget == 0).Where(x => x.isLeft == true).ToList().Count;
                 // The star count is 4 minus the player's dead units (left side, target 0), capped
                 // at 3. For example, 0 or 1 deaths give 3 stars, 2 deaths give 2, and 4 deaths
                 // give 0.
@@ -321,11 +321,11 @@ public class BattleReportWin : MonoBehaviour {
                 }
             }
 
-            if (m_SendData.cBattleType == (byte)TELRELIN.Network.Protocols.GameClient.GameServer.BattleType.EE_BATTLE_TYPE__PVP_ONLY_HIGHT)
+            if (m_SendData.cBattleType == (byte)TELRELIN.Network.Protocols.GameClient.GameServer.C2M_CreateBattle.BattleType.PVP_3V3)
             {
                 // In this mode, stars equal the number of skill-use events. They are not capped,
                 // and any value above the star count lights every star.
-                star = BattleMain._instance.authDatas.FindAll(x => x.cAction == (byte)TELRELIN.Network.Protocols.GameClient.GameServer.EventType.EE_EVENT_TYPE__USE_SKILL).Count;
+                star = BattleMain._instance.authDatas.FindAll(x => x.cAction == (byte)TELRELIN.Network.Protocols.GameClient.GameServer.BattleResultAuthData.Action.USE_SKILL).Count;
                 for (uint j = 0; j < m_PVPAch.Length; j++)
                 {
                     // Goal texts for this mode start at 1763, right after the normal PvP ones.
@@ -370,11 +370,11 @@ public class BattleReportWin : MonoBehaviour {
         if (!box.m_Gift.activeSelf)
             return;
         if (box.m_HeroData != null)
-            PopupWnd.Create(559, PopupWnd.MainType.Normal, PopupWnd.MinorType.Clear).SetUnitsMessageData(new DB_HERO_DATA[]{box.m_HeroData},box.m_HeroData.HeroData.pName);
+            PopupWnd.Create(559, PopupWnd.MainType.Alert, PopupWnd.MinorType.UnitsMessage).SetUnitsMessageData(new DB_HERO_DATA[]{box.m_HeroData},box.m_HeroData.HeroData.pName);
         else if (box.m_EquipData != null)
-            PopupWnd.Create(1524, PopupWnd.MainType.Normal, PopupWnd.MinorType.Clear).SetUnitsMessageData(new DB_EQUIP_DATA[] { box.m_EquipData }, box.m_EquipData.EquipData.pName);
+            PopupWnd.Create(1524, PopupWnd.MainType.Alert, PopupWnd.MinorType.UnitsMessage).SetUnitsMessageData(new DB_EQUIP_DATA[] { box.m_EquipData }, box.m_EquipData.EquipData.pName);
         else if (box.m_ItemData != null)
-            PopupWnd.Create(2028, PopupWnd.MainType.Normal, PopupWnd.MinorType.Clear).SetUnitsMessageData(new DB_ITEM_DATA[] { box.m_ItemData }, box.m_ItemData.ItemData.pName);
+            PopupWnd.Create(2028, PopupWnd.MainType.Alert, PopupWnd.MinorType.UnitsMessage).SetUnitsMessageData(new DB_ITEM_DATA[] { box.m_ItemData }, box.m_ItemData.ItemData.pName);
         return;
     }
     IEnumerator RunPlayerExp(int iExp)
@@ -542,9 +542,9 @@ public class BattleReportWin : MonoBehaviour {
         GData.CreateEffectObject("Data/par/Sys_effect/sys_win2", this.transform, 30f, new Vector3(0, 0, -5));
         // Mineral and PvP results have their own panels, so they skip the stars and the box
         // opening.
-        if (m_MapType == _MAPAREADATA_.Type.MINERAL
-            || m_MapType == _MAPAREADATA_.Type.PVP
-            || m_MapType == _MAPAREADATA_.Type.PVE_PVP)
+        if (m_MapType == _MAPAREADATA_.Type.MineralWarPlunder
+            || m_MapType == _MAPAREADATA_.Type.PVP_1V1
+            || m_MapType == _MAPAREADATA_.Type.PVP_3V3)
             return;
         DB_MAP_DATA map = GData.PlayerParams.m_Maps.Values.FirstOrDefault(x => x.uMapXID == m_MapData.id);
         for (int i = 0; i < 3 && i < m_SendData.bGetStars.Length && i < m_MapData.unAchievementXIDs.Length; i++)
@@ -592,12 +592,12 @@ public class BattleReportWin : MonoBehaviour {
             return;
         if (GData.PlayerParams.m_CheckAddFriendList.ContainsKey(pFriendID))
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.Normal).SetMessageData(4420);
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(4420);
             return;
         }
         if (GData.PlayerParams.m_CheckFriendList.ContainsKey(pFriendID))
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.Normal).SetMessageData(4421);
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(4421);
             return;
         }
         C2M_FriendIDSearch protocol = new C2M_FriendIDSearch();
@@ -685,14 +685,14 @@ public class BattleReportWin : MonoBehaviour {
         {
             switch (m_MapType)
             {
-                case _MAPAREADATA_.Type.ADVENTURE:
+                case _MAPAREADATA_.Type.Main:
                     MainScreenControll.g_Instance.OpenMainStageWindow(true, false);
                     break;
-                case _MAPAREADATA_.Type.ARENA_PVE:
-                case _MAPAREADATA_.Type.ARENA_BOSS:
+                case _MAPAREADATA_.Type.Activity:
+                case _MAPAREADATA_.Type.ActivityWorldBoss:
                     MainScreenControll.g_Instance.OpenMainStageWindow(false, true);
                     break;
-                case _MAPAREADATA_.Type.BOARDHOSE:
+                case _MAPAREADATA_.Type.Favorite:
                     // For the hostel, the back stack is cleared and the hostel reopens with the
                     // hero id saved in PlayerPrefs. If a hostel already exists, nothing is done.
                     if (Hostel.g_Instance == null)
@@ -703,16 +703,16 @@ public class BattleReportWin : MonoBehaviour {
                         Hostel.Create(BackAction, heroData);
                     }
                     break;
-                case _MAPAREADATA_.Type.PVE:
+                case _MAPAREADATA_.Type.FightTogether:
                     MainScreenControll.g_Instance.CO_opOnClick(null);
                     break;
-                case _MAPAREADATA_.Type.MULTI:
+                case _MAPAREADATA_.Type.Support:
                     MainScreenControll.g_Instance.MultiOnClick(null);
                     break;
-                case _MAPAREADATA_.Type.FIGHTBOSS:
+                case _MAPAREADATA_.Type.WorldBoss:
                     MainScreenControll.g_Instance.ActivityFightBossOnClick(null);
                     break;
-                case _MAPAREADATA_.Type.MINERAL:
+                case _MAPAREADATA_.Type.MineralWarPlunder:
                     {//資源戰死亡返回資源戰場景
                         C2M_GetMineralWarData protocol = new C2M_GetMineralWarData();
                         protocol.bDataType = 3;
@@ -720,18 +720,18 @@ public class BattleReportWin : MonoBehaviour {
                         MainScreenControll.g_Instance.PostPacket(protocol, true);
                     }
                     break;
-                case _MAPAREADATA_.Type.MINERAL_TASK:
+                case _MAPAREADATA_.Type.MineralWarMining:
                     {//資源戰採礦死亡返回資源戰採礦
                         C2M_GetMineralWarData protocol = new C2M_GetMineralWarData();
                         protocol.bMapType = (byte)m_MapType;
                         MainScreenControll.g_Instance.PostPacket(protocol, true);
                     }
                     break;
-                case _MAPAREADATA_.Type.TOWER:
+                case _MAPAREADATA_.Type.Tower:
                     MainScreenControll.g_Instance.EnterTower();
                     break;
-                case _MAPAREADATA_.Type.PVP:
-                case _MAPAREADATA_.Type.PVE_PVP:
+                case _MAPAREADATA_.Type.PVP_1V1:
+                case _MAPAREADATA_.Type.PVP_3V3:
                     C2M_GetPVPRank protocol2 = new C2M_GetPVPRank();
                     // Only battle types 10 and 11 set an activity type. For other types the rank
                     // request is sent with its default value.
@@ -745,7 +745,7 @@ public class BattleReportWin : MonoBehaviour {
         }
         if (m_ShowSetPointFlag)
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.Normal).SetMessageData(9012);
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(9012);
         }
         // Goal rewards are claimed when leaving the screen, not when the boxes open.
         SendGetAchievementReward();
@@ -913,7 +913,7 @@ public class BattleReportWin : MonoBehaviour {
             int iMaxScore = 0;
             switch (fight.eType)
             {
-                case _FIGHTBOSS_.Type.MVP:
+                case _FIGHTBOSS_.Type.Discoverer:
                     // The MVP is the player whose invite id matches the boss record. The name is
                     // taken from the same index in InviteNames.
                     index = data.awardData.InviteIds.ToList().IndexOf(data.bossData.sPlayerInviteId);
@@ -921,7 +921,7 @@ public class BattleReportWin : MonoBehaviour {
                         if (!string.IsNullOrEmpty(data.InviteNames.ElementAtOrDefault(index)))
                             m_MVPLabel.text += data.InviteNames.ElementAtOrDefault(index) + " ";
                     break;
-                case _FIGHTBOSS_.Type.SINGLE_TOTAL:
+                case _FIGHTBOSS_.Type.SingleHit:
                     // The highest count is chosen, and ties go to the first player in the list. A
                     // maximum of 0 means no one scored, so no name is added.
                     iMaxScore = data.awardData.SingleHits.ToList().OrderByDescending(x => x).Select(x => x).FirstOrDefault();
@@ -933,7 +933,7 @@ public class BattleReportWin : MonoBehaviour {
                                 m_MVPLabel.text += data.InviteNames.ElementAtOrDefault(index) + " ";
                     }
                     break;
-                case _FIGHTBOSS_.Type.HEAP_TOTAL:
+                case _FIGHTBOSS_.Type.HeapHit:
                     iMaxScore = data.awardData.HeapHits.ToList().OrderByDescending(x => x).Select(x => x).FirstOrDefault();
                     if (iMaxScore != 0)
                     {
@@ -943,7 +943,7 @@ public class BattleReportWin : MonoBehaviour {
                                 m_MVPLabel.text += data.InviteNames.ElementAtOrDefault(index) + " ";
                     }
                     break;
-                case _FIGHTBOSS_.Type.SKILL_TOTAL:
+                case _FIGHTBOSS_.Type.SkillHit:
                     iMaxScore = data.awardData.SkillHits.ToList().OrderByDescending(x => x).Select(x => x).FirstOrDefault();
                     if (iMaxScore != 0)
                     {
@@ -953,7 +953,7 @@ public class BattleReportWin : MonoBehaviour {
                                 m_MVPLabel.text += data.InviteNames.ElementAtOrDefault(index) + " ";
                     }
                     break;
-                case _FIGHTBOSS_.Type.NORMAL_TOTAL:
+                case _FIGHTBOSS_.Type.NormalHit:
                     iMaxScore = data.awardData.NormalHits.ToList().OrderByDescending(x => x).Select(x => x).FirstOrDefault();
                     if (iMaxScore != 0)
                     {
@@ -963,7 +963,7 @@ public class BattleReportWin : MonoBehaviour {
                                 m_MVPLabel.text += data.InviteNames.ElementAtOrDefault(index) + " ";
                     }
                     break;
-                case _FIGHTBOSS_.Type.CHALLENGE_TOTAL:
+                case _FIGHTBOSS_.Type.ChallengeNum:
                     iMaxScore = data.awardData.ChallengeNums.ToList().OrderByDescending(x => x).Select(x => x).FirstOrDefault();
                     if (iMaxScore != 0)
                     {
@@ -973,7 +973,7 @@ public class BattleReportWin : MonoBehaviour {
                                 m_MVPLabel.text += data.InviteNames.ElementAtOrDefault(index) + " ";
                     }
                     break;
-                case _FIGHTBOSS_.Type.SKILL_NUMBER:
+                case _FIGHTBOSS_.Type.SkillNum:
                     iMaxScore = data.awardData.SkillNums.ToList().OrderByDescending(x => x).Select(x => x).FirstOrDefault();
                     if (iMaxScore != 0)
                     {
@@ -1023,7 +1023,7 @@ public class BattleReportWin : MonoBehaviour {
             return false;
 
         _AWARDDATA_ todayTask = MainScreenControll.g_Instance.m_NowAward;
-        if (todayTask == null || todayTask.FinType != _AWARDDATA_.AwardFinType.FINDITEM)
+        if (todayTask == null || todayTask.FinType != _AWARDDATA_.AwardFinType.NEWCOMER_AWARD_GET)
             return false;
 
         _ITEMDATA_ itemData = _GAMEDATA_<uint, _ITEMDATA_>.GetData(todayTask.Finterm2);

@@ -1,4 +1,4 @@
-using Battle;
+using static Battle;
 using UnityEngine;
 
 /// <summary>

@@ -2,7 +2,6 @@ using TELRELIN;
 using TELRELIN.Battle;
 using TELRELIN.CommonFunction;
 using TELRELIN.GameData;
-using TELRELIN.Network.Protocols.GameClient.GameClient;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using Spine;
 using System;
@@ -359,7 +358,7 @@ public class BattleUnit : Battle {
                 continue;
             }
             BattleUnit tar = null;
-            if (this._skillData.data.eWho == _SKILLDATA_.Who.TARGET) {
+            if (this._skillData.data.eWho == _SKILLDATA_.Who.Enemy) {
                 if (this._unitData.IsMonster &&
                     this._battleMain.m_IsTriggerMobSpecialAI) {
                     tar = this.MobSpecialAIFindTarget();
@@ -511,7 +510,7 @@ public class BattleUnit : Battle {
         else if (useAI.m_AIData.eActType == _AIDATA_.ActType.BUFF) {
             // The buff action cleanses debuffs, rebuilds the visible buff icons, then re-applies
             // effects for every buff still active.
-            heroData.ClearBuff(BattleBuff.ClearBuffType.DEBUFF);
+            heroData.ClearBuff(BattleBuff.ClearBuffType.DeBuff);
             this.ReSetBuff();
             foreach (TELRELIN.Battle.BattleBuff battleBuff in heroData.m_BattleBuffs.Values) {
                 this._battleMain.SetBuffEffect(this, battleBuff);
@@ -716,7 +715,7 @@ public class BattleUnit : Battle {
             Mathf.Abs(target.tileY - this.tileY) <= 1) {
             return true;
         }
-        if (skillData.data.eRange == _SKILLDATA_.EffectRange.ALL) {
+        if (skillData.data.eRange == _SKILLDATA_.EffectRange.All) {
             return true;
         }
         if (skillData.data.uSkillGroup == GData.TestDistanceSkillGroup) {
@@ -786,10 +785,10 @@ public class BattleUnit : Battle {
         List<TELRELIN.Battle.BattleBuff> normalBuffs = new List<TELRELIN.Battle.BattleBuff>();
         // Knockback and stun from normal attacks are skipped in tutorial group 1.
         if (!tutorialMode) {
-            if (xmlSkill.eBuff_1 == _SKILLDATA_.Effect.REPEL || xmlSkill.eBuff_1 == _SKILLDATA_.Effect.DIZZY) {
+            if (xmlSkill.eBuff_1 == _SKILLDATA_.Effect.Repel || xmlSkill.eBuff_1 == _SKILLDATA_.Effect.Dizzy) {
                 normalBuffs.Add(new TELRELIN.Battle.BattleBuff(xmlSkill.eBuff_1, xmlSkill.fValue_1, xmlSkill.fValue_2, xmlSkill.fValue_3, xmlSkill.fValue_4, atk, new fVector2(0f, 0f), null));
             }
-            if (xmlSkill.eBuff_2 == _SKILLDATA_.Effect.REPEL || xmlSkill.eBuff_2 == _SKILLDATA_.Effect.DIZZY) {
+            if (xmlSkill.eBuff_2 == _SKILLDATA_.Effect.Repel || xmlSkill.eBuff_2 == _SKILLDATA_.Effect.Dizzy) {
                 normalBuffs.Add(new TELRELIN.Battle.BattleBuff(xmlSkill.eBuff_2, xmlSkill.fValue_5, xmlSkill.fValue_6, xmlSkill.fValue_7, xmlSkill.fValue_8, atk, new fVector2(0f, 0f), null));
             }
         }
@@ -837,12 +836,12 @@ public class BattleUnit : Battle {
             if (normalBuffs.Count > 0) {
                 foreach (TELRELIN.Battle.BattleBuff normalBuff in normalBuffs) {
                     switch (normalBuff.eEffect) {
-                        case _SKILLDATA_.Effect.REPEL:
+                        case _SKILLDATA_.Effect.Repel:
                             if (normalBuff.iRepelDistance.ElementAtOrDefault(index) > 0) {
                                 this.AddBuff(normalBuff, unit, index);
                             }
                             break;
-                        case _SKILLDATA_.Effect.DIZZY:
+                        case _SKILLDATA_.Effect.Dizzy:
                             if (normalBuff.fDizzyTime.ElementAtOrDefault(index) > 0 &&
                                 Convert.ToInt32(normalBuff.fEffectProbability * 1000) >= new System.Random().Next() % 1000) {
                                 this.AddBuff(normalBuff, unit, index);
@@ -952,13 +951,13 @@ public class BattleUnit : Battle {
         }
         int totalAtk = heroData.GetTotalAtk(0);
         // Repel is left out here because ShowNormal applies it per hit.
-        if (xmlSkill.eBuff_1 != _SKILLDATA_.Effect.REPEL) {
+        if (xmlSkill.eBuff_1 != _SKILLDATA_.Effect.Repel) {
             curEffect_ = new TELRELIN.Battle.BattleBuff(xmlSkill.eBuff_1, xmlSkill.fValue_1, xmlSkill.fValue_2, xmlSkill.fValue_3, xmlSkill.fValue_4, totalAtk, new fVector2(0f, 0f), this._battleHero);
         }
-        if (xmlSkill.eBuff_2 != _SKILLDATA_.Effect.REPEL) {
+        if (xmlSkill.eBuff_2 != _SKILLDATA_.Effect.Repel) {
             curEffect_2 = new TELRELIN.Battle.BattleBuff(xmlSkill.eBuff_2, xmlSkill.fValue_5, xmlSkill.fValue_6, xmlSkill.fValue_7, xmlSkill.fValue_8, totalAtk, new fVector2(0f, 0f), this._battleHero);
         }
-        if (xmlSkill.eWho == _SKILLDATA_.Who.TARGET) {
+        if (xmlSkill.eWho == _SKILLDATA_.Who.Enemy) {
             // This clears this unit from every enemy's attackerSet.
             this.UpdateAttacker(null);
             foreach (BattleUnit monster in list) {
@@ -996,8 +995,8 @@ public class BattleUnit : Battle {
                 this._battleMain.authDatas.Add(resultAuth);
             }
         }
-        else if (xmlSkill.eWho == _SKILLDATA_.Who.SELF ||
-            xmlSkill.eWho == _SKILLDATA_.Who.ALLY) {
+        else if (xmlSkill.eWho == _SKILLDATA_.Who.MySelf ||
+            xmlSkill.eWho == _SKILLDATA_.Who.Our) {
             foreach (BattleUnit unit in list) {
                 if (unit == null ||
                     unit._unitData._hp <= 0 ||
@@ -1018,8 +1017,8 @@ public class BattleUnit : Battle {
                 this._effectTargetPos = unit.transform.position;
                 this.AddBuff(curEffect_, unit);
                 this.AddBuff(curEffect_2, unit);
-                if (xmlSkill.eSkillType == _SKILLDATA_.SkillType.HEAL ||
-                    xmlSkill.eSkillType == _SKILLDATA_.SkillType.SUPPORT) {
+                if (xmlSkill.eSkillType == _SKILLDATA_.SkillType.AddHP_LessHP ||
+                    xmlSkill.eSkillType == _SKILLDATA_.SkillType.AddHP_Near) {
                     totalAtk = this._unitData.IncrementHP(xmlSkill);
                     this.NormalAttackHpDamge(unit, null, -totalAtk, aniTimeScale);
                     this._effectTargetPos = unit.transform.position;
@@ -1243,9 +1242,9 @@ public class BattleUnit : Battle {
         }
         int totalAtk = attacker.GetTotalAtk(0);
         attacker.m_ElementType = (DB_EQUIP_DATA.ELEMENT_TYPE)this._unitData._currentDBEquipData.cElement;
-        if (xmlSkill.eWho == _SKILLDATA_.Who.TARGET) {
-            bool isHaveAttack = xmlSkill.eRange == _SKILLDATA_.EffectRange.YS_CIRCULAR ||
-                xmlSkill.eRange == _SKILLDATA_.EffectRange.VERTICAL;
+        if (xmlSkill.eWho == _SKILLDATA_.Who.Enemy) {
+            bool isHaveAttack = xmlSkill.eRange == _SKILLDATA_.EffectRange.Circle ||
+                xmlSkill.eRange == _SKILLDATA_.EffectRange.Line;
             List<BattleUnit> effectTargets = this.GetAttackTarget();
             // Line and YS-circle skills hit nothing when the target was lost during the display.
             if (isHaveAttack && this._attackTarget == null) {
@@ -1277,8 +1276,8 @@ public class BattleUnit : Battle {
                     hurt.damage = 0;
                 }
                 resultAuth.nDamage = hurt.damage;
-                if (xmlSkill.eRange != _SKILLDATA_.EffectRange.VERTICAL &&
-                    xmlSkill.eRange != _SKILLDATA_.EffectRange.YS_CIRCULAR) {
+                if (xmlSkill.eRange != _SKILLDATA_.EffectRange.Line &&
+                    xmlSkill.eRange != _SKILLDATA_.EffectRange.Circle) {
                     this._effectTargetPos = monster.transform.position;
                 }
                 this.CreateEffect(1, monster, this, null, curSkillData._skillID, false, 0, 1f, false);
@@ -1303,8 +1302,8 @@ public class BattleUnit : Battle {
                 this._battleMain.authDatas.Add(resultAuth);
             }
         }
-        else if (xmlSkill.eWho == _SKILLDATA_.Who.SELF ||
-            xmlSkill.eWho == _SKILLDATA_.Who.ALLY) {
+        else if (xmlSkill.eWho == _SKILLDATA_.Who.MySelf ||
+            xmlSkill.eWho == _SKILLDATA_.Who.Our) {
             foreach (BattleUnit unit in this.GetAttackTarget()) {
                 if (unit == null ||
                     unit._unitData._hp <= 0 ||
@@ -1349,7 +1348,7 @@ public class BattleUnit : Battle {
         this._AttackVector = this._attackTarget.transform.localPosition - this.transform.localPosition;
         this._unitRender.ShowSkillHint(xmlSkill.eRange, list[0], this._effectTargetPos, xmlSkill.iAttackRange, isNormal);
         this._unitRender.SwitchAniState(UnitState.CAST);
-        if (xmlSkill.eWho == _SKILLDATA_.Who.TARGET) {
+        if (xmlSkill.eWho == _SKILLDATA_.Who.Enemy) {
             foreach (BattleUnit unit in list) {
                 if (this._battleMain._allUnitList.Contains(unit)) {
                     unit._unitRender._targetFlag.spriteName = "target_enemy";
@@ -1361,8 +1360,8 @@ public class BattleUnit : Battle {
                 this._battleMain.m_MonsterSkillDisplayAttacker.Add(this);
             }
         }
-        else if (xmlSkill.eWho == _SKILLDATA_.Who.SELF ||
-            xmlSkill.eWho == _SKILLDATA_.Who.ALLY) {
+        else if (xmlSkill.eWho == _SKILLDATA_.Who.MySelf ||
+            xmlSkill.eWho == _SKILLDATA_.Who.Our) {
             foreach (BattleUnit unit in list) {
                 if (this._battleMain._allUnitList.Contains(unit)) {
                     unit._unitRender._targetFlag.spriteName = "target_our";
@@ -1394,7 +1393,7 @@ public class BattleUnit : Battle {
     /// present. NONE is ignored. values must hold at least four entries.
     /// </summary>
     private void SetEffectValues(_SKILLDATA_.Effect effect, Dictionary<_SKILLDATA_.Effect, float[]> effectValues, float[] values) {
-        if (effect == _SKILLDATA_.Effect.NONE) {
+        if (effect == _SKILLDATA_.Effect.None) {
             return;
         }
         if (effectValues.ContainsKey(effect)) {
@@ -1427,7 +1426,7 @@ public class BattleUnit : Battle {
             this._attEffects = this.CreateEffect(0, this, _target, null, xmlSkill.id, false, 0, 1f, false);
         }
         _EFFECTDATA_ effectData = _EFFECTDATA_.Range(xmlSkill.uSkillGroup).FirstOrDefault();
-        bool isActionEffect = effectData != null && effectData.cType == _EFFECTDATA_.Type.ACTION;
+        bool isActionEffect = effectData != null && effectData.cType == _EFFECTDATA_.Type.AttackerAttack;
         if (isActionEffect && !hasDelayTimer) {
             if (this.effectAction == "mu") {
                 this._unitRender.SwitchAniState(UnitState.CAST, effectData.nParam[2], effectData.nParam[3]);
@@ -1464,8 +1463,8 @@ public class BattleUnit : Battle {
     /// </summary>
     private bool DisplayTimeCheckTarget(_SKILLDATA_ xmlSkill, bool isDisplayTime) {
         if (isDisplayTime) {
-            if (xmlSkill.eRange == _SKILLDATA_.EffectRange.YS_CIRCULAR ||
-                xmlSkill.eRange == _SKILLDATA_.EffectRange.VERTICAL) {
+            if (xmlSkill.eRange == _SKILLDATA_.EffectRange.Circle ||
+                xmlSkill.eRange == _SKILLDATA_.EffectRange.Line) {
                 //特效范围和伤害范围不一致处理
                 this._attackTarget = this.GetAttackTarget().ElementAtOrDefault(0);
                 if (this._attackTarget != null) {
@@ -1488,7 +1487,7 @@ public class BattleUnit : Battle {
 
     protected bool HasFlyEffect(uint EffectID) {
         foreach (_EFFECTDATA_ effectData in _EFFECTDATA_.Range(EffectID)) {
-            if (effectData.cType == _EFFECTDATA_.Type.MOVE) {
+            if (effectData.cType == _EFFECTDATA_.Type.CreateFlyObjectParticle) {
                 return true;
             }
         }
@@ -1549,7 +1548,7 @@ public class BattleUnit : Battle {
             this._battleHero.iCanUseReviveCount > 0) {
             int revive = (int)Math.Round(this._battleHero.fRevivePct * (float)this._battleHero.m_iMaxHP);
             this._unitData.HpDamge(this, -revive, UnitData.DamageType.NORMAL_ATTACK);
-            this._unitRender.StartCoroutine(this._battleMain.SetShowEffect(0, "Data/par/Skill/00/sp01", this.transform, new Vector3(0, 0, -10)));
+            this._unitRender.StartCoroutine(this._battleMain.SetShowEffect(0, "Data/par/Skill/00/sp01", this.transform, new Vector3(0, 0, -10), 1f, this));
             this._battleHero.iCanUseReviveCount--;
             this.StartAI();
             return true;
@@ -1633,7 +1632,7 @@ public class BattleUnit : Battle {
         edp._effectID = TELRELIN.Utility.BigTime();
         _EFFECTDATA_ effectData = new _EFFECTDATA_();
         effectData.nStartTime = 0;
-        effectData.cType = _EFFECTDATA_.Type.PARTICLE;
+        effectData.cType = _EFFECTDATA_.Type.CreateDefenderParticle;
         effectData.pParam = "Data/par/Sys_effect/sys_ds";
         effectData.nParam = new int[7] { 0, 0, 0, 0, 500, 0, 0 };
         edp._effectData = effectData;
@@ -1641,7 +1640,7 @@ public class BattleUnit : Battle {
         if (this._unitData.IsMonster) {
             float itemRate = 1f;
             DB_TOWN_DATA dbTownData = GData.PlayerParams.m_DBTownData;
-            if (dbTownData.CheckEventType(_TOWN_EVENT_DATA_.Type.DROP_ITEM_UP)) {
+            if (dbTownData.CheckEventType(_TOWN_EVENT_DATA_.Type.BattleItem)) {
                 _TOWN_EVENT_DATA_ dropItemUp = _GAMEDATA_<uint, _TOWN_EVENT_DATA_>.GetData(dbTownData.unEventXID);
                 // The drop-up town event adds nValue percent. For example, 50 gives a rate of 1.5.
                 itemRate += dropItemUp.nValue / 100.0f;
@@ -1680,7 +1679,7 @@ public class BattleUnit : Battle {
             if (!_battleMain.m_IsEndAllEffect &&
                 this._unitData.IsMonster &&
                 this._battleHero.m_PassiveEffect.m_ExplodeDis > 0) {
-                _unitRender.ShowSkillHint(_SKILLDATA_.EffectRange.YS_CIRCULAR, this, this.transform.position, this._battleHero.m_PassiveEffect.m_ExplodeDis, false);
+                _unitRender.ShowSkillHint(_SKILLDATA_.EffectRange.Circle, this, this.transform.position, this._battleHero.m_PassiveEffect.m_ExplodeDis, false);
                 this._unitRender.m_SkillHintObj.transform.parent = this.transform.parent;
                 this.gameObject.SetActive(false);
                 _battleMain._battleMainUI.StartCoroutine(_battleMain.SetShowEffect(0, "Data/par/Skill/00/Bomb1", this._unitRender.m_SkillHintCircleEnemy.transform.parent, new Vector3(0, -47, -105), 1f, this));
@@ -1825,9 +1824,9 @@ public class BattleUnit : Battle {
                     deleteList.Add(item.Key);
                 }
                 else {
-                    if (item.Key == _SKILLDATA_.Effect.SLOW ||
-                        item.Key == _SKILLDATA_.Effect.SILENT ||
-                        item.Key == _SKILLDATA_.Effect.DIZZY
+                    if (item.Key == _SKILLDATA_.Effect.Freeze ||
+                        item.Key == _SKILLDATA_.Effect.Silence ||
+                        item.Key == _SKILLDATA_.Effect.Dizzy
                         ) {
                         isLockAction = true;
                     }
@@ -1922,14 +1921,14 @@ public class BattleUnit : Battle {
         if (skillData == null) {
             return tempList;
         }
-        if (skillData.data.eWho == _SKILLDATA_.Who.SELF) {
+        if (skillData.data.eWho == _SKILLDATA_.Who.MySelf) {
             tempList.Add(this);
             return tempList;
         }
-        else if (skillData.data.eWho == _SKILLDATA_.Who.TARGET) {
+        else if (skillData.data.eWho == _SKILLDATA_.Who.Enemy) {
             this._attackTargetList = (this._battleHero.m_bLeft ? this._battleMain._allMonsterUnitList : this._battleMain._allPlayerUnitList);
         }
-        else if (skillData.data.eWho == _SKILLDATA_.Who.ALLY) {//只对友方全体使用的技能
+        else if (skillData.data.eWho == _SKILLDATA_.Who.Our) {//只对友方全体使用的技能
             this._attackTargetList = (this._battleHero.m_bLeft ? this._battleMain._allPlayerUnitList : this._battleMain._allMonsterUnitList);
             // For allies the list is copied, so removing self does not touch BattleMain's list.
             this._attackTargetList = this._attackTargetList.ToList();
@@ -1945,7 +1944,7 @@ public class BattleUnit : Battle {
             return tempList;
         }
         BattleUnit tar = null;
-        if (skillData._skillType == _SKILLDATA_.SkillType.HEAL) {
+        if (skillData._skillType == _SKILLDATA_.SkillType.AddHP_LessHP) {
             tar = this;
             foreach (BattleUnit unit in this._attackTargetList) {
                 if ((float)unit._unitData._hp / (float)unit._unitData._maxHp < (float)tar._unitData._hp / (float)tar._unitData._maxHp) {
@@ -1962,7 +1961,7 @@ public class BattleUnit : Battle {
                 return Vector2.Distance(attackerPosition, xV3).CompareTo(Vector2.Distance(attackerPosition, yV3));
             });
             tar = this._attackTargetList[0];
-            if (skillData._skillType != _SKILLDATA_.SkillType.SUPPORT) {
+            if (skillData._skillType != _SKILLDATA_.SkillType.AddHP_Near) {
                 int distance = skillData._maxAttackDistance;
                 // Out of range unless the target is on an adjacent tile.
                 if (distance > 0 && Vector2.Distance(attackerPosition, tar.transform.localPosition) > distance &&
@@ -1974,7 +1973,7 @@ public class BattleUnit : Battle {
         }
         float targetDistance = skillData._attackRange;
         switch (skillData.data.eRange) {
-            case _SKILLDATA_.EffectRange.DIRECT:
+            case _SKILLDATA_.EffectRange.Single:
                 tar.isSpreadUnit = false;
                 tempList.Add(tar);
                 float spreadRange = skillData.data.fAttackSpreadRange;
@@ -1990,7 +1989,7 @@ public class BattleUnit : Battle {
                     }
                 }
                 break;
-            case _SKILLDATA_.EffectRange.VERTICAL:
+            case _SKILLDATA_.EffectRange.Line:
                 if (targetDistance <= 0) {
                     tar.isSpreadUnit = false;
                     tempList.Add(tar);
@@ -2031,8 +2030,7 @@ public class BattleUnit : Battle {
                     tempList.Add(unit);
                 }
                 break;
-            case _SKILLDATA_.EffectRange.YS_CIRCULAR:
-            case _SKILLDATA_.EffectRange.CIRCULAR:
+            case _SKILLDATA_.EffectRange.Circle:
                 if (targetDistance <= 0) {
                     tar.isSpreadUnit = false;
                     tempList.Add(tar);
@@ -2047,18 +2045,18 @@ public class BattleUnit : Battle {
                     }
                 }
                 break;
-            case _SKILLDATA_.EffectRange.ALL:
+            case _SKILLDATA_.EffectRange.All:
                 foreach (BattleUnit unit in this._attackTargetList) {
                     unit.isSpreadUnit = false;
                     tempList.Add(unit);
                 }
-                if (skillData.data.eWho == _SKILLDATA_.Who.ALLY) {
+                if (skillData.data.eWho == _SKILLDATA_.Who.Our) {
                     tempList.Add(this);
                 }
                 break;
         }
         if (tempList.Count <= 0) {
-            if (skillData._skillType == _SKILLDATA_.SkillType.HEAL) {
+            if (skillData._skillType == _SKILLDATA_.SkillType.AddHP_LessHP) {
                 tempList.Add(this);
             }
         }
@@ -2126,7 +2124,7 @@ public class BattleUnit : Battle {
     public bool AddBuff(TELRELIN.Battle.BattleBuff buff, BattleUnit tarHero, int index = 0) {
         if (buff != null &&
             !this._unitData.m_IsSpecialMob) {
-            if (buff.eEffect == _SKILLDATA_.Effect.REPEL) {
+            if (buff.eEffect == _SKILLDATA_.Effect.Repel) {
                 if (TutorialWnd.g_Instance != null) {
                     return true;
                 }
@@ -2147,10 +2145,10 @@ public class BattleUnit : Battle {
         if (this._unitRender == null) {
             return;
         }
-        if (buffType == _SKILLDATA_.Effect.LIFESTEAL ||
-            buffType == _SKILLDATA_.Effect.ABSORTION ||
-            buffType == _SKILLDATA_.Effect.REPEL ||
-            buffType == _SKILLDATA_.Effect.TRANSFERENCE) {
+        if (buffType == _SKILLDATA_.Effect.Vampire ||
+            buffType == _SKILLDATA_.Effect.Shield ||
+            buffType == _SKILLDATA_.Effect.Repel ||
+            buffType == _SKILLDATA_.Effect.Transference) {
             return;
         }
         BuffObj buffObj = null;
@@ -2183,11 +2181,11 @@ public class BattleUnit : Battle {
     public void ClearBuffsWhenChangeWave() {
         this.lockAction = false;
         _SKILLDATA_.Effect[] clearBuffs = new _SKILLDATA_.Effect[] {
-            _SKILLDATA_.Effect.SLOW,
-            _SKILLDATA_.Effect.SILENT,
-            _SKILLDATA_.Effect.DIZZY,
-            _SKILLDATA_.Effect.WHIP,
-            _SKILLDATA_.Effect.SHIELD };
+            _SKILLDATA_.Effect.Freeze,
+            _SKILLDATA_.Effect.Silence,
+            _SKILLDATA_.Effect.Dizzy,
+            _SKILLDATA_.Effect.Dead,
+            _SKILLDATA_.Effect.Shield };
         foreach (_SKILLDATA_.Effect item in clearBuffs) {
             byte key = (byte)item;
             if (this.m_BuffObjs.ContainsKey(item)) {
@@ -2251,10 +2249,10 @@ public class BattleUnit : Battle {
         }
         List<byte> list = new List<byte>();
         foreach (var item in heroData.m_BattleBuffs) {
-            if (item.Value.eBuffType != BattleBuff.ClearBuffType.UNDISPERSABLE) {
+            if (item.Value.eBuffType != BattleBuff.ClearBuffType.Stay) {
                 item.Value.fTimeLeft -= difTime;
                 if (item.Value.fTimeLeft <= 0f) {
-                    if (item.Value.eEffect == _SKILLDATA_.Effect.WHIP) {
+                    if (item.Value.eEffect == _SKILLDATA_.Effect.Dead) {
                         this._unitData.HpDamge(this, this._unitData._hp, UnitData.DamageType.NULL);
                         this.Die();
                     }
@@ -2263,11 +2261,11 @@ public class BattleUnit : Battle {
             }
             if (item.Value.fTimeLeft < item.Value.fTriggerTime) {
                 int nHp = 0;
-                if (item.Value.eEffect == _SKILLDATA_.Effect.POISON) {
+                if (item.Value.eEffect == _SKILLDATA_.Effect.Poisoning) {
                     nHp += item.Value.iEffectTotal;
                     this._unitData.HpDamge(this, nHp, UnitData.DamageType.NORMAL_ATTACK, false, this.castIntervalTime > 0f);
                 }
-                if (item.Value.eEffect == _SKILLDATA_.Effect.BATH) {
+                if (item.Value.eEffect == _SKILLDATA_.Effect.AddHPContinue) {
                     if (item.Value.iEffectAdd > 0) {
                         this._unitData.HpDamge(this, -item.Value.iEffectAdd, UnitData.DamageType.NORMAL_ATTACK);
                     }
@@ -2276,7 +2274,7 @@ public class BattleUnit : Battle {
                         this._unitData.HpDamge(this, -nHp, UnitData.DamageType.NORMAL_ATTACK);
                     }
                 }
-                if (item.Value.eEffect == _SKILLDATA_.Effect.DRAIN) {
+                if (item.Value.eEffect == _SKILLDATA_.Effect.Vampire) {
                     TELRELIN.Battle.BattleHero attackHero = item.Value.m_BattleAttacker;
                     if (attackHero == null) {
                         Debug.LogWarning("Vampire m_BattleAttacker is Null");
@@ -2473,17 +2471,17 @@ public class BattleUnit : Battle {
             return -3;
         }
         switch (this._unitData._dbHeroData.HeroData.eProfessionType) {
-            case TELRELIN.GameData._HERODATA_.ProfessionType.Warrior:
+            case TELRELIN.GameData._HERODATA_.ProfessionType.Saber:
                 return -valueXML.Val1;
-            case TELRELIN.GameData._HERODATA_.ProfessionType.Rogue:
+            case TELRELIN.GameData._HERODATA_.ProfessionType.Rider:
                 return -valueXML.Val2;
-            case TELRELIN.GameData._HERODATA_.ProfessionType.Mage:
+            case TELRELIN.GameData._HERODATA_.ProfessionType.Caster:
                 return -valueXML.Val3;
             case TELRELIN.GameData._HERODATA_.ProfessionType.Priest:
                 return -valueXML.Val4;
-            case TELRELIN.GameData._HERODATA_.ProfessionType.Paladin:
+            case TELRELIN.GameData._HERODATA_.ProfessionType.Pope:
                 return -valueXML.Val5;
-            case TELRELIN.GameData._HERODATA_.ProfessionType.Hunter:
+            case TELRELIN.GameData._HERODATA_.ProfessionType.Archer:
                 return -valueXML.Val6;
         }
         return -3;

@@ -135,8 +135,7 @@ public class BattleUnitRender : Battle
         switch (range)
         {
             // Single-target skills show no range hint.
-            case _SKILLDATA_.EffectRange.Solo:
-            case _SKILLDATA_.EffectRange.Target:
+            case _SKILLDATA_.EffectRange.Single:
                 m_SkillHintObj.SetActive(false);
                 return;
             case _SKILLDATA_.EffectRange.Line:
@@ -166,7 +165,7 @@ public class BattleUnitRender : Battle
 
                 m_SkillHintPic.width = 1280;
                 return;
-            case _SKILLDATA_.EffectRange.Range:
+            case _SKILLDATA_.EffectRange.Circle:
                 var unitRender = targetUnit._unitRender;
                 // The caster's circle sits at its feet, halfHeight below the transform, one unit
                 // in front of the map's z.
@@ -305,13 +304,13 @@ public class BattleUnitRender : Battle
         CloseAllEquipAttach();
         switch (heroData.eProfessionType)
         {
-            case _HERODATA_.ProfessionType.Saby:
+            case _HERODATA_.ProfessionType.Saber:
                 str = "Data/Equip/1_Saber/" + pPics;
                 break;
             case _HERODATA_.ProfessionType.Rider:
                 str = "Data/Equip/2_Rider/" + pPics;
                 break;
-            case _HERODATA_.ProfessionType.Cster:
+            case _HERODATA_.ProfessionType.Caster:
                 str = "Data/Equip/3_Caster/" + pPics;
                 break;
             case _HERODATA_.ProfessionType.Priest:
@@ -320,7 +319,7 @@ public class BattleUnitRender : Battle
             case _HERODATA_.ProfessionType.Pope:
                 str = "Data/Equip/5_Pope/" + pPics;
                 break;
-            case _HERODATA_.ProfessionType.Brower:
+            case _HERODATA_.ProfessionType.Archer:
                 str = "Data/Equip/6_Archer/" + pPics;
                 break;
         }
@@ -403,19 +402,19 @@ public class BattleUnitRender : Battle
             var gameObject = "Data/par/Sys_effect/Equip/";
             switch ((DB_EQUIP_DATA.ELEMENT_TYPE) _dbEquipData.cElement)
             {
-                case DB_EQUIP_DATA.ELEMENT_TYPE.火:
+                case DB_EQUIP_DATA.ELEMENT_TYPE.FIRE:
                     gameObject += "Fire/";
                     break;
-                case DB_EQUIP_DATA.ELEMENT_TYPE.电:
+                case DB_EQUIP_DATA.ELEMENT_TYPE.ELECTRICAL:
                     gameObject += "Electrical/";
                     break;
-                case DB_EQUIP_DATA.ELEMENT_TYPE.水:
+                case DB_EQUIP_DATA.ELEMENT_TYPE.WATER:
                     gameObject += "Water/";
                     break;
-                case DB_EQUIP_DATA.ELEMENT_TYPE.光:
+                case DB_EQUIP_DATA.ELEMENT_TYPE.LIGHT:
                     gameObject += "Light/";
                     break;
-                case DB_EQUIP_DATA.ELEMENT_TYPE.暗:
+                case DB_EQUIP_DATA.ELEMENT_TYPE.DARK:
                     gameObject += "Dark/";
                     break;
             }

@@ -68,14 +68,14 @@ public class BossAwardUnit : MonoBehaviour
         // any other type leave the label untouched.
         switch (bossXml.eType)
         {
-            case _FIGHTBOSS_.Type.CHALLENGE:
-            case _FIGHTBOSS_.Type.SKILL:
+            case _FIGHTBOSS_.Type.ChallengeNum:
+            case _FIGHTBOSS_.Type.SkillNum:
                 m_SelfNum.text = _STRINGDATA_.GetString(10010) + selfNum;
                 break;
-            case _FIGHTBOSS_.Type.HIT:
-            case _FIGHTBOSS_.Type.HIT_HEAP:
-            case _FIGHTBOSS_.Type.HIT_SKILL:
-            case _FIGHTBOSS_.Type.HIT_NORMAL:
+            case _FIGHTBOSS_.Type.SingleHit:
+            case _FIGHTBOSS_.Type.HeapHit:
+            case _FIGHTBOSS_.Type.SkillHit:
+            case _FIGHTBOSS_.Type.NormalHit:
                 m_SelfNum.text = _STRINGDATA_.GetString(10011) + selfNum;
                 break;
             default:
@@ -97,11 +97,11 @@ public class BossAwardUnit : MonoBehaviour
             // string.
             switch (bossXml.eType)
             {
-                case _FIGHTBOSS_.Type.FIRST_KILL:
+                case _FIGHTBOSS_.Type.Killer:
                     m_FirstPlayer.text = string.Format(_STRINGDATA_.GetString(10003), endName);
                     break;
-                case _FIGHTBOSS_.Type.CHALLENGE:
-                case _FIGHTBOSS_.Type.SKILL:
+                case _FIGHTBOSS_.Type.ChallengeNum:
+                case _FIGHTBOSS_.Type.SkillNum:
                     m_FirstPlayer.text = string.Format(_STRINGDATA_.GetString(10009), endName, firstNum);
                     break;
                 default:
@@ -136,7 +136,7 @@ public class BossAwardUnit : MonoBehaviour
         // empty.
         switch (bossXml.eAwardType)
         {
-            case _FIGHTBOSS_.AwardType.HERO:
+            case _FIGHTBOSS_.AwardType.Hero:
                 _HERODATA_ hXml = TELRELIN.GameData._GAMEDATA_<uint, _HERODATA_>.GetData(bossXml.uAwardID);
                 if (hXml == null) return;
                 // The award count is read as the hero's rank and clamped to the hero's range; 0 or
@@ -153,7 +153,7 @@ public class BossAwardUnit : MonoBehaviour
                 hUnit.GetComponent<BoxCollider>().enabled = false;
                 hUnit.ShowRank(rank);
                 break;
-            case _FIGHTBOSS_.AwardType.EQUIP:
+            case _FIGHTBOSS_.AwardType.Equip:
                 _EQUIPDATA_ eXml = TELRELIN.GameData._GAMEDATA_<uint, _EQUIPDATA_>.GetData(bossXml.uAwardID);
                 if (eXml == null) return;
                 EquipUnit eUnit = EquipUnit.Create(m_AwardTrans);
@@ -162,7 +162,7 @@ public class BossAwardUnit : MonoBehaviour
                 eUnit.m_MarkLabel.SetActive(true);
                 eUnit.m_MarkLabel.text = bossXml.nAwardNum.ToString();
                 break;
-            case _FIGHTBOSS_.AwardType.ITEM:
+            case _FIGHTBOSS_.AwardType.Item:
                 _ITEMDATA_ iXml = TELRELIN.GameData._GAMEDATA_<uint, _ITEMDATA_>.GetData(bossXml.uAwardID);
                 if (iXml == null) return;
                 ItemUnit iUnit = ItemUnit.Create(m_AwardTrans);
@@ -204,15 +204,15 @@ public class BossAwardUnit : MonoBehaviour
 
         // Award types other than the three known ones are passed as None.
         AwardInformation.GetRewardType type = AwardInformation.GetRewardType.None;
-        if (m_BossXml.eAwardType == _FIGHTBOSS_.AwardType.HERO)
+        if (m_BossXml.eAwardType == _FIGHTBOSS_.AwardType.Hero)
         {
             type = AwardInformation.GetRewardType.Hero;
         }
-        if (m_BossXml.eAwardType == _FIGHTBOSS_.AwardType.EQUIP)
+        if (m_BossXml.eAwardType == _FIGHTBOSS_.AwardType.Equip)
         {
             type = AwardInformation.GetRewardType.Equip;
         }
-        if (m_BossXml.eAwardType == _FIGHTBOSS_.AwardType.ITEM)
+        if (m_BossXml.eAwardType == _FIGHTBOSS_.AwardType.Item)
         {
             type = AwardInformation.GetRewardType.Item;
         }

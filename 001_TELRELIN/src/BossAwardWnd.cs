@@ -115,7 +115,7 @@ public class BossAwardWnd : BaseWnd
         int selfIndex = m_InfoData.awardData.InviteIds.ToList().IndexOf(GData.PlayerParams.m_pInviteId);
         switch (type)
         {
-            case _FIGHTBOSS_.Type.FIRST_KILL:
+            case _FIGHTBOSS_.Type.Killer:
                 // The first-kill name is taken from the ranking lists when the killer is in them,
                 // otherwise from the friend list, and otherwise from the player's own name if the
                 // player is the killer.
@@ -137,7 +137,7 @@ public class BossAwardWnd : BaseWnd
                     }
                 }
                 break;
-            case _FIGHTBOSS_.Type.HIT:
+            case _FIGHTBOSS_.Type.SingleHit:
                 selfNum = selfIndex == -1 ? 0 : m_InfoData.awardData.SingleHits[selfIndex];
                 // The highest score; ties give the name at the first index holding that value. An
                 // empty list or a top score of 0 leaves the name empty.
@@ -152,7 +152,7 @@ public class BossAwardWnd : BaseWnd
                     firstName = m_InfoData.InviteNames.ElementAtOrDefault<string>(index);
                 }
                 break;
-            case _FIGHTBOSS_.Type.HIT_HEAP:
+            case _FIGHTBOSS_.Type.HeapHit:
                 selfNum = selfIndex == -1 ? 0 : m_InfoData.awardData.HeapHits[selfIndex];
                 firstNum = m_InfoData.awardData.HeapHits.ToList().OrderByDescending(x => x).FirstOrDefault();
                 if (firstNum == 0)
@@ -165,7 +165,7 @@ public class BossAwardWnd : BaseWnd
                     firstName = m_InfoData.InviteNames.ElementAtOrDefault<string>(index);
                 }
                 break;
-            case _FIGHTBOSS_.Type.HIT_SKILL:
+            case _FIGHTBOSS_.Type.SkillHit:
                 selfNum = selfIndex == -1 ? 0 : m_InfoData.awardData.SkillHits[selfIndex];
                 firstNum = m_InfoData.awardData.SkillHits.ToList().OrderByDescending(x => x).FirstOrDefault();
                 if (firstNum == 0)
@@ -178,7 +178,7 @@ public class BossAwardWnd : BaseWnd
                     firstName = m_InfoData.InviteNames.ElementAtOrDefault<string>(index);
                 }
                 break;
-            case _FIGHTBOSS_.Type.HIT_NORMAL:
+            case _FIGHTBOSS_.Type.NormalHit:
                 selfNum = selfIndex == -1 ? 0 : m_InfoData.awardData.NormalHits[selfIndex];
                 firstNum = m_InfoData.awardData.NormalHits.ToList().OrderByDescending(x => x).FirstOrDefault();
                 if (firstNum == 0)
@@ -191,7 +191,7 @@ public class BossAwardWnd : BaseWnd
                     firstName = m_InfoData.InviteNames.ElementAtOrDefault<string>(index);
                 }
                 break;
-            case _FIGHTBOSS_.Type.CHALLENGE:
+            case _FIGHTBOSS_.Type.ChallengeNum:
                 selfNum = selfIndex == -1 ? 0 : m_InfoData.awardData.ChallengeNums[selfIndex];
                 firstNum = m_InfoData.awardData.ChallengeNums.ToList().OrderByDescending(x => x).FirstOrDefault();
                 if (firstNum == 0)
@@ -204,7 +204,7 @@ public class BossAwardWnd : BaseWnd
                     firstName = m_InfoData.InviteNames.ElementAtOrDefault<string>(index);
                 }
                 break;
-            case _FIGHTBOSS_.Type.SKILL:
+            case _FIGHTBOSS_.Type.SkillNum:
                 selfNum = selfIndex == -1 ? 0 : m_InfoData.awardData.SkillNums[selfIndex];
                 firstNum = m_InfoData.awardData.SkillNums.ToList().OrderByDescending(x => x).FirstOrDefault();
                 if (firstNum == 0)

@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using TELRELIN;
 using TELRELIN.GameData;
-using Battle;
-using Battle.GameLogic;
 
 /// <summary>
 /// Reward box on the battle result screen. It starts closed (SetBoxData) and shows its contents
@@ -123,9 +121,9 @@ public class Box : MonoBehaviour {
 			m_IconDataName = id.pName;
 
 			// All three fragment types share one mark. Every other item type hides it.
-			if(id.cType == (int)TELRELIN.ITEM_TYPE.IT_SELLFRAGMENT
-				|| id.cType == (int)TELRELIN.ITEM_TYPE.IT_RECRUIT_HERO_FRAGMENT
-				|| id.cType == (int)TELRELIN.ITEM_TYPE.IT_EQUIP_FRAGMENT)
+			if(id.cType == (int)_ITEMDATA_.ITEMTYPE.ITEM_FRAGMENT
+				|| id.cType == (int)_ITEMDATA_.ITEMTYPE.HERO_FRAGMENT
+				|| id.cType == (int)_ITEMDATA_.ITEMTYPE.EQUIP_FRAGMENT)
 			{
 				UnityEngineExtension.SetActive(m_FragmentMark, true);
 			}

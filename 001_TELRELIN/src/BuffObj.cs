@@ -23,14 +23,14 @@ public class BuffObj : MonoBehaviour {
 		switch (skillType)
 		{
 		// Gains use the sprite named after the enum value. Losses use a fixed attack-down sprite.
-		case TELRELIN.GameData._SKILLDATA_.Effect.DomainAttributeChange:
+		case TELRELIN.GameData._SKILLDATA_.Effect.AtkAddition:
 			if(plusFlag) {
 				m_Icon.spriteName = skillType.ToString ();
 			} else {
 				m_Icon.spriteName = "AtkSubtraction";
 			}
 			break;
-		case TELRELIN.GameData._SKILLDATA_.Effect.SingleAttrChange:
+		case TELRELIN.GameData._SKILLDATA_.Effect.DefAddition:
 			if(plusFlag) {
 				m_Icon.spriteName = skillType.ToString ();
 			} else {
@@ -39,7 +39,7 @@ public class BuffObj : MonoBehaviour {
 				m_Icon.spriteName = "DefSubtraction";
 			}
 			break;
-		case TELRELIN.GameData._SKILLDATA_.Effect.DefenceIgnore:
+		case TELRELIN.GameData._SKILLDATA_.Effect.MobSpecialAtkAddition:
 			// Ignoring defence is shown as an attack gain, whatever plusFlag says.
 			m_Icon.spriteName = "AtkAddition";
 			break;

@@ -44,42 +44,42 @@ public class BuildingUnit : MonoBehaviour
 		BoxCollider component = GetComponent<BoxCollider>();
 		switch (m_ObjectType)
 		{
-		case _TOWN_DATA_.ObjectType.Client:
+		case _TOWN_DATA_.ObjectType.Hostel:
 			base.transform.localPosition = new Vector3(275f, 345f, 0f);
 			component.center = new Vector3(-35f, 20f, 0f);
 			component.size = new Vector3(260f, 320f, 0f);
 			m_NameLabel.transform.localPosition = new Vector3(-35f, -120f, -100f);
 			m_NameLabel.text = _STRINGDATA_.GetString(4031u);
 			break;
-		case _TOWN_DATA_.ObjectType.Platz:
+		case _TOWN_DATA_.ObjectType.Library:
 			base.transform.localPosition = new Vector3(50f, -120f, 0f);
 			component.center = new Vector3(-20f, 40f, 0f);
 			component.size = new Vector3(280f, 240f, 0f);
 			m_NameLabel.transform.localPosition = new Vector3(0f, -50f, -100f);
 			m_NameLabel.text = _STRINGDATA_.GetString(4032u);
 			break;
-		case _TOWN_DATA_.ObjectType.Bridge:
+		case _TOWN_DATA_.ObjectType.Pier:
 			base.transform.localPosition = new Vector3(500f, 25f, 0f);
 			component.center = new Vector3(0f, 0f, 0f);
 			component.size = new Vector3(250f, 250f, 0f);
 			m_NameLabel.transform.localPosition = new Vector3(0f, -60f, -100f);
 			m_NameLabel.text = _STRINGDATA_.GetString(4002u);
 			break;
-		case _TOWN_DATA_.ObjectType.Shop:
+		case _TOWN_DATA_.ObjectType.Portal:
 			base.transform.localPosition = new Vector3(-420f, -315f, 0f);
 			component.center = new Vector3(30f, 0f, 0f);
 			component.size = new Vector3(220f, 180f, 0f);
 			m_NameLabel.transform.localPosition = new Vector3(40f, -70f, -100f);
 			m_NameLabel.text = _STRINGDATA_.GetString(4033u);
 			break;
-		case _TOWN_DATA_.ObjectType.Parkour:
+		case _TOWN_DATA_.ObjectType.Institute:
 			base.transform.localPosition = new Vector3(-55f, 210f, 0f);
 			component.center = new Vector3(-20f, 0f, 0f);
 			component.size = new Vector3(260f, 230f, 0f);
 			m_NameLabel.transform.localPosition = new Vector3(0f, -90f, -100f);
 			m_NameLabel.text = _STRINGDATA_.GetString(4005u);
 			break;
-		case _TOWN_DATA_.ObjectType.PlanarTeam:
+		case _TOWN_DATA_.ObjectType.Arena:
 			base.transform.localPosition = new Vector3(-445f, 165f, 0f);
 			component.center = new Vector3(-10f, -30f, 0f);
 			component.size = new Vector3(220f, 240f, 0f);
@@ -96,7 +96,7 @@ public class BuildingUnit : MonoBehaviour
 			m_NameLabel.transform.localPosition = new Vector3(0f, -120f, -100f);
 			m_NameLabel.text = _STRINGDATA_.GetString(4037u);
 			break;
-		case _TOWN_DATA_.ObjectType.Union:
+		case _TOWN_DATA_.ObjectType.Guild:
 			base.gameObject.SetActive(GData.IsAssciation);
 			base.transform.localPosition = new Vector3(275f, -320f, 0f);
 			component.center = new Vector3(-20f, -70f, 0f);
@@ -104,16 +104,16 @@ public class BuildingUnit : MonoBehaviour
 			m_NameLabel.transform.localPosition = new Vector3(50f, 0f, -100f);
 			m_NameLabel.text = _STRINGDATA_.GetString(4038u);
 			break;
-		case _TOWN_DATA_.ObjectType.Lab:
+		case _TOWN_DATA_.ObjectType.Laboratory:
 			base.transform.localPosition = new Vector3(-435f, -95f, 0f);
 			component.center = new Vector3(-10f, 0f, 0f);
 			component.size = new Vector3(240f, 180f, 0f);
 			m_NameLabel.transform.localPosition = new Vector3(0f, -60f, -100f);
 			m_NameLabel.text = _STRINGDATA_.GetString(4039u);
 			break;
-		case _TOWN_DATA_.ObjectType.Theater:
+		case _TOWN_DATA_.ObjectType.Coc:
 		{
-			TELRELIN.Network.Protocols.GameClient.GameServer.DB_ACTIVITY_DATA[] mActivities = GData.PlayerParams.m_Activities;
+			System.Collections.Generic.List<TELRELIN.Network.Protocols.GameClient.GameServer.DB_ACTIVITY_DATA> mActivities = GData.PlayerParams.m_Activities;
 			// The Theater is shown only while an activity of type 25 is active at the current
 			// server time.
 			base.gameObject.SetActive(System.Linq.Enumerable.Any(mActivities, (TELRELIN.Network.Protocols.GameClient.GameServer.DB_ACTIVITY_DATA data) => data.type == 25 && data.IsActive(GData.ServerTime)));

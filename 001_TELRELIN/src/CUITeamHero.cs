@@ -399,7 +399,7 @@ public class CUITeamHero : BaseWnd
                 {
                     // The weapon must match the hero's profession and must not be equipped by any
                     // owned hero, including this one's current weapons.
-                    if (_dbEquipData.EquipData.eProfessionType == m_dbHeroData.HeroData.eProfessionType && !GData.PlayerParams.m_Heros.Values.Any(data => data.lEquipUIDs[0] == _dbEquipData.lUniqueID || data.lEquipUIDs[1] == _dbEquipData.lUniqueID))
+                    if ((byte)_dbEquipData.EquipData.eProfessionType == (byte)m_dbHeroData.HeroData.eProfessionType && !GData.PlayerParams.m_Heros.Values.Any(data => data.lEquipUIDs[0] == _dbEquipData.lUniqueID || data.lEquipUIDs[1] == _dbEquipData.lUniqueID))
                     {
                         if (_dbEquipData.uEquipID != hideWeaponId)
                             list.Add(_dbEquipData);
@@ -413,22 +413,22 @@ public class CUITeamHero : BaseWnd
         // Professions not listed here keep the "All" ordering.
         switch (m_dbHeroData.HeroData.eProfessionType)
         {
-            case _HERODATA_.ProfessionType.GUARDIAN:
+            case _HERODATA_.ProfessionType.Saber:
                 equipOrderType = OrderObject.EquipOrderType.HeroWarrior;
                 break;
-            case _HERODATA_.ProfessionType.PALADIN:
+            case _HERODATA_.ProfessionType.Rider:
                 equipOrderType = OrderObject.EquipOrderType.HeroKnight;
                 break;
-            case _HERODATA_.ProfessionType.MERCENARY:
+            case _HERODATA_.ProfessionType.Caster:
                 equipOrderType = OrderObject.EquipOrderType.HeroMaster;
                 break;
-            case _HERODATA_.ProfessionType.SAINT:
+            case _HERODATA_.ProfessionType.Priest:
                 equipOrderType = OrderObject.EquipOrderType.HeroSage;
                 break;
-            case _HERODATA_.ProfessionType.BISHOP:
+            case _HERODATA_.ProfessionType.Pope:
                 equipOrderType = OrderObject.EquipOrderType.HeroBishop;
                 break;
-            case _HERODATA_.ProfessionType.ASSASSIN:
+            case _HERODATA_.ProfessionType.Archer:
                 equipOrderType = OrderObject.EquipOrderType.HeroArcher;
                 break;
         }
@@ -447,7 +447,7 @@ public class CUITeamHero : BaseWnd
 
         // Pushes a back action so the device back button closes the selector. The confirm path
         // pops it again.
-        TeamWnd.g_Instance.m_MainScreenControll.m_BackEvent.Push(() => selectEquip.ClickClose());//添加按下按鈕返回按鈕時的事件
+        TeamWnd.g_Instance.m_MainScreenControll.m_BackEvent.Push(selectEquip.ClickClose);//添加按下按鈕返回按鈕時的事件
         if (equipUnit == m_EquipUint1)
             selectEquip.OnClickChangeEquip = OnClickSelectFirstEquip;
         if (equipUnit == m_EquipUint2)
@@ -520,7 +520,7 @@ public class CUITeamHero : BaseWnd
             selectEquip.OnClickChangeEquip = OnClickSelectFirstEquip;
             return true;
         };
-        PopupWnd.Create(3006, PopupWnd.MainType.ComfirmOrCancel, PopupWnd.MinorType.OneCell, change, back).SetMessageData(msg);
+        PopupWnd.Create(3006, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Message, change, back).SetMessageData(msg);
 
 
         //算套装
@@ -598,7 +598,7 @@ public class CUITeamHero : BaseWnd
             return true;
         };
 
-        PopupWnd.Create(3006, PopupWnd.MainType.ComfirmOrCancel, PopupWnd.MinorType.OneCell, change, back).SetMessageData(msg);
+        PopupWnd.Create(3006, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Message, change, back).SetMessageData(msg);
 
         //算套装
         if (m_EquipUint1.m_DBEquipData != null && m_EquipUint2.m_DBEquipData != null)

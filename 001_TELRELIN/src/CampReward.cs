@@ -46,15 +46,15 @@ public class CampReward : MonoBehaviour
     {
         switch (type)
         {
-            case DB_MINERAL_WAR_DATA.CityType.Nanyan:
+            case DB_MINERAL_WAR_DATA.CityType.Wodu:
                 icon.spriteName = "city_S";
                 lable.text = string.Format(_STRINGDATA_.GetString(10580), _STRINGDATA_.GetString(3841));
                 break;
-            case DB_MINERAL_WAR_DATA.CityType.Beixuan:
+            case DB_MINERAL_WAR_DATA.CityType.Hengcheng:
                 icon.spriteName = "city_H";
                 lable.text = string.Format(_STRINGDATA_.GetString(10580), _STRINGDATA_.GetString(3842));
                 break;
-            case DB_MINERAL_WAR_DATA.CityType.Zhongzhou:
+            case DB_MINERAL_WAR_DATA.CityType.Huadu:
                 icon.spriteName = "city_F";
                 lable.text = string.Format(_STRINGDATA_.GetString(10580), _STRINGDATA_.GetString(3843));
                 break;
@@ -68,7 +68,7 @@ public class CampReward : MonoBehaviour
 
     private void SetReward()
     {
-        List<_MINING_AREA_REWARD_> xmls = _GAMEDATA_<uint, _MINING_AREA_REWARD_>.GetDataList().Where(x => x.eType == _MINING_AREA_REWARD_.Type.stage).ToList();
+        List<_MINING_AREA_REWARD_> xmls = _GAMEDATA_<uint, _MINING_AREA_REWARD_>.GetDataList().Where(x => x.eType == _MINING_AREA_REWARD_.Type.AllMineral).ToList();
         // Reward rows are rebuilt only when the number of stage entries changes; an equal count
         // keeps the existing rows and their earlier data.
         if (xmls.Count == m_RewardObjs.Count)

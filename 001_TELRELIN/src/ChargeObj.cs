@@ -46,7 +46,7 @@ public class ChargeObj : MonoBehaviour
         this.m_ChargeObjDelegate = cFunc;
         // The currency symbol depends only on the UI language, not on the store's locale.
         string text = (GData.gameMainObject.g_LanguageType == GData.LanguageType.Japanese) ? "￥" : "$";
-        if (aIabData.getType == _IABDATA_.GetType.typeChargeMoney)
+        if (aIabData.getType == _IABDATA_.GetType.GetPoint)
         {
             this.m_ItemPic.spriteName = aIabData.nIcon;
             this.m_nameLabel.text = this.m_IabData.pName;
@@ -76,7 +76,7 @@ public class ChargeObj : MonoBehaviour
                 UnityEngineExtension.SetActive(this.m_SPCount, false);
             }
         }
-        else if (aIabData.getType == _IABDATA_.GetType.typeSalesItem)
+        else if (aIabData.getType == _IABDATA_.GetType.GetItem)
         {
             _ITEMDATA_ data = _GAMEDATA_<uint, _ITEMDATA_>.GetData((uint)aIabData.nParam1);
             this.m_ItemPic.spriteName = aIabData.nIcon;

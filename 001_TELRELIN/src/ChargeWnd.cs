@@ -107,7 +107,7 @@ public class ChargeWnd : BaseWnd
     /// </summary>
     private void AddChargeObj(_IABDATA_ iabData)
     {
-        if (iabData.getType == _IABDATA_.GetType.typeChargeMoney)
+        if (iabData.getType == _IABDATA_.GetType.GetPoint)
         {
             ChargeObj component = UnityEngine.Object.Instantiate<UnityEngine.GameObject>(GData.dataLoadManager.LoadObject("THSGUIEx/ShopWnd/ChargeObj")).GetComponent<ChargeObj>();
             component.transform.parent = m_ChargeObjAreaGrid.transform;
@@ -117,7 +117,7 @@ public class ChargeWnd : BaseWnd
             m_ChargeObjs.Add(component);
             return;
         }
-        if (iabData.getType != _IABDATA_.GetType.typeSalesItem)
+        if (iabData.getType != _IABDATA_.GetType.GetItem)
         {
             return;
         }
@@ -184,7 +184,7 @@ public class ChargeWnd : BaseWnd
             PurchaserExt.BuyProduct(m_IabData.pSku);
             return;
         }
-        PopupWnd popupWnd = PopupWnd.Create(3006U, PopupWnd.MainType.TypePopupMessageBox, PopupWnd.MinorType.TypeMessageOK, null, null, null);
+        PopupWnd popupWnd = PopupWnd.Create(3006U, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null);
         popupWnd.SetMessageData(3544U);
     }
 

@@ -21,7 +21,7 @@ public class ChatHeroUnit : MonoBehaviour
 	{
 		if (hero == null)
 			return;
-		var heroData = TELRELIN.GameData.HeroData.GetData(hero.heroID);
+		var heroData = TELRELIN.GameData._HERODATA_.GetData(hero.heroID);
 		if (heroData == null)
 			return;
 
@@ -46,7 +46,7 @@ public class ChatHeroUnit : MonoBehaviour
 		long lUniqueID = 0;
 		if (equip != null)
 		{
-			var equipdata = TELRELIN.GameData.EquipData.GetData(equip.uEquipID);
+			var equipdata = TELRELIN.GameData._EQUIPDATA_.GetData(equip.uEquipID);
 			if (equipdata != null)
 			{
 				equipid = equipdata.id;

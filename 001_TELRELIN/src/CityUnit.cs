@@ -31,17 +31,17 @@ public class CityUnit : MonoBehaviour
         _GAMEVAL_ xml = null;
         switch (m_CityType)
         {
-            case DB_MINERAL_WAR_DATA.CityType.Nanyan:
+            case DB_MINERAL_WAR_DATA.CityType.Wodu:
                 m_CityPic.spriteName = "city_S";
                 m_CityName.text = _STRINGDATA_.GetString(10561);
                 xml = _GAMEDATA_<uint, _GAMEVAL_>.GetData(14255);
                 break;
-            case DB_MINERAL_WAR_DATA.CityType.Beixuan:
+            case DB_MINERAL_WAR_DATA.CityType.Hengcheng:
                 m_CityPic.spriteName = "city_H";
                 m_CityName.text = _STRINGDATA_.GetString(10562);
                 xml = _GAMEDATA_<uint, _GAMEVAL_>.GetData(14256);
                 break;
-            case DB_MINERAL_WAR_DATA.CityType.Zhongzhou:
+            case DB_MINERAL_WAR_DATA.CityType.Huadu:
                 m_CityPic.spriteName = "city_F";
                 m_CityName.text = _STRINGDATA_.GetString(10563);
                 xml = _GAMEDATA_<uint, _GAMEVAL_>.GetData(14257);

@@ -1,7 +1,6 @@
 using TELRELIN;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
-using TELRELIN.Network.Protocols.GameServer.GameClient;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -57,7 +56,7 @@ public class CocWnd : BaseWnd
 
     private Coroutine m_RefreshNumUpTimeCoroutine;
 
-    private _COMMODITY_DATA_.CocType m_CocType = _COMMODITY_DATA_.CocType.TYPE_BASIC;
+    private _COMMODITY_DATA_.CocType m_CocType = _COMMODITY_DATA_.CocType.Town;
     private DB_COC_DATA m_dbCocData;
     private List<DB_COMMODITY_DATA> m_dbCommodityDataList = new List<DB_COMMODITY_DATA>();
     private List<CommodityUnit> m_CommodityUnitList = new List<CommodityUnit>();
@@ -119,8 +118,8 @@ public class CocWnd : BaseWnd
         
         // Restocking applies only to the basic and special shops; only the hero shop shows page
         // controls.
-        m_RefreshObject.SetActive((m_CocType == _COMMODITY_DATA_.CocType.TYPE_BASIC) || (m_CocType == _COMMODITY_DATA_.CocType.TYPE_SPECIAL));
-        m_PageObject.SetActive(m_CocType == _COMMODITY_DATA_.CocType.TYPE_HERO);
+        m_RefreshObject.SetActive((m_CocType == _COMMODITY_DATA_.CocType.Town) || (m_CocType == _COMMODITY_DATA_.CocType.Guild));
+        m_PageObject.SetActive(m_CocType == _COMMODITY_DATA_.CocType.PVP);
 
         m_HeroSprite.atlas = GData.dataLoadManager.LoadAtlas("Data/MERC/face/111/face");
         m_HeroSprite.spriteName = "large-1";
@@ -173,14 +172,14 @@ public class CocWnd : BaseWnd
 
         switch(m_CocType)
         {
-            case _COMMODITY_DATA_.CocType.TYPE_BASIC:
+            case _COMMODITY_DATA_.CocType.Town:
             default:
                 m_Title.text = _STRINGDATA_.GetString((uint)_STRING_INDEX.STRING_MainMenu_Store);
                 break;
-            case _COMMODITY_DATA_.CocType.TYPE_SPECIAL:
+            case _COMMODITY_DATA_.CocType.Guild:
                 m_Title.text = _STRINGDATA_.GetString((uint)_STRING_INDEX.STRING_Guild_SpecialShop);
                 break;
-            case _COMMODITY_DATA_.CocType.TYPE_HERO:
+            case _COMMODITY_DATA_.CocType.PVP:
                 m_Title.text = _STRINGDATA_.GetString((uint)_STRING_INDEX.STRING_MercenaryStore);
                 break;
 
@@ -189,9 +188,9 @@ public class CocWnd : BaseWnd
         // Currency badges come from the static catalogue for this shop type, not from the goods
         // the server sent, so a currency stays visible even when no current good uses it.
         List<_COMMODITY_DATA_> commodityDataList = _GAMEDATA_<_COMMODITY_DATA_>.GetDataList().ToList().FindAll(data => data.cocTypeValue == (byte)m_CocType);
-        m_Reputation.SetActive(commodityDataList.Any(data => data.coinTypeValue == (byte)_COMMODITY_DATA_.CoinType.FriendPoint));
+        m_Reputation.SetActive(commodityDataList.Any(data => data.coinTypeValue == (byte)_COMMODITY_DATA_.CoinType.Reputation));
         m_Money.SetActive(commodityDataList.Any(data => data.coinTypeValue == (byte)_COMMODITY_DATA_.CoinType.Money));
-        m_PVPCurrency.SetActive(commodityDataList.Any(data => data.coinTypeValue == (byte)_COMMODITY_DATA_.CoinType.PVP_Point));
+        m_PVPCurrency.SetActive(commodityDataList.Any(data => data.coinTypeValue == (byte)_COMMODITY_DATA_.CoinType.PVPCurrency));
         m_GuildCurrency.SetActive(commodityDataList.Any(data => data.coinTypeValue == (byte)_COMMODITY_DATA_.CoinType.GuildCurrency));
         m_Point.SetActive(commodityDataList.Any(data => data.coinTypeValue == (byte)_COMMODITY_DATA_.CoinType.Point));
         m_CurrenciesGrid.Reposition();
@@ -313,14 +312,14 @@ public class CocWnd : BaseWnd
     {
         if (m_dbCocData.refreshCount >= _GAMEVAL_.GetCocRefreshCountLimit(m_dbCocData.typeValue))
         {
-            PopupWnd.Create(((uint)_STRING_INDEX.STRING_POPUP_TITLE), PopupWnd.MainType.Thin, PopupWnd.MinorType.OneButton).SetMessageData((uint)_STRING_INDEX.STRING_UI_COCWND_POPUP_REFRESH_LIMIT);
+            PopupWnd.Create(((uint)_STRING_INDEX.STRING_POPUP_TITLE), PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData((uint)_STRING_INDEX.STRING_UI_COCWND_POPUP_REFRESH_LIMIT);
         }
         else
         {
             int cost = _GAMEVAL_.GetCocRefreshCost(m_dbCocData.refreshCount);
             if (GData.PlayerParams.GetPoint() + GData.PlayerParams.GetFreePoint() < cost)
             {
-                PopupWnd.Create(((uint)_STRING_INDEX.STRING_POPUP_TITLE), PopupWnd.MainType.Thin, PopupWnd.MinorType.OneButton).SetMessageData((uint)_STRING_INDEX.STRING_POPUP_LACK_PCASH);
+                PopupWnd.Create(((uint)_STRING_INDEX.STRING_POPUP_TITLE), PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData((uint)_STRING_INDEX.STRING_POPUP_LACK_PCASH);
                 return;
             }
 
@@ -330,7 +329,7 @@ public class CocWnd : BaseWnd
                 return true;
             };
             // The restock request is sent only when the player confirms in the popup.
-            PopupWnd.Create(((uint)_STRING_INDEX.STRING_Order_CM003), PopupWnd.MainType.Middle, PopupWnd.MinorType.TitleButton, functionY).SetCostData(501, cost, (uint)_STRING_INDEX.STRING_UI_COCWND_POPUP_REFRESH_QUESTION);
+            PopupWnd.Create(((uint)_STRING_INDEX.STRING_Order_CM003), PopupWnd.MainType.Confirm, PopupWnd.MinorType.Cost, functionY).SetCostData(501, cost, (uint)_STRING_INDEX.STRING_UI_COCWND_POPUP_REFRESH_QUESTION);
         }
     }
 

@@ -141,7 +141,7 @@ public class CommodityInfoWnd : MonoBehaviour
 
         int price = m_CommodityData.price;
         DB_TOWN_DATA townData = GData.PlayerParams.m_DBTownData;
-        if (townData.CheckEventType(_TOWN_EVENT_DATA_.Type.SHOP_DISCOUNT))
+        if (townData.CheckEventType(_TOWN_EVENT_DATA_.Type.CocDiscount))
         {
             _TOWN_EVENT_DATA_ townEventData = _GAMEDATA_<_TOWN_EVENT_DATA_>.GetData(townData.unEventXID);
             // The discount percent is applied in decimal and rounded up, so the price never falls
@@ -154,7 +154,7 @@ public class CommodityInfoWnd : MonoBehaviour
             case _COMMODITY_DATA_.CoinType.Point:
                 if (GData.PlayerParams.GetPoint() + GData.PlayerParams.GetFreePoint() < price)
                 {
-                    PopupWnd.Create(((uint)_STRING_INDEX.STRING_POPUP_TITLE), PopupWnd.MainType.Thin, PopupWnd.MinorType.OneButton).SetMessageData((uint)_STRING_INDEX.STRING_POPUP_LACK_PCASH);
+                    PopupWnd.Create(((uint)_STRING_INDEX.STRING_POPUP_TITLE), PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData((uint)_STRING_INDEX.STRING_POPUP_LACK_PCASH);
                     return;
                 }
                 confirmItemStringID = 501;
@@ -162,23 +162,23 @@ public class CommodityInfoWnd : MonoBehaviour
             case _COMMODITY_DATA_.CoinType.Money:
                 if (GData.PlayerParams.m_lMoney < price)
                 {
-                    PopupWnd.Create(((uint)_STRING_INDEX.STRING_POPUP_TITLE), PopupWnd.MainType.Thin, PopupWnd.MinorType.OneButton).SetMessageData((uint)_STRING_INDEX.STRING_POPUP_LACK_MONEY);
+                    PopupWnd.Create(((uint)_STRING_INDEX.STRING_POPUP_TITLE), PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData((uint)_STRING_INDEX.STRING_POPUP_LACK_MONEY);
                     return;
                 }
                 confirmItemStringID = 511;
                 break;
-            case _COMMODITY_DATA_.CoinType.FriendPoint:
+            case _COMMODITY_DATA_.CoinType.Reputation:
                 if (GData.PlayerParams.GetFriendPoint() < price)
                 {
-                    PopupWnd.Create(((uint)_STRING_INDEX.STRING_POPUP_TITLE), PopupWnd.MainType.Thin, PopupWnd.MinorType.OneButton).SetMessageData((uint)_STRING_INDEX.STRING_POPUP_LACK_FRIENDPOINT);
+                    PopupWnd.Create(((uint)_STRING_INDEX.STRING_POPUP_TITLE), PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData((uint)_STRING_INDEX.STRING_POPUP_LACK_FRIENDPOINT);
                     return;
                 }
                 confirmItemStringID = 521;
                 break;
-            case _COMMODITY_DATA_.CoinType.PVP_Point:
+            case _COMMODITY_DATA_.CoinType.PVPCurrency:
                 if (GData.PlayerParams.m_lPVP_Point < price)
                 {
-                    PopupWnd.Create(((uint)_STRING_INDEX.STRING_POPUP_TITLE), PopupWnd.MainType.Thin, PopupWnd.MinorType.OneButton).SetMessageData((uint)_STRING_INDEX.STRING_POPUP_LACK_PVPPOINT);
+                    PopupWnd.Create(((uint)_STRING_INDEX.STRING_POPUP_TITLE), PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData((uint)_STRING_INDEX.STRING_POPUP_LACK_PVPPOINT);
                     return;
                 }
                 confirmItemStringID = 531;
@@ -189,7 +189,7 @@ public class CommodityInfoWnd : MonoBehaviour
                 break;
         }
         PopupWnd.Function functionY = new PopupWnd.Function(DelegateApplyCommodity);
-        PopupWnd.Create(((uint)_STRING_INDEX.STRING_Order_CM003), PopupWnd.MainType.Middle, PopupWnd.MinorType.TitleButton, functionY).SetCostData(confirmItemStringID, price, (uint)_STRING_INDEX.STRING_UI_COCWND_POPUP_BUY_COMMODITY_QUESTION, m_CommodityName.text);
+        PopupWnd.Create(((uint)_STRING_INDEX.STRING_Order_CM003), PopupWnd.MainType.Confirm, PopupWnd.MinorType.Cost, functionY).SetCostData(confirmItemStringID, price, (uint)_STRING_INDEX.STRING_UI_COCWND_POPUP_BUY_COMMODITY_QUESTION, m_CommodityName.text);
         
         // This popup closes as soon as the confirmation appears. The confirmation delegate still
         // runs on this object, so it needs m_CommodityData to stay readable.

@@ -66,7 +66,7 @@ public class CommodityInformation : MonoBehaviour
 
         switch (type)
         {
-            case TELRELIN.GameData._SWITCH_COMMODITY_.CommodityType.HERO:
+            case TELRELIN.GameData._SWITCH_COMMODITY_.CommodityType.Hero:
                 {
                     var heroData = TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._HERODATA_>.GetData(RewardID);
                     if (heroData == null)
@@ -94,7 +94,7 @@ public class CommodityInformation : MonoBehaviour
                     m_HeroHPValue.text = addInfo.nHP.ToString();
                     m_HeroATKValue.text = addInfo.nAttack.ToString();
                     m_HeroDEFValue.text = heroData.fDEF.ToString();
-                    bool bAbleSage = heroData.eProfessionType == TELRELIN.GameData._HERODATA_.ProfessionType.Able_Sage;
+                    bool bAbleSage = heroData.eProfessionType == TELRELIN.GameData._HERODATA_.ProfessionType.Priest;
                     m_HeroHEALB.SetActive(bAbleSage);
                     // Heal value only for sage profession: attack divided by the nerf value and
                     // rounded up, so 100 / 3 shows 34.
@@ -105,7 +105,7 @@ public class CommodityInformation : MonoBehaviour
                     m_HeroScrollBar.value = 0;
                 }
                 break;
-            case TELRELIN.GameData._SWITCH_COMMODITY_.CommodityType.EQUIP:
+            case TELRELIN.GameData._SWITCH_COMMODITY_.CommodityType.Equip:
                 {
                     var equipData = TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._EQUIPDATA_>.GetData(RewardID);
                     if (equipData == null)
@@ -153,7 +153,7 @@ public class CommodityInformation : MonoBehaviour
                     m_EquipScrollBar.value = 0;
                 }
                 break;
-            case TELRELIN.GameData._SWITCH_COMMODITY_.CommodityType.ITEM:
+            case TELRELIN.GameData._SWITCH_COMMODITY_.CommodityType.Item:
                 {
                     var itemData = TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._ITEMDATA_>.GetData(RewardID);
                     if (itemData == null)

@@ -46,7 +46,7 @@ public class CommodityUnit : MonoBehaviour
         // Any other article type draws no item icon, but coin and price below are still set.
         switch ((TELRELIN.GameData._COMMODITY_DATA_.ArticleType)m_CommodityData.articleTypeValue)
         {
-            case TELRELIN.GameData._COMMODITY_DATA_.ArticleType.ITEM:
+            case TELRELIN.GameData._COMMODITY_DATA_.ArticleType.Item:
                 {
                     TELRELIN.GameData._ITEMDATA_ pItemData = TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._ITEMDATA_>.GetData(m_CommodityData.articleXID);
                     if (pItemData != null)
@@ -71,7 +71,7 @@ public class CommodityUnit : MonoBehaviour
 
                 }
                 break;
-            case TELRELIN.GameData._COMMODITY_DATA_.ArticleType.EQUIP:
+            case TELRELIN.GameData._COMMODITY_DATA_.ArticleType.Equip:
                 {
                     TELRELIN.GameData._EQUIPDATA_ pEquipData = TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._EQUIPDATA_>.GetData(m_CommodityData.articleXID);
                     if (pEquipData != null)
@@ -99,19 +99,19 @@ public class CommodityUnit : MonoBehaviour
         // A coin type not listed here keeps whatever sprite the prefab or last call left.
         switch ((TELRELIN.GameData._COMMODITY_DATA_.CoinType)m_CommodityData.coinTypeValue)
         {
-            case TELRELIN.GameData._COMMODITY_DATA_.CoinType.PURE_GRID:
+            case TELRELIN.GameData._COMMODITY_DATA_.CoinType.Point:
                 m_Coin.spriteName = "0033";
                 break;
-            case TELRELIN.GameData._COMMODITY_DATA_.CoinType.PURE_ELIXIR:
+            case TELRELIN.GameData._COMMODITY_DATA_.CoinType.Reputation:
                 m_Coin.spriteName = "0066";
                 break;
-            case TELRELIN.GameData._COMMODITY_DATA_.CoinType.PURE_EMPTY:
+            case TELRELIN.GameData._COMMODITY_DATA_.CoinType.Money:
                 m_Coin.spriteName = "0055";
                 break;
-            case TELRELIN.GameData._COMMODITY_DATA_.CoinType.PURE_GEM:
+            case TELRELIN.GameData._COMMODITY_DATA_.CoinType.PVPCurrency:
                 m_Coin.spriteName = "0077";
                 break;
-            case TELRELIN.GameData._COMMODITY_DATA_.CoinType.PURE_DARK_ELIXIR:
+            case TELRELIN.GameData._COMMODITY_DATA_.CoinType.GuildCurrency:
                 m_Coin.spriteName = "0045";
                 break;
         }
@@ -122,7 +122,7 @@ public class CommodityUnit : MonoBehaviour
         TELRELIN.Network.Protocols.GameClient.GameServer.DB_TOWN_DATA pTown = GData.PlayerParams.m_DBTownData;
         // The discount label and strike line are only turned on here, never off, so a reused unit
         // keeps them after the event ends. The shown price is the undiscounted table price.
-        if (pTown.CheckEventType(TELRELIN.GameData._TOWN_EVENT_DATA_.Type.COMMERCIAL))
+        if (pTown.CheckEventType(TELRELIN.GameData._TOWN_EVENT_DATA_.Type.CocDiscount))
         {
             TELRELIN.GameData._TOWN_EVENT_DATA_ pEventData = TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._TOWN_EVENT_DATA_>.GetData(pTown.unEventXID);
             // For example nValue 20 shows "20%" over "off" on two lines.

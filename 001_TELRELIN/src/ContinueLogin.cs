@@ -53,7 +53,7 @@ public class ContinueLogin : MonoBehaviour
     {
         // Keep-login rewards are taken in table order; day N of the window is element N-1, so the
         // row order of the award table decides the day layout.
-        m_KeepLogins = _GAMEDATA_<uint, _AWARDDATA_>.GetDataList().ToList().FindAll(r => r.FinType == _AWARDDATA_.AwardFinType.FINTYPE_KEEPLOGIN);
+        m_KeepLogins = _GAMEDATA_<uint, _AWARDDATA_>.GetDataList().ToList().FindAll(r => r.FinType == _AWARDDATA_.AwardFinType.KEEP_LOGIN);
         if (data != null)
         {
             // With a server reply, today's award is the one just claimed; otherwise it is the row
@@ -62,7 +62,7 @@ public class ContinueLogin : MonoBehaviour
         }
         else
         {
-            DB_AWARD_RECORD Record = GData.PlayerParams.GetNewAward((byte)_AWARDDATA_.AwardFinType.FINTYPE_KEEPLOGIN);
+            DB_AWARD_RECORD Record = GData.PlayerParams.GetNewAward((byte)_AWARDDATA_.AwardFinType.KEEP_LOGIN);
             m_KeepAward = m_KeepLogins.Find(x => x.Finval == Record.Count);
         }
 
@@ -140,7 +140,7 @@ public class ContinueLogin : MonoBehaviour
         yield return new WaitForEndOfFrame();
 
         // show dialogue
-        int nowKeepLoginVal = GData.PlayerParams.GetAwardCount((byte)_AWARDDATA_.AwardFinType.FINTYPE_KEEPLOGIN);
+        int nowKeepLoginVal = GData.PlayerParams.GetAwardCount((byte)_AWARDDATA_.AwardFinType.KEEP_LOGIN);
         // Greeting text ids run from 11019 up by count: count 0 and count 1 both give 11019, count
         // 3 gives 11021.
         uint dialogueID = (nowKeepLoginVal == 0) ? 11019 : (uint)(11018 + nowKeepLoginVal);
@@ -336,7 +336,7 @@ public class ContinueLogin : MonoBehaviour
                 }
             }
 
-            PopupWnd.Create(4802, PopupWnd.MainType.PWINFO, PopupWnd.MinorType.ITEMINFO).SetRewardsMessageData(recvparam.Item, string.Format(_STRINGDATA_.GetString(4809), tmpStr));
+            PopupWnd.Create(4802, PopupWnd.MainType.Alert, PopupWnd.MinorType.RewardsMessage).SetRewardsMessageData(recvparam.Item, string.Format(_STRINGDATA_.GetString(4809), tmpStr));
             if (PopupWnd.g_Instance != null)
             {
                 // Clearing the mask click means the reward popup cannot be dismissed by tapping
@@ -359,7 +359,7 @@ public class ContinueLogin : MonoBehaviour
                 }
             }
 
-            PopupWnd.Create(4802, PopupWnd.MainType.PWINFO, PopupWnd.MinorType.ITEMINFO).SetRewardsMessageData(recvparam.Equip, string.Format(_STRINGDATA_.GetString(4809), tmpStr));
+            PopupWnd.Create(4802, PopupWnd.MainType.Alert, PopupWnd.MinorType.RewardsMessage).SetRewardsMessageData(recvparam.Equip, string.Format(_STRINGDATA_.GetString(4809), tmpStr));
             if (PopupWnd.g_Instance != null)
             {
                 PopupWnd.g_Instance.m_Mask.GetComponent<UIEventListener>().onClick = null;

@@ -27,7 +27,7 @@ public class ContributionAward : MonoBehaviour
 
     public void SetData(string cityName, int number)
     {
-        m_Xmls = _GAMEDATA_<uint, _MINING_AREA_REWARD_>.GetDataList().Where(x => x.eType == _MINING_AREA_REWARD_.Type.rank).OrderBy(x => x.nParam1).ToList();
+        m_Xmls = _GAMEDATA_<uint, _MINING_AREA_REWARD_>.GetDataList().Where(x => x.eType == _MINING_AREA_REWARD_.Type.ContributionReached).OrderBy(x => x.nParam1).ToList();
         // With no rank rewards configured, the whole panel is hidden and no handlers are bound.
         if (m_Xmls.Count == 0)
         {
@@ -144,7 +144,7 @@ public class ContributionAward : MonoBehaviour
                 frame.atlas = GData.dataLoadManager.LoadAtlas("Atlas/ItemBaseUI/ItemBaseUI");
                 frame.spriteName = itemXml.GetRankSmallFrameName();
                 elementBg.spriteName = "BGSmall_Null";
-                if (itemXml.cType == (byte)_ITEMDATA_.ItemType.Element)
+                if (itemXml.cType == (byte)_ITEMDATA_.ITEMTYPE.EQUIP_AFFIX)
                 {
                     // Element items replace the plain background with their element background,
                     // using the first value of uParam2.

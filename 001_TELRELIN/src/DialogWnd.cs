@@ -261,15 +261,15 @@ public class DialogWnd : MonoBehaviour
         bool[] isHavePos = new bool[3];   // The order of heroes.
         foreach (var item in m_DialogList)
         {
-            if (item.cHeroType == _DIALOG_.HeroType.HeroTypeHero && item.cPos == _DIALOG_.Pos.Left && !isHavePos[0])
+            if (item.cHeroType == _DIALOG_.HeroType.HERO && item.cPos == _DIALOG_.Pos.LEFT && !isHavePos[0])
             {
                 isHavePos[0] = true;
             }
-            else if (item.cHeroType == _DIALOG_.HeroType.HeroTypeHero && item.cPos == _DIALOG_.Pos.Mid && !isHavePos[1])
+            else if (item.cHeroType == _DIALOG_.HeroType.HERO && item.cPos == _DIALOG_.Pos.MID && !isHavePos[1])
             {
                 isHavePos[1] = true;
             }
-            else if (item.cHeroType == _DIALOG_.HeroType.HeroTypeHero && item.cPos == _DIALOG_.Pos.Right && !isHavePos[2])
+            else if (item.cHeroType == _DIALOG_.HeroType.HERO && item.cPos == _DIALOG_.Pos.RIGHT && !isHavePos[2])
             {
                 isHavePos[2] = true;
             }
@@ -584,15 +584,15 @@ public class DialogWnd : MonoBehaviour
             {
                 // A forced exit applies only to hero and user lines, using the slot of the
                 // previous line.
-                if (m_NowDialog.cHeroType == _DIALOG_.HeroType.HeroTypeHero
-                || m_NowDialog.cHeroType == _DIALOG_.HeroType.HeroTypeI)
+                if (m_NowDialog.cHeroType == _DIALOG_.HeroType.HERO
+                || m_NowDialog.cHeroType == _DIALOG_.HeroType.PLAYER)
                 {
                     AnimatedOut = ObjCutOut(m_NowDialog.cPos);
                 }
             }
 
             // Change the colors of the pictures.
-            if (nextDialog.cHeroType == _DIALOG_.HeroType.HeroTypeNull)
+            if (nextDialog.cHeroType == _DIALOG_.HeroType.INDEX)
             {
                 // Only fully opaque pictures are dimmed. Pictures that are faded out or still
                 // fading keep their color.
@@ -615,14 +615,14 @@ public class DialogWnd : MonoBehaviour
                 m_Mid.transform.localPosition = new Vector3(m_Mid.transform.localPosition.x, m_Mid.transform.localPosition.y, REAR_Z + 1);
                 m_Right.transform.localPosition = new Vector3(m_Right.transform.localPosition.x, m_Right.transform.localPosition.y, REAR_Z);
             }
-            else if (m_NowDialog.cHeroType == _DIALOG_.HeroType.HeroTypeHero)
+            else if (m_NowDialog.cHeroType == _DIALOG_.HeroType.HERO)
             {
                 // -640 is the edge used throughout. A left slide-out moves the hero 1280 to the
                 // left, well past it. The same picture is only replaced when a different hero
                 // takes the same slot.
                 if (m_LeftHero.transform.localPosition.x > -640 && m_LeftHeroPic.alpha != 0)
                 {
-                    if (nextDialog.cPos == _DIALOG_.Pos.Left && m_uLeftHeroGID != nextDialog.uHGID)
+                    if (nextDialog.cPos == _DIALOG_.Pos.LEFT && m_uLeftHeroGID != nextDialog.uHGID)
                     {
                         // Avoids starting a second exit on a slot whose exit tween has already
                         // started.
@@ -634,14 +634,14 @@ public class DialogWnd : MonoBehaviour
                         // while it leaves.
                         m_LeftHeroPic.transform.localPosition = new Vector3(m_LeftHeroPic.transform.localPosition.x, m_LeftHeroPic.transform.localPosition.y, FRONT_Z + 10);
                     }
-                    else if (nextDialog.cPos != _DIALOG_.Pos.Left && m_uLeftHeroGID == nextDialog.uHGID)
+                    else if (nextDialog.cPos != _DIALOG_.Pos.LEFT && m_uLeftHeroGID == nextDialog.uHGID)
                     {
-                        AnimatedOut = ObjCutOut(_DIALOG_.Pos.Left);
+                        AnimatedOut = ObjCutOut(_DIALOG_.Pos.LEFT);
                     }
                 }
                 else if (m_RightHero.transform.localPosition.x < 640 && m_RightHeroPic.alpha != 0)
                 {
-                    if (nextDialog.cPos == _DIALOG_.Pos.Right && m_uRightHeroGID != nextDialog.uHGID)
+                    if (nextDialog.cPos == _DIALOG_.Pos.RIGHT && m_uRightHeroGID != nextDialog.uHGID)
                     {
                         if (m_NowDialog.cPos != nextDialog.cPos || !AnimatedOut)
                         {
@@ -649,14 +649,14 @@ public class DialogWnd : MonoBehaviour
                         }
                         m_RightHeroPic.transform.localPosition = new Vector3(m_RightHeroPic.transform.localPosition.x, m_RightHeroPic.transform.localPosition.y, FRONT_Z + 10);
                     }
-                    else if (nextDialog.cPos != _DIALOG_.Pos.Right && m_uRightHeroGID == nextDialog.uHGID)
+                    else if (nextDialog.cPos != _DIALOG_.Pos.RIGHT && m_uRightHeroGID == nextDialog.uHGID)
                     {
-                        AnimatedOut = ObjCutOut(_DIALOG_.Pos.Right);
+                        AnimatedOut = ObjCutOut(_DIALOG_.Pos.RIGHT);
                     }
                 }
                 else if (m_MidHero.transform.localPosition.y < -360 && m_MidHeroPic.alpha != 0)
                 {
-                    if (nextDialog.cPos == _DIALOG_.Pos.Mid && m_uMidHeroGID != nextDialog.uHGID)
+                    if (nextDialog.cPos == _DIALOG_.Pos.MID && m_uMidHeroGID != nextDialog.uHGID)
                     {
                         if (m_NowDialog.cPos != nextDialog.cPos || !AnimatedOut)
                         {
@@ -664,9 +664,9 @@ public class DialogWnd : MonoBehaviour
                         }
                         m_MidHeroPic.transform.localPosition = new Vector3(m_Mid.transform.localPosition.x, m_Mid.transform.localPosition.y, FRONT_Z + 10);
                     }
-                    else if (nextDialog.cPos != _DIALOG_.Pos.Mid && m_uMidHeroGID == nextDialog.uHGID)
+                    else if (nextDialog.cPos != _DIALOG_.Pos.MID && m_uMidHeroGID == nextDialog.uHGID)
                     {
-                        AnimatedOut = ObjCutOut(_DIALOG_.Pos.Mid);
+                        AnimatedOut = ObjCutOut(_DIALOG_.Pos.MID);
                     }
                 }
             }
@@ -700,7 +700,7 @@ public class DialogWnd : MonoBehaviour
     /// </summary>
     IEnumerator ScrolDialogue( _DIALOG_.Effect effect)
     {
-        if (effect == _DIALOG_.Effect.ScrollTwo)
+        if (effect == _DIALOG_.Effect.SCROL_SCENE_DIALOGUE)
         {
             m_Slider.value = 0f;
             yield return new WaitForSeconds(1);
@@ -817,7 +817,7 @@ public class DialogWnd : MonoBehaviour
         bool AnimatedOut = false;
         switch (ePos)
         {
-            case _DIALOG_.Pos.Left:  // Left
+            case _DIALOG_.Pos.LEFT:  // Left
                 // The exit always starts from the slot's base position, not from the face-adjusted
                 // entry position.
                 originPos = new Vector3(LEFT_HERO.x, LEFT_HERO.y, m_LeftHero.transform.localPosition.z);
@@ -855,7 +855,7 @@ public class DialogWnd : MonoBehaviour
                     m_LeftHeroPic.alpha = 0;
                 }
                 break;
-            case _DIALOG_.Pos.Mid:  // Mid
+            case _DIALOG_.Pos.MID:  // Mid
                 originPos = new Vector3(MID_HERO.x, MID_HERO.y, m_MidHero.transform.localPosition.z);
                 if (MidCutOut == 1)    // Slide
                 {
@@ -891,7 +891,7 @@ public class DialogWnd : MonoBehaviour
                 }
 
                 break;
-            case _DIALOG_.Pos.Right:  // Right
+            case _DIALOG_.Pos.RIGHT:  // Right
                 originPos = new Vector3(RIGHT_HERO.x, RIGHT_HERO.y, m_RightHero.transform.localPosition.z);
                 if (RightCutOut == 1)    // Slide
                 {
@@ -964,7 +964,7 @@ public class DialogWnd : MonoBehaviour
         {
             return "emoticons_exclamation";
         }
-        else if (type == _DIALOG_.EmoticonsType.HeartBreak)
+        else if (type == _DIALOG_.EmoticonsType.Heartbreak)
         {
             return "emoticons_heartbreak";
         }
@@ -1004,7 +1004,7 @@ public class DialogWnd : MonoBehaviour
         {
             return "emoticons_dot";
         }
-        else if (type == _DIALOG_.EmoticonsType.QMark)
+        else if (type == _DIALOG_.EmoticonsType.QuestionMark)
         {
             return "emoticons_q_mark";
         }
@@ -1058,17 +1058,17 @@ public class DialogWnd : MonoBehaviour
 
         bool AnimatedIn = false;
         // No hero.
-        if (m_NowDialog.cHeroType == _DIALOG_.HeroType.HeroTypeNull)
+        if (m_NowDialog.cHeroType == _DIALOG_.HeroType.INDEX)
         {
 
         }
         // Pictures, have no talker name.
-        else if (m_NowDialog.cHeroType == _DIALOG_.HeroType.HeroTypeTitle)    
+        else if (m_NowDialog.cHeroType == _DIALOG_.HeroType.INTRODUCTION)    
         {
             m_TitleObj.gameObject.SetActive(true);
             Vector3 originPos = m_TitleObj.transform.localPosition;
 
-            if (m_NowDialog.cCutIn == _DIALOG_.Cut.Slide)
+            if (m_NowDialog.cCutIn == _DIALOG_.Cut.CUT_IN_OUT)
             {
                 m_TitleTweenA.enabled = false;
                 // The title slides in from 362 to the left of its resting spot.
@@ -1080,7 +1080,7 @@ public class DialogWnd : MonoBehaviour
                 m_TitleTweenP.PlayForward();
                 AnimatedIn = true;
             }
-            else if (m_NowDialog.cCutIn == _DIALOG_.Cut.Fade)
+            else if (m_NowDialog.cCutIn == _DIALOG_.Cut.ORIGIN_SPOT_ALPHA)
             {
                 m_TitleTweenP.enabled = false;
                 m_TitleTweenA.from = 0f;
@@ -1096,7 +1096,7 @@ public class DialogWnd : MonoBehaviour
                 m_TitleTweenA.enabled = false;
             }
         }
-        else if (m_NowDialog.cHeroType == _DIALOG_.HeroType.HeroTypeI)    // User.
+        else if (m_NowDialog.cHeroType == _DIALOG_.HeroType.PLAYER)    // User.
         {
             if (m_LeftHeroPic.atlas != null && m_LeftHeroPic.alpha != 0)
             {
@@ -1133,7 +1133,7 @@ public class DialogWnd : MonoBehaviour
                 }
             }
         }
-        else if (m_NowDialog.cPos == _DIALOG_.Pos.Left)  // Left.
+        else if (m_NowDialog.cPos == _DIALOG_.Pos.LEFT)  // Left.
         {
             // Records how this hero will leave later. The value is used by ObjCutOut.
             LeftCutOut = (byte)m_NowDialog.cCutOut;
@@ -1145,7 +1145,7 @@ public class DialogWnd : MonoBehaviour
             m_Right.transform.localPosition = new Vector3(m_Right.transform.localPosition.x, m_Right.transform.localPosition.y, REAR_Z);
 
             //If the talker not user.
-            if (m_NowDialog.cHeroType != _DIALOG_.HeroType.HeroTypeI)
+            if (m_NowDialog.cHeroType != _DIALOG_.HeroType.PLAYER)
             {
                 // If the GID and the picture of stand are different from the last time, change them.
                 if ((m_uLeftHeroGID != m_NowDialog.uHGID || m_pLeftHeroSP != m_NowDialog.pHGPic))
@@ -1232,7 +1232,7 @@ public class DialogWnd : MonoBehaviour
 
             // Add new in.
             Vector3 originPos = new Vector3(m_LeftHero.transform.localPosition.x, m_LeftHero.transform.localPosition.y, m_LeftHero.transform.localPosition.z);
-            if (m_NowDialog.cCutIn == _DIALOG_.Cut.Slide)
+            if (m_NowDialog.cCutIn == _DIALOG_.Cut.CUT_IN_OUT)
             {
                 var heroData = _HERODATA_.GetData(m_NowDialog.uHGID);
                 // The slide-in target includes the face offset. With face x 260 on a 400-wide
@@ -1249,7 +1249,7 @@ public class DialogWnd : MonoBehaviour
                 m_LeftHeroTweenP.PlayForward();
                 AnimatedIn = true;
             }
-            else if (m_NowDialog.cCutIn == _DIALOG_.Cut.Fade)
+            else if (m_NowDialog.cCutIn == _DIALOG_.Cut.ORIGIN_SPOT_ALPHA)
             {
                 m_LeftHeroTweenP.enabled = false;
                 m_LeftHero.transform.localPosition = originPos;
@@ -1269,7 +1269,7 @@ public class DialogWnd : MonoBehaviour
                 m_LeftHeroPic.alpha = 1;
             }
         }
-        else if (m_NowDialog.cPos == _DIALOG_.Pos.Right) // Right.
+        else if (m_NowDialog.cPos == _DIALOG_.Pos.RIGHT) // Right.
         {
             // Mirrors the left branch. The right side enters from 1280 further right.
             RightCutOut = (byte)m_NowDialog.cCutOut;
@@ -1279,7 +1279,7 @@ public class DialogWnd : MonoBehaviour
             m_Right.transform.localPosition = new Vector3(m_Right.transform.localPosition.x, m_Right.transform.localPosition.y, FRONT_Z);
 
             //If the talker not user.
-            if (m_NowDialog.cHeroType != _DIALOG_.HeroType.HeroTypeI)
+            if (m_NowDialog.cHeroType != _DIALOG_.HeroType.PLAYER)
             {
                 // If the GID and the picture of stand are different from the last time, change them.
                 if ((m_uRightHeroGID != m_NowDialog.uHGID || m_pRightHeroSP != m_NowDialog.pHGPic))
@@ -1358,7 +1358,7 @@ public class DialogWnd : MonoBehaviour
 
             // Add new in.
             Vector3 originPos = new Vector3(m_RightHero.transform.localPosition.x, m_RightHero.transform.localPosition.y, m_RightHero.transform.localPosition.z);
-            if (m_NowDialog.cCutIn == _DIALOG_.Cut.Slide)
+            if (m_NowDialog.cCutIn == _DIALOG_.Cut.CUT_IN_OUT)
             {
                 var heroData = _HERODATA_.GetData(m_NowDialog.uHGID);
                 int _x = (heroData == null) ? 0 : heroData.nFacePos[0] - m_RightHeroPic.width / 2;
@@ -1374,7 +1374,7 @@ public class DialogWnd : MonoBehaviour
                 m_RightHeroTweenP.PlayForward();
                 AnimatedIn = true;
             }
-            else if (m_NowDialog.cCutIn == _DIALOG_.Cut.Fade)
+            else if (m_NowDialog.cCutIn == _DIALOG_.Cut.ORIGIN_SPOT_ALPHA)
             {
                 m_RightHeroTweenP.enabled = false;
                 m_RightHero.transform.localPosition = originPos;
@@ -1394,7 +1394,7 @@ public class DialogWnd : MonoBehaviour
                 m_RightHeroPic.alpha = 1;
             }
         }
-        else if (m_NowDialog.cPos == _DIALOG_.Pos.Mid)   // Mid.
+        else if (m_NowDialog.cPos == _DIALOG_.Pos.MID)   // Mid.
         {
             MidCutOut = (byte)m_NowDialog.cCutOut;
 
@@ -1409,7 +1409,7 @@ public class DialogWnd : MonoBehaviour
             m_Right.transform.localPosition = new Vector3(m_Right.transform.localPosition.x, m_Right.transform.localPosition.y, rightHeroTextureZValue);
 
             //If the talker not user.
-            if (m_NowDialog.cHeroType != _DIALOG_.HeroType.HeroTypeI)
+            if (m_NowDialog.cHeroType != _DIALOG_.HeroType.PLAYER)
             {
                 // If the GID and the picture of stand are different from the last time, change them.
                 if ((m_uMidHeroGID != m_NowDialog.uHGID || m_pMidHeroSP != m_NowDialog.pHGPic))
@@ -1488,7 +1488,7 @@ public class DialogWnd : MonoBehaviour
 
             // Add new in.
             Vector3 originPos = new Vector3(m_MidHeroPic.transform.localPosition.x, m_MidHero.transform.localPosition.y, m_MidHero.transform.localPosition.z);
-            if (m_NowDialog.cCutIn == _DIALOG_.Cut.Slide)
+            if (m_NowDialog.cCutIn == _DIALOG_.Cut.CUT_IN_OUT)
             {
                 m_MidHeroTweenA.enabled = false;
                 m_MidHeroPic.alpha = 1;
@@ -1501,7 +1501,7 @@ public class DialogWnd : MonoBehaviour
                 m_MidHeroTweenP.PlayForward();
                 AnimatedIn = true;
             }
-            else if (m_NowDialog.cCutIn == _DIALOG_.Cut.Fade)
+            else if (m_NowDialog.cCutIn == _DIALOG_.Cut.ORIGIN_SPOT_ALPHA)
             {
                 m_MidHeroTweenP.enabled = false;
                 m_MidHero.transform.localPosition = originPos;
@@ -1544,7 +1544,7 @@ public class DialogWnd : MonoBehaviour
         }
 
         // Clear screan.
-        if (m_NowDialog.cHeroType == _DIALOG_.HeroType.HeroTypeEffectOnly)
+        if (m_NowDialog.cHeroType == _DIALOG_.HeroType.STATEMENT)
         {
             m_MenuTweenPos.gameObject.SetActive(false);
             m_Introduction.SetActive(true);
@@ -1559,10 +1559,10 @@ public class DialogWnd : MonoBehaviour
         else
         {
             // Only Hero have no dialog.
-            m_DialogObj.SetActive(m_NowDialog.cHeroType != _DIALOG_.HeroType.HeroTypeTitle);
+            m_DialogObj.SetActive(m_NowDialog.cHeroType != _DIALOG_.HeroType.INTRODUCTION);
 
             // Emm.... set the talker and what he said.
-            if (m_NowDialog.cHeroType == _DIALOG_.HeroType.HeroTypeI)
+            if (m_NowDialog.cHeroType == _DIALOG_.HeroType.PLAYER)
             {
                 m_TalkerName.text = GData.PlayerParams.m_pName;
             }
@@ -1570,7 +1570,7 @@ public class DialogWnd : MonoBehaviour
             {
                 m_TalkerName.text = m_NowDialog.pName;
             }
-            m_TalkerNameObj.SetActive(!string.IsNullOrEmpty(m_TalkerName.text) && m_NowDialog.cHeroType != _DIALOG_.HeroType.HeroTypeTitle);
+            m_TalkerNameObj.SetActive(!string.IsNullOrEmpty(m_TalkerName.text) && m_NowDialog.cHeroType != _DIALOG_.HeroType.INTRODUCTION);
            
             m_TalkText.gameObject.SetActive(true);
             // The title object follows whether there is talk text, and it shows pTitle.
@@ -1644,12 +1644,12 @@ public class DialogWnd : MonoBehaviour
         }
 
         // None.
-        if (m_NowDialog.cEffect == _DIALOG_.Effect.None)
+        if (m_NowDialog.cEffect == _DIALOG_.Effect.NONE)
         {
 
         }
         // Emphasize on the menu. 0.0625 and 0.125.
-        else if (m_NowDialog.cEffect == _DIALOG_.Effect.ShockMenu)
+        else if (m_NowDialog.cEffect == _DIALOG_.Effect.SHAKE_ONCE)
         {
             // The menu goes up 10, down to -10 and back to its origin. That takes 0.0625 + 0.125 +
             // 0.0625 = 0.25 s.
@@ -1679,11 +1679,11 @@ public class DialogWnd : MonoBehaviour
             yield return new WaitForSeconds(0.0625f);
         }
         // Shake horizontally. 0.0625 and 0.125.
-        else if (m_NowDialog.cEffect == _DIALOG_.Effect.ShakeHorizontal)
+        else if (m_NowDialog.cEffect == _DIALOG_.Effect.HERO_PIC_SHAKE_LR_ONCE)
         {
             // The shakes start from the hero's current position and end where they began, with a
             // total time of 0.25 s.
-            if (m_NowDialog.cPos == _DIALOG_.Pos.Left)
+            if (m_NowDialog.cPos == _DIALOG_.Pos.LEFT)
             {
                 m_LeftHeroTweenP.from = m_LeftHero.transform.localPosition;
                 m_LeftHeroTweenP.to = new Vector3(m_LeftHero.transform.localPosition.x - 10, m_LeftHero.transform.localPosition.y, m_LeftHero.transform.localPosition.z);
@@ -1704,7 +1704,7 @@ public class DialogWnd : MonoBehaviour
                 m_LeftHeroTweenP.PlayForward();
                 yield return new WaitForSeconds(0.0625f);
             }
-            else if (m_NowDialog.cPos == _DIALOG_.Pos.Right)
+            else if (m_NowDialog.cPos == _DIALOG_.Pos.RIGHT)
             {
                 m_RightHeroTweenP.from = m_RightHero.transform.localPosition;
                 m_RightHeroTweenP.to = new Vector3(m_RightHero.transform.localPosition.x + 10, m_RightHero.transform.localPosition.y, m_RightHero.transform.localPosition.z);
@@ -1725,7 +1725,7 @@ public class DialogWnd : MonoBehaviour
                 m_RightHeroTweenP.PlayForward();
                 yield return new WaitForSeconds(0.0625f);
             }
-            else if (m_NowDialog.cPos == _DIALOG_.Pos.Mid)
+            else if (m_NowDialog.cPos == _DIALOG_.Pos.MID)
             {
                 m_MidHeroTweenP.from = m_MidHero.transform.localPosition;
                 m_MidHeroTweenP.to = new Vector3(m_MidHero.transform.localPosition.x - 10, m_MidHero.transform.localPosition.y, m_MidHero.transform.localPosition.z);
@@ -1748,9 +1748,9 @@ public class DialogWnd : MonoBehaviour
             }
         }
         // Shake Vertical line. 0.0625 and 0.125.
-        else if (m_NowDialog.cEffect == _DIALOG_.Effect.ShakeVertical)
+        else if (m_NowDialog.cEffect == _DIALOG_.Effect.HERO_PIC_SHAKE_UD_ONCE)
         {
-            if (m_NowDialog.cPos == _DIALOG_.Pos.Left)//좌측.
+            if (m_NowDialog.cPos == _DIALOG_.Pos.LEFT)//좌측.
             {
                 m_LeftHeroTweenP.from = m_LeftHero.transform.localPosition;
                 m_LeftHeroTweenP.to = new Vector3(m_LeftHero.transform.localPosition.x, m_LeftHero.transform.localPosition.y + 10, m_LeftHero.transform.localPosition.z);
@@ -1771,7 +1771,7 @@ public class DialogWnd : MonoBehaviour
                 m_LeftHeroTweenP.PlayForward();
                 yield return new WaitForSeconds(0.0625f);
             }
-            else if (m_NowDialog.cPos == _DIALOG_.Pos.Right)//우측.
+            else if (m_NowDialog.cPos == _DIALOG_.Pos.RIGHT)//우측.
             {
                 m_RightHeroTweenP.from = m_RightHero.transform.localPosition;
                 m_RightHeroTweenP.to = new Vector3(m_RightHero.transform.localPosition.x, m_RightHero.transform.localPosition.y + 10, m_RightHero.transform.localPosition.z);
@@ -1792,7 +1792,7 @@ public class DialogWnd : MonoBehaviour
                 m_RightHeroTweenP.PlayForward();
                 yield return new WaitForSeconds(0.0625f);
             }
-            else if (m_NowDialog.cPos == _DIALOG_.Pos.Mid)//중앙.
+            else if (m_NowDialog.cPos == _DIALOG_.Pos.MID)//중앙.
             {
                 m_MidHeroTweenP.from = m_MidHero.transform.localPosition;
                 m_MidHeroTweenP.to = new Vector3(m_MidHero.transform.localPosition.x, m_MidHero.transform.localPosition.y + 10, m_MidHero.transform.localPosition.z);
@@ -1815,7 +1815,7 @@ public class DialogWnd : MonoBehaviour
             }
         }
         // White flash.
-        else if (m_NowDialog.cEffect == _DIALOG_.Effect.StrongShocks)
+        else if (m_NowDialog.cEffect == _DIALOG_.Effect.FULL_WHITE_THEN_ALPHA_OUT)
         {
             
             // The white layer starts fully opaque and fades out over 1 s.
@@ -1827,7 +1827,7 @@ public class DialogWnd : MonoBehaviour
             yield return new WaitForSeconds(1f);
         }
         // Fade.
-        else if (m_NowDialog.cEffect == _DIALOG_.Effect.FadeOut)
+        else if (m_NowDialog.cEffect == _DIALOG_.Effect.FULL_BLACK_THEN_ALPHA_OUT)
         {
             m_EffectBlackTweenA.from = 1f;
             m_EffectBlackTweenA.to = 0f;
@@ -1837,7 +1837,7 @@ public class DialogWnd : MonoBehaviour
             yield return new WaitForSeconds(1f);
         }
         // White fainting.
-        else if (m_NowDialog.cEffect == _DIALOG_.Effect.WhiteFainting)
+        else if (m_NowDialog.cEffect == _DIALOG_.Effect.FULL_WHITE_ALPHA_IN_AND_OUT)
         {
             // Fades to white over 2 s and back over 2 s. Input stays blocked for the full 4 s.
             m_EffectWhiteTweenA.from = 0f;
@@ -1854,7 +1854,7 @@ public class DialogWnd : MonoBehaviour
             yield return new WaitForSeconds(2 * 1f);
         }
         // Black fainting.
-        else if (m_NowDialog.cEffect == _DIALOG_.Effect.BlackFainting)
+        else if (m_NowDialog.cEffect == _DIALOG_.Effect.FULL_BLACK_ALPHA_IN_AND_OUT)
         {
             m_EffectBlackTweenA.from = 0f;
             m_EffectBlackTweenA.to = 1f;

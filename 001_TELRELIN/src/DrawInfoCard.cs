@@ -181,7 +181,7 @@ public class DrawInfoCard : MonoBehaviour
 
         // Only HOLY heroes show the heal row; for every other profession the heal label stays
         // empty.
-        bool sageHeal = (hero.HeroData.eProfessionType == _HERODATA_.ProfessionType.HOLY);
+        bool sageHeal = (hero.HeroData.eProfessionType == _HERODATA_.ProfessionType.Priest);
 
         m_CradName.text = hero.HeroData.pName;
         m_HeroHP.text = hero.nHP.ToString();
@@ -313,7 +313,7 @@ public class DrawInfoCard : MonoBehaviour
 
         // Element items take their background from the element id in uParam2[0]; all other items
         // keep BGBig_Null.
-        if (item.ItemData.cType == (byte)_ITEMDATA_.ITEMTYPE.ITEM_TYPE_ELEMENT)
+        if (item.ItemData.cType == (byte)_ITEMDATA_.ITEMTYPE.EQUIP_AFFIX)
         {
             m_BigRankBG.spriteName = GData.PlayerParams.GetEelmentBigBGName((byte)item.ItemData.uParam2[0]);
         }
@@ -334,23 +334,23 @@ public class DrawInfoCard : MonoBehaviour
             // Currency types not listed here show the bare number with no unit.
             switch ((_ITEMDATA_.ITEMTYPE)item.ItemData.cType)
             {
-                case _ITEMDATA_.ITEMTYPE.ITEM_TYPE_GAEMGOLD:
+                case _ITEMDATA_.ITEMTYPE.POINT:
                     m_ItemNum.text += _STRINGDATA_.GetString(52u);
                     break;
 
-                case _ITEMDATA_.ITEMTYPE.ITEM_TYPE_FRIENDPOINT:
+                case _ITEMDATA_.ITEMTYPE.REPUTATION:
                     m_ItemNum.text += _STRINGDATA_.GetString(53u);
                     break;
 
-                case _ITEMDATA_.ITEMTYPE.ITEM_TYPE_BALOT:
+                case _ITEMDATA_.ITEMTYPE.MONEY:
                     m_ItemNum.text += _STRINGDATA_.GetString(54u);
                     break;
 
-                case _ITEMDATA_.ITEMTYPE.ITEM_TYPE_SILVER:
+                case _ITEMDATA_.ITEMTYPE.PVPCurrency:
                     m_ItemNum.text += _STRINGDATA_.GetString(55u);
                     break;
 
-                case _ITEMDATA_.ITEMTYPE.ITEM_TYPE_GOLD:
+                case _ITEMDATA_.ITEMTYPE.GuildCurrency:
                     m_ItemNum.text += _STRINGDATA_.GetString(56u);
                     break;
             }
@@ -376,7 +376,7 @@ public class DrawInfoCard : MonoBehaviour
             return;
         }
 
-        _GAMEVAL_ data = _GAMEDATA_<uint, _GAMEVAL_>.GetData((uint)_GAMEVAL_.GAMEVAL.STONE_RETURN_RAT);
+        _GAMEVAL_ data = _GAMEDATA_<uint, _GAMEVAL_>.GetData(TELRELIN.Network.Protocols.ALL_DEFINE.DRAW_HERO_CHANGE_ITEM);
 
         if (data == null)
         {

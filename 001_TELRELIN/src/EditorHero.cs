@@ -336,22 +336,22 @@ public class EditorHero : MonoBehaviour
 
         switch (m_NowHeroData.eProfessionType)
         {
-            case _HERODATA_.ProfessionType.PT_TANK:
+            case _HERODATA_.ProfessionType.Saber:
                 AniPath = "Data/Equip/1_Saber/" + m_NowEquipData.pPics;
                 break;
-            case _HERODATA_.ProfessionType.PT_SP:
+            case _HERODATA_.ProfessionType.Rider:
                 AniPath = "Data/Equip/2_Rider/" + m_NowEquipData.pPics;
                 break;
-            case _HERODATA_.ProfessionType.PT_MASTER:
+            case _HERODATA_.ProfessionType.Caster:
                 AniPath = "Data/Equip/3_Caster/" + m_NowEquipData.pPics;
                 break;
-            case _HERODATA_.ProfessionType.PT_HEALER:
+            case _HERODATA_.ProfessionType.Priest:
                 AniPath = "Data/Equip/4_Priest/" + m_NowEquipData.pPics;
                 break;
-            case _HERODATA_.ProfessionType.PT_WHITEMASTER:
+            case _HERODATA_.ProfessionType.Pope:
                 AniPath = "Data/Equip/5_Pope/" + m_NowEquipData.pPics;
                 break;
-            case _HERODATA_.ProfessionType.PT_ARCHER:
+            case _HERODATA_.ProfessionType.Archer:
                 AniPath = "Data/Equip/6_Archer/" + m_NowEquipData.pPics;
                 break;
         }
@@ -456,7 +456,7 @@ public class EditorHero : MonoBehaviour
                 case DB_EQUIP_DATA.ELEMENT_TYPE.FIRE:
                     szEffectPath += "Fire/";
                     break;
-                case DB_EQUIP_DATA.ELEMENT_TYPE.LIGHTNING:
+                case DB_EQUIP_DATA.ELEMENT_TYPE.ELECTRICAL:
                     szEffectPath += "Electrical/";
                     break;
                 case DB_EQUIP_DATA.ELEMENT_TYPE.WATER:
@@ -560,7 +560,7 @@ public class EditorHero : MonoBehaviour
             // are never both visible.
             DestroyImmediate(effectObject);
         }
-        effectObject = GData.CreateEffectObject(stPath, transform);
+        effectObject = GData.CreateEffectObject(stPath, transform, 0f);
     }
 
     private void UpdateEffectObjectTransform(Spine.Bone bone, GameObject effectObject)

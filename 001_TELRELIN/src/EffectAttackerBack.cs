@@ -1,5 +1,4 @@
 using UnityEngine;
-using Battle.GameLogic;
 
 /// <summary>
 /// 后退

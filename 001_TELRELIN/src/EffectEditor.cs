@@ -356,7 +356,7 @@ public class EffectEditor : MonoBehaviour
         }
         // A skill aimed at its own side puts both effect halves on the attacker. Otherwise the hit
         // side goes on the enemy.
-        if (m_NowPlayerSkill.eWho == _SKILLDATA_.Who.PLAYER)
+        if (m_NowPlayerSkill.eWho == _SKILLDATA_.Who.Our)
         {
             // x and y come from the world position but z from the local position. Effects take
             // this as their target point.
@@ -373,7 +373,7 @@ public class EffectEditor : MonoBehaviour
             m_PlayerUnit._effectTargetPos = new Vector3(m_EnemyUnit.transform.position.x, m_EnemyUnit.transform.position.y, m_EnemyUnit.transform.localPosition.z);
             // Only DIRECT and AREA cast effects get the enemy as target. Other types get null and
             // fall back to _effectTargetPos.
-            if (m_NowPlayerSkill.eSkillType == _SKILLDATA_.SkillType.DIRECT || m_NowPlayerSkill.eSkillType == _SKILLDATA_.SkillType.AREA)
+            if (m_NowPlayerSkill.eSkillType == _SKILLDATA_.SkillType.NormalAttackSingel || m_NowPlayerSkill.eSkillType == _SKILLDATA_.SkillType.NormalAttackPlural)
             {
                 StartCoroutine(CreateEffectAnim(0, m_PlayerUnit, m_EnemyUnit, null, m_NowPlayerSkill.id));
             }
@@ -459,7 +459,7 @@ public class EffectEditor : MonoBehaviour
             }
         }
 
-        if (m_NowEnemySkill.eWho == _SKILLDATA_.Who.PLAYER)
+        if (m_NowEnemySkill.eWho == _SKILLDATA_.Who.Our)
         {
             m_EnemyUnit._effectTargetPos = new Vector3(m_EnemyUnit.transform.position.x, m_EnemyUnit.transform.position.y, m_EnemyUnit.transform.localPosition.z);
             StartCoroutine(CreateEffectAnim(0, m_EnemyUnit, m_EnemyUnit, null, m_NowEnemySkill.id));
@@ -469,7 +469,7 @@ public class EffectEditor : MonoBehaviour
         else
         {
             m_EnemyUnit._effectTargetPos = new Vector3(m_PlayerUnit.transform.position.x, m_PlayerUnit.transform.position.y, m_PlayerUnit.transform.localPosition.z);
-            if (m_NowEnemySkill.eSkillType == _SKILLDATA_.SkillType.DIRECT || m_NowEnemySkill.eSkillType == _SKILLDATA_.SkillType.AREA)
+            if (m_NowEnemySkill.eSkillType == _SKILLDATA_.SkillType.NormalAttackSingel || m_NowEnemySkill.eSkillType == _SKILLDATA_.SkillType.NormalAttackPlural)
             {
                 StartCoroutine(CreateEffectAnim(0, m_EnemyUnit, m_PlayerUnit, null, m_NowEnemySkill.id));
             }
@@ -719,16 +719,16 @@ public class EffectEditor : MonoBehaviour
                     continue;
                 switch(data.cType)
                 {
-                    case _EFFECTDATA_.Type.AttackTraceAttacker:
+                    case _EFFECTDATA_.Type.AttackerJumpAttack:
                         rtnEffs.Add(attacker.gameObject.AddComponent<VirtualEffectJumpAttack>());
                         break;
-                    case _EFFECTDATA_.Type.DirectAttack:
+                    case _EFFECTDATA_.Type.AttackerAttack:
                         rtnEffs.Add(attacker.gameObject.AddComponent<VirtualEffectAttack>());
                         break;
-                    case _EFFECTDATA_.Type.Cast:
+                    case _EFFECTDATA_.Type.AttackerCast:
                         rtnEffs.Add(attacker.gameObject.AddComponent<VirtualEffectCast>());
                         break;
-                    case _EFFECTDATA_.Type.AttackerParticle:
+                    case _EFFECTDATA_.Type.CreateAttackerParticle:
                         addEffectObj = attacker.gameObject.AddComponent<VirtualEffectAttackerParticle>();
                         addEffectObj._effectID = effectID;
                         rtnEffs.Add(addEffectObj);
@@ -739,7 +739,7 @@ public class EffectEditor : MonoBehaviour
                             maxTime = time;
                         effectID++;
                         break;
-                    case _EFFECTDATA_.Type.AttackerRotateParticle:
+                    case _EFFECTDATA_.Type.CreateAttackerParticle1:
                         addEffectObj = attacker.gameObject.AddComponent<VirtualEffectAttackerParticle>();
                         addEffectObj._effectID = effectID;
                         rtnEffs.Add(addEffectObj);
@@ -748,7 +748,7 @@ public class EffectEditor : MonoBehaviour
                             maxTime = time;
                         effectID++;
                         break;
-                    case _EFFECTDATA_.Type.WorldParticle:
+                    case _EFFECTDATA_.Type.CreateWorldParticle:
                         addEffectObj = attacker.gameObject.AddComponent<VirtualEffectWorldParticle>();
                         addEffectObj._effectID = effectID;
                         rtnEffs.Add(addEffectObj);
@@ -757,7 +757,7 @@ public class EffectEditor : MonoBehaviour
                             maxTime = time;
                         effectID++;
                         break;
-                    case _EFFECTDATA_.Type.ParticlePoint:
+                    case _EFFECTDATA_.Type.CreatePointParticle:
                         addEffectObj = attacker.gameObject.AddComponent<VirtualEffectPointParticle>();
                         addEffectObj._effectID = effectID;
                         rtnEffs.Add(addEffectObj);
@@ -766,7 +766,7 @@ public class EffectEditor : MonoBehaviour
                             maxTime = time;
                         effectID++;
                         break;
-                    case _EFFECTDATA_.Type.ParticlePointATarget:
+                    case _EFFECTDATA_.Type.CreatePointAllTargetParticle:
                         addEffectObj = attacker.gameObject.AddComponent<VirtualEffectPointAllTargetParticle>();
                         addEffectObj._effectID = effectID;
                         rtnEffs.Add(addEffectObj);
@@ -776,7 +776,7 @@ public class EffectEditor : MonoBehaviour
                         effectID++;
                         break;
 
-                    case _EFFECTDATA_.Type.ParticleThrow:
+                    case _EFFECTDATA_.Type.CreateThrowParticle:
                         addEffectObj = attacker.gameObject.AddComponent<VirtualEffectThrowParticle>();
                         addEffectObj._effectID = effectID;
                         addEffectObj.m_targetSD = attacker._attackTarget;
@@ -787,7 +787,7 @@ public class EffectEditor : MonoBehaviour
                             maxTime = time;
                         effectID++;
                         break;
-                    case _EFFECTDATA_.Type.ParticleMoveType://0 : 固定方向 1:固定亂數角度 2:固定亂數角度2
+                    case _EFFECTDATA_.Type.ParticleMoveDir://0 : 固定方向 1:固定亂數角度 2:固定亂數角度2
                         // With no particle created yet, no effect matches effectID - 1 and the
                         // entry adds nothing.
                         foreach (var eff in rtnEffs.FindAll(r => r._effectID == effectID - 1))
@@ -797,7 +797,7 @@ public class EffectEditor : MonoBehaviour
                             rtnEffs.Add(dirEff);
                         }
                         break;
-                    case _EFFECTDATA_.Type.ParticleLineMoveTarget:
+                    case _EFFECTDATA_.Type.ParticleTraceLinear:
                         foreach (var eff in rtnEffs.FindAll(r => r._effectID == effectID - 1))
                         {
                             VirtualEffectParticleTraceLinear add = eff.gameObject.AddComponent<VirtualEffectParticleTraceLinear>();
@@ -821,7 +821,7 @@ public class EffectEditor : MonoBehaviour
                             rtnEffs.Add(add);
                         }
                         break;
-                    case _EFFECTDATA_.Type.ParticleLineMoveTargetBySD:
+                    case _EFFECTDATA_.Type.ParticleTraceAll:
                         foreach (var eff in rtnEffs.FindAll(r => r._effectID == effectID - 1))
                         {
                             VirtualEffectParticleTraceLinear add = eff.gameObject.AddComponent<VirtualEffectParticleTraceLinear>();
@@ -843,7 +843,7 @@ public class EffectEditor : MonoBehaviour
                             rtnEffs.Add(add);
                         }
                         break;
-                    case _EFFECTDATA_.Type.ParticleParabolaTarget:
+                    case _EFFECTDATA_.Type.ParticleParabola:
                         foreach (var eff in rtnEffs.FindAll(r => r._effectID == effectID - 1))
                         {
                             VirtualEffectParticleParabola add = eff.gameObject.AddComponent<VirtualEffectParticleParabola>();
@@ -851,7 +851,7 @@ public class EffectEditor : MonoBehaviour
                             rtnEffs.Add(add);
                         }
                         break;
-                    case _EFFECTDATA_.Type.ParticleAssignedMoveTargetBySD:
+                    case _EFFECTDATA_.Type.ParticleTracePierce:
                         foreach (var eff in rtnEffs.FindAll(r => r._effectID == effectID - 1))
                         {
                             // Changes only trace components that are already attached and tied to
@@ -889,21 +889,21 @@ public class EffectEditor : MonoBehaviour
                         veSound._isCrit = isCrit;
                         rtnEffs.Add(veSound);
                         break;
-                    case _EFFECTDATA_.Type.Shock:
+                    case _EFFECTDATA_.Type.EarthQuake:
                         rtnEffs.Add( attacker.gameObject.AddComponent<VirtualEffectEarthQuake>());
                         break;
-                    case _EFFECTDATA_.Type.EffectStart:
+                    case _EFFECTDATA_.Type.Hit:
                         // Cast-side entries stop at EffectStart. The entries after it belong to
                         // type 1.
                         bEnd = true;
                         break;
-                    case _EFFECTDATA_.Type.AttackerChangeEquip:
+                    case _EFFECTDATA_.Type.AttackerEquipChange:
                         rtnEffs.Add(attacker.gameObject.AddComponent<VirtualEffectAttackerEquipChange>());
                         break;
-                    case _EFFECTDATA_.Type.AttackerHideEquip:
+                    case _EFFECTDATA_.Type.AttackerEquipHide:
                         rtnEffs.Add(attacker.gameObject.AddComponent<VirtualEffectAttackerEquipHide>());
                         break;
-                    case _EFFECTDATA_.Type.AttackerResetEquip:
+                    case _EFFECTDATA_.Type.AttackerEquipReset:
                         rtnEffs.Add(attacker.gameObject.AddComponent<VirtualEffectAttackerEquipReset>());
                         break;
                     case _EFFECTDATA_.Type.AttackerMove:
@@ -946,7 +946,7 @@ public class EffectEditor : MonoBehaviour
                 // Entries up to and including EffectStart are skipped.
                 if (!bSt)
                 {
-                    if (data.cType == _EFFECTDATA_.Type.EffectStart)
+                    if (data.cType == _EFFECTDATA_.Type.Hit)
                         bSt = true;
                     continue;
                 }
@@ -957,10 +957,10 @@ public class EffectEditor : MonoBehaviour
                 SwitchAniState(attacker, EditorHero.HeroState.Hurt);
                 switch(data.cType)
                 {
-                    case _EFFECTDATA_.Type.DefenderScaleChange:
+                    case _EFFECTDATA_.Type.DefenderScale:
                         rtnEffs.Add(attacker.gameObject.AddComponent<VirtualEffectDefenderScale>());
                         break;
-                    case _EFFECTDATA_.Type.DefenderRotateParticle:
+                    case _EFFECTDATA_.Type.CreateDefenderParticle:
                         addEffectObj = attacker.gameObject.AddComponent<VirtualEffectDefenderParticle>();
                         addEffectObj._effectID = effectID;
                         addEffectObj.m_targetSD = targetUnit;
@@ -971,7 +971,7 @@ public class EffectEditor : MonoBehaviour
                             maxTime = time;
                         effectID++;
                         break;
-                    case _EFFECTDATA_.Type.WorldParticle:
+                    case _EFFECTDATA_.Type.CreateWorldParticle:
                         addEffectObj = attacker.gameObject.AddComponent<VirtualEffectWorldParticle>();
                         addEffectObj.m_targetSD = targetUnit;
                         addEffectObj._effectID = effectID;
@@ -981,7 +981,7 @@ public class EffectEditor : MonoBehaviour
                             maxTime = time;
                         effectID++;
                         break;
-                    case _EFFECTDATA_.Type.ParticleMoveType://0 : 固定方向 1:固定亂數角度 2:固定亂數角度2
+                    case _EFFECTDATA_.Type.ParticleMoveDir://0 : 固定方向 1:固定亂數角度 2:固定亂數角度2
                         foreach (var eff in rtnEffs.FindAll(r => r._effectID == effectID - 1))
                         {
                             VirtualEffectParticleMoveDir dirEff = eff.gameObject.AddComponent<VirtualEffectParticleMoveDir>();
@@ -989,7 +989,7 @@ public class EffectEditor : MonoBehaviour
                             rtnEffs.Add(dirEff);
                         }
                         break;
-                    case _EFFECTDATA_.Type.ParticleLineMoveTarget:
+                    case _EFFECTDATA_.Type.ParticleTraceLinear:
                         foreach (var eff in rtnEffs.FindAll(r => r._effectID == effectID - 1))
                         {
                             VirtualEffectParticleTraceLinear add = eff.gameObject.AddComponent<VirtualEffectParticleTraceLinear>();
@@ -1008,7 +1008,7 @@ public class EffectEditor : MonoBehaviour
                             rtnEffs.Add(add);
                         }
                         break;
-                    case _EFFECTDATA_.Type.ParticleParabolaTarget:
+                    case _EFFECTDATA_.Type.ParticleParabola:
                         foreach (var eff in rtnEffs.FindAll(r => r._effectID == effectID - 1))
                         {
                             VirtualEffectParticleParabola add = eff.gameObject.AddComponent<VirtualEffectParticleParabola>();
@@ -1037,7 +1037,7 @@ public class EffectEditor : MonoBehaviour
                         veSound._isCrit = isCrit;
                         rtnEffs.Add(veSound);
                         break;
-                    case _EFFECTDATA_.Type.Shock:
+                    case _EFFECTDATA_.Type.EarthQuake:
                         rtnEffs.Add( attacker.gameObject.AddComponent<VirtualEffectEarthQuake>());
                         break;
                     default:
@@ -1063,7 +1063,7 @@ public class EffectEditor : MonoBehaviour
 
                 switch (data.cType)
                 {
-                    case _EFFECTDATA_.Type.FlyObjParticle:
+                    case _EFFECTDATA_.Type.CreateFlyObjectParticle:
                         // flyObj must be non-null here. Type 2 does not check it.
                         addEffectObj = flyObj.gameObject.AddComponent<VirtualEffectFlyObjectParticle>();
                         // Float division: 25000 gives a 2.5 s removal delay.
@@ -1102,8 +1102,8 @@ public class EffectEditor : MonoBehaviour
         if (pHero == null)
         {
             PopupWnd popWnd = PopupWnd.Create("Warring",
-            PopupWnd.MainType.Warring,
-            PopupWnd.MinorType.Confirm,
+            PopupWnd.MainType.Alert,
+            PopupWnd.MinorType.Message,
             null, null, null);
             popWnd.SetMessageData("我方英雄編號錯誤");
             return false;
@@ -1114,8 +1114,8 @@ public class EffectEditor : MonoBehaviour
         if (pHero == null)
         {
             PopupWnd popWnd = PopupWnd.Create("Warring",
-            PopupWnd.MainType.Warring,
-            PopupWnd.MinorType.Confirm,
+            PopupWnd.MainType.Alert,
+            PopupWnd.MinorType.Message,
             null, null, null);
             popWnd.SetMessageData("敵方英雄編號錯誤");
             return false;
@@ -1129,8 +1129,8 @@ public class EffectEditor : MonoBehaviour
         if (pEquip == null)
         {
             PopupWnd popWnd = PopupWnd.Create("Warring",
-            PopupWnd.MainType.Warring,
-            PopupWnd.MinorType.Confirm,
+            PopupWnd.MainType.Alert,
+            PopupWnd.MinorType.Message,
             null, null, null);
             popWnd.SetMessageData("我方裝備編號錯誤");
             return false;
@@ -1141,8 +1141,8 @@ public class EffectEditor : MonoBehaviour
         if (pEquip == null)
         {
             PopupWnd popWnd = PopupWnd.Create("Warring",
-             PopupWnd.MainType.Warring,
-             PopupWnd.MinorType.Confirm,
+             PopupWnd.MainType.Alert,
+             PopupWnd.MinorType.Message,
              null, null, null);
             popWnd.SetMessageData("敵方裝備編號錯誤");
             return false;
@@ -1170,8 +1170,8 @@ public class EffectEditor : MonoBehaviour
         if (pSkill == null)
         {
             PopupWnd popWnd = PopupWnd.Create("Warring",
-            PopupWnd.MainType.Warring,
-            PopupWnd.MinorType.Confirm,
+            PopupWnd.MainType.Alert,
+            PopupWnd.MinorType.Message,
             null, null, null);
             popWnd.SetMessageData("我方技能編號錯誤");
             return false;
@@ -1188,8 +1188,8 @@ public class EffectEditor : MonoBehaviour
         if (pSkill == null)
         {
             PopupWnd popWnd = PopupWnd.Create("Warring",
-            PopupWnd.MainType.Warring,
-            PopupWnd.MinorType.Confirm,
+            PopupWnd.MainType.Alert,
+            PopupWnd.MinorType.Message,
             null, null, null);
             popWnd.SetMessageData("敵方技能編號錯誤");
             return false;

@@ -160,7 +160,7 @@ public class EquipCard : BaseWnd
         m_CardFrame.spriteName = GData.PlayerParams.GetEquipRankSprite(item.cRank);
 
         m_CardSprite.spriteName = "BGBig_Null";
-        if(item.cType == (byte)_ITEMDATA_.ITEM_TYPE.EQUIP_SOULEX)
+        if(item.cType == (byte)_ITEMDATA_.ITEMTYPE.EQUIP_AFFIX)
         {
             // For EQUIP_SOULEX items the first value of uParam2 picks the element background in
             // place of BGBig_Null.

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using FY.Common.Config;
 
 public class EquipDetailWnd : BaseWnd
 {

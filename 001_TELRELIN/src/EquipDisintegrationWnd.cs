@@ -249,7 +249,7 @@ public class EquipDisintegrationWnd : BaseWnd
 
     public void OnClickEmptyEquip(SelectEquip obj, EquipUnit Equip)
     {
-        PopupWnd.Create(3006u, PopupWnd.MainType.Single, PopupWnd.MinorType.Cancel).SetMessageData(2544u);
+        PopupWnd.Create(3006u, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(2544u);
     }
 
     #endregion
@@ -344,7 +344,7 @@ public class EquipDisintegrationWnd : BaseWnd
         // The town event is looked up again on each selection, so the material ranges follow the
         // current event.
         var xmlVal = GData.PlayerParams.m_DBTownData;
-        if (xmlVal.CheckEventType(_TOWN_EVENT_DATA_.Type.ReduceCost))
+        if (xmlVal.CheckEventType(_TOWN_EVENT_DATA_.Type.EquipBreakDown))
         {
             m_TownEventXml = _GAMEDATA_<uint, _TOWN_EVENT_DATA_>.GetData(xmlVal.unEventXID);
         }
@@ -493,7 +493,7 @@ public class EquipDisintegrationWnd : BaseWnd
 
         if (GData.PlayerParams.m_lMoney < m_nNeedCostMoney)
         {
-            PopupWnd.Create(3006u, PopupWnd.MainType.Single, PopupWnd.MinorType.Cancel).SetMessageData(451u);
+            PopupWnd.Create(3006u, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(451u);
             return;
         }
 
@@ -507,7 +507,7 @@ public class EquipDisintegrationWnd : BaseWnd
             return true;
         };
 
-        var popupWnd1 = PopupWnd.Create(2542u, PopupWnd.MainType.Double, PopupWnd.MinorType.None, func_yes);
+        var popupWnd1 = PopupWnd.Create(2542u, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Cost, func_yes);
 
         popupWnd1.SetCostData(511u, m_nNeedCostMoney, 2543u);
     }

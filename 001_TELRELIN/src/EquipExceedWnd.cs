@@ -459,7 +459,7 @@ public class EquipExceedWnd : BaseWnd {
         list.AddRange(GData.PlayerParams.m_Items.Values.ToList().FindAll(x => { return x.ItemData.cType == 25 && x.ItemData.id != 204 && x.Num > 0; }));
         if (list.Count <= 0)
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.GENERAL, PopupWnd.MinorType.ONE).SetMessageData(2909);
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(2909);
             return;
         }
 
@@ -481,7 +481,7 @@ public class EquipExceedWnd : BaseWnd {
             Destroy(m_SelectItemWnd.gameObject);
 
         m_SelectItemWnd = ItemWnd.CreateItemWnd(list);
-        InitTransform(g_Instance.transform, m_SelectItemWnd.transform, new Vector3(0, 0, -100));
+        GameMainObject.InitTransform(g_Instance.transform, m_SelectItemWnd.transform, new Vector3(0, 0, -100));
 
         // This swaps the top back handler, so Back first closes the item list and returns here.
         m_MainScreenControll.m_BackEvent.Pop();
@@ -548,14 +548,14 @@ public class EquipExceedWnd : BaseWnd {
 
         if (GData.PlayerParams.m_lMoney < m_CostMoney)
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.GENERAL, PopupWnd.MinorType.ONE)
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message)
             .SetMessageData(3705);
             return;
         }
 
         if (m_Equip.bExceedFlag)
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.GENERAL, PopupWnd.MinorType.ONE)
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message)
             .SetMessageData(2891);
             return;
         }
@@ -568,7 +568,7 @@ public class EquipExceedWnd : BaseWnd {
         }
         if (m_Materials.Count < m_CostNum)
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.GENERAL, PopupWnd.MinorType.ONE)
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message)
             .SetMessageData(2854);
             return;
         }
@@ -585,7 +585,7 @@ public class EquipExceedWnd : BaseWnd {
             MainScreenControll.g_Instance.PostPacket(packet);
             return true;
         };
-        PopupWnd.Create(2887, PopupWnd.MainType.DOUBLE, PopupWnd.MinorType.ONE, yes)
+        PopupWnd.Create(2887, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Message, yes)
         .SetMessageData(2888);
     }
 
@@ -620,7 +620,7 @@ public class EquipExceedWnd : BaseWnd {
         int atkMath = oldEquip.nExceedATK;
         // Heal-type books show cure ability, so the raw ATK gain is divided by the nerf value and
         // rounded up. For example, a gain of 25 with a nerf of 2 shows 13.
-        double addATK = isHealType ? Math.Ceiling(atkMath / (float)GData._GAMEVAL_.GetMagicBookCureAbilityNerfValue()) : atkMath;
+        double addATK = isHealType ? Math.Ceiling(atkMath / (float)_GAMEVAL_.GetMagicBookCureAbilityNerfValue()) : atkMath;
         
         // The red numbers leave out the lucky bonus and are clamped at 0. For example, a gain of
         // 30 with luck 10 shows +20, and the coroutine later replaces it with the full 30 in
@@ -665,11 +665,11 @@ public class EquipExceedWnd : BaseWnd {
     {
         switch (m_Equip.EquipData.eExceedType)
         {
-            case _EQUIPDATA_.ExceedType.CHANCE:return data.fCrit * 100f;
+            case _EQUIPDATA_.ExceedType.Crit:return data.fCrit * 100f;
             // Multiplier stats are stored around 1, so 1.5 is shown as 50.00%.
-            case _EQUIPDATA_.ExceedType.CRIT_DAMAGE:return (data.fCritHurt - 1f) * 100f;
-            case _EQUIPDATA_.ExceedType.DOWN_EXCEED_CHANCE:return data.fResist * 100f;
-            case _EQUIPDATA_.ExceedType.DAMAGE:return (data.fHurt - 1f) * 100f;
+            case _EQUIPDATA_.ExceedType.CritHurt:return (data.fCritHurt - 1f) * 100f;
+            case _EQUIPDATA_.ExceedType.Resist:return data.fResist * 100f;
+            case _EQUIPDATA_.ExceedType.Hurt:return (data.fHurt - 1f) * 100f;
         }
         return 0;
     }
@@ -704,7 +704,7 @@ public class EquipExceedWnd : BaseWnd {
             {
                 bool isHealType = (m_Equip.EquipData.cGrowUpFormula == 5);
                 int atkMath = recvparam.equipData.nExceedATK;
-                double addATK = isHealType ? Math.Ceiling(atkMath / (float)GData._GAMEVAL_.GetMagicBookCureAbilityNerfValue()) : atkMath;
+                double addATK = isHealType ? Math.Ceiling(atkMath / (float)_GAMEVAL_.GetMagicBookCureAbilityNerfValue()) : atkMath;
                 m_AddATKInfo.text = "( + " + addATK + " )";
                 m_AddATKInfo.color = Color.green;
                 tween1 = m_AddATKInfo.GetOrAddComponent<TweenScale>();

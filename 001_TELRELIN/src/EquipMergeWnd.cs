@@ -7,6 +7,7 @@ using TELRELIN;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.GameClient;
+using GameData = TELRELIN.GameData;
 
 //装备强化界面  
 public class EquipMergeWnd : BaseWnd
@@ -18,7 +19,7 @@ public class EquipMergeWnd : BaseWnd
     }
 
     public static EquipMergeWnd g_Instance = null;
-    protected C2M_EquipMerge.Type m_MergeType = C2M_EquipMerge.Type.EQUIP;
+    protected C2M_EquipMerge.Type m_MergeType = C2M_EquipMerge.Type.Equip;
 
     public GameObject m_Main;
     public GameObject m_BackBtn;
@@ -146,7 +147,7 @@ public class EquipMergeWnd : BaseWnd
     {
         nEquipMergeLimit = GameData._GAMEVAL_.GetEquipMergeLimit();
         // The item slot limit equals the number of item kinds of type EQUIPLEVEL in the game data.
-        nItemMergeLimit = GameData._GAMEDATA_<uint, _ITEMDATA_>.GetDataList().ToList().FindAll(x=> x.cType == (byte)_ITEMDATA_.TYPE.EQUIPLEVEL).Count;
+        nItemMergeLimit = GameData._GAMEDATA_<uint, _ITEMDATA_>.GetDataList().ToList().FindAll(x=> x.cType == (byte)_ITEMDATA_.ITEMTYPE.EQUIP_LEVEL_UP).Count;
     }
 
     protected override void Start()
@@ -427,7 +428,7 @@ public class EquipMergeWnd : BaseWnd
             m_EffectObj = GData.CreateEffectObject("Data/par/Sys_effect/Frame/FrameBig_Exceed", m_SelectEquipRank.transform, 0, new Vector3(0, 0, -10));
         }
 
-        bool heal = (dbEquipData.EquipData.cGrowUpFormula == (byte)_EQUIPDATA_.Convert.MAGIC);
+        bool heal = (dbEquipData.EquipData.cGrowUpFormula == (byte)_EQUIPDATA_.GrowUpFormula.Book);
         m_EquipATKSprite.spriteName = heal ? "HEAL" : "ATK";
         m_EquipATKSprite.MakePixelPerfect();
         m_NowTitleATK.text = heal ? GameData._STRINGDATA_.GetString(480) : GameData._STRINGDATA_.GetString(1028);
@@ -474,11 +475,11 @@ public class EquipMergeWnd : BaseWnd
 
         // Either branch calls OnMergeCancel, which rebuilds the slots for that mode's limit and
         // clears the panel.
-        if (m_MergeType == C2M_EquipMerge.Type.ITEM || m_IsBackToItemWnd)
+        if (m_MergeType == C2M_EquipMerge.Type.Item || m_IsBackToItemWnd)
         {
             OnClickItemMergeBtn();
         }
-        if(m_MergeType == C2M_EquipMerge.Type.EQUIP)
+        if(m_MergeType == C2M_EquipMerge.Type.Equip)
         {
             OnClickEquipMergeBtn();
         }
@@ -495,7 +496,7 @@ public class EquipMergeWnd : BaseWnd
             return;
 
         m_NowEquipLevel.text = m_Equip.cLevel.ToString();
-        bool heal = (m_Equip.EquipData.cGrowUpFormula == (byte)_EQUIPDATA_.Convert.MAGIC);
+        bool heal = (m_Equip.EquipData.cGrowUpFormula == (byte)_EQUIPDATA_.GrowUpFormula.Book);
         m_NowEquipATK.text = heal ? m_Equip.GetMagicBookCureAbility().ToString() : m_Equip.nAttack.ToString();
         m_NowEquipDEF.text = m_Equip.nDefense.ToString();
 
@@ -568,10 +569,10 @@ public class EquipMergeWnd : BaseWnd
     // 左右按钮
     public void OnClickMergeTypeBtn(GameObject obj)
     {
-        if (obj == m_EquipMergeBtn && m_MergeType == C2M_EquipMerge.Type.EQUIP)
+        if (obj == m_EquipMergeBtn && m_MergeType == C2M_EquipMerge.Type.Equip)
             return;
 
-        if (obj == m_ItemMergeBtn && m_MergeType == C2M_EquipMerge.Type.ITEM)
+        if (obj == m_ItemMergeBtn && m_MergeType == C2M_EquipMerge.Type.Item)
             return;
 
         // Switching modes throws away the filled slots, so this asks first when any are filled.
@@ -588,7 +589,7 @@ public class EquipMergeWnd : BaseWnd
                 return true;
             };
 
-            PopupWnd.Create(2887, PopupWnd.MainType.OKCANCEL, PopupWnd.MinorType.WARNING, success, null, null).SetMessageData(2924);
+            PopupWnd.Create(2887, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Message, success, null, null).SetMessageData(2924);
         }
     }
 
@@ -618,7 +619,7 @@ public class EquipMergeWnd : BaseWnd
         // The limit must be set before OnMergeCancel, because CreateMergeItems builds this many
         // slots.
         nMergeLimit = nEquipMergeLimit;
-        m_MergeType = C2M_EquipMerge.Type.EQUIP;
+        m_MergeType = C2M_EquipMerge.Type.Equip;
         m_AmountLabel.text = string.Format(GameData._STRINGDATA_.GetString(2569), 0);
         OnMergeCancel(null);
     }
@@ -635,7 +636,7 @@ public class EquipMergeWnd : BaseWnd
 
         m_MarkSpriteFrame[1].SetActive(true);
         nMergeLimit = nItemMergeLimit;
-        m_MergeType = C2M_EquipMerge.Type.ITEM;
+        m_MergeType = C2M_EquipMerge.Type.Item;
         m_AmountLabel.text = string.Format(GameData._STRINGDATA_.GetString(2569), 0); ;
         OnMergeCancel(null);
         // The chosen items are cleared after the slots are rebuilt, so item mode starts empty.
@@ -662,7 +663,7 @@ public class EquipMergeWnd : BaseWnd
         {
             if (m_Equip.lExp >= _EXPDATA_.g_ExclusiveEquipExp.GetExp(maxLevel))
             {
-                PopupWnd.Create(3006, PopupWnd.MainType.OK, PopupWnd.MinorType.WARNING).SetMessageData(2869);
+                PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(2869);
                 return;
             }
         }
@@ -670,12 +671,12 @@ public class EquipMergeWnd : BaseWnd
         {
             if (m_Equip.lExp >= _EXPDATA_.g_GeneralEquipExp.GetExp(maxLevel))
             {
-                PopupWnd.Create(3006, PopupWnd.MainType.OK, PopupWnd.MinorType.WARNING).SetMessageData(2869);
+                PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(2869);
                 return;
             }
         }
 
-        if (m_MergeType == C2M_EquipMerge.Type.EQUIP)
+        if (m_MergeType == C2M_EquipMerge.Type.Equip)
         {
             OnClickMergeEquip(obj);
         }
@@ -696,7 +697,7 @@ public class EquipMergeWnd : BaseWnd
         List<DB_EQUIP_DATA> passedDBequipData = new List<DB_EQUIP_DATA>();
 
         List<DB_EQUIP_DATA> selectedDBEquip = new List<DB_EQUIP_DATA>();
-        if (m_MergeType == C2M_EquipMerge.Type.EQUIP)
+        if (m_MergeType == C2M_EquipMerge.Type.Equip)
         {
             // 同装备的道具            
             foreach (MergeItem mergeItem in m_MergeItemList)
@@ -872,7 +873,7 @@ public class EquipMergeWnd : BaseWnd
         tmpEquip.nExceedATK = m_Equip.nExceedATK;
         tmpEquip.nExceedDEF = m_Equip.nExceedDEF;
 
-        bool heal = (m_Equip.EquipData.cGrowUpFormula == (byte)_EQUIPDATA_.Convert.MAGIC);
+        bool heal = (m_Equip.EquipData.cGrowUpFormula == (byte)_EQUIPDATA_.GrowUpFormula.Book);
         m_NextEquipATK.text = heal ? tmpEquip.GetMagicBookCureAbility().ToString() : tmpEquip.nAttack.ToString();
         m_NextEquipDEF.text = tmpEquip.nDefense.ToString();
     }
@@ -908,7 +909,7 @@ public class EquipMergeWnd : BaseWnd
         }
 
         List<DB_EQUIP_DATA> selectedDBEquip = new List<DB_EQUIP_DATA>();
-        if (m_MergeType == C2M_EquipMerge.Type.EQUIP)
+        if (m_MergeType == C2M_EquipMerge.Type.Equip)
         {
             // 得到已经选择了的装备
             foreach (MergeItem mergeItem in m_MergeItemList)
@@ -960,7 +961,7 @@ public class EquipMergeWnd : BaseWnd
             m_SelectEquip.SetActive(false);
         }
 
-        List<DB_ITEM_DATA> passedDBequipData = GData.PlayerParams.m_Items.Values.Where(x => x.ItemData.cType == (byte)_ITEMDATA_.TYPE.EQUIPLEVEL).Where(x=>x.Num>0).ToList();
+        List<DB_ITEM_DATA> passedDBequipData = GData.PlayerParams.m_Items.Values.Where(x => x.ItemData.cType == (byte)_ITEMDATA_.ITEMTYPE.EQUIP_LEVEL_UP).Where(x=>x.Num>0).ToList();
 
         m_SelectEquipWndTrans.SetActive(true);
         m_AutoSelectObj.SetActive(false);
@@ -970,7 +971,7 @@ public class EquipMergeWnd : BaseWnd
         m_CostItems.Clear();
         int costMoney = 0;
         // 选中装备
-        if (m_MergeType == C2M_EquipMerge.Type.ITEM)
+        if (m_MergeType == C2M_EquipMerge.Type.Item)
         {
             foreach (MergeItem mergeItem in m_MergeItemList)
             {
@@ -1120,13 +1121,13 @@ public class EquipMergeWnd : BaseWnd
         // level, the piece just added is removed again and a warning is shown.
         if (selectEquip.m_NowSelectDBEquipList.Contains(data) && isOver)		// 如果这个装备已经添加过 并且这个装备不能添加，则去除
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.OK, PopupWnd.MinorType.WARNING).SetMessageData(2908); 
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(2908); 
             selectEquip.m_NowSelectDBEquipList.Remove(data);
             selectEquip.UpdateUnitMutiSelect(selectEquip.m_NowSelectDBEquipList.LastOrDefault());
             return;
         }
 
-        _GAMEVAL_ val65 = _GAMEDATA_<uint, _GAMEVAL_>.GetData((uint)_GAMEVAL_.GAMEVAL.EQUIP_ADDEXP);
+        _GAMEVAL_ val65 = _GAMEDATA_<uint, _GAMEVAL_>.GetData((uint)TELRELIN.Network.Protocols.ALL_DEFINE.EQUIP_ADDEXP);
         if (val65 == null)
             return;
 
@@ -1173,7 +1174,7 @@ public class EquipMergeWnd : BaseWnd
         // 额外EXP倍率
         float extraEXP = 1f;
         DB_TOWN_DATA playerTownData = GData.PlayerParams.m_DBTownData;
-        if (playerTownData.CheckEventType(_TOWN_EVENT_DATA_.Type.EQUIP_INCREASE_EXP_PROBABILITY))
+        if (playerTownData.CheckEventType(_TOWN_EVENT_DATA_.Type.EquipMerge))
         {
             _TOWN_EVENT_DATA_ event_xdata = _GAMEDATA_<uint, _TOWN_EVENT_DATA_>.GetData((uint)playerTownData.unEventXID);
             // nValue is a percentage added on top of 1. For example, 20 gives a factor of 1.2.
@@ -1199,7 +1200,7 @@ public class EquipMergeWnd : BaseWnd
         // blocks further picks above and blocks AutoSelect.
         isOver = maxLevel >= m_Equip.GetMaxEquipLevel();
 
-        _GAMEVAL_ val64 = _GAMEDATA_<uint, _GAMEVAL_>.GetData((uint)_GAMEVAL_.GAMEVAL.EQUIP_NEEDCOST);
+        _GAMEVAL_ val64 = _GAMEDATA_<uint, _GAMEVAL_>.GetData((uint)TELRELIN.Network.Protocols.ALL_DEFINE.EQUIP_NEEDCOST);
         if (val64 == null)
             return;
         int sumCost = 0;
@@ -1239,8 +1240,8 @@ public class EquipMergeWnd : BaseWnd
 
         m_SelectEquipWndTrans.SetActive(false);
 
-        _GAMEVAL_ curMoney = _GAMEDATA_<uint, _GAMEVAL_>.GetData((uint)_GAMEVAL_.GAMEVAL.EQUIP_NEEDCOST);
-        _GAMEVAL_ addEXP = _GAMEDATA_<uint, _GAMEVAL_>.GetData((uint)_GAMEVAL_.GAMEVAL.EQUIP_ADDEXP);
+        _GAMEVAL_ curMoney = _GAMEDATA_<uint, _GAMEVAL_>.GetData((uint)TELRELIN.Network.Protocols.ALL_DEFINE.EQUIP_NEEDCOST);
+        _GAMEVAL_ addEXP = _GAMEDATA_<uint, _GAMEVAL_>.GetData((uint)TELRELIN.Network.Protocols.ALL_DEFINE.EQUIP_ADDEXP);
         if (curMoney == null || addEXP == null)
         {
             UnityEngine.Debug.LogWarning("_GAMEVAL_ ALL_DEFINE.EQUIP_NEEDCOST or ALL_DEFINE.EQUIP_ADDEXP is Null");
@@ -1406,7 +1407,7 @@ public class EquipMergeWnd : BaseWnd
         // already chosen can still be changed, for example lowered.
         if (needExp <= 0 && itemCost == null)
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.OK, PopupWnd.MinorType.WARNING).SetMessageData(2908);
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(2908);
             return;
         }
 
@@ -1414,25 +1415,25 @@ public class EquipMergeWnd : BaseWnd
         // Equal money is already refused.
         if (costMoney >= GData.PlayerParams.m_lMoney)
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.OK, PopupWnd.MinorType.WARNING).SetMessageData(451);
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(451);
             return;
         }
         int itemCostCount = itemCost == null ? 0 : itemCost.costNum;
         // The experience from this item's current selection is removed, so the amount popup shows
         // what the other items already give, together with the count already chosen for this item.
         costCount -= (itemCost == null ? 0 : (itemCost.itemData.ItemData.uParam1[0] * itemCost.costNum));
-        PopupWnd.Create(2554, PopupWnd.MainType.OKCANCEL, PopupWnd.MinorType.EQUIPITEM, success).SetEquipLevelItemData(m_Equip,itemUnit.m_DBItem, costCount,itemCostCount);
+        PopupWnd.Create(2554, PopupWnd.MainType.Confirm, PopupWnd.MinorType.EquipLevelItem, success).SetEquipLevelItemData(m_Equip,itemUnit.m_DBItem, costCount,itemCostCount);
     }
 
     public void OnClickAutoSelect()
     {
         if (isOver)
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.OK, PopupWnd.MinorType.WARNING).SetMessageData(2908);			
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(2908);			
         }
         else
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.OKCANCEL, PopupWnd.MinorType.WARNING, AutoSelect).SetMessageData(string.Format(GameData._STRINGDATA_.GetString(1101), m_AutoSelectStar));
+            PopupWnd.Create(3006, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Message, AutoSelect).SetMessageData(string.Format(GameData._STRINGDATA_.GetString(1101), m_AutoSelectStar));
         }
     }
 
@@ -1445,7 +1446,7 @@ public class EquipMergeWnd : BaseWnd
         // 从合成装备备选栏中找到所有
         if (!m_SelectDepleteEquip.m_OrderEquipList.Any())
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.OK, PopupWnd.MinorType.WARNING).SetMessageData(2541);
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(2541);
             return true;
         }
         // Only pieces up to the chosen star rank are used. Lowest rank is taken first, then lowest
@@ -1453,17 +1454,17 @@ public class EquipMergeWnd : BaseWnd
         List<DB_EQUIP_DATA> autoData = m_SelectDepleteEquip.m_OrderEquipList.FindAll(data=>data.cRank <= m_AutoSelectStar).OrderBy(data => data.cRank).ThenBy(data => data.cLevel).ToList();
         if (!autoData.Any())
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.OK, PopupWnd.MinorType.WARNING).SetMessageData(string.Format(GameData._STRINGDATA_.GetString(1098), m_AutoSelectStar));
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(string.Format(GameData._STRINGDATA_.GetString(1098), m_AutoSelectStar));
             return true;
         }
 
-        _GAMEVAL_ addexp = _GAMEDATA_<uint, _GAMEVAL_>.GetData((uint)_GAMEVAL_.GAMEVAL.EQUIP_ADDEXP);
+        _GAMEVAL_ addexp = _GAMEDATA_<uint, _GAMEVAL_>.GetData((uint)TELRELIN.Network.Protocols.ALL_DEFINE.EQUIP_ADDEXP);
         if (addexp == null)
             return true;
 
         float extraEXP = 1f;
         DB_TOWN_DATA playerTownData = GData.PlayerParams.m_DBTownData;
-        if (playerTownData.CheckEventType(_TOWN_EVENT_DATA_.Type.EQUIP_INCREASE_EXP_PROBABILITY))
+        if (playerTownData.CheckEventType(_TOWN_EVENT_DATA_.Type.EquipMerge))
         {
             _TOWN_EVENT_DATA_ event_xdata = _GAMEDATA_<uint, _TOWN_EVENT_DATA_>.GetData((uint)playerTownData.unEventXID);
             extraEXP += (float)event_xdata.nValue / 100;
@@ -1585,7 +1586,7 @@ public class EquipMergeWnd : BaseWnd
         {
             int needMoney = 0;                  // 每次计算清零
             int addEXP = 0;
-            if(m_MergeType == C2M_EquipMerge.Type.EQUIP)
+            if(m_MergeType == C2M_EquipMerge.Type.Equip)
             {
                 EquipUnit item = mergeItem.m_EquipUnit;
                 if (mergeItem.m_NullItem.activeSelf || item == null || item.m_DBEquipData == null)
@@ -1615,7 +1616,7 @@ public class EquipMergeWnd : BaseWnd
         // 额外EXP倍率
         float extraEXP = 1f;
         DB_TOWN_DATA playerTownData = GData.PlayerParams.m_DBTownData;
-        if (playerTownData.CheckEventType(_TOWN_EVENT_DATA_.Type.EQUIP_INCREASE_EXP_PROBABILITY))
+        if (playerTownData.CheckEventType(_TOWN_EVENT_DATA_.Type.EquipMerge))
         {
             _TOWN_EVENT_DATA_ event_xdata = _GAMEDATA_<uint, _TOWN_EVENT_DATA_>.GetData((uint)playerTownData.unEventXID);
             extraEXP += (float)event_xdata.nValue / 100;
@@ -1644,11 +1645,11 @@ public class EquipMergeWnd : BaseWnd
         if (equipData == null)
             return;
 
-        _GAMEVAL_ val64 = GameData._GAMEDATA_<uint, _GAMEVAL_>.GetData((uint)_GAMEVAL_.GAMEVAL.EQUIP_NEEDCOST);
+        _GAMEVAL_ val64 = GameData._GAMEDATA_<uint, _GAMEVAL_>.GetData((uint)TELRELIN.Network.Protocols.ALL_DEFINE.EQUIP_NEEDCOST);
         if (val64 == null)
             return;
 
-        _GAMEVAL_ val65 = GameData._GAMEDATA_<uint, _GAMEVAL_>.GetData((uint)_GAMEVAL_.GAMEVAL.EQUIP_ADDEXP);
+        _GAMEVAL_ val65 = GameData._GAMEDATA_<uint, _GAMEVAL_>.GetData((uint)TELRELIN.Network.Protocols.ALL_DEFINE.EQUIP_ADDEXP);
         if (val65 == null)
             return;
 
@@ -1712,7 +1713,7 @@ public class EquipMergeWnd : BaseWnd
         m_NowDEFInfo.text = m_NowEquipDEF.text;
 
         m_NextLevelInfo.text = newEquip.cLevel.ToString();
-        m_NextATKInfo.text = newEquip.EquipData.cGrowUpFormula == (byte)_EQUIPDATA_.Convert.MAGIC ? newEquip.GetMagicBookCureAbility().ToString() : newEquip.nAttack.ToString();
+        m_NextATKInfo.text = newEquip.EquipData.cGrowUpFormula == (byte)_EQUIPDATA_.GrowUpFormula.Book ? newEquip.GetMagicBookCureAbility().ToString() : newEquip.nAttack.ToString();
         m_NextDEFInfo.text = newEquip.nDefense.ToString();
         m_NextLevelInfo.color = m_NextEquipLevel.color;
 
@@ -1751,7 +1752,7 @@ public class EquipMergeWnd : BaseWnd
         // shown.
         if (GData.PlayerParams.m_lMoney < m_nNeedCostMoney)
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.OK, PopupWnd.MinorType.WARNING).SetMessageData(451);
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(451);
             return;
         }
 
@@ -1759,7 +1760,7 @@ public class EquipMergeWnd : BaseWnd
 
         if (nTotalCost <= 0)
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.OK, PopupWnd.MinorType.WARNING).SetMessageData(2859);
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(2859);
             return;
         }
 
@@ -1773,7 +1774,7 @@ public class EquipMergeWnd : BaseWnd
             return true;
         };
 
-        PopupWnd.Create(2877, PopupWnd.MainType.OKCANCEL, PopupWnd.MinorType.CONSUME, function).SetCostData(511, m_nNeedCostMoney, 2878);
+        PopupWnd.Create(2877, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Cost, function).SetCostData(511, m_nNeedCostMoney, 2878);
     }
 
     private void OnClickLockBtn(GameObject go)
@@ -1797,7 +1798,7 @@ public class EquipMergeWnd : BaseWnd
         {
             if (m_Equip.lExp >= _EXPDATA_.g_ExclusiveEquipExp.GetExp(maxLevel))
             {
-                PopupWnd.Create(3006, PopupWnd.MainType.OK, PopupWnd.MinorType.WARNING).SetMessageData(2869);
+                PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(2869);
                 return false;
             }
         }
@@ -1805,20 +1806,20 @@ public class EquipMergeWnd : BaseWnd
         {
             if (m_Equip.lExp >= _EXPDATA_.g_GeneralEquipExp.GetExp(maxLevel))
             {
-                PopupWnd.Create(3006, PopupWnd.MainType.OK, PopupWnd.MinorType.WARNING).SetMessageData(2869);
+                PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(2869);
                 return false;
             }
         }
 
         // 然后加载倍率信息
         int needExp = 0;
-        _GAMEVAL_ val65 = _GAMEDATA_<uint, _GAMEVAL_>.GetData((uint)_GAMEVAL_.GAMEVAL.EQUIP_ADDEXP);
+        _GAMEVAL_ val65 = _GAMEDATA_<uint, _GAMEVAL_>.GetData((uint)TELRELIN.Network.Protocols.ALL_DEFINE.EQUIP_ADDEXP);
         if (val65 == null)
             return false;
 
         // Equipment mode sums only the rank base values, without the 2 times or 1.5 times bonus or
         // the event multiplier. Item mode sums the item experience times the amount.
-        if (m_MergeType == C2M_EquipMerge.Type.EQUIP) // 道具不计算倍率
+        if (m_MergeType == C2M_EquipMerge.Type.Equip) // 道具不计算倍率
         {
             foreach (MergeItem mergeItem in m_MergeItemList)
             {
@@ -1874,7 +1875,7 @@ public class EquipMergeWnd : BaseWnd
             // Returning false keeps OnMergeOK from also showing the cost popup.
             if ((m_Equip.lExp + needExp) >= _EXPDATA_.g_ExclusiveEquipExp.GetExp(maxLevel))
             {
-                PopupWnd.Create(3006, PopupWnd.MainType.OKCANCEL, PopupWnd.MinorType.WARNING, success).SetMessageData(2870);
+                PopupWnd.Create(3006, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Message, success).SetMessageData(2870);
                 return false;
             }
         }
@@ -1882,7 +1883,7 @@ public class EquipMergeWnd : BaseWnd
         {
             if ((m_Equip.lExp + needExp) >= _EXPDATA_.g_GeneralEquipExp.GetExp(maxLevel))
             {
-                PopupWnd.Create(3006, PopupWnd.MainType.OKCANCEL, PopupWnd.MinorType.WARNING, success).SetMessageData(2870);
+                PopupWnd.Create(3006, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Message, success).SetMessageData(2870);
                 return false;
             }
         }
@@ -1960,7 +1961,7 @@ public class EquipMergeWnd : BaseWnd
 
         // The list is sorted by experience per item, highest first. The greedy loop below depends
         // on this order.
-        List<DB_ITEM_DATA> passedDBData = GData.PlayerParams.m_Items.Values.ToList().FindAll(x => x.ItemData.cType == (byte)_ITEMDATA_.TYPE.EQUIPLEVEL).FindAll(x => x.Num > 0).OrderByDescending(x => x.ItemData.uParam1[0]).ToList();
+        List<DB_ITEM_DATA> passedDBData = GData.PlayerParams.m_Items.Values.ToList().FindAll(x => x.ItemData.cType == (byte)_ITEMDATA_.ITEMTYPE.EQUIP_LEVEL_UP).FindAll(x => x.Num > 0).OrderByDescending(x => x.ItemData.uParam1[0]).ToList();
         int nIndex = 0;
         for (int i = 0; i < passedDBData.Count; i++)
         {
@@ -2018,7 +2019,7 @@ public class EquipMergeWnd : BaseWnd
         List<int> number = new List<int>();
         foreach (MergeItem mergeItem in m_MergeItemList)
         {
-            if (m_MergeType == C2M_EquipMerge.Type.ITEM)
+            if (m_MergeType == C2M_EquipMerge.Type.Item)
             {
                 ItemUnit item = mergeItem.m_ItemUnit;
                 int nSetNumber = 0;
@@ -2031,7 +2032,7 @@ public class EquipMergeWnd : BaseWnd
                 target.Add(item.m_DBItem.lUniqueID);
                 number.Add( nSetNumber);
             }
-            else if(m_MergeType == C2M_EquipMerge.Type.EQUIP)
+            else if(m_MergeType == C2M_EquipMerge.Type.Equip)
             {
                 EquipUnit item = mergeItem.m_EquipUnit;
                 if (mergeItem.m_NullItem.activeSelf || item == null || item.m_DBEquipData == null)
@@ -2067,7 +2068,7 @@ public class EquipMergeWnd : BaseWnd
             return g_Instance;
         }
 
-        TutorialWnd.RunTutorial(GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.EQUIPSTRENG));
+        TutorialWnd.RunTutorial(GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.EquipMergeWnd));
 
         g_Instance = GData.dataLoadManager.LoadUI<EquipMergeWnd>("THSGUIEx/EquipWnd/EquipMergeWnd", true);
         g_Instance.transform.parent = MainScreenControll.g_Instance.transform;

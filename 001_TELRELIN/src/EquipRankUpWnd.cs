@@ -228,7 +228,7 @@ public class EquipRankUpWnd : BaseWnd
         m_EffectMask.SetActive(true);
         // The effect lasts 1.5 s; the 1.1 s wait lets it play before the tap-to-close panel is
         // shown. m_EffectMask stays on during that wait.
-        GData.CreateEffectObject("Data/par/Sys_effect/windows_effect/tbs_starup/tbs_starup", gameObject.transform, 1.5f, new Vector3(0, 0f, -1850f), layer:"Main");
+        GData.CreateEffectObject("Data/par/Sys_effect/windows_effect/tbs_starup/tbs_starup", gameObject.transform, 1.5f, new Vector3(0, 0f, -1850f), layerName:"Main");
         yield return new WaitForSeconds(1.1f);
         m_RankUpSuccess.SetActive(true);
         m_EffectMask.SetActive(false);
@@ -333,12 +333,12 @@ public class EquipRankUpWnd : BaseWnd
         if ((m_Equip.cRank == 5) && m_Equip.bExceedFlag == true)
         {
             m_EffectObj = GData.CreateEffectObject("Data/par/Sys_effect/Frame/FrameBig_Rank6",
-                m_SelectEquipRank.transform, 0f, new Vector3(0f, 0f, -10f), layer: "Main");
+                m_SelectEquipRank.transform, 0f, new Vector3(0f, 0f, -10f), layerName: "Main");
         }
         else if (m_Equip.bExceedFlag == true)
         {
             m_EffectObj = GData.CreateEffectObject("Data/par/Sys_effect/Frame/FrameBig_Exceed",
-                m_SelectEquipRank.transform, 0f, new Vector3(0f, 0f, -10f), layer: "Main");
+                m_SelectEquipRank.transform, 0f, new Vector3(0f, 0f, -10f), layerName: "Main");
         }
 
         //是回覆魔法書嗎
@@ -752,8 +752,8 @@ public class EquipRankUpWnd : BaseWnd
                 return true;
             };
 
-            var popWnd = PopupWnd.Create(2879u, PopupWnd.MainType.TwoButton, 
-                PopupWnd.MinorType.TimerBackUntilClickUI, OKFun);
+            var popWnd = PopupWnd.Create(2879u, PopupWnd.MainType.Confirm, 
+                PopupWnd.MinorType.Cost, OKFun);
 
             popWnd.SetCostData(511u, m_nNeedCostMoney, 2880u);
         }
@@ -768,7 +768,7 @@ public class EquipRankUpWnd : BaseWnd
         //材料檢查
         if (!GData.PlayerParams.CheckRankUpNeedItem(m_Equip))
         {
-            PopupWnd.Create(3006u, PopupWnd.MainType.OneButton, PopupWnd.MinorType.Cancel)
+            PopupWnd.Create(3006u, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message)
                 .SetMessageData(2520u);
             return false;
         }
@@ -777,7 +777,7 @@ public class EquipRankUpWnd : BaseWnd
         if (m_Equip.cLevel < m_Equip.GetLevelLimit())
         {
             string messageText = string.Format(TELRELIN.GameData._STRINGDATA_.GetString(540u), m_Equip.GetLevelLimit());
-            PopupWnd.Create(3006u, PopupWnd.MainType.OneButton, PopupWnd.MinorType.Cancel)
+            PopupWnd.Create(3006u, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message)
                 .SetMessageData(messageText);
             return false;
         }
@@ -785,13 +785,13 @@ public class EquipRankUpWnd : BaseWnd
         // Rank 5 is a hard cap on this screen even when the max rank is higher.
         if (m_Equip.cRank == 5 || m_Equip.cRank >= m_Equip.EquipData.cMaxRank)
         {
-            PopupWnd.Create(3006u, PopupWnd.MainType.OneButton, PopupWnd.MinorType.Cancel)
+            PopupWnd.Create(3006u, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message)
                 .SetMessageData(2531u);
             return false;
         }
         if (!CheckRankUpCost())
         {
-            PopupWnd.Create(3006u, PopupWnd.MainType.OneButton, PopupWnd.MinorType.Cancel)
+            PopupWnd.Create(3006u, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message)
                 .SetMessageData(451u);
             return false;
         }
@@ -905,7 +905,7 @@ public class EquipRankUpWnd : BaseWnd
             return g_Instance;
 
         TutorialWnd.RunTutorial(GData.PlayerParams.CheckTutorFlag(
-            TELRELIN.Network.Protocols.GameClient.GameServer.C2M_SendTutorFlag.TUTOR_FLAG.TUTOR_FLAG_EQUIP_IS_RANK_0));
+            TELRELIN.Network.Protocols.GameClient.GameServer.C2M_SendTutorFlag.TUTOR_FLAG.EquipRankUpWnd));
 
         g_Instance = GData.dataLoadManager.LoadUI<EquipRankUpWnd>("THSGUIEx/EquipWnd/EquipRankUpWnd", true);
         g_Instance.transform.localPosition = new Vector3(g_Instance.transform.localPosition.x, g_Instance.transform.localPosition.y, 0f);

@@ -128,8 +128,8 @@ public class EquipSellWnd : BaseWnd
 	{
 		PopupWnd.Create(
 			3006u,
-			PopupWnd.MainType.OK_Cancel, 
-			PopupWnd.MinorType.close, 
+			PopupWnd.MainType.Confirm, 
+			PopupWnd.MinorType.Message, 
 			AutoSelect
 			).SetMessageData(string.Format(_STRINGDATA_.GetString(1101u), m_AutoSelectStar));
 	}
@@ -148,8 +148,8 @@ public class EquipSellWnd : BaseWnd
         {
             PopupWnd.Create(
                 3006u,
-                PopupWnd.MainType.OK,
-                PopupWnd.MinorType.close
+                PopupWnd.MainType.Alert,
+                PopupWnd.MinorType.Message
                 ).SetMessageData(1097u);
 
             return true;
@@ -167,8 +167,8 @@ public class EquipSellWnd : BaseWnd
         {
             PopupWnd.Create(
                 3006u, 
-                PopupWnd.MainType.OK, 
-                PopupWnd.MinorType.close
+                PopupWnd.MainType.Alert, 
+                PopupWnd.MinorType.Message
                 ).SetMessageData(string.Format(_STRINGDATA_.GetString(1098u), m_AutoSelectStar));
 
             return true;
@@ -383,8 +383,8 @@ public class EquipSellWnd : BaseWnd
     {
         PopupWnd.Create(
             3006u, 
-            PopupWnd.MainType.OK, 
-            PopupWnd.MinorType.close
+            PopupWnd.MainType.Alert, 
+            PopupWnd.MinorType.Message
             ).SetMessageData(2864u);
     }
 
@@ -392,8 +392,8 @@ public class EquipSellWnd : BaseWnd
     {
         PopupWnd.Create(
             3006u, 
-            PopupWnd.MainType.OK, 
-            PopupWnd.MinorType.close
+            PopupWnd.MainType.Alert, 
+            PopupWnd.MinorType.Message
             ).SetMessageData(2863u);
     }
 
@@ -527,8 +527,8 @@ public class EquipSellWnd : BaseWnd
 
             PopupWnd.Create(
                         2536u, 
-                        PopupWnd.MainType.OK_Cancel, 
-                        PopupWnd.MinorType.close, 
+                        PopupWnd.MainType.Confirm, 
+                        PopupWnd.MinorType.Message, 
                         func
                         ).SetMessageData(m_NowSelectEquipList.Any(x => x.cRank >= 3) ? _STRINGDATA_.GetString(2535u) : _STRINGDATA_.GetString(2534u));
         }
@@ -563,7 +563,7 @@ public class EquipSellWnd : BaseWnd
     {
         if (g_Instance != null) return g_Instance;
 
-        TutorialWnd.RunTutorial(GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.TUTOR_EQUIP_SET));
+        TutorialWnd.RunTutorial(GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.EquipSellWnd));
         g_Instance = GData.dataLoadManager.LoadUI<EquipSellWnd>("THSGUIEx/EquipWnd/EquipSellWnd", true);
         // Resets z to 0 and keeps the loaded x and y.
         g_Instance.transform.localPosition = new Vector3(g_Instance.transform.localPosition.x, g_Instance.transform.localPosition.y, 0);

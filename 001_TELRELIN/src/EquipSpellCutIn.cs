@@ -1,4 +1,4 @@
-using Battle;
+using static Battle;
 using TELRELIN.GameData;
 using System.Collections;
 using System.Collections.Generic;

@@ -179,7 +179,7 @@ public class EquipUnit : MonoBehaviour
 
         // Returns without changes when the equipment id is not in the table, so the unit keeps
         // showing whatever it showed before.
-        _EQUIPDATA_ xmlEquip = HeroEquipManager.GetTableEquip(dbEquipData.uEquipID);
+        _EQUIPDATA_ xmlEquip = _GAMEDATA_<uint, _EQUIPDATA_>.GetData(dbEquipData.uEquipID);
         if (xmlEquip == null)
         {
             return;

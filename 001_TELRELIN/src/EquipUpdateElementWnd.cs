@@ -248,7 +248,7 @@ public class EquipUpdateElementWnd : BaseWnd
         m_EquipATK.text = IsMagicUseItem ? dbEquipData.GetMagicBookCureAbility().ToString() : dbEquipData.nAttack.ToString();
         m_EquipDEF.text = dbEquipData.nDefense.ToString();
 
-        if ((m_Equip.flag & (uint)DB_EQUIP_DATA.EQUIP_FLAG.EQUIP_FLAG_LOCKED) != 0)
+        if ((m_Equip.flag & (uint)ITEM_FLAG.Super_Password) != 0)
         {
             m_EquipLock.spriteName = "Lock_On";
         }
@@ -304,7 +304,7 @@ public class EquipUpdateElementWnd : BaseWnd
 
             // Equipment that already has an element gets all element buttons drawn with
             // SetBtnColor(false); OnUpdateEquipElement also rejects it with a popup.
-            if (m_Equip != null && m_Equip.cElement != (int)DB_EQUIP_DATA.ELEMENT_TYPE.EQUIP_ELEMENT_NONE)
+            if (m_Equip != null && m_Equip.cElement != (int)DB_EQUIP_DATA.ELEMENT_TYPE.NONE)
             {
                 m_UpdateEleS[i].SetBtnColor(false);
             }
@@ -326,7 +326,7 @@ public class EquipUpdateElementWnd : BaseWnd
             return;
 
         // Only equipment without an element is offered, since an element can only be given once.
-        List<DB_EQUIP_DATA> temp = GData.PlayerParams.m_Equips.Values.Where(x => x.cElement == (int)DB_EQUIP_DATA.ELEMENT_TYPE.EQUIP_ELEMENT_NONE).ToList();
+        List<DB_EQUIP_DATA> temp = GData.PlayerParams.m_Equips.Values.Where(x => x.cElement == (int)DB_EQUIP_DATA.ELEMENT_TYPE.NONE).ToList();
 
         if (m_SelectEquip == null)
         {
@@ -361,9 +361,9 @@ public class EquipUpdateElementWnd : BaseWnd
 
     public void OnUpdateEquipElement(int nType)
     {
-        if (m_Equip.cElement != (int)DB_EQUIP_DATA.ELEMENT_TYPE.EQUIP_ELEMENT_NONE)
+        if (m_Equip.cElement != (int)DB_EQUIP_DATA.ELEMENT_TYPE.NONE)
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.DarkSure, PopupWnd.MinorType.OneButton, null, null, null)
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null)
                 .SetMessageData(2856);
             return;
         }
@@ -384,7 +384,7 @@ public class EquipUpdateElementWnd : BaseWnd
                 MainScreenControll.g_Instance.PostPacket(packet);
                 return true;
             };
-        PopupWnd.Create(2529, PopupWnd.MainType.LightSure, PopupWnd.MinorType.TwoButton, BtnOkCallback, null, null)
+        PopupWnd.Create(2529, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Message, BtnOkCallback, null, null)
             .SetMessageData(2530);
     }
 
@@ -403,13 +403,13 @@ public class EquipUpdateElementWnd : BaseWnd
 
         // Which items are needed depends on the chosen element type: the consumption table entry
         // is its BEGIN id plus nType.
-        _GAMEVAL_ equipElementConsumpDataByElementType = _GAMEDATA_<UInt32, _GAMEVAL_>.GetData((UInt32)(_GAMEVAL_.EQUIPCONSUME.BEGIN + nType));
+        _GAMEVAL_ equipElementConsumpDataByElementType = _GAMEDATA_<UInt32, _GAMEVAL_>.GetData((UInt32)(TELRELIN.Network.Protocols.ALL_DEFINE.ADD_ELEMENT_ITEM_NULL + nType));
         if (equipElementConsumpDataByElementType == null)
             return false;
 
         // How many of each item are needed depends on rank: rank 1 reads the GROWUPSTARCONSUME
         // entry at BEGIN, rank 3 reads BEGIN + 2.
-        _GAMEVAL_ growupStarConsumpDataByStarLevel = _GAMEDATA_<UInt32, _GAMEVAL_>.GetData((UInt32)(_GAMEVAL_.GROWUPSTARCONSUME.BEGIN + (m_Equip.cRank - 1)));
+        _GAMEVAL_ growupStarConsumpDataByStarLevel = _GAMEDATA_<UInt32, _GAMEVAL_>.GetData((UInt32)(TELRELIN.Network.Protocols.ALL_DEFINE.EQUIP_ADD_ELEMENT_1 + (m_Equip.cRank - 1)));
         if (growupStarConsumpDataByStarLevel == null)
             return false;
 
@@ -427,7 +427,7 @@ public class EquipUpdateElementWnd : BaseWnd
                 // several entries with the same ItemID are not added together.
                 if (!GData.PlayerParams.m_Items.Values.Any(data => data.ItemID == needItemDataXmlIDs[_nIndex] && data.Num >= needItemDataAmounts[_nIndex]))
                 {
-                    PopupWnd.Create(3006, PopupWnd.MainType.DarkSure, PopupWnd.MinorType.OneButton, null, null, null).SetMessageData(2854);
+                    PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(2854);
                     return false;
                 }
             }
@@ -615,7 +615,7 @@ public class EquipUpdateElementWnd : BaseWnd
             return g_Instance;
         }
 
-        TutorialWnd.RunTutorial(GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.TUTOR_FLAG_ELEMENT));
+        TutorialWnd.RunTutorial(GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.EquipUpdateElementWnd));
         g_Instance = GData.dataLoadManager.LoadUI<EquipUpdateElementWnd>("THSGUIEx/EquipWnd/EquipUpdateElementWnd", true);
         g_Instance.transform.localPosition = new Vector3(g_Instance.transform.localPosition.x, g_Instance.transform.localPosition.y, 0f);
 

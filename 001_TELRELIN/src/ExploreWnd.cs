@@ -308,7 +308,7 @@ public class ExploreWnd : BaseWnd
     public void SetData()
     {
         //標題 - 顯示建築物等級
-        byte finalLevel = _TOWN_DATA_.GetBuildLevel((byte)GData.PlayerParams.m_iLevel, _TOWN_DATA_.ObjectType.Farm);
+        byte finalLevel = _TOWN_DATA_.GetBuildLevel((byte)GData.PlayerParams.m_iLevel, _TOWN_DATA_.ObjectType.Portal);
         if (finalLevel != 0)
         {
             m_WndTitle.text = _STRINGDATA_.GetString(4203) + " Lv." + finalLevel;
@@ -326,7 +326,7 @@ public class ExploreWnd : BaseWnd
         m_MoneyCoin.text = GData.GetValueToString(GData.PlayerParams.m_lMoney); //金幣
         // m_FlyLevel is the second half of a normal explore map id (location * 100 + level). See
         // LocationToSetSendExploreMap.
-        m_FlyLevel = _TOWN_DATA_.GetBuildLevel((byte)GData.PlayerParams.m_iLevel, _TOWN_DATA_.ObjectType.Farm);
+        m_FlyLevel = _TOWN_DATA_.GetBuildLevel((byte)GData.PlayerParams.m_iLevel, _TOWN_DATA_.ObjectType.Portal);
         SetFlyIcon();
         SetIfExploreAlready();
         SetHeroInfo();
@@ -715,7 +715,7 @@ public class ExploreWnd : BaseWnd
 
         if (m_ExploreDBHeros[0] == null && m_ExploreDBHeros[1] == null)
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.Notice, PopupWnd.MinorType.Confirm, null, null, null).SetMessageData(4239);
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(4239);
         }
         else
         {
@@ -744,7 +744,7 @@ public class ExploreWnd : BaseWnd
 
             if (dbItemDatas.Any())
             {
-                PopupWnd.Create(1011, PopupWnd.MainType.Confirm, PopupWnd.MinorType.ConfirmCancel, () => { StartExplore(); return true; }, null, null).SetUnitsMessageData(dbItemDatas, 2053);
+                PopupWnd.Create(1011, PopupWnd.MainType.Confirm, PopupWnd.MinorType.UnitsMessage, () => { StartExplore(); return true; }, null, null).SetUnitsMessageData(dbItemDatas, 2053);
             }
             else
             {
@@ -787,20 +787,20 @@ public class ExploreWnd : BaseWnd
     {
         if (GData.PlayerParams.m_ExploreDataS.Count <= 0)
         {
-            PopupWnd.Create(1011, PopupWnd.MainType.Notice, PopupWnd.MinorType.Confirm, null, null, null).SetMessageData(4209);
+            PopupWnd.Create(1011, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(4209);
             return false;
         }
 
         if (dbdata == null)
         {
-            PopupWnd.Create(1011, PopupWnd.MainType.Notice, PopupWnd.MinorType.Confirm, null, null, null).SetMessageData(4211);
+            PopupWnd.Create(1011, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(4211);
             return false;
         }
 
         // An EndTime of DateTime(0) marks an expedition record with nothing running.
         if (dbdata.EndTime == new DateTime(0))
         {
-            PopupWnd.Create(1011, PopupWnd.MainType.Notice, PopupWnd.MinorType.Confirm, null, null, null).SetMessageData(4210);
+            PopupWnd.Create(1011, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(4210);
             return false;
         }
 
@@ -817,7 +817,7 @@ public class ExploreWnd : BaseWnd
 
         if (m_SendExploreMap == null)
         {
-            PopupWnd.Create(1011, PopupWnd.MainType.Notice, PopupWnd.MinorType.Confirm, null, null, null).SetMessageData(4212);
+            PopupWnd.Create(1011, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(4212);
             return false;
         }
 
@@ -835,13 +835,13 @@ public class ExploreWnd : BaseWnd
         // keeps the division in GetExploreSpeedUpCostPoint safe.
         if (m_SendExploreMap.nSpeedUpNeedCost <= 0 || m_SendExploreMap.fTimeUnitMinute <= 0)
         {
-            PopupWnd.Create(1011, PopupWnd.MainType.Notice, PopupWnd.MinorType.Confirm, null, null, null).SetMessageData(4212);
+            PopupWnd.Create(1011, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(4212);
             return false;
         }
 
         if (GetExploreSpeedUpCostPoint(dbdata) > GData.PlayerParams.GetPoint() + GData.PlayerParams.GetFreePoint())
         {
-            PopupWnd.Create(1011, PopupWnd.MainType.Notice, PopupWnd.MinorType.Confirm, null, null, null).SetMessageData(339);
+            PopupWnd.Create(1011, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(339);
             return false;
         }
 
@@ -872,7 +872,7 @@ public class ExploreWnd : BaseWnd
         DB_TOWN_DATA towndata = GData.PlayerParams.m_DBTownData;
         // Only the DeleteQuestTime town event lowers the price, and nValue is taken as a
         // percentage. A value above 100 would make the multiplier negative.
-        if (towndata.CheckEventType(_TOWN_EVENT_DATA_.Type.DeleteQuestTime))
+        if (towndata.CheckEventType(_TOWN_EVENT_DATA_.Type.ExploreAcceleration))
         {
             m_TownEventXml = _GAMEDATA_<uint, _TOWN_EVENT_DATA_>.GetData(towndata.unEventXID);
             finalMultiplier -= (m_TownEventXml.nValue / 100f);
@@ -907,7 +907,7 @@ public class ExploreWnd : BaseWnd
         {
             // The confirmation shows the cost again, recomputed from the server time when the
             // popup opens.
-            PopupWnd.Create(1018, PopupWnd.MainType.Confirm, PopupWnd.MinorType.ConfirmCancelAndItem,
+            PopupWnd.Create(1018, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Cost,
                 () =>
                 {
                     return GoExploreSpeedUp(dbdata);
@@ -927,7 +927,7 @@ public class ExploreWnd : BaseWnd
                 GoExploreCancel(dbdata);
                 return true;
             };
-            PopupWnd.Create(3006, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Confirm, action1, null, null)
+            PopupWnd.Create(3006, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Message, action1, null, null)
                 .SetMessageData(4243);
         }
     }
@@ -975,19 +975,19 @@ public class ExploreWnd : BaseWnd
     {
         if (GData.PlayerParams.m_ExploreDataS.Count <= 0)
         {
-            PopupWnd.Create(1011, PopupWnd.MainType.Notice, PopupWnd.MinorType.Confirm, null, null, null).SetMessageData(4209);
+            PopupWnd.Create(1011, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(4209);
             return false;
         }
 
         if (dbdata == null)
         {
-            PopupWnd.Create(1011, PopupWnd.MainType.Notice, PopupWnd.MinorType.Confirm, null, null, null).SetMessageData(4211);
+            PopupWnd.Create(1011, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(4211);
             return false;
         }
 
         if (dbdata.EndTime == new DateTime(0))
         {
-            PopupWnd.Create(1011, PopupWnd.MainType.Notice, PopupWnd.MinorType.Confirm, null, null, null).SetMessageData(4214);
+            PopupWnd.Create(1011, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(4214);
             return false;
         }
 
@@ -995,7 +995,7 @@ public class ExploreWnd : BaseWnd
 
         if (m_SendExploreMap == null)
         {
-            PopupWnd.Create(1011, PopupWnd.MainType.Notice, PopupWnd.MinorType.Confirm, null, null, null).SetMessageData(4212);
+            PopupWnd.Create(1011, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(4212);
             return false;
         }
 

@@ -141,7 +141,7 @@ public class FightBossObj : MonoBehaviour
             int maxValue = 0;
             switch (item.eType)
             {
-                case _FIGHTBOSS_.Type.XiaJiShangQi:
+                case _FIGHTBOSS_.Type.Discoverer:
                     // This row credits the player who invited the fight, matched by their position
                     // in InviteIds.
                     index = m_InfoData.awardData.InviteIds.ToList().IndexOf(m_InfoData.bossData.sPlayerInviteId);
@@ -154,7 +154,7 @@ public class FightBossObj : MonoBehaviour
                         }
                     }
                     break;
-                case _FIGHTBOSS_.Type.DanCiShangHaiZuiJiaZhe:
+                case _FIGHTBOSS_.Type.SingleHit:
                     // A maximum of zero, or an empty array, means nobody scored, so no name is
                     // added. On ties, IndexOf picks the first player with that value.
                     maxValue = m_InfoData.awardData.SingleHits.ToList().OrderByDescending(x => x).FirstOrDefault();
@@ -172,7 +172,7 @@ public class FightBossObj : MonoBehaviour
                         }
                     }
                     break;
-                case _FIGHTBOSS_.Type.ZongShangHaiZuiJiaZhe:
+                case _FIGHTBOSS_.Type.HeapHit:
                     maxValue = m_InfoData.awardData.HeapHits.ToList().OrderByDescending(x => x).FirstOrDefault();
                     if (maxValue == 0)
                     {
@@ -188,7 +188,7 @@ public class FightBossObj : MonoBehaviour
                         }
                     }
                     break;
-                case _FIGHTBOSS_.Type.ChiChuangShenDianZuiJiaZhe:
+                case _FIGHTBOSS_.Type.SkillHit:
                     maxValue = m_InfoData.awardData.SkillHits.ToList().OrderByDescending(x => x).FirstOrDefault();
                     if (maxValue == 0)
                     {
@@ -204,7 +204,7 @@ public class FightBossObj : MonoBehaviour
                         }
                     }
                     break;
-                case _FIGHTBOSS_.Type.ZhongChuangShenDianZuiJiaZhe:
+                case _FIGHTBOSS_.Type.NormalHit:
                     maxValue = m_InfoData.awardData.NormalHits.ToList().OrderByDescending(x => x).FirstOrDefault();
                     if (maxValue == 0)
                     {
@@ -220,7 +220,7 @@ public class FightBossObj : MonoBehaviour
                         }
                     }
                     break;
-                case _FIGHTBOSS_.Type.TiaoZhanGaoDianZuiJiaZhe:
+                case _FIGHTBOSS_.Type.ChallengeNum:
                     maxValue = m_InfoData.awardData.ChallengeNums.ToList().OrderByDescending(x => x).FirstOrDefault();
                     if (maxValue == 0)
                     {
@@ -236,7 +236,7 @@ public class FightBossObj : MonoBehaviour
                         }
                     }
                     break;
-                case _FIGHTBOSS_.Type.ShiFangJinengZuiJiaZhe:
+                case _FIGHTBOSS_.Type.SkillNum:
                     maxValue = m_InfoData.awardData.SkillNums.ToList().OrderByDescending(x => x).FirstOrDefault();
                     if (maxValue == 0)
                     {

@@ -89,7 +89,7 @@ public class FindItemStageWnd : BaseWnd
 					bool bOpen = false;
 					// Activity and Temp areas need an area last stage and a live type-1 activity
 					// that targets this area. Only then are the prerequisite rules checked.
-					if(aMapAreaData.type == _MAPAREADATA_.Type.Activity || aMapAreaData.type == _MAPAREADATA_.Type.Temp)
+					if(aMapAreaData.type == _MAPAREADATA_.Type.Activity || aMapAreaData.type == _MAPAREADATA_.Type.Attribute)
 					{
 						if(aMapAreaData.uLastMap == 0)
 						{
@@ -113,7 +113,7 @@ public class FindItemStageWnd : BaseWnd
 							bOpen = true;
 						}
 					}
-					else if(aMapAreaData.type == _MAPAREADATA_.Type.Join)
+					else if(aMapAreaData.type == _MAPAREADATA_.Type.FightTogether)
 					{
 						if(mapData.uPreOpen == 0)
 						{
@@ -124,7 +124,7 @@ public class FindItemStageWnd : BaseWnd
 							bOpen = true;
 						}
 					}
-					else if(aMapAreaData.type == _MAPAREADATA_.Type.Normal || aMapAreaData.type == _MAPAREADATA_.Type.Elite)
+					else if(aMapAreaData.type == _MAPAREADATA_.Type.Main || aMapAreaData.type == _MAPAREADATA_.Type.Support)
 					{
 						if(unDif == 1)
 						{
@@ -165,7 +165,7 @@ public class FindItemStageWnd : BaseWnd
 							}
 						}
 					}
-					else if(aMapAreaData.type == _MAPAREADATA_.Type.OutLook)
+					else if(aMapAreaData.type == _MAPAREADATA_.Type.Favorite)
 					{
 						if(mapData.uPreOpen == 0)
 						{
@@ -278,11 +278,11 @@ public class FindItemStageWnd : BaseWnd
 			dbMapData.bFakeData = true;
 			// Activity, Temp, OutLook and Join stages have no difficulty tiers, so they always use
 			// byte 0.
-			if(mapAreaData.type == _MAPAREADATA_.Type.Activity || mapAreaData.type == _MAPAREADATA_.Type.Temp || mapAreaData.type == _MAPAREADATA_.Type.OutLook || mapAreaData.type == _MAPAREADATA_.Type.Join )
+			if(mapAreaData.type == _MAPAREADATA_.Type.Activity || mapAreaData.type == _MAPAREADATA_.Type.Attribute || mapAreaData.type == _MAPAREADATA_.Type.Favorite || mapAreaData.type == _MAPAREADATA_.Type.FightTogether )
 			{
 				dbMapData.cMapDifficulty = 0;
 			}
-			else if(mapAreaData.type == _MAPAREADATA_.Type.Normal || mapAreaData.type == _MAPAREADATA_.Type.Elite)
+			else if(mapAreaData.type == _MAPAREADATA_.Type.Main || mapAreaData.type == _MAPAREADATA_.Type.Support)
 			{
 				// The rows for Normal and Elite stages show the highest unlocked drop difficulty,
 				// converted to the stored byte form (difficulty minus 1).
@@ -300,31 +300,31 @@ public class FindItemStageWnd : BaseWnd
 
 			switch(mapAreaData.type)
 			{
-				case _MAPAREADATA_.Type.Normal:
+				case _MAPAREADATA_.Type.Main:
 					mapPointObj.SetMapPointObj(mapData, dbMapData.cMapDifficulty, NormalStageCreateDelegate, OpenStageDetail);
 					break;
-				case _MAPAREADATA_.Type.Elite:
+				case _MAPAREADATA_.Type.Support:
 					mapPointObj.SetMapPointObj(mapData, dbMapData.cMapDifficulty, SupportTypeDelegate, OpenStageDetail);
 					break;
-				case _MAPAREADATA_.Type.Join:
+				case _MAPAREADATA_.Type.FightTogether:
 					mapPointObj.SetMapPointObj(mapData, dbMapData.cMapDifficulty, FightTogetherTypeDelegate, OpenStageDetail);
 					break;
-				case _MAPAREADATA_.Type.Temp:
+				case _MAPAREADATA_.Type.Attribute:
 				case _MAPAREADATA_.Type.Activity:
 					switch(mapAreaData.number)
 					{
-						case _MAPAREADATA_.Number.ActivitySingel:
+						case _MAPAREADATA_.Number.One:
 							mapPointObj.SetMapPointObj(mapData, dbMapData.cMapDifficulty, ActivityOneTypeDelegate, OpenStageDetail);
 							break;
-						case _MAPAREADATA_.Number.ActivitySupport:
+						case _MAPAREADATA_.Number.Three:
 							mapPointObj.SetMapPointObj(mapData, dbMapData.cMapDifficulty, ActivitySupportTypeDelegate, OpenStageDetail);
 							break;
-						case _MAPAREADATA_.Number.ActivityFightTogether:
+						case _MAPAREADATA_.Number.Eight:
 							mapPointObj.SetMapPointObj(mapData, dbMapData.cMapDifficulty, ActivityFightTogetherTypeDelegate, OpenStageDetail);
 							break;
 					}
 					break;
-				case _MAPAREADATA_.Type.OutLook:
+				case _MAPAREADATA_.Type.Favorite:
 					mapPointObj.SetMapPointObj(mapData, dbMapData.cMapDifficulty, FavoriteTypeDelegate, OpenStageDetail);
 					break;
 				default:
@@ -432,7 +432,7 @@ public class FindItemStageWnd : BaseWnd
 		if(mapAreaData.aNeedHero.Length <= 0) return;
 	
 		System.Action loadActionSet = (()=>{
-			var aTeamWnd = TeamWnd.Create(TeamWnd.OpenType.Favorite,TeamWnd.ActionMode.Main,dbMapData,StageDetailApBtnDelegate);
+			var aTeamWnd = TeamWnd.Create(TeamWnd.OpenType.FeelEdit,TeamWnd.ActionMode.Main,dbMapData,StageDetailApBtnDelegate);
 			// The window's back handler is pushed again so that back first closes the team window
 			// and shows this one again.
 			g_Instance.m_MainScreenControll.m_BackEvent.Push(g_Instance.OnBackBtn);
@@ -529,7 +529,7 @@ public class FindItemStageWnd : BaseWnd
 		HeroRefreshController.Set(loadActionSet, true);	
 	}
 
-	public void StageDetailApBtnDelegate(DB_MAP_DATA dbMapData, List<long> heroUIDs, int iParty, string supInviteID = "",  C2M_CreateBattle.BattleType cBattleType = C2M_CreateBattle.BattleType.Main)
+	public void StageDetailApBtnDelegate(DB_MAP_DATA dbMapData, List<long> heroUIDs, int iParty, string supInviteID = "",  C2M_CreateBattle.BattleType cBattleType = C2M_CreateBattle.BattleType.SELF_BATTLE)
 	{
 		// An empty hero list is filled from the chosen party. The caller's list is changed in
 		// place.
@@ -553,7 +553,7 @@ public class FindItemStageWnd : BaseWnd
 			// battle request is sent.
 			if(GData.PlayerParams.IsExploreHero(aTargetHeroNetData.lUniqueID))
 			{
-				PopupWnd.Create(3006, PopupWnd.MainType.OK, PopupWnd.MinorType.Ex, null, null, null).SetMessageData(7028);
+				PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(7028);
 				return;
 			}
 		}

@@ -29,7 +29,7 @@ public class FragmentExchangeUnit : MonoBehaviour {
     public static FragmentExchangeUnit Create(Transform tParent)
     {
         FragmentExchangeUnit unit = GData.dataLoadManager.LoadUI<FragmentExchangeUnit>("THSGUIEx/ItemWnd/FragmentExchangeUnit");
-        MainScreenControll.InitTransform(tParent, unit.transform);
+        GameMainObject.InitTransform(tParent, unit.transform);
         return unit;
     }
 
@@ -45,9 +45,9 @@ public class FragmentExchangeUnit : MonoBehaviour {
             return;
 
         _ITEMDATA_ itemData = dbItemData.ItemData;
-        if (itemData == null || (itemData.cType != (byte)_ITEMDATA_.ITEMTYPE.IT_HERO_FRAGMENT &&
-            itemData.cType != (byte)_ITEMDATA_.ITEMTYPE.IT_PART_OF_EQUIP &&
-            itemData.cType != (byte)_ITEMDATA_.ITEMTYPE.IT_NORMAL_FRAGMENT) || dbItemData.Num <= 0)
+        if (itemData == null || (itemData.cType != (byte)_ITEMDATA_.ITEMTYPE.HERO_FRAGMENT &&
+            itemData.cType != (byte)_ITEMDATA_.ITEMTYPE.EQUIP_FRAGMENT &&
+            itemData.cType != (byte)_ITEMDATA_.ITEMTYPE.ITEM_FRAGMENT) || dbItemData.Num <= 0)
             return;
 
         m_DBItemData = dbItemData;
@@ -59,7 +59,7 @@ public class FragmentExchangeUnit : MonoBehaviour {
         byte bRank = 0;
         switch (itemData.cType)
         {
-            case (int)_ITEMDATA_.ITEMTYPE.IT_HERO_FRAGMENT:
+            case (int)_ITEMDATA_.ITEMTYPE.HERO_FRAGMENT:
                 _HERODATA_ heroData = _GAMEDATA_<uint, _HERODATA_>.GetData(uID);
                 if (heroData != null)
                 {
@@ -84,11 +84,11 @@ public class FragmentExchangeUnit : MonoBehaviour {
                     });
                 }
                 break;
-            case (int)_ITEMDATA_.ITEMTYPE.IT_NORMAL_FRAGMENT:
+            case (int)_ITEMDATA_.ITEMTYPE.ITEM_FRAGMENT:
                 // Normal fragments get a no-op click and no count label on the icon.
                 item.SetData(m_DBItemData, x => { }, false);
                 break;
-            case (int)_ITEMDATA_.ITEMTYPE.IT_PART_OF_EQUIP:
+            case (int)_ITEMDATA_.ITEMTYPE.EQUIP_FRAGMENT:
                 _EQUIPDATA_ equipData = _GAMEDATA_<uint, _EQUIPDATA_>.GetData(uID);
                 if (equipData != null)
                 {
@@ -169,7 +169,7 @@ public class FragmentExchangeUnit : MonoBehaviour {
             if (PopupWnd.g_Instance != null)
             {
                 int amount = 0;
-                if (m_DBItemData.ItemData.cType == (int)_ITEMDATA_.ITEMTYPE.IT_HERO_FRAGMENT)
+                if (m_DBItemData.ItemData.cType == (int)_ITEMDATA_.ITEMTYPE.HERO_FRAGMENT)
                 {
                     amount = 1;
                 }
@@ -193,23 +193,23 @@ public class FragmentExchangeUnit : MonoBehaviour {
 
         switch (m_DBItemData.ItemData.cType)
         {
-            case (byte)_ITEMDATA_.ITEMTYPE.IT_NORMAL_FRAGMENT:
+            case (byte)_ITEMDATA_.ITEMTYPE.ITEM_FRAGMENT:
                 _ITEMDATA_ itemData = _GAMEDATA_<uint, _ITEMDATA_>.GetData(m_DBItemData.ItemData.uParam3[0]);
                 if (itemData == null)
                     return;
                 // itemNum is still 0 for normal and equipment fragments; only the hero branch sets
                 // it to 1.
-                PopupWnd.Create(_STRINGDATA_.GetString(2559), PopupWnd.MainType.Confirm, PopupWnd.MinorType.ItemExchangeNormal, func).SetItemExchangeData(m_DBItemData, 1, itemNum, m_DBItemData.ItemData.uParam4[0]);
+                PopupWnd.Create(_STRINGDATA_.GetString(2559), PopupWnd.MainType.Confirm, PopupWnd.MinorType.ItemExchange, func).SetItemExchangeData(m_DBItemData, 1, itemNum, m_DBItemData.ItemData.uParam4[0]);
                 break;
-            case (int)_ITEMDATA_.ITEMTYPE.IT_PART_OF_EQUIP:
+            case (int)_ITEMDATA_.ITEMTYPE.EQUIP_FRAGMENT:
                 _EQUIPDATA_ equipData = _GAMEDATA_<uint, _EQUIPDATA_>.GetData(m_DBItemData.ItemData.uParam3[0]);
                 // Nothing opens when the equipment bag is full or the target equipment has no
                 // starting rank.
                 if (equipData == null || equipData.cInitRank <= 0 || GData.PlayerParams.IsEquipFull())
                     return;
-                PopupWnd.Create(_STRINGDATA_.GetString(2559), PopupWnd.MainType.Confirm, PopupWnd.MinorType.ItemExchangeNormal, func).SetItemExchangeData(m_DBItemData, 1, itemNum, m_DBItemData.ItemData.uParam4[0]);
+                PopupWnd.Create(_STRINGDATA_.GetString(2559), PopupWnd.MainType.Confirm, PopupWnd.MinorType.ItemExchange, func).SetItemExchangeData(m_DBItemData, 1, itemNum, m_DBItemData.ItemData.uParam4[0]);
                 break;
-            case (int)_ITEMDATA_.ITEMTYPE.IT_HERO_FRAGMENT:
+            case (int)_ITEMDATA_.ITEMTYPE.HERO_FRAGMENT:
                 _HERODATA_ heroData = _GAMEDATA_<uint, _HERODATA_>.GetData(m_DBItemData.ItemData.uParam3[0]);
                 // A hero that is already owned, or a full hero roster, stops the exchange before
                 // any popup is shown.
@@ -223,7 +223,7 @@ public class FragmentExchangeUnit : MonoBehaviour {
                 DB_HERO_DATA hero = new DB_HERO_DATA();
                 hero.heroID = heroData.id;
                 hero.rank = heroData.cInitRank;
-                PopupWnd.Create(_STRINGDATA_.GetString(2559), PopupWnd.MainType.Confirm, PopupWnd.MinorType.ItemDetail, func).SetUnitsMessageData((new System.Collections.Generic.List<DB_HERO_DATA>() { hero }), null, null, strTitle);
+                PopupWnd.Create(_STRINGDATA_.GetString(2559), PopupWnd.MainType.Confirm, PopupWnd.MinorType.UnitsMessage, func).SetUnitsMessageData((new System.Collections.Generic.List<DB_HERO_DATA>() { hero }), null, null, strTitle);
                 break;
         }
     }

@@ -222,7 +222,7 @@ public class FragmentWnd : BaseWnd {
             return;
         }
         //根據 Hero 的 ID 取得對應的 ID
-        m_ItemXml = _GAMEDATA_<uint, _ITEMDATA_>.GetDataList().ToList().Find(x => (EItemType)x.cType == EItemType.E_ITEMTYPE_HERO_TYPE && x.uParam3[0] == m_HeroData.heroID);
+        m_ItemXml = _GAMEDATA_<uint, _ITEMDATA_>.GetDataList().ToList().Find(x => (_ITEMDATA_.ITEMTYPE)x.cType == _ITEMDATA_.ITEMTYPE.HERO_FRAGMENT && x.uParam3[0] == m_HeroData.heroID);
         if (m_ItemXml == null) {
             return;
         }
@@ -276,7 +276,7 @@ public class FragmentWnd : BaseWnd {
             return;
         }
         //找到英雄魂石英雄相關數據
-        _ITEMDATA_ fragment = _GAMEDATA_<uint, _ITEMDATA_>.GetDataList().ToList().Find(x => (EItemType)x.cType == EItemType.E_ITEMTYPE_NEW_HERO_FRAGMENT_TYPE);
+        _ITEMDATA_ fragment = _GAMEDATA_<uint, _ITEMDATA_>.GetDataList().ToList().Find(x => (_ITEMDATA_.ITEMTYPE)x.cType == _ITEMDATA_.ITEMTYPE.UNIVERSAL_HERO_FRAGMENT);
         if (fragment == null) {
             return;
         }
@@ -408,18 +408,18 @@ public class FragmentWnd : BaseWnd {
         // Checks run in order: no soul stones held, then a zero amount, then the stack limit. Each
         // failed check shows its own message and sends nothing.
         if (m_FragmentDate == null || m_FragmentDate.Num == 0) {
-            PopupWnd.Create(3006, PopupWnd.MainType.OK, PopupWnd.MinorType.Info, null, null, null).SetMessageData(3706);
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(3706);
             return;
         }
         if (m_CounterNumber <= 0) {
-            PopupWnd.Create(3006, PopupWnd.MainType.OK, PopupWnd.MinorType.Info, null, null, null).SetMessageData(3718);
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(3718);
             return;
         }
         // Asks for confirmation only when the amount already held is above the item's stack limit;
         // otherwise the exchange request is sent at once.
         if (m_ItemDate != null && m_ItemNum > m_ItemDate.ItemData.Stack) {
             PopupWnd.Function Ok = () => { SendSwitchFragment(); return true; };
-            PopupWnd.Create(2529, PopupWnd.MainType.OKCANCEL, PopupWnd.MinorType.Info, Ok, null, null).SetMessageData(_STRINGDATA_.GetString(3716));
+            PopupWnd.Create(2529, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Message, Ok, null, null).SetMessageData(_STRINGDATA_.GetString(3716));
         } else {
             SendSwitchFragment();
         }
@@ -455,7 +455,7 @@ public class FragmentWnd : BaseWnd {
         Reward.ItemID = data.ItemID;
         // The popup shows the amount exchanged this time, not the new total.
         Reward.Num = protocol.SwitchNum;
-        var wnd = PopupWnd.Create(1009, PopupWnd.MainType.OK, PopupWnd.MinorType.GetReward, m_MainScreenControll.PlayerEndComerQuestAnimation, m_MainScreenControll.PlayerEndComerQuestAnimation, null);
+        var wnd = PopupWnd.Create(1009, PopupWnd.MainType.Alert, PopupWnd.MinorType.Rewards, m_MainScreenControll.PlayerEndComerQuestAnimation, m_MainScreenControll.PlayerEndComerQuestAnimation, null);
         List<DB_ITEM_DATA> l_Item = new List<DB_ITEM_DATA>();
         l_Item.Add(Reward);
         wnd.SetRewardsData(null, null, l_Item, null);
@@ -475,7 +475,7 @@ public class FragmentWnd : BaseWnd {
                 SelectMainHero(null);
                 return true;
             };
-            PopupWnd.Create(2529, PopupWnd.MainType.OKCANCEL, PopupWnd.MinorType.Info, OK, null,null).SetMessageData(_STRINGDATA_.GetString(3717));	
+            PopupWnd.Create(2529, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Message, OK, null,null).SetMessageData(_STRINGDATA_.GetString(3717));	
         }else {
             SelectMainHero(null);
         }

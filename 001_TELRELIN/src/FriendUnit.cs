@@ -76,7 +76,7 @@ public class FriendUnit : MonoBehaviour
             }
         }
 
-        if (m_MessageType == FriendWnd.MessageType.FIGHTER)
+        if (m_MessageType == FriendWnd.MessageType.FRIEND_LIST)
         {
             m_DelBtn.SetActive(true);
             m_GiftBtn.SetActive(true);
@@ -145,7 +145,7 @@ public class FriendUnit : MonoBehaviour
             }
         }
 
-        if (m_MessageType == FriendWnd.MessageType.FIGHTER)
+        if (m_MessageType == FriendWnd.MessageType.FRIEND_LIST)
         {
             m_DelBtn.SetActive(true);
 			m_GiftBtn.SetActive(true);
@@ -186,14 +186,14 @@ public class FriendUnit : MonoBehaviour
 
     void FightWithFriend(GameObject go)
     {
-        PopupWnd.Create((uint)1017,PopupWnd.MainType.GO,PopupWnd.MinorType.YES_NO, null,null).SetMessageData((uint)50);
+        PopupWnd.Create((uint)1017,PopupWnd.MainType.Confirm,PopupWnd.MinorType.Message, null,null).SetMessageData((uint)50);
     }
 
     void AskForDelFriend(GameObject go)
     {
         // DelFriend runs only if the popup's yes choice is taken. Its return value is passed back
         // to the popup.
-        PopupWnd.Create((uint)1011,  PopupWnd.MainType.SELETION, PopupWnd.MinorType.YES_NO,DelFriend).SetMessageData(string.Format(_STRINGDATA_.GetString(4423), m_FriendName.text));
+        PopupWnd.Create((uint)1011,  PopupWnd.MainType.Confirm, PopupWnd.MinorType.Message,DelFriend).SetMessageData(string.Format(_STRINGDATA_.GetString(4423), m_FriendName.text));
     }
 
     private bool DelFriend()
@@ -218,7 +218,7 @@ public class FriendUnit : MonoBehaviour
 
     void AskForDelAddFriend(GameObject go)
     {
-        PopupWnd.Create((uint)1011, PopupWnd.MainType.SELETION, PopupWnd.MinorType.YES_NO, DelAddFriend).SetMessageData(string.Format(_STRINGDATA_.GetString(4424), m_FriendName.text));
+        PopupWnd.Create((uint)1011, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Message, DelAddFriend).SetMessageData(string.Format(_STRINGDATA_.GetString(4424), m_FriendName.text));
     }
 
     private bool DelAddFriend()
@@ -323,7 +323,7 @@ public class FriendUnit : MonoBehaviour
         friends.Add(m_Friend);
         if (!ChackCanSendGift())
         {
-            PopupWnd.Create((uint)3006, PopupWnd.MainType.GO, PopupWnd.MinorType.YES_NO,null, null).SetMessageData((uint)4415);
+            PopupWnd.Create((uint)3006, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Message,null, null).SetMessageData((uint)4415);
             return;
         }
 

@@ -285,17 +285,17 @@ public class FriendWnd : BaseWnd
         // An unedited field still holds the hint text, so that counts as no input.
         if (m_IDInput.value == m_IDInput.defaultText)
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.OK)
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message)
                 .SetMessageData(22u);
         }
         else if (m_IDInput.value == GData.PlayerParams.m_pInviteId)
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.OK)
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message)
                 .SetMessageData(20u);
         }
         else if (GData.PlayerParams.m_Friends.ContainsKey(m_IDInput.value))
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.OK)
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message)
                 .SetMessageData(19u);
         }
         else
@@ -309,7 +309,7 @@ public class FriendWnd : BaseWnd
     void CopyMyID(GameObject go)
     {
         TELRELIN.Native.OnCopyString(m_MyID.text);
-        PopupWnd.Create(3006, PopupWnd.MainType.OK)
+        PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message)
                 .SetMessageData(51u);
     }
     void FriendSSendGift(GameObject go)

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Battle;
+using static Battle;
 using UnityEngine;
 
 public class GameConfigData

@@ -353,6 +353,8 @@ public static class GData
 
 		TW_TEST_ANDROID_3_Particle,
 		TW_TEST_IPHONE_3_Particle,
+
+		THSG,
     }	
 	#endregion	
 	
@@ -738,6 +740,18 @@ public static class GData
 		}
 	}
 	
+	/// <summary>
+	/// Draws go's widgets above every other widget under the main panel, keeping their own order.
+	/// </summary>
+	public static void Front(GameObject go)
+	{
+		int top = 0;
+		foreach (UIWidget w in m_MainPanel.GetComponentsInChildren<UIWidget>(true))
+			top = Mathf.Max(top, w.depth);
+		foreach (UIWidget w in go.GetComponentsInChildren<UIWidget>(true))
+			w.depth += top + 1;
+	}
+
 	public static void StopBGM()
 	{
 		if(CheckBGMClip())
@@ -872,7 +886,7 @@ public static class GData
         // An empty friend id shows the not-found popup instead of the add-friend confirmation.
         if (dbFriendData.pFriendID != string.Empty)
         {
-            PopupWnd.Create(1009, PopupWnd.MainType.MSG2_0, PopupWnd.MinorType.OKAndCancel, () =>
+            PopupWnd.Create(1009, PopupWnd.MainType.Confirm, PopupWnd.MinorType.AddFriend, () =>
             {
                 TELRELIN.Network.Protocols.GameClient.GameServer.C2M_AddFriendApply kPacket = new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_AddFriendApply();
                 kPacket.invitee_id = dbFriendData.pFriendID;
@@ -902,7 +916,7 @@ public static class GData
         }
         else
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.MSG1_0, PopupWnd.MinorType.OK).SetMessageData(39);
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(39);
         }
     }
 

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using TELRELIN;
-using TELRELIN.BattleSystem;
 using TELRELIN.GameData;
 using TELRELIN.Network;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
@@ -91,8 +90,8 @@ public class GameflowController : MonoBehaviour
         {
             PopupWnd.AloneCreate(
                         3006u,
-                        PopupWnd.MainType.OK,
-                        PopupWnd.MinorType.Normal,
+                        PopupWnd.MainType.Alert,
+                        PopupWnd.MinorType.Message,
                         GData.OnDisconnect,
                         null,
                         GData.OnDisconnect
@@ -133,7 +132,7 @@ public class GameflowController : MonoBehaviour
         // 排除特定大宗訊息
         // 關閉讀取畫面
         if (ptl.ID != ProtocolID.M2C_SelfData
-            && ptl.ID != ProtocolID.M2C_ResponseMap
+            && ptl.ID != ProtocolID.M2C_MapLogin
             && ptl.ID != ProtocolID.M2C_Reload)
         {
             // A note closes the loading overlay as well, but it first tells the object that opened
@@ -166,9 +165,7 @@ public class GameflowController : MonoBehaviour
             case ProtocolID.M2C_ReadMailList:
                 M2C_ReadMailList(ptl as M2C_ReadMailList);
                 break;
-            // The login response ID is cast to M2C_MapLogin, not to a type named after the ID; a
-            // mismatched cast gives null here, not an exception.
-            case ProtocolID.M2C_ResponseMap:
+            case ProtocolID.M2C_MapLogin:
                 M2C_ResponseMapLogin(ptl as M2C_MapLogin);
                 break;
             case ProtocolID.M2C_Resources:
@@ -222,8 +219,8 @@ public class GameflowController : MonoBehaviour
             case ProtocolID.M2C_AddFriendApply:
                 M2C_AddFriendApply(ptl as M2C_AddFriendApply);
                 break;
-            // The M2C_GetCheckAdd ID is cast to M2C_GetCheckFriend, and its handler does nothing.
-            case ProtocolID.M2C_GetCheckAdd:
+            // The M2C_GetCheckFriend handler does nothing.
+            case ProtocolID.M2C_GetCheckFriend:
                 M2C_GetCheckFriend(ptl as M2C_GetCheckFriend);
                 break;
             case ProtocolID.M2C_CheckAdd:
@@ -635,7 +632,7 @@ public class GameflowController : MonoBehaviour
         _HEROVOICE_ hero_voice = _GAMEDATA_<uint, _HEROVOICE_>.GetData(GData.PlayerParams.m_ChatPicXid);
         // The login greeting is skipped only while the player is still in the tutorial and the
         // town-tutorial flag is set; both must hold to stay silent.
-        bool tutorialflag = (GData.PlayerParams.CheckTutorFlag(global::TELRELIN.Network.Protocols.GameClient.GameServer.C2M_SendTutorFlag.TUTOR_FLAG.MYTOWN_END) != 0) && GData.IsTutorial;
+        bool tutorialflag = (GData.PlayerParams.CheckTutorFlag(global::TELRELIN.Network.Protocols.GameClient.GameServer.C2M_SendTutorFlag.TUTOR_FLAG.TownWnd) != 0) && GData.IsTutorial;
         if ((hero_voice != null) && (tutorialflag == false))
         {
             GData.PlayVoice(GData.dataLoadManager.LoadAudioClip(hero_voice.pLoginVTalk));
@@ -735,7 +732,7 @@ public class GameflowController : MonoBehaviour
         // 尋寶成功的訊息
         PopupWnd.Create(
             212u,
-             PopupWnd.MainType.OK, PopupWnd.MinorType.Normal,
+             PopupWnd.MainType.Alert, PopupWnd.MinorType.Message,
             null, null, null).SetMessageData(10537u);
     }
 
@@ -760,7 +757,7 @@ public class GameflowController : MonoBehaviour
             {
                 PopupWnd messageWnd = PopupWnd.Create(
                         212u,
-                        PopupWnd.MainType.OK, PopupWnd.MinorType.Normal,
+                        PopupWnd.MainType.Alert, PopupWnd.MinorType.Message,
                         null, null, null);
                 messageWnd.SetMessageData(message );
             }
@@ -950,12 +947,12 @@ public class GameflowController : MonoBehaviour
         // gets a plain OK popup.
         if (protocol.stringXID == 4213)
         {
-            wnd = PopupWnd.Create(title, PopupWnd.MainType.YES, PopupWnd.MinorType.Normal, ShowChargeWnd,
+            wnd = PopupWnd.Create(title, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, ShowChargeWnd,
                 null, null, false);
         }
         else
         {
-            wnd = PopupWnd.Create(title, PopupWnd.MainType.OK, PopupWnd.MinorType.Normal, null, null, null, false);
+            wnd = PopupWnd.Create(title, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null, false);
         }
         // A nonzero string ID wins over the free-text note.
         if (protocol.stringXID != 0)
@@ -1201,7 +1198,7 @@ public class GameflowController : MonoBehaviour
     public void M2C_SetIntroMessage(M2C_SetIntroMessage protocol)
     {
         GData.PlayerParams.m_pIntro = protocol.pIntroMessage;
-        PopupWnd.Create(3006u, PopupWnd.MainType.OK, PopupWnd.MinorType.Normal, null, null, null).SetMessageData(4613u);
+        PopupWnd.Create(3006u, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(4613u);
     }
 
     public void M2C_CreateBattle(global::TELRELIN.Network.Protocols.GameClient.GameServer.M2C_CreateBattle protocol)
@@ -1215,117 +1212,117 @@ public class GameflowController : MonoBehaviour
             case 0: //主角死掉
                 PopupWnd.Create(
                     2010u,
-                    PopupWnd.MainType.OK, PopupWnd.MinorType.Normal,
+                    PopupWnd.MainType.Alert, PopupWnd.MinorType.Message,
                     null, null, null).SetMessageData(2011u);
                 break;
             case 1: //缺地圖
                 PopupWnd.Create(
                     2010u,
-                    PopupWnd.MainType.OK, PopupWnd.MinorType.Normal,
+                    PopupWnd.MainType.Alert, PopupWnd.MinorType.Message,
                     null, null, null).SetMessageData(2012u);
                 break;
             case 2:	// 玩家隊伍已死亡
                 PopupWnd.Create(
                     2010u,
-                    PopupWnd.MainType.OK, PopupWnd.MinorType.Normal,
+                    PopupWnd.MainType.Alert, PopupWnd.MinorType.Message,
                     null, null, null).SetMessageData(2013u);
                 break;
             case 3:
                 PopupWnd.Create(
                     2010u,
-                    PopupWnd.MainType.OK, PopupWnd.MinorType.Normal,
+                    PopupWnd.MainType.Alert, PopupWnd.MinorType.Message,
                     null, null, null).SetMessageData(2014u);
                 break;
             case 4:
                 PopupWnd.Create(
                     2010u,
-                    PopupWnd.MainType.OK, PopupWnd.MinorType.Normal,
+                    PopupWnd.MainType.Alert, PopupWnd.MinorType.Message,
                     null, null, null).SetMessageData(2015u);
                 break;
             case 5:
                 PopupWnd.Create(
                     2010u,
-                    PopupWnd.MainType.OK, PopupWnd.MinorType.Normal,
+                    PopupWnd.MainType.Alert, PopupWnd.MinorType.Message,
                     null, null, null).SetMessageData(2016u);
                 break;
             // This case shows a literal debug string instead of a string-table entry.
             case 7:
                 PopupWnd.Create(
                     2010u,
-                    PopupWnd.MainType.OK, PopupWnd.MinorType.Normal,
+                    PopupWnd.MainType.Alert, PopupWnd.MinorType.Message,
                     null, null, null).SetMessageData("opp null");
                 break;
             case 6:
                 PopupWnd.Create(
                     2010u,
-                    PopupWnd.MainType.OK, PopupWnd.MinorType.Normal,
+                    PopupWnd.MainType.Alert, PopupWnd.MinorType.Message,
                     null, null, null).SetMessageData(2017u);
                 break;
             // Uses the same message as case 0.
             case 8:
                 PopupWnd.Create(
                     2010u,
-                    PopupWnd.MainType.OK, PopupWnd.MinorType.Normal,
+                    PopupWnd.MainType.Alert, PopupWnd.MinorType.Message,
                     null, null, null).SetMessageData(2011u);
                 break;
             case 9:     //明雷戰鬥需落後若干等級才能進戰鬥
                 PopupWnd.Create(
                     2010u,
-                    PopupWnd.MainType.OK, PopupWnd.MinorType.Normal,
+                    PopupWnd.MainType.Alert, PopupWnd.MinorType.Message,
                     null, null, null).SetMessageData(2018u);
                 break;
             case 10:     //礦物戰戰鬥發生錯誤，必定有個錯字表
                 PopupWnd.Create(
                     2010u,
-                    PopupWnd.MainType.OK, PopupWnd.MinorType.Normal,
+                    PopupWnd.MainType.Alert, PopupWnd.MinorType.Message,
                     null, null, null).SetMessageData(2021u);
                 break;
             case 11:     //對方目前其他人正在攻打，請稍後再攻打
                 PopupWnd.Create(
                     2010u,
-                    PopupWnd.MainType.OK, PopupWnd.MinorType.Normal,
+                    PopupWnd.MainType.Alert, PopupWnd.MinorType.Message,
                     null, null, null).SetMessageData(2022u);
                 break;
             case 12:     //這副本非任何人擁有請從搜尋礦物戰開始攻打
                 PopupWnd.Create(
                     2010u,
-                    PopupWnd.MainType.OK, PopupWnd.MinorType.Normal,
+                    PopupWnd.MainType.Alert, PopupWnd.MinorType.Message,
                     null, null, null).SetMessageData(2023u);
                 break;
             case 13:     //只有自己陣營的礦物戰才需要付出體力
                 PopupWnd.Create(
                     2010u,
-                    PopupWnd.MainType.OK, PopupWnd.MinorType.Normal,
+                    PopupWnd.MainType.Alert, PopupWnd.MinorType.Message,
                     null, null, null).SetMessageData(2024u);
                 break;
             case 14:     // 砦消失時為重新搜尋的診斷訊息
                 PopupWnd.Create(
                     2010u,
-                    PopupWnd.MainType.OK, PopupWnd.MinorType.Normal,
+                    PopupWnd.MainType.Alert, PopupWnd.MinorType.Message,
                     null, null, null).SetMessageData(2025u);
                 break;
             case 15:     // 來侵略的戰爭，需要目標存在。
                 PopupWnd.Create(
                     2010u,
-                    PopupWnd.MainType.OK, PopupWnd.MinorType.Normal,
+                    PopupWnd.MainType.Alert, PopupWnd.MinorType.Message,
                     null, null, null).SetMessageData(2026u);
                 break;
             case 16:     // 你就是房東，這是去你家睡覺的訊息。
                 PopupWnd.Create(
                     2010u,
-                    PopupWnd.MainType.OK, PopupWnd.MinorType.Normal,
+                    PopupWnd.MainType.Alert, PopupWnd.MinorType.Message,
                     null, null, null).SetMessageData(2029u);
                 break;
             case 21:
                 PopupWnd.Create(
                     2010u,
-                    PopupWnd.MainType.OK, PopupWnd.MinorType.Normal,
+                    PopupWnd.MainType.Alert, PopupWnd.MinorType.Message,
                     null, null, null).SetMessageData(1737u);
                 break;
             case 22:
                 PopupWnd.Create(
                     2010u,
-                    PopupWnd.MainType.OK, PopupWnd.MinorType.Normal,
+                    PopupWnd.MainType.Alert, PopupWnd.MinorType.Message,
                     null, null, null).SetMessageData(2059u);
                 break;
             case 19:
@@ -1344,7 +1341,7 @@ public class GameflowController : MonoBehaviour
             case 17: //地圖cd時間
                 PopupWnd.Create(
                     2010u,
-                    PopupWnd.MainType.OK, PopupWnd.MinorType.Normal,
+                    PopupWnd.MainType.Alert, PopupWnd.MinorType.Message,
                     null, null, null).SetMessageData(2034u);
                 break;
         }
@@ -1697,8 +1694,8 @@ public class GameflowController : MonoBehaviour
         }
 
         PopupWnd.Create(2532u
-                , PopupWnd.MainType.OK
-                , PopupWnd.MinorType.Normal
+                , PopupWnd.MainType.Alert
+                , PopupWnd.MinorType.Message
                 , null, null, null
                 ).SetMessageData(msg);
     }
@@ -1718,8 +1715,8 @@ public class GameflowController : MonoBehaviour
         }
 
         PopupWnd.Create(2532u
-                , PopupWnd.MainType.OK
-                , PopupWnd.MinorType.Normal
+                , PopupWnd.MainType.Alert
+                , PopupWnd.MinorType.Message
                 , null, null, null
                 ).SetMessageData(msg);
     }
@@ -1741,8 +1738,8 @@ public class GameflowController : MonoBehaviour
         }
 
         PopupWnd.Create(2532u
-                , PopupWnd.MainType.OK
-                , PopupWnd.MinorType.Normal
+                , PopupWnd.MainType.Alert
+                , PopupWnd.MinorType.Message
                 , null, null, null
                 ).SetMessageData(msg);
     }
@@ -1888,7 +1885,7 @@ public class GameflowController : MonoBehaviour
 
             PopupWnd wnd = PopupWnd.Create(
                 2555u,
-                PopupWnd.MainType.OK, PopupWnd.MinorType.OK_FRAME);
+                PopupWnd.MainType.Alert, PopupWnd.MinorType.Rewards);
 
             List<PopupWnd.ResourceReward> resource = new List<PopupWnd.ResourceReward>();
 
@@ -1909,7 +1906,7 @@ public class GameflowController : MonoBehaviour
                 {
                     if (ItemWnd.g_Instance != null)
                     {
-                        ItemWnd.g_Instance.ShowDrawDialog(protocol.heros.ToList());
+                        ItemWnd.g_Instance.ShowDrawDialog(protocol.heros.ToList(), 0);
                     }
                     return true;
                 });
@@ -1949,20 +1946,20 @@ public class GameflowController : MonoBehaviour
 
         PopupWnd wnd = PopupWnd.Create(
             2532u,
-            PopupWnd.MainType.OK,
-            PopupWnd.MinorType.OK_FRAME);
+            PopupWnd.MainType.Alert,
+            PopupWnd.MinorType.Rewards);
 
         // get stuff
         switch ((_ITEMDATA_.ITEMTYPE)data.cType)
         {
-            case _ITEMDATA_.ITEMTYPE.Fragment_Item:
+            case _ITEMDATA_.ITEMTYPE.ITEM_FRAGMENT:
                 _ITEMDATA_ item = _GAMEDATA_<uint, _ITEMDATA_>.GetData(param);
                 // No null check on the looked-up item; an ID missing from the item table throws
                 // here.
                 DB_ITEM_DATA itemData = new DB_ITEM_DATA() { ItemID = item.id, Num = protocol.nGetAmount };
                 getItemData.Add(itemData);
                 break;
-            case _ITEMDATA_.ITEMTYPE.Fragment_Equip:
+            case _ITEMDATA_.ITEMTYPE.EQUIP_FRAGMENT:
                 _EQUIPDATA_ eq = _GAMEDATA_<uint, _EQUIPDATA_>.GetData(param);
                 if (eq != null)
                 {
@@ -1974,7 +1971,7 @@ public class GameflowController : MonoBehaviour
                     }
                 }
                 break;
-            case _ITEMDATA_.ITEMTYPE.Fragment_Hero:
+            case _ITEMDATA_.ITEMTYPE.HERO_FRAGMENT:
                 _HERODATA_ hero = _GAMEDATA_<uint, _HERODATA_>.GetData(param);
                 if (hero != null)
                 {
@@ -2074,7 +2071,7 @@ public class GameflowController : MonoBehaviour
             {
                 // The team-choice tutorial step is set locally so the tutorial can continue
                 // without waiting for a flag message.
-                GData.PlayerParams.m_lTutorFlag |= (long)C2M_SendTutorFlag.TUTOR_FLAG.CHOOSE_TEAM;
+                GData.PlayerParams.m_lTutorFlag |= (long)C2M_SendTutorFlag.TUTOR_FLAG.TEACH_SET_PARTY;
                 TutorialWnd.g_Instance.ServerResponse();
             }
         }
@@ -2178,10 +2175,10 @@ public class GameflowController : MonoBehaviour
         // server time. Any other type removes a matching activity award by unique ID.
         if (recvparam.cType == 0)
         {
-            _AWARDDATA_ tmp = GData.PlayerParams.m_GetAwards.FirstOrDefault(x => x.id == recvparam.uAwardID);
-            if (tmp != null)
+            _AWARDDATA_ getAward = GData.PlayerParams.m_GetAwards.FirstOrDefault(x => x.id == recvparam.uAwardID);
+            if (getAward != null)
             {
-                GData.PlayerParams.m_GetAwards.Remove(tmp);
+                GData.PlayerParams.m_GetAwards.Remove(getAward);
             }
             if (GData.PlayerParams.m_Awards.ContainsKey(recvparam.uAwardID))
             {
@@ -2238,7 +2235,7 @@ public class GameflowController : MonoBehaviour
                 GData.PlayAudioClip("002", null);
                 PopupWnd.Create(
                 1009u,
-                PopupWnd.MainType.OK, PopupWnd.MinorType.OK_FRAME).SetRewardsData(
+                PopupWnd.MainType.Alert, PopupWnd.MinorType.Rewards).SetRewardsData(
                     recvparam.Hero, recvparam.Equip, recvparam.getItems, resource);
 
                 QuestWnd.g_Instance.LoadAward();
@@ -2248,7 +2245,7 @@ public class GameflowController : MonoBehaviour
                 GData.PlayAudioClip("002", null);
                 PopupWnd.Create(
                     1009u,
-                    PopupWnd.MainType.OK, PopupWnd.MinorType.OK_FRAME,
+                    PopupWnd.MainType.Alert, PopupWnd.MinorType.Rewards,
                     m_MainScreenControll.PlayerEndComerQuestAnimation,
                     m_MainScreenControll.PlayerEndComerQuestAnimation).SetRewardsData(
                         recvparam.Hero, recvparam.Equip, recvparam.getItems, resource);
@@ -2263,9 +2260,9 @@ public class GameflowController : MonoBehaviour
             }
         }
 
-        // This lookup has no null check; an award ID missing from the table throws here. Awards
-        // that finish after N times run the login-streak coroutine.
-        if (_GAMEDATA_<uint, _AWARDDATA_>.GetData(recvparam.uAwardID).FinType == _AWARDDATA_.AwardFinType.Ntimes)
+        // This lookup has no null check; an award ID missing from the table throws here. Consecutive-login
+        // awards run the login-streak coroutine.
+        if (_GAMEDATA_<uint, _AWARDDATA_>.GetData(recvparam.uAwardID).FinType == _AWARDDATA_.AwardFinType.KEEP_LOGIN)
         {
             StartCoroutine(m_MainScreenControll.KeepLogin(recvparam));
         }
@@ -2290,7 +2287,7 @@ public class GameflowController : MonoBehaviour
         }
         GData.g_pAccount = recvparam.pResult;
 
-        PopupWnd.Create(string.Empty, PopupWnd.MainType.OK, PopupWnd.MinorType.Normal, null, null, null, false).SetMessageData(754u);
+        PopupWnd.Create(string.Empty, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null, false).SetMessageData(754u);
     }
 
     public void M2C_GetVItemForCardNo(M2C_GetVItemForCardNo recvparam)
@@ -2332,7 +2329,7 @@ public class GameflowController : MonoBehaviour
                         recvparam.Item[0].ItemID).pName);
             }
 
-            PopupWnd.Create(172u, PopupWnd.MainType.OK, PopupWnd.MinorType.Normal, null, null, null).SetMessageData(msg);
+            PopupWnd.Create(172u, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(msg);
         }
     }
 
@@ -2340,24 +2337,24 @@ public class GameflowController : MonoBehaviour
     {
         switch (recvparam.cResult)
         {
-            case (byte)C2M_SetIabLimit.RESULT_TYPE.E_CONFIRM:
+            case (byte)C2M_SetIabLimit.Result.Success:
                 GData.PlayerParams.m_DBIabLimitData = recvparam.cIabLimitData;
                 if (ChargeWnd.g_Instance != null)
                 {
                     ChargeWnd.g_Instance.GoIabBilling();
                 }
                 break;
-            case (byte)C2M_SetIabLimit.RESULT_TYPE.E_INTRODUCE:
+            case (byte)C2M_SetIabLimit.Result.NotEndTime:
                 PopupWnd.Create(3509u
-                    , PopupWnd.MainType.OK
-                    , PopupWnd.MinorType.Normal
+                    , PopupWnd.MainType.Alert
+                    , PopupWnd.MinorType.Message
                     , null, null, null
                     ).SetMessageData(3530u);
                 break;
-            case (byte)C2M_SetIabLimit.RESULT_TYPE.E_WARING:
+            case (byte)C2M_SetIabLimit.Result.ErrorType:
                 PopupWnd.Create(3509u
-                    , PopupWnd.MainType.OK
-                    , PopupWnd.MinorType.Normal
+                    , PopupWnd.MainType.Alert
+                    , PopupWnd.MinorType.Message
                     , null, null, null
                     ).SetMessageData(3529u);
                 break;
@@ -2422,7 +2419,7 @@ public class GameflowController : MonoBehaviour
 
         PopupWnd.Create(
                 1009u, 
-                PopupWnd.MainType.OK, PopupWnd.MinorType.OK_FRAME).SetRewardsData(
+                PopupWnd.MainType.Alert, PopupWnd.MinorType.Rewards).SetRewardsData(
                     recvparam.heros, recvparam.equips, recvparam.getDbItemDatas, resource);
 
         if (MailWnd.g_Instance != null)
@@ -2496,7 +2493,7 @@ public class GameflowController : MonoBehaviour
 
         PopupWnd.Create(
             1009u,
-            PopupWnd.MainType.OK, PopupWnd.MinorType.OK_FRAME).SetRewardsData(
+            PopupWnd.MainType.Alert, PopupWnd.MinorType.Rewards).SetRewardsData(
                 recvparam.heros, recvparam.equips, recvparam.getDbItemDatas, resource);
 
         if (MainMapWnd.g_Instance != null)
@@ -2579,8 +2576,8 @@ public class GameflowController : MonoBehaviour
         {
             PopupWnd.Create(
                 165u,
-                PopupWnd.MainType.OK,
-                PopupWnd.MinorType.CATEGORY).SetCategoryRewardsData(
+                PopupWnd.MainType.Alert,
+                PopupWnd.MinorType.CategoryRewards).SetCategoryRewardsData(
                     recvparam.categoryAwards);
         }
 
@@ -2597,8 +2594,8 @@ public class GameflowController : MonoBehaviour
     {
         PopupWnd.Create(
             4702u,
-            PopupWnd.MainType.OK,
-            PopupWnd.MinorType.Normal).SetMessageData(4715u);
+            PopupWnd.MainType.Alert,
+            PopupWnd.MinorType.Message).SetMessageData(4715u);
     }
 
     public void M2C_MonthLogin(M2C_MonthLogin recvparam)
@@ -2755,7 +2752,7 @@ public class GameflowController : MonoBehaviour
         }
         else
         {
-            PopupWnd.Create(string.Empty, PopupWnd.MainType.OK, PopupWnd.MinorType.Normal, null, null, null, false).SetMessageData(recvparam.pResultMessage);
+            PopupWnd.Create(string.Empty, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null, false).SetMessageData(recvparam.pResultMessage);
         }
     }
 
@@ -2790,7 +2787,7 @@ public class GameflowController : MonoBehaviour
         }
         else
         {
-            PopupWnd.Create(string.Empty, PopupWnd.MainType.OK, PopupWnd.MinorType.Normal, null, null, null, false).SetMessageData(recvparam.pResultMessage);
+            PopupWnd.Create(string.Empty, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null, false).SetMessageData(recvparam.pResultMessage);
         }
     }
 
@@ -2946,8 +2943,8 @@ public class GameflowController : MonoBehaviour
 
             PopupWnd.Create(
                     144u,
-                    PopupWnd.MainType.OK,
-                    PopupWnd.MinorType.Normal,
+                    PopupWnd.MainType.Alert,
+                    PopupWnd.MinorType.Message,
                     delegateFunction,
                     null,
                     null
@@ -3035,8 +3032,8 @@ public class GameflowController : MonoBehaviour
         {
             PopupWnd wnd = PopupWnd.Create(
                 3006u,
-                PopupWnd.MainType.OK,
-                PopupWnd.MinorType.Normal,
+                PopupWnd.MainType.Alert,
+                PopupWnd.MinorType.Message,
                 null, null, null
                 );
             wnd.SetMessageData(1769u);
@@ -3067,8 +3064,8 @@ public class GameflowController : MonoBehaviour
         {
             PopupWnd wnd = PopupWnd.Create(
                  3006u
-                 , PopupWnd.MainType.OK
-                 , PopupWnd.MinorType.Normal
+                 , PopupWnd.MainType.Alert
+                 , PopupWnd.MinorType.Message
                  , null, null, null
                  );
             wnd.SetMessageData(1771u);
@@ -3137,8 +3134,8 @@ public class GameflowController : MonoBehaviour
         {
             PopupWnd wnd = PopupWnd.Create(
                 3006u,
-                PopupWnd.MainType.OK,
-                PopupWnd.MinorType.Normal,
+                PopupWnd.MainType.Alert,
+                PopupWnd.MinorType.Message,
                 null, null, null
                 );
             wnd.SetMessageData(1768u);
@@ -3192,14 +3189,14 @@ public class GameflowController : MonoBehaviour
     public void M2C_DBAwardSetPoint(M2C_DBAwardSetPoint recvparam)
     {
         var dBActivityDataList =
-            GData.PlayerParams.m_Activities.FindAll(data => data.IsActive(GData.ServerTime) && data.type == (byte)_ACTIVITYDATA_._ACTIVITY_TYPE.PointGate);
+            GData.PlayerParams.m_Activities.FindAll(data => data.IsActive(GData.ServerTime) && data.type == (byte)DB_ACTIVITY_DATA.SET_POINT);
 
         var setPointList = _GAMEDATA_<uint, _SETPOINT_>.GetDataList().ToList().FindAll(
                     x => dBActivityDataList.Any(
                         activity => x.uGroupID == activity.target));
 
         var groupMainXmls = setPointList.FindAll(
-            x =>x.eRewardMode == _SETPOINT_.RewardMode.Normal);
+            x =>x.eRewardMode == _SETPOINT_.RewardMode.Main);
         var groupAccumulateXmls = setPointList.FindAll(
             x => x.eRewardMode == _SETPOINT_.RewardMode.Accumulate);
 
@@ -3233,8 +3230,8 @@ public class GameflowController : MonoBehaviour
             else
             {
                 PopupWnd.Create(3006u,
-                                    PopupWnd.MainType.OK,
-                                    PopupWnd.MinorType.Normal,
+                                    PopupWnd.MainType.Alert,
+                                    PopupWnd.MinorType.Message,
                                     null, null, null
                                     ).SetMessageData(9012u);
             }
@@ -3250,8 +3247,8 @@ public class GameflowController : MonoBehaviour
             if (recvparam == null || recvparam.FightBossInfos.Length == 0)
             {
                 PopupWnd.Create(3006u,
-                                    PopupWnd.MainType.OK,
-                                    PopupWnd.MinorType.Normal,
+                                    PopupWnd.MainType.Alert,
+                                    PopupWnd.MinorType.Message,
                                     null, null, null
                                     ).SetMessageData(10006u);
                 return;
@@ -3307,8 +3304,8 @@ public class GameflowController : MonoBehaviour
 
         PopupWnd.Create(
                     3006u,
-                    PopupWnd.MainType.OK,
-                    PopupWnd.MinorType.Normal,
+                    PopupWnd.MainType.Alert,
+                    PopupWnd.MinorType.Message,
                     null, null, null
                     ).SetMessageData(recvparam.pMessage);
     }
@@ -3413,8 +3410,8 @@ public class GameflowController : MonoBehaviour
     {
         PopupWnd.Create(
             3006u,
-            PopupWnd.MainType.OK,
-            PopupWnd.MinorType.Normal,
+            PopupWnd.MainType.Alert,
+            PopupWnd.MinorType.Message,
             null, null, null
             ).SetMessageData(5908u);
     }
@@ -3630,8 +3627,8 @@ public class GameflowController : MonoBehaviour
 
         PopupWnd.Create(
             13008u,
-            PopupWnd.MainType.OK,
-            PopupWnd.MinorType.OK_FRAME)
+            PopupWnd.MainType.Alert,
+            PopupWnd.MinorType.Rewards)
             .SetRewardsData(null, null, protocol.GetItems);
 
         m_MainScreenControll.OpenActivityBtn();
@@ -3683,8 +3680,8 @@ public class GameflowController : MonoBehaviour
             };
 
         PopupWnd.Create(13008u
-                , PopupWnd.MainType.OK
-                , PopupWnd.MinorType.OK_FRAME, updateData, null, updateData
+                , PopupWnd.MainType.Alert
+                , PopupWnd.MinorType.Rewards, updateData, null, updateData
             ).SetRewardsData(
                 null, null, new DB_ITEM_DATA[] { protocol.GetItem }
             );

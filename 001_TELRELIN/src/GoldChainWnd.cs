@@ -105,23 +105,23 @@ public class GoldChainWnd : BaseWnd
         UIEventListener.Get(m_OKBtn).onClick = OnSendTechLevelUp;
         UIEventListener.Get(m_ResetBtn).onClick = OnSendTechReset;
 
-        UIEventListener.Get(m_AtkPlusBtn).onClick = (GameObject go) => { ReviewAddPoint(_Tech_.TechType.Attack); };
-        UIEventListener.Get(m_AtkLessBtn).onClick = (GameObject go) => { ReviewLessPoint(_Tech_.TechType.Attack); };
+        UIEventListener.Get(m_AtkPlusBtn).onClick = (GameObject go) => { ReviewAddPoint(_Tech_.TechType.ATK); };
+        UIEventListener.Get(m_AtkLessBtn).onClick = (GameObject go) => { ReviewLessPoint(_Tech_.TechType.ATK); };
         UIEventListener.Get(m_AtkPlusBtn).onPress = OnPressDeployPoint;
         UIEventListener.Get(m_AtkLessBtn).onPress = OnPressDeployPoint;
 
-        UIEventListener.Get(m_DefPlusBtn).onClick = (GameObject go) => { ReviewAddPoint(_Tech_.TechType.Defense); };
-        UIEventListener.Get(m_DefLessBtn).onClick = (GameObject go) => { ReviewLessPoint(_Tech_.TechType.Defense); };
+        UIEventListener.Get(m_DefPlusBtn).onClick = (GameObject go) => { ReviewAddPoint(_Tech_.TechType.DEF); };
+        UIEventListener.Get(m_DefLessBtn).onClick = (GameObject go) => { ReviewLessPoint(_Tech_.TechType.DEF); };
         UIEventListener.Get(m_DefPlusBtn).onPress = OnPressDeployPoint;
         UIEventListener.Get(m_DefLessBtn).onPress = OnPressDeployPoint;
 
-        UIEventListener.Get(m_ExpPlusBtn).onClick = (GameObject go) => { ReviewAddPoint(_Tech_.TechType.Exp); };
-        UIEventListener.Get(m_ExpLessBtn).onClick = (GameObject go) => { ReviewLessPoint(_Tech_.TechType.Exp); };
+        UIEventListener.Get(m_ExpPlusBtn).onClick = (GameObject go) => { ReviewAddPoint(_Tech_.TechType.EXP); };
+        UIEventListener.Get(m_ExpLessBtn).onClick = (GameObject go) => { ReviewLessPoint(_Tech_.TechType.EXP); };
         UIEventListener.Get(m_ExpPlusBtn).onPress = OnPressDeployPoint;
         UIEventListener.Get(m_ExpLessBtn).onPress = OnPressDeployPoint;
 
-        UIEventListener.Get(m_MoneyPlusBtn).onClick = (GameObject go) => { ReviewAddPoint(_Tech_.TechType.Money); };
-        UIEventListener.Get(m_MoneyLessBtn).onClick = (GameObject go) => { ReviewLessPoint(_Tech_.TechType.Money); };
+        UIEventListener.Get(m_MoneyPlusBtn).onClick = (GameObject go) => { ReviewAddPoint(_Tech_.TechType.MONEY); };
+        UIEventListener.Get(m_MoneyLessBtn).onClick = (GameObject go) => { ReviewLessPoint(_Tech_.TechType.MONEY); };
         UIEventListener.Get(m_MoneyPlusBtn).onPress = OnPressDeployPoint;
         UIEventListener.Get(m_MoneyLessBtn).onPress = OnPressDeployPoint;
 
@@ -161,7 +161,7 @@ public class GoldChainWnd : BaseWnd
 
         // The panel's level, total points and reset cost follow the GoldChain building level
         // derived from the player's level, not a stored building value.
-        byte btSourceLevel = _TOWN_DATA_.GetBuildLevel((byte)GData.PlayerParams.m_iLevel, _TOWN_DATA_.ObjectType.GoldChain);
+        byte btSourceLevel = _TOWN_DATA_.GetBuildLevel((byte)GData.PlayerParams.m_iLevel, _TOWN_DATA_.ObjectType.Pier);
         m_NowGoldChainXml = _GOLDCHAIN_.GetData(btSourceLevel);
         m_TotalPoints = m_NowGoldChainXml.uTotalPoint;
 
@@ -253,10 +253,10 @@ public class GoldChainWnd : BaseWnd
         // Each type's maximum level is taken from how many _Tech_ rows share that cType. This
         // assumes the levels are numbered 1..N within each type's id block, such as 101..110 for
         // attack.
-        this.m_MAXAtkLimit = _GAMEDATA_<uint, _Tech_>.GetDataList().Where(x => x.cType == (byte)_Tech_.TechType.Attack).Count();
-        this.m_MAXDefLimit = _GAMEDATA_<uint, _Tech_>.GetDataList().Where(x => x.cType == (byte)_Tech_.TechType.Defense).Count();
-        this.m_MAXMoneyLimit = _GAMEDATA_<uint, _Tech_>.GetDataList().Where(x => x.cType == (byte)_Tech_.TechType.Money).Count();
-        this.m_MAXExpLimit = _GAMEDATA_<uint, _Tech_>.GetDataList().Where(x => x.cType == (byte)_Tech_.TechType.Exp).Count();
+        this.m_MAXAtkLimit = _GAMEDATA_<uint, _Tech_>.GetDataList().Where(x => x.cType == (byte)_Tech_.TechType.ATK).Count();
+        this.m_MAXDefLimit = _GAMEDATA_<uint, _Tech_>.GetDataList().Where(x => x.cType == (byte)_Tech_.TechType.DEF).Count();
+        this.m_MAXMoneyLimit = _GAMEDATA_<uint, _Tech_>.GetDataList().Where(x => x.cType == (byte)_Tech_.TechType.MONEY).Count();
+        this.m_MAXExpLimit = _GAMEDATA_<uint, _Tech_>.GetDataList().Where(x => x.cType == (byte)_Tech_.TechType.EXP).Count();
     }
 
     public void OnBackBtn(GameObject obj)
@@ -329,7 +329,7 @@ public class GoldChainWnd : BaseWnd
         {
             // The packet is sent only from the popup's OK callback. Closing the popup in any other
             // way sends nothing.
-            PopupWnd.Create(4107, PopupWnd.MainType.Normal, PopupWnd.MinorType.OnlyOK, SendTechLevel).SetMessageData(strAlertMessage);
+            PopupWnd.Create(4107, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, SendTechLevel).SetMessageData(strAlertMessage);
         }
     }
 
@@ -341,7 +341,7 @@ public class GoldChainWnd : BaseWnd
         if (m_NewAtkCount > m_OldAtkCount)
         {
             TechCmd techCmd = new TechCmd();
-            techCmd.cType = (byte)_Tech_.TechType.Attack;
+            techCmd.cType = (byte)_Tech_.TechType.ATK;
             techCmd.uLevel = m_NewAtkCount;
             techCmdList.Add(techCmd);
         }
@@ -349,7 +349,7 @@ public class GoldChainWnd : BaseWnd
         if (m_NewDefCount > m_OldDefCount)
         {
             TechCmd techCmd = new TechCmd();
-            techCmd.cType = (byte)_Tech_.TechType.Defense;
+            techCmd.cType = (byte)_Tech_.TechType.DEF;
             techCmd.uLevel = m_NewDefCount;
             techCmdList.Add(techCmd);
         }
@@ -357,7 +357,7 @@ public class GoldChainWnd : BaseWnd
         if (m_NewMoneyCount > m_OldMoneyCount)
         {
             TechCmd techCmd = new TechCmd();
-            techCmd.cType = (byte)_Tech_.TechType.Money;
+            techCmd.cType = (byte)_Tech_.TechType.MONEY;
             techCmd.uLevel = m_NewMoneyCount;
             techCmdList.Add(techCmd);
         }
@@ -365,7 +365,7 @@ public class GoldChainWnd : BaseWnd
         if (m_NewExpCount > m_OldExpCount)
         {
             TechCmd techCmd = new TechCmd();
-            techCmd.cType = (byte)_Tech_.TechType.Exp;
+            techCmd.cType = (byte)_Tech_.TechType.EXP;
             techCmd.uLevel = m_NewExpCount;
             techCmdList.Add(techCmd);
         }
@@ -386,7 +386,7 @@ public class GoldChainWnd : BaseWnd
         // A reset with no saved tech records is refused with a hint before the gold check.
         if (GData.PlayerParams.m_TechDataS.Count() == 0)
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.Hint, PopupWnd.MinorType.OnlyOK).SetMessageData(4108);
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(4108);
             return;
         }
 
@@ -399,10 +399,10 @@ public class GoldChainWnd : BaseWnd
         // request with no parameters.
         if (GData.PlayerParams.m_lMoney < this.m_NowGoldChainXml.nResetCost)
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.Hint, PopupWnd.MinorType.OnlyOK).SetMessageData(3705);
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(3705);
             return;
         }
-        PopupWnd.Create(3006, PopupWnd.MainType.Normal, PopupWnd.MinorType.OnlyOK, SendTechReset).SetMessageData(string.Format(_STRINGDATA_.GetString(4106), m_NowGoldChainXml.nResetCost));
+        PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, SendTechReset).SetMessageData(string.Format(_STRINGDATA_.GetString(4106), m_NowGoldChainXml.nResetCost));
     }
 
     bool SendTechReset()
@@ -424,13 +424,13 @@ public class GoldChainWnd : BaseWnd
             // silently ignored instead of stacking dialogs.
             if (m_PopupWnd == null)
             {
-                m_PopupWnd = PopupWnd.Create(3006, PopupWnd.MainType.Hint, PopupWnd.MinorType.OnlyOK);
+                m_PopupWnd = PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message);
                 m_PopupWnd.SetMessageData(4110);
             }
             return;
         }
 
-        if (techType == _Tech_.TechType.Attack)
+        if (techType == _Tech_.TechType.ATK)
         {
             // The cap for each bonus is the number of tech rows of that type from
             // MaxLimitGoldLevel. For example, 10 attack rows means attack can reach level 10 at
@@ -439,7 +439,7 @@ public class GoldChainWnd : BaseWnd
             {
                 if (m_PopupWnd == null)
                 {
-                    m_PopupWnd = PopupWnd.Create(3006, PopupWnd.MainType.Hint, PopupWnd.MinorType.OnlyOK);
+                    m_PopupWnd = PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message);
                     m_PopupWnd.SetMessageData(4109);
                 }
                 return;
@@ -451,13 +451,13 @@ public class GoldChainWnd : BaseWnd
             m_AtkDetail.text = _GAMEDATA_<uint, _Tech_>.GetData(100 + m_NewAtkCount).pComment;
             
         }
-        else if (techType == _Tech_.TechType.Defense)
+        else if (techType == _Tech_.TechType.DEF)
         {
             if (m_NewDefCount + 1 > this.m_MAXDefLimit)
             {
                 if (m_PopupWnd == null)
                 {
-                    m_PopupWnd = PopupWnd.Create(3006, PopupWnd.MainType.Hint, PopupWnd.MinorType.OnlyOK);
+                    m_PopupWnd = PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message);
                     m_PopupWnd.SetMessageData(4109);
                 }
                 return;
@@ -468,13 +468,13 @@ public class GoldChainWnd : BaseWnd
             m_DefDetail.text = _GAMEDATA_<uint, _Tech_>.GetData(200 + m_NewDefCount).pComment;
             
         }
-        else if (techType == _Tech_.TechType.Money)
+        else if (techType == _Tech_.TechType.MONEY)
         {
             if (m_NewMoneyCount + 1 > this.m_MAXMoneyLimit)
             {
                 if (m_PopupWnd == null)
                 {
-                    m_PopupWnd = PopupWnd.Create(3006, PopupWnd.MainType.Hint, PopupWnd.MinorType.OnlyOK);
+                    m_PopupWnd = PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message);
                     m_PopupWnd.SetMessageData(4109);
                 }
                 return;
@@ -484,13 +484,13 @@ public class GoldChainWnd : BaseWnd
             m_MoneyPoint.color = ((m_NewMoneyCount > m_OldMoneyCount) ? Color.green : Color.white);
             m_MoneyDetail.text = _GAMEDATA_<uint, _Tech_>.GetData(300 + m_NewMoneyCount).pComment;
         }
-        else if (techType == _Tech_.TechType.Exp)
+        else if (techType == _Tech_.TechType.EXP)
         {
             if (m_NewExpCount + 1 > this.m_MAXExpLimit)
             {
                 if (m_PopupWnd == null)
                 {
-                    m_PopupWnd = PopupWnd.Create(3006, PopupWnd.MainType.Hint, PopupWnd.MinorType.OnlyOK);
+                    m_PopupWnd = PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message);
                     m_PopupWnd.SetMessageData(4109);
                 }
                 return;
@@ -518,7 +518,7 @@ public class GoldChainWnd : BaseWnd
         {
             return;
         }
-        if (techType == _Tech_.TechType.Attack)
+        if (techType == _Tech_.TechType.ATK)
         {
             DB_TECH_DATA pTechData = GData.PlayerParams.m_TechDataS.Values.ToList().Find(r => r.uTechID == 1);
             // A tech with no server record counts as level 0, so it can be lowered back to 0 in
@@ -536,7 +536,7 @@ public class GoldChainWnd : BaseWnd
             m_AtkPoint.color = ((m_NewAtkCount > m_OldAtkCount) ? Color.green : Color.white);
             m_AtkDetail.text = ((m_NewAtkCount > 0) ? _GAMEDATA_<uint, _Tech_>.GetData(100 + m_NewAtkCount).pComment : string.Empty);
         }
-        else if (techType == _Tech_.TechType.Defense)
+        else if (techType == _Tech_.TechType.DEF)
         {
             DB_TECH_DATA pTechData = GData.PlayerParams.m_TechDataS.Values.ToList().Find(r => r.uTechID == 2);
             uint nServerPoint = ((pTechData == null) ? 0 : Convert.ToUInt32(pTechData.cLevel));
@@ -550,7 +550,7 @@ public class GoldChainWnd : BaseWnd
             m_DefPoint.color = ((m_NewDefCount > m_OldDefCount) ? Color.green : Color.white);
             m_DefDetail.text = ((m_NewDefCount > 0) ? _GAMEDATA_<uint, _Tech_>.GetData(200 + m_NewDefCount).pComment : string.Empty);
         }
-        else if (techType == _Tech_.TechType.Money)
+        else if (techType == _Tech_.TechType.MONEY)
         {
             DB_TECH_DATA pTechData = GData.PlayerParams.m_TechDataS.Values.ToList().Find(r => r.uTechID == 3);
             uint nServerPoint = ((pTechData == null) ? 0 : Convert.ToUInt32(pTechData.cLevel));
@@ -564,7 +564,7 @@ public class GoldChainWnd : BaseWnd
             m_MoneyPoint.color = ((m_NewMoneyCount > m_OldMoneyCount) ? Color.green : Color.white);
             m_MoneyDetail.text = ((m_NewMoneyCount > 0) ? _GAMEDATA_<uint, _Tech_>.GetData(300 + m_NewMoneyCount).pComment : string.Empty);
         }
-        else if (techType == _Tech_.TechType.Exp)
+        else if (techType == _Tech_.TechType.EXP)
         {
             DB_TECH_DATA pTechData = GData.PlayerParams.m_TechDataS.Values.ToList().Find(r => r.uTechID == 4);
             uint nServerPoint = ((pTechData == null) ? 0 : Convert.ToUInt32(pTechData.cLevel));
@@ -598,36 +598,36 @@ public class GoldChainWnd : BaseWnd
             }
             if (gameobject == m_AtkPlusBtn)
             {
-                m_DeployPointCoroutine = StartCoroutine(DeployPointCoroutine(_Tech_.TechType.Attack, true));
+                m_DeployPointCoroutine = StartCoroutine(DeployPointCoroutine(_Tech_.TechType.ATK, true));
             }
             if (gameobject == m_DefPlusBtn)
             {
-                m_DeployPointCoroutine = StartCoroutine(DeployPointCoroutine(_Tech_.TechType.Defense, true));
+                m_DeployPointCoroutine = StartCoroutine(DeployPointCoroutine(_Tech_.TechType.DEF, true));
             }
             if (gameobject == m_ExpPlusBtn)
             {
-                m_DeployPointCoroutine = StartCoroutine(DeployPointCoroutine(_Tech_.TechType.Exp, true));
+                m_DeployPointCoroutine = StartCoroutine(DeployPointCoroutine(_Tech_.TechType.EXP, true));
             }
             if (gameobject == m_MoneyPlusBtn)
             {
-                m_DeployPointCoroutine = StartCoroutine(DeployPointCoroutine(_Tech_.TechType.Money, true));
+                m_DeployPointCoroutine = StartCoroutine(DeployPointCoroutine(_Tech_.TechType.MONEY, true));
             }
 
             if (gameobject == m_AtkLessBtn)
             {
-                m_DeployPointCoroutine = StartCoroutine(DeployPointCoroutine(_Tech_.TechType.Attack, false));
+                m_DeployPointCoroutine = StartCoroutine(DeployPointCoroutine(_Tech_.TechType.ATK, false));
             }
             if (gameobject == m_DefLessBtn)
             {
-                m_DeployPointCoroutine = StartCoroutine(DeployPointCoroutine(_Tech_.TechType.Defense, false));
+                m_DeployPointCoroutine = StartCoroutine(DeployPointCoroutine(_Tech_.TechType.DEF, false));
             }
             if (gameobject == m_ExpLessBtn)
             {
-                m_DeployPointCoroutine = StartCoroutine(DeployPointCoroutine(_Tech_.TechType.Exp, false));
+                m_DeployPointCoroutine = StartCoroutine(DeployPointCoroutine(_Tech_.TechType.EXP, false));
             }
             if (gameobject == m_MoneyLessBtn)
             {
-                m_DeployPointCoroutine = StartCoroutine(DeployPointCoroutine(_Tech_.TechType.Money, false));
+                m_DeployPointCoroutine = StartCoroutine(DeployPointCoroutine(_Tech_.TechType.MONEY, false));
             }
         }
         else
@@ -669,7 +669,7 @@ public class GoldChainWnd : BaseWnd
     void SwapSDAnimation(GameObject obj)
     {
         // Tapping the hero figure switches between the stay and move animations.
-        if (m_SmallHeroEquipAttach.m_NowState == HeroEquipAttach.SDState.Stay)
+        if (m_SmallHeroEquipAttach.m_NowState == HeroEquipAttach.HeroState.Stay)
         {
             m_SmallHeroEquipAttach.SetMove();
         }

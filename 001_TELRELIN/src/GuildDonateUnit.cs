@@ -148,11 +148,11 @@ public class GuildDonateUnit : MonoBehaviour
                     // A different message is shown if the player joined on that same shifted day.
                     if (dbGuildMemberData.joinTime.Date == GData.ServerTime.AddHours(-5).Date)
                     {
-                        PopupWnd.Create(3006, PopupWnd.MainType.OK, PopupWnd.MinorType.OK).SetMessageData(5890);
+                        PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(5890);
                     }
                     else
                     {
-                        PopupWnd.Create(3006, PopupWnd.MainType.OK, PopupWnd.MinorType.OK).SetMessageData(5822);
+                        PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(5822);
                     }
                 }
                 else

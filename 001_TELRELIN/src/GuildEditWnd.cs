@@ -157,13 +157,13 @@ public class GuildEditWnd : MonoBehaviour
     {
         if (!string.IsNullOrEmpty(m_Bulletin.value) && _INDECENT_DATA_.CheckContent(m_Bulletin.value))
         {
-            PopupWnd.Create(1011, PopupWnd.MainType.OK, PopupWnd.MinorType.OK).SetMessageData(1099);
+            PopupWnd.Create(1011, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(1099);
             return;
         }
 
         if (!string.IsNullOrEmpty(m_Introduction.value) && _INDECENT_DATA_.CheckContent(m_Introduction.value))
         {
-            PopupWnd.Create(1011, PopupWnd.MainType.OK, PopupWnd.MinorType.OK).SetMessageData(1099);
+            PopupWnd.Create(1011, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(1099);
             return;
         }
 
@@ -184,7 +184,7 @@ public class GuildEditWnd : MonoBehaviour
             return true;
         };
 
-        PopupWnd.Create(212, PopupWnd.MainType.Confirm, PopupWnd.MinorType.OK, function).SetMessageData(5969);
+        PopupWnd.Create(212, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Message, function).SetMessageData(5969);
     }
 
     void Minus()

@@ -138,7 +138,7 @@ private IEnumerator CountDownPracticeTime()
         // one-day cap keeps it there, and Math.Max shows zero instead of a negative span.
         m_PracticeTime.text = new DateTime(Math.Max(0, endTimeTick - startTimeTick)).ToString("HH mm ss");
 
-        var guildTechnologyData = _GUILD_TECHNOLOGY_DATA_.GetData(_GUILD_TECHNOLOGY_DATA_.Type.GYM, m_DbGuildGymData.originLevel);
+        var guildTechnologyData = _GUILD_TECHNOLOGY_DATA_.GetData(_GUILD_TECHNOLOGY_DATA_.Type.Gym, m_DbGuildGymData.originLevel);
         if (guildTechnologyData != null)
         {
             // Remaining exp is whole 30-minute blocks left in the one-day window times the
@@ -198,7 +198,7 @@ private void OnClickButton()
         // Paid and free points are pooled when checking against the purchase cost.
         if (GData.PlayerParams.GetPoint() + GData.PlayerParams.GetFreePoint() < cost)
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.Success, PopupWnd.MinorType.Success2).SetMessageData(5824);
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(5824);
         }
         else
         {
@@ -208,7 +208,7 @@ private void OnClickButton()
                 return true;
             };
 
-            PopupWnd.Create(1018, PopupWnd.MainType.Danger, PopupWnd.MinorType.Danger6, AfterClick).SetCostData(501u, cost, 5878);
+            PopupWnd.Create(1018, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Cost, AfterClick).SetCostData(501u, cost, 5878);
         }
     }
     else if (m_IsOwn)
@@ -217,7 +217,7 @@ private void OnClickButton()
         {
             // The hero currently on the machine is passed on only when it resolves to known hero
             // data; otherwise 0 is passed.
-            SelectHero selectHero = SelectHero.Create(SelectHero.CreateType.GuildGymMachine, GuildMain.g_Instance.transform, new Vector3(0f, 0f, -800f), 1, OrderObject.HeroOrderType.All, _GAMEDATA_<uint, _HERODATA_>.GetData(m_DbHeroData.heroID) == null ? 0 : m_DbHeroData.lUniqueID);
+            SelectHero selectHero = SelectHero.Create(SelectHero.CreateType.GuildGym, GuildMain.g_Instance.transform, new Vector3(0f, 0f, -800f), 1, OrderObject.HeroOrderType.All, _GAMEDATA_<uint, _HERODATA_>.GetData(m_DbHeroData.heroID) == null ? 0 : m_DbHeroData.lUniqueID);
             selectHero.OnClickItem += OnClickHeroUnit;
             selectHero.OnUnitFunc += OnClickHeroUnitFunc;
             MainScreenControll.g_Instance.m_BackEvent.Push(selectHero.ClickClose);

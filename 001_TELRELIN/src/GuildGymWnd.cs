@@ -168,7 +168,7 @@ public class GuildGymWnd : BaseWnd
 
         m_LogText.text = string.Empty;
         // Only fuel-receive log entries for the logged-in account are listed, one per line.
-        foreach (var dbGuildLogData in GData.PlayerParams.GetDbGuildLogDataList(DB_GUILD_LOG_DATA.Type.ReceiveFuel).FindAll(data => data.accountID == GData.PlayerParams.m_lLoginID))
+        foreach (var dbGuildLogData in GData.PlayerParams.GetDbGuildLogDataList(DB_GUILD_LOG_DATA.Type.GymFuel).FindAll(data => data.accountID == GData.PlayerParams.m_lLoginID))
         {
             m_LogText.text += dbGuildLogData.message + '\n';
         }
@@ -265,7 +265,7 @@ public class GuildGymWnd : BaseWnd
         // popup is shown instead.
         if (dbGuildGymData.refuelingTime.AddDays(1) > GData.ServerTime)
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.Left, PopupWnd.MinorType.Blue, null, null, null).SetMessageData(5977);
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(5977);
         }
         else
         {

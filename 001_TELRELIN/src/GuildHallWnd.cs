@@ -254,7 +254,7 @@ public class GuildHallWnd : BaseWnd
         {
             // Normal members always see the member list. Officers keep whichever of members or
             // applications was open before.
-            if ((DB_GUILD_MEMBER_DATA.PostType)dbGuildMemberDataSelf.postTypeValue == DB_GUILD_MEMBER_DATA.PostType.Normal)
+            if ((DB_GUILD_MEMBER_DATA.PostType)dbGuildMemberDataSelf.postTypeValue == DB_GUILD_MEMBER_DATA.PostType.Member)
             {
                 m_EditButton.SetActive(false);
                 m_ApproveButton.SetActive(false);
@@ -416,8 +416,8 @@ public class GuildHallWnd : BaseWnd
         PopupWnd.Create
         (
             3006,
-            PopupWnd.MainType.YesCancel,
-            PopupWnd.MinorType.Ad,
+            PopupWnd.MainType.Confirm,
+            PopupWnd.MinorType.Message,
             quitFunction,
             null,
             null
@@ -490,7 +490,7 @@ public class GuildHallWnd : BaseWnd
         m_GuildLogUnits.Clear();
         NGUITools.DestroyChildren(m_GuildLogUnitsGrid.transform);
 
-        var dbGuildLogDataList = GData.PlayerParams.GetDbGuildLogDataList(DB_GUILD_LOG_DATA.Type.MainGuild);
+        var dbGuildLogDataList = GData.PlayerParams.GetDbGuildLogDataList(DB_GUILD_LOG_DATA.Type.General);
         foreach (DB_GUILD_LOG_DATA dbGuildLogData in dbGuildLogDataList)
         {
             GuildLogUnit guildLogUnit = GuildLogUnit.Create(m_GuildLogUnitsGrid.transform);

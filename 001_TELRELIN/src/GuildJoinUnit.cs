@@ -130,8 +130,8 @@ public class GuildJoinUnit : MonoBehaviour
                 PopupWnd.Create
                 (
                     1018,
-                    PopupWnd.MainType.YesCancel,
-                    PopupWnd.MinorType.Ad,
+                    PopupWnd.MainType.Confirm,
+                    PopupWnd.MinorType.Message,
                     joinFunction,
                     null,
                     null
@@ -150,8 +150,8 @@ public class GuildJoinUnit : MonoBehaviour
                 PopupWnd.Create
                 (
                     1018,
-                    PopupWnd.MainType.YesCancel,
-                    PopupWnd.MinorType.Ad,
+                    PopupWnd.MainType.Confirm,
+                    PopupWnd.MinorType.Message,
                     joinFunction,
                     null,
                     null
@@ -164,7 +164,7 @@ public class GuildJoinUnit : MonoBehaviour
             (
                 3006,
                 PopupWnd.MainType.Confirm,
-                PopupWnd.MinorType.Ad,
+                PopupWnd.MinorType.Message,
                 null,
                 null,
                 null

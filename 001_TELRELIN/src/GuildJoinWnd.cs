@@ -247,18 +247,18 @@ public class GuildJoinWnd : BaseWnd {
 		// The name must be 1 to 10 characters. Checks run in order (length, filter words, indecent
 		// content), and the first failure shows its popup and stops.
 		if (string.IsNullOrEmpty (m_CreateGuildName.value) || m_CreateGuildName.value.Length < 1 || m_CreateGuildName.value.Length > 10) {
-			PopupWnd.Create (1011, PopupWnd.MainType.YesMessage, PopupWnd.MinorType.OnlyOne).SetMessageData (5854);
+			PopupWnd.Create (1011, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData (5854);
 			return;
 		}
 
 		if (TELRELIN.GameData._STRINGDATA_.IsFilterWord (m_CreateGuildName.value)) {
-			PopupWnd.Create (1011, PopupWnd.MainType.YesMessage, PopupWnd.MinorType.OnlyOne).SetMessageData (613u);
+			PopupWnd.Create (1011, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData (613u);
 			return;
 		}
 
 		if (TELRELIN.GameData._INDECENT_DATA_.CheckContent(m_CreateGuildName.value))
 		{
-			PopupWnd.Create(1011, PopupWnd.MainType.YesMessage, PopupWnd.MinorType.OnlyOne).
+			PopupWnd.Create(1011, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).
 				SetMessageData(1099);
 			return;
 		}
@@ -268,7 +268,7 @@ public class GuildJoinWnd : BaseWnd {
 		{
 			if (TELRELIN.GameData._INDECENT_DATA_.CheckContent(m_Introduction.value))
 			{
-				PopupWnd.Create(1011, PopupWnd.MainType.YesMessage, PopupWnd.MinorType.OnlyOne).
+				PopupWnd.Create(1011, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).
 				SetMessageData(1099);
 				return;
 			}
@@ -285,7 +285,7 @@ public class GuildJoinWnd : BaseWnd {
 			m_MainScreenControll.PostPacket (packet, true);
 			return true;
 		};
-		PopupWnd.Create (212, PopupWnd.MainType.YesNoMessageCost, PopupWnd.MinorType.EnterKeyNoCancleKey, yes).SetCostData (501, TELRELIN.GameData._GAMEVAL_.GetCreateGuildCostPoint (), 5968);
+		PopupWnd.Create (212, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Cost, yes).SetCostData (501, TELRELIN.GameData._GAMEVAL_.GetCreateGuildCostPoint (), 5968);
 	}
 
 	private void Minus () {

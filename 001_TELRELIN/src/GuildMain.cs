@@ -125,19 +125,19 @@ public class GuildMain : BaseWnd
 		// default case.
 		switch ((ButtonType)(byte)m_Buttons.ToList ().IndexOf (button)) {
 		case ButtonType.Game:
-			PopupWnd.Create (3006, PopupWnd.MainType.YesMessage, PopupWnd.MinorType.OnlyOne).SetMessageData (59);
+			PopupWnd.Create (3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData (59);
 			break;
 		case ButtonType.Build:
 			GuildDonateWnd.Create ();
 			break;
 		case ButtonType.Battle:
-			PopupWnd.Create (3006, PopupWnd.MainType.YesMessage, PopupWnd.MinorType.OnlyOne).SetMessageData (59);
+			PopupWnd.Create (3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData (59);
 			break;
 		case ButtonType.Boss:
-			PopupWnd.Create (3006, PopupWnd.MainType.YesMessage, PopupWnd.MinorType.OnlyOne).SetMessageData (59);
+			PopupWnd.Create (3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData (59);
 			break;
 		case ButtonType.SlotMachine:
-			PopupWnd.Create (3006, PopupWnd.MainType.YesMessage, PopupWnd.MinorType.OnlyOne).SetMessageData (59);
+			PopupWnd.Create (3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData (59);
 			break;
 		case ButtonType.Ranking:
 			GuildRankingWnd.Create ();
@@ -155,7 +155,7 @@ public class GuildMain : BaseWnd
 			GuildBulletinWnd.Create ();
 			break;
 		case ButtonType.Gift:
-			PopupWnd.Create (3006, PopupWnd.MainType.YesMessage, PopupWnd.MinorType.OnlyOne).SetMessageData (59);
+			PopupWnd.Create (3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData (59);
 			break;
 		default:
 			return;

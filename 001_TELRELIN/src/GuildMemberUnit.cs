@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-using ClientCommon;
 using TELRELIN;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
@@ -104,20 +103,20 @@ public class GuildMemberUnit : MonoBehaviour
         {
             switch((DB_GUILD_MEMBER_DATA.PostType)myPlayerData.postTypeValue)
             {
-                case DB_GUILD_MEMBER_DATA.PostType.Chairman:
+                case DB_GUILD_MEMBER_DATA.PostType.President:
                     // A Chairman can promote only Regular members and demote only Officers, and
                     // can expel anyone except another Chairman.
-                    m_AppointButton.SetActive(isShowButton && m_dbGuildMemberData.postTypeValue == (byte)DB_GUILD_MEMBER_DATA.PostType.Regular);
-                    m_DismissButton.SetActive(isShowButton && m_dbGuildMemberData.postTypeValue == (byte)DB_GUILD_MEMBER_DATA.PostType.Officer);
-                    m_ExpelButton.SetActive(isShowButton && !(m_dbGuildMemberData.postTypeValue == (byte)DB_GUILD_MEMBER_DATA.PostType.Chairman));
+                    m_AppointButton.SetActive(isShowButton && m_dbGuildMemberData.postTypeValue == (byte)DB_GUILD_MEMBER_DATA.PostType.Member);
+                    m_DismissButton.SetActive(isShowButton && m_dbGuildMemberData.postTypeValue == (byte)DB_GUILD_MEMBER_DATA.PostType.VicePresident);
+                    m_ExpelButton.SetActive(isShowButton && !(m_dbGuildMemberData.postTypeValue == (byte)DB_GUILD_MEMBER_DATA.PostType.President));
                     break;
-                case DB_GUILD_MEMBER_DATA.PostType.Officer:
+                case DB_GUILD_MEMBER_DATA.PostType.VicePresident:
                     m_AppointButton.SetActive(false);
                     m_DismissButton.SetActive(false);
                     // An Officer can only expel Regular members and cannot change posts.
-                    m_ExpelButton.SetActive(isShowButton && m_dbGuildMemberData.postTypeValue == (byte)DB_GUILD_MEMBER_DATA.PostType.Regular);
+                    m_ExpelButton.SetActive(isShowButton && m_dbGuildMemberData.postTypeValue == (byte)DB_GUILD_MEMBER_DATA.PostType.Member);
                     break;
-                case DB_GUILD_MEMBER_DATA.PostType.Regular:
+                case DB_GUILD_MEMBER_DATA.PostType.Member:
                     m_AppointButton.SetActive(false);
                     m_DismissButton.SetActive(false);
                     m_ExpelButton.SetActive(false);
@@ -139,11 +138,11 @@ public class GuildMemberUnit : MonoBehaviour
         // close.
         PopupWnd.Function onOk = () =>
         {
-            SendAssignGuildMember((byte)DB_GUILD_MEMBER_DATA.PostType.Officer);
+            SendAssignGuildMember((byte)DB_GUILD_MEMBER_DATA.PostType.VicePresident);
             return true;
         };
 
-        var wnd = PopupWnd.Create(1018, PopupWnd.MainType.Cost, PopupWnd.MinorType.LittleLight, onOk, null, null);
+        var wnd = PopupWnd.Create(1018, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Message, onOk, null, null);
 
         wnd.SetMessageData(string.Format(_STRINGDATA_.GetString(5873), m_dbGuildMemberData.dbSamplePlayerData.pName));
     }
@@ -152,11 +151,11 @@ public class GuildMemberUnit : MonoBehaviour
     {
         PopupWnd.Function onOk = () =>
         {
-            SendAssignGuildMember((byte)DB_GUILD_MEMBER_DATA.PostType.Regular);
+            SendAssignGuildMember((byte)DB_GUILD_MEMBER_DATA.PostType.Member);
             return true;
         };
 
-        var wnd = PopupWnd.Create(1018, PopupWnd.MainType.Cost, PopupWnd.MinorType.LittleLight, onOk, null, null);
+        var wnd = PopupWnd.Create(1018, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Message, onOk, null, null);
 
         wnd.SetMessageData(string.Format(_STRINGDATA_.GetString(5874), m_dbGuildMemberData.dbSamplePlayerData.pName));
     }
@@ -182,7 +181,7 @@ public class GuildMemberUnit : MonoBehaviour
             return true;
         };
 
-        var wnd = PopupWnd.Create(1018, PopupWnd.MainType.Cost, PopupWnd.MinorType.LittleLight, onOk, null, null);
+        var wnd = PopupWnd.Create(1018, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Message, onOk, null, null);
 
         wnd.SetMessageData(string.Format(_STRINGDATA_.GetString(5875), m_dbGuildMemberData.dbSamplePlayerData.pName));
     }

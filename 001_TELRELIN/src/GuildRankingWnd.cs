@@ -1,9 +1,6 @@
 using System.Linq;
 using UnityEngine;
 
-using ClientCommon;
-using ClientEvent;
-using ClientUI;
 using TELRELIN;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.GameClient.GameServer;

@@ -5,7 +5,6 @@ using UnityEngine;
 
 using TELRELIN;
 using TELRELIN.GameData;
-using ClientUI;
 
 /// <summary>
 /// Popup listing the badges the current guild level unlocks. Confirming passes the choice back to

@@ -1,12 +1,9 @@
 using System.Collections;
 using UnityEngine;
 
-using ClientCommon;
-using ClientEvent;
 using TELRELIN;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
-using ClientUI;
 
 /// <summary>
 /// Donation popup for one guild facility, chosen by DonateType. Each donation uses either money or
@@ -120,7 +117,7 @@ public class GuildSelectDonateWnd : MonoBehaviour
         {
             switch (m_DonateType)
             {
-                case GUILD_DONATE_DATA.DonateType.Organization:
+                case GUILD_DONATE_DATA.DonateType.Guild:
                     m_ExplainButton.SetActive(true);
 
                     long organizationEXP = dbGuildData.experience;
@@ -246,17 +243,17 @@ public class GuildSelectDonateWnd : MonoBehaviour
         // if it passes.
         if (GData.PlayerParams.m_lMoney < donateCost)
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.Simple, PopupWnd.MinorType.LittleLight, null, null, null).SetMessageData(5900);
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(5900);
             return;
         }
 
         PopupWnd.Function onOk = () =>
         {
-            SendDonateToGuild((byte)CURRENCY_COIN_TYPE.CURRENCY_COIN_MONEY);
+            SendDonateToGuild((byte)GUILD_DONATE_DATA.CoinType.Money);
             return true;
         };
 
-        var wnd = PopupWnd.Create(1018, PopupWnd.MainType.Cost, PopupWnd.MinorType.Simple, onOk, null, null);
+        var wnd = PopupWnd.Create(1018, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Cost, onOk, null, null);
         // 511 and 501 pick the cost icon for money and for points respectively.
         wnd.SetCostData(511, donateCost, 5872);
     }
@@ -267,17 +264,17 @@ public class GuildSelectDonateWnd : MonoBehaviour
 
         if (GData.PlayerParams.GetPoint() + GData.PlayerParams.GetFreePoint() < donateCost)
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.Simple, PopupWnd.MinorType.LittleLight, null, null, null).SetMessageData(5824);
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(5824);
             return;
         }
 
         PopupWnd.Function onOk = () =>
         {
-            SendDonateToGuild((byte)CURRENCY_COIN_TYPE.CURRENCY_COIN_POINT);
+            SendDonateToGuild((byte)GUILD_DONATE_DATA.CoinType.Point);
             return true;
         };
 
-        var wnd = PopupWnd.Create(1018, PopupWnd.MainType.Cost, PopupWnd.MinorType.Simple, onOk, null, null);
+        var wnd = PopupWnd.Create(1018, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Cost, onOk, null, null);
         wnd.SetCostData(501, donateCost, 5872);
     }
 

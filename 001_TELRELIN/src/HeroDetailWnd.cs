@@ -288,7 +288,7 @@ public class HeroDetailWnd : BaseWnd
     if ((index == 1 && m_Hero.bSkill_1_Level >= maxLevel)
       || (index == 2 && m_Hero.bSkill_2_Level >= maxLevel))
     {
-      PopupWnd.Create(1011, PopupWnd.MainType.Noraml, PopupWnd.MinorType.Ok, null, null, null).SetMessageData(438);
+      PopupWnd.Create(1011, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(438);
       return;
     }
 
@@ -302,7 +302,7 @@ public class HeroDetailWnd : BaseWnd
         // sent.
         if (GData.PlayerParams.m_lMoney < heroSkill.GetUpgradeCost(targetLevel))
         {
-          PopupWnd.Create(1011, PopupWnd.MainType.Noraml, PopupWnd.MinorType.Ok, null, null, null).SetMessageData(451);
+          PopupWnd.Create(1011, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(451);
         }
         else
         {
@@ -316,7 +316,7 @@ public class HeroDetailWnd : BaseWnd
       return true;
     };
 
-    PopupWnd.Create(1009, PopupWnd.MainType.YesNoCancel, PopupWnd.MinorType.HeroSkillUpgrade, func, null, null).SetSkillUpgradeData(skillID, maxLevel);
+    PopupWnd.Create(1009, PopupWnd.MainType.Confirm, PopupWnd.MinorType.SkillUpgrade, func, null, null).SetSkillUpgradeData(skillID, maxLevel);
 	}
 
 	/// <summary>
@@ -518,9 +518,9 @@ public class HeroDetailWnd : BaseWnd
 
 	public void OnRankUpBtn(GameObject obj)
 	{
-		if (GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.HeroRankUp) != 0)
+		if (GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.HeroRankUpWnd) != 0)
 		{
-			m_MainScreenControll.BackToMainScreen();
+			m_MainScreenControll.BackToMainScreen(null);
 			m_MainScreenControll.OpenHeroRankUpWnd();
 		}
 		else
@@ -543,9 +543,9 @@ public class HeroDetailWnd : BaseWnd
 
 	public void OnExceedBtn(GameObject obj)
 	{
-		if (GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.HeroAwaken) != 0)
+		if (GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.HeroExceedWnd) != 0)
 		{
-			m_MainScreenControll.BackToMainScreen();
+			m_MainScreenControll.BackToMainScreen(null);
 			m_MainScreenControll.OpenHeroExceedWnd();
 		}
 		else
@@ -728,7 +728,7 @@ public class HeroDetailWnd : BaseWnd
 
 		m_WeaponUint1.m_SelectObj.SetActive(equipUnit == m_WeaponUint1);
 		m_WeaponUint2.m_SelectObj.SetActive(equipUnit == m_WeaponUint2);
-		bool isAbility = equip.cGrowUpFormula == (byte)_GAMECONST_.EQUIP_GROWTH.HEAL;
+		bool isAbility = equip.cGrowUpFormula == (byte)_EQUIPDATA_.GrowUpFormula.Book;
 
 		m_WeaponHeroAtkTitle.text = isAbility
 			? _STRINGDATA_.GetString(480) //治疗量：
@@ -891,7 +891,7 @@ public class HeroDetailWnd : BaseWnd
 			isMatch = false;
 		}
 
-		if (equip.EquipData.eProfessionType != m_Hero.HeroData.eProfessionType)
+		if ((byte)equip.EquipData.eProfessionType != (byte)m_Hero.HeroData.eProfessionType)
 		{
 			isMatch = false;
 		}
@@ -925,8 +925,8 @@ public class HeroDetailWnd : BaseWnd
 		string txtAttack = _STRINGDATA_.GetString(480);//治疗量
 		string txtPhysicalAttack = _STRINGDATA_.GetString(423);//攻击力
 
-		bool isEquipReplaceSkill = dbEquip.EquipData.cGrowUpFormula == (byte)TELRELIN.GameData._GAMECONST_.EQUIP_GROWTH.HEAL;
-		bool isAbility = select.EquipData.cGrowUpFormula == (byte)TELRELIN.GameData._GAMECONST_.EQUIP_GROWTH.HEAL;
+		bool isEquipReplaceSkill = dbEquip.EquipData.cGrowUpFormula == (byte)_EQUIPDATA_.GrowUpFormula.Book;
+		bool isAbility = select.EquipData.cGrowUpFormula == (byte)_EQUIPDATA_.GrowUpFormula.Book;
 
 		string originEquipName = isEquipReplaceSkill ? txtAttack : txtPhysicalAttack;
 		string originAttack = (isEquipReplaceSkill ? dbEquip.GetMagicBookCureAbility() : dbEquip.nAttack).ToString();
@@ -954,7 +954,7 @@ public class HeroDetailWnd : BaseWnd
 			return true;
 		};
 
-		m_CheckEquip = PopupWnd.Create(3006, PopupWnd.MainType.YesNoCancel, PopupWnd.MinorType.Ok, YPopup, NPopup, null);
+		m_CheckEquip = PopupWnd.Create(3006, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Message, YPopup, NPopup, null);
 		m_CheckEquip.SetMessageData(str);
 	}
 
@@ -978,8 +978,8 @@ public class HeroDetailWnd : BaseWnd
 		string txtAttack = _STRINGDATA_.GetString(480);//治疗量
 		string txtPhysicalAttack = _STRINGDATA_.GetString(423);//攻击力
 
-		bool isEquipReplaceSkill = dbEquip.EquipData.cGrowUpFormula == (byte)TELRELIN.GameData._GAMECONST_.EQUIP_GROWTH.HEAL;
-		bool isAbility = select.EquipData.cGrowUpFormula == (byte)TELRELIN.GameData._GAMECONST_.EQUIP_GROWTH.HEAL;
+		bool isEquipReplaceSkill = dbEquip.EquipData.cGrowUpFormula == (byte)_EQUIPDATA_.GrowUpFormula.Book;
+		bool isAbility = select.EquipData.cGrowUpFormula == (byte)_EQUIPDATA_.GrowUpFormula.Book;
 		
 		string originEquipName = isEquipReplaceSkill ? txtAttack : txtPhysicalAttack;
 
@@ -1008,7 +1008,7 @@ public class HeroDetailWnd : BaseWnd
 			return true;
 		};
 
-		PopupWnd.Create(3006, PopupWnd.MainType.YesNoCancel, PopupWnd.MinorType.Ok, YPopup, NPopup, null).SetMessageData(str);
+		PopupWnd.Create(3006, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Message, YPopup, NPopup, null).SetMessageData(str);
 	}
 
 	public void OnChangEquipFinish(int index, TELRELIN.Network.Protocols.GameClient.GameServer.DB_EQUIP_DATA dbEquipData)
@@ -1319,7 +1319,7 @@ public class HeroDetailWnd : BaseWnd
 
 			m_HEALObj.SetActive(isSage);
 
-			m_HeroRange.text = m_Hero.nFeeling + "/" + _GAMEDATA_<uint, _GAMEVAL_>.GetData(TELRELIN.GameData._GAMECONST_.GAMEVAL_TYPE.FEELINGMAX).Val1;
+			m_HeroRange.text = m_Hero.nFeeling + "/" + _GAMEDATA_<uint, _GAMEVAL_>.GetData(_GAMEVAL_.HeroFeelLimitId).Val1;
 
 			// C# integer division truncates toward zero, so nExceed 0 also gives index 0. That is
 			// why the loop below also checks nExceed != 0. With nExceed 4, (4-1)/3 = 1 and icons 0
@@ -1403,22 +1403,22 @@ public class HeroDetailWnd : BaseWnd
 
 			switch (heroBuff.cCondition)
 			{
-				case _PASSIVESKILLDATA_.ConditionType.None:
+				case _PASSIVESKILLDATA_.ConditionType.No:
 					m_SkillIcons[2].spriteName = "Skill_No";
 					break;
-				case _PASSIVESKILLDATA_.ConditionType.RemainHP:
+				case _PASSIVESKILLDATA_.ConditionType.Hp:
 					m_SkillIcons[2].spriteName = "Skill_Hp";
 					break;
-				case _PASSIVESKILLDATA_.ConditionType.WaveChangeRecoverHP:
+				case _PASSIVESKILLDATA_.ConditionType.WaveAddHp:
 					m_SkillIcons[2].spriteName = "Skill_WaveAddHp";
 					break;
-				case _PASSIVESKILLDATA_.ConditionType.WeaponTypeAddAttack:
+				case _PASSIVESKILLDATA_.ConditionType.Bonus:
 					m_SkillIcons[2].spriteName = "Skill_Bonus";
 					break;
-				case _PASSIVESKILLDATA_.ConditionType.WeaponEquipedAddAttack:
+				case _PASSIVESKILLDATA_.ConditionType.AttDis:
 					m_SkillIcons[2].spriteName = "Skill_AttDis";
 					break;
-				case _PASSIVESKILLDATA_.ConditionType.OrientationHurtLessen:
+				case _PASSIVESKILLDATA_.ConditionType.AttrLessenHurt:
 					m_SkillIcons[2].spriteName = "Skill_AttrLessenHurt";
 					break;
 				default:
@@ -1955,7 +1955,7 @@ public class HeroDetailWnd : BaseWnd
 		// Both values are cast to decimal so the division is not integer division. For example,
 		// 250 out of a maximum of 1000 gives 0.25, shown as "25%" and "25/100". The result is
 		// clamped to 0..1 so the bar never overfills.
-		decimal curPercent = (decimal)m_Hero.nFeeling / (decimal)(TELRELIN.GameData._GAMEDATA_<uint, _GAMEVAL_>.GetData(_GAMECONST_.GAMEVAL_TYPE.FEELINGMAX).Val1);
+		decimal curPercent = (decimal)m_Hero.nFeeling / (decimal)(TELRELIN.GameData._GAMEDATA_<uint, _GAMEVAL_>.GetData(_GAMEVAL_.HeroFeelLimitId).Val1);
 		curPercent = curPercent < 0 ? 0 : curPercent > 1 ? 1 : curPercent;
 		m_FeelPercentNum.text = curPercent.ToString("0%");
 		m_FeelPercentage.text = Math.Round((curPercent * 100), 0) + "/100";
@@ -2035,7 +2035,7 @@ public class HeroDetailWnd : BaseWnd
 			{
 				stPercent = gameVal.Val4.ToString();
 			}
-			PopupWnd CT = PopupWnd.Create(3849, PopupWnd.MainType.YesNoCancel, PopupWnd.MinorType.Ok, IsDefine, null, null);
+			PopupWnd CT = PopupWnd.Create(3849, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Message, IsDefine, null, null);
 			CT.SetMessageData(string.Format(_STRINGDATA_.GetString(3850), m_Hero.HeroData.pName, stPercent));
 		}
 	}
@@ -2106,8 +2106,8 @@ public class HeroDetailWnd : BaseWnd
 			{
 				// Only rare and special food count as gifts, and only stacks with at least one
 				// item.
-				if (dbItem.ItemData.cType == (byte)_ITEMDATA_.ItemType.RareFood ||
-					dbItem.ItemData.cType == (byte)_ITEMDATA_.ItemType.SpecialFood)
+				if (dbItem.ItemData.cType == (byte)_ITEMDATA_.ITEMTYPE.GIFT ||
+					dbItem.ItemData.cType == (byte)_ITEMDATA_.ITEMTYPE.HERO_FRAGMENT)
 				{
 					itemDatas.Add(dbItem);
 				}
@@ -2161,16 +2161,16 @@ public class HeroDetailWnd : BaseWnd
 		m_FeelItemUnits.Clear();
 
 		// No gift list is opened once feeling is at the cap.
-		if (m_Hero.nFeeling >= (TELRELIN.GameData._GAMEDATA_<uint, _GAMEVAL_>.GetData(_GAMECONST_.GAMEVAL_TYPE.FEELINGMAX).Val1))
+		if (m_Hero.nFeeling >= (TELRELIN.GameData._GAMEDATA_<uint, _GAMEVAL_>.GetData(_GAMEVAL_.HeroFeelLimitId).Val1))
 		{
-			PopupWnd.Create(3006, PopupWnd.MainType.Noraml, PopupWnd.MinorType.Ok, null, null, null).SetMessageData(3861);
+			PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(3861);
 			return;
 		}
 
 		m_GiftItems = GetGiftItems();
 		if (m_GiftItems.Count <= 0)
 		{
-			PopupWnd.Create(3006, PopupWnd.MainType.Noraml, PopupWnd.MinorType.Ok, null, null, null).SetMessageData(6112);
+			PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(6112);
 			return;
 		}
 
@@ -2238,14 +2238,14 @@ public class HeroDetailWnd : BaseWnd
 						? unit.m_DBItem.ItemData.uParam1[0] : 1);
 					// If the gift would push feeling past the cap, the player is asked to confirm
 					// before anything is sent, since the excess would go past the maximum.
-					if (m_Hero.nFeeling + hearScaleValue * nAmount > TELRELIN.GameData._GAMEDATA_<uint, _GAMEVAL_>.GetData(_GAMECONST_.GAMEVAL_TYPE.FEELINGMAX).Val1)
+					if (m_Hero.nFeeling + hearScaleValue * nAmount > TELRELIN.GameData._GAMEDATA_<uint, _GAMEVAL_>.GetData(_GAMEVAL_.HeroFeelLimitId).Val1)
 					{
 						PopupWnd.Function BtnSureFunc = () =>
 						{
 							SendGift(unit.m_DBItem, nAmount);
 							return true;
 						};
-						PopupWnd.Create(3006, PopupWnd.MainType.YesNoCancel, PopupWnd.MinorType.Ok, BtnSureFunc, null, null).SetMessageData(3846);
+						PopupWnd.Create(3006, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Message, BtnSureFunc, null, null).SetMessageData(3846);
 						return true;
 					}
 
@@ -2254,7 +2254,7 @@ public class HeroDetailWnd : BaseWnd
 			}
 			return true;
 		};
-		PopupWnd.Create(2554, PopupWnd.MainType.YesNoCancel, PopupWnd.MinorType.SingleValue, BtnYes, null, null).SetFeelItemData(m_Hero, unit.m_DBItem);
+		PopupWnd.Create(2554, PopupWnd.MainType.Confirm, PopupWnd.MinorType.FeelItem, BtnYes, null, null).SetFeelItemData(m_Hero, unit.m_DBItem);
 	}
 
 	private void SendGift(TELRELIN.Network.Protocols.GameClient.GameServer.DB_ITEM_DATA data, int num)
@@ -2280,7 +2280,7 @@ public class HeroDetailWnd : BaseWnd
 		}
 		// The old percentage is read before setHeroData replaces m_Hero with the server's updated
 		// hero.
-		decimal curPercent1 = (decimal)m_Hero.nFeeling / (decimal)(TELRELIN.GameData._GAMEDATA_<uint, _GAMEVAL_>.GetData(_GAMECONST_.GAMEVAL_TYPE.FEELINGMAX).Val1);
+		decimal curPercent1 = (decimal)m_Hero.nFeeling / (decimal)(TELRELIN.GameData._GAMEDATA_<uint, _GAMEVAL_>.GetData(_GAMEVAL_.HeroFeelLimitId).Val1);
 		curPercent1 = curPercent1 < 0 ? 0 : curPercent1 > 1 ? 1 : curPercent1;
 		m_GiftBarL.fillAmount = (float)curPercent1;
 
@@ -2291,7 +2291,7 @@ public class HeroDetailWnd : BaseWnd
 		// value from before.
 		m_GiftFeelPreNum.text = data.dbHeroData.nFeeling.ToString();
 
-		decimal curPercent = (decimal)data.dbHeroData.nFeeling / (decimal)(TELRELIN.GameData._GAMEDATA_<uint, _GAMEVAL_>.GetData(_GAMECONST_.GAMEVAL_TYPE.FEELINGMAX).Val1);
+		decimal curPercent = (decimal)data.dbHeroData.nFeeling / (decimal)(TELRELIN.GameData._GAMEDATA_<uint, _GAMEVAL_>.GetData(_GAMEVAL_.HeroFeelLimitId).Val1);
 		curPercent = curPercent < 0 ? 0 : curPercent > 1 ? 1 : curPercent;
 		m_GiftFeelHearLabela.text = curPercent.ToString("0%");
 		m_GiftFeelPercentage.text = Math.Round((curPercent * 100), 0) + "/100";

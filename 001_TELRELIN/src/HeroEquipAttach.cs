@@ -5,7 +5,6 @@ using TELRELIN;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.GameClient;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
-using TELRELIN.Security;
 
 using Spine;
 using Spine.Unity;

@@ -86,7 +86,7 @@ public class HeroEquipWnd : BaseWnd {
 			// Opening the picker goes through HeroRefreshController, which receives it as a
 			// deferred action.
 			Action todo = delegate() {
-			m_SelectHero = SelectHero.Create(SelectHero.CreateType.HeroEquip,this.transform, new Vector3(0,0,-1000),true,(OrderObject.HeroOrderType)PlayerPrefs.GetInt("HeroOrder"),0);
+			m_SelectHero = SelectHero.Create(SelectHero.CreateType.HeroEquip,this.transform, new Vector3(0,0,-1000),1,(OrderObject.HeroOrderType)PlayerPrefs.GetInt("HeroOrder"),0);
 			m_SelectHero.m_LastWnd = this.gameObject;
 			m_SelectHero.OnClickItem += this.OnClickSelectHero;
 		g_Instance.m_MainScreenControll.m_BackEvent.Push(new MainScreenControll.BackEvent(g_Instance.OnBackBtn));
@@ -331,7 +331,7 @@ public class HeroEquipWnd : BaseWnd {
 	public void SelectMainHero(OrderObject.HeroOrderType orderType)
 	{
 		Action todo = delegate() {
-			m_SelectHero = SelectHero.Create(SelectHero.CreateType.HeroEquip,this.transform, new Vector3(0,0,-1000),true,orderType,0);
+			m_SelectHero = SelectHero.Create(SelectHero.CreateType.HeroEquip,this.transform, new Vector3(0,0,-1000),1,orderType,0);
 			m_SelectHero.m_LastWnd = this.gameObject;
 			m_SelectHero.OnClickItem += this.OnClickSelectHero;
 			m_HeroSD.SetActive(false);

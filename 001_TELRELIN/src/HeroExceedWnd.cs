@@ -220,7 +220,7 @@ public class HeroExceedWnd : BaseWnd
         // cap before and after the step.
         nowhero.level = (byte)hero.GetLevelLimit();
 
-        bool isHealingClass = nowhero.HeroData.eProfessionType == _HERODATA_.ProfessionType.HEALING_CLASS;
+        bool isHealingClass = nowhero.HeroData.eProfessionType == _HERODATA_.ProfessionType.Priest;
         m_BeforeHEALSprite.SetActive(isHealingClass);
 
         m_HeroLevel.text = "LV." + nowhero.level;
@@ -621,13 +621,13 @@ public class HeroExceedWnd : BaseWnd
         // this message.
         if (m_Hero.nExceed >= 18) // 最大突破次数
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.Tip, PopupWnd.MinorType.OK, null, null, null)
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null)
                 .SetMessageData(2518);
             return;
         }
         if (m_Itemlack == true)
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.Tip, PopupWnd.MinorType.OK, null, null, null)
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null)
                 .SetMessageData(2517);
             return;
         }
@@ -635,7 +635,7 @@ public class HeroExceedWnd : BaseWnd
         // player sees.
         if (GData.PlayerParams.m_lMoney < GetUPExceedNeedMoney(m_Hero.nExceed))
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.Tip, PopupWnd.MinorType.OK, null, null, null)
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null)
                 .SetMessageData(451);
             return;
         }
@@ -651,7 +651,7 @@ public class HeroExceedWnd : BaseWnd
 
         string str = string.Format(_STRINGDATA_.GetString(3015), _GAMEDATA_<uint, _HERODATA_>.GetData(m_Hero.heroID).pName, GetUPExceedNeedMoney(m_Hero.nExceed));
         
-        PopupWnd.Create(3009, PopupWnd.MainType.Ask, PopupWnd.MinorType.OK, okCallback, null, null)
+        PopupWnd.Create(3009, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Message, okCallback, null, null)
             .SetMessageData(str);
     }
 
@@ -666,7 +666,7 @@ public class HeroExceedWnd : BaseWnd
             return g_Instance;
         }
 
-        TutorialWnd.RunTutorial(GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.TF_RANK_UP));  // 检查教程
+        TutorialWnd.RunTutorial(GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.HeroExceedWnd));  // 检查教程
 
         g_Instance = GData.dataLoadManager.LoadUI<HeroExceedWnd>("THSGUIEx/HeroWnd/HeroExceedWnd", true);
 

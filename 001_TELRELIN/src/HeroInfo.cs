@@ -2,7 +2,6 @@ using UnityEngine;
 using TELRELIN;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
-using Stores;
 /// <summary>
 /// Status panel for one hero: rank stars, exceed icons, portrait, name, experience bar, affection
 /// percentage and level cap.
@@ -66,8 +65,8 @@ public class HeroInfo : MonoBehaviour
         // level 151 entry to read.
         if (hero.level == 150)
         {
-            progress = (float)hero.exp / (float)_EXPDATA_.g_HeroExp.GetExp(150U);
-            m_Exp.text = ((int)hero.exp).ToString() + "/" + ((int)_EXPDATA_.g_HeroExp.GetExp(150U)).ToString();
+            progress = (float)hero.exp / (float)_EXPDATA_.g_HeroExp.GetExp(150);
+            m_Exp.text = ((int)hero.exp).ToString() + "/" + ((int)_EXPDATA_.g_HeroExp.GetExp(150)).ToString();
         }
         else
         {

@@ -5,7 +5,6 @@ using UnityEngine;
 using TELRELIN;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
-using Stores;
 
 /// <summary>
 /// Reveal card shown when a hero is obtained. It plays rank effects, and for a duplicate hero it
@@ -144,7 +143,7 @@ public class HeroInfoCard : MonoBehaviour
         }
 
         bool bHEAL = false;
-        if (heroData.eProfessionType == _HERODATA_.ProfessionType.SAGE)
+        if (heroData.eProfessionType == _HERODATA_.ProfessionType.Priest)
             bHEAL = true;
         m_HeroHEALObj.SetActive(bHEAL);
         m_HeroName.text = heroData.pName;

@@ -304,7 +304,7 @@ public class HeroLevelUpWnd : BaseWnd
             m_EffectObj = GData.CreateEffectObject("Data/par/Sys_effect/Frame/FrameBig_Rank6", m_SelectHeroRank.transform, 0f, new Vector3(0f, 0f, -10f));
         }
         m_Profession.spriteName = m_Hero.HeroData.GetProfessionIconName();
-        bool sage = dbHeroData.HeroData.eProfessionType == _HERODATA_.ProfessionType.PRIEST;
+        bool sage = dbHeroData.HeroData.eProfessionType == _HERODATA_.ProfessionType.Priest;
         m_HeroHEALSprite.SetActive(sage);
         m_HeroLevel.text = "LV." + dbHeroData.level;
         m_HeroHP.text = dbHeroData.nHP.ToString();
@@ -560,7 +560,7 @@ public class HeroLevelUpWnd : BaseWnd
         }
 
         // The picker offers only exp items the player actually holds.
-        List<DB_ITEM_DATA> dbData = GData.PlayerParams.m_Items.Values.ToList().FindAll(data => data.Num > 0 && data.ItemData.cType == (byte)_ITEMDATA_.Type.TYPE_EXP);
+        List<DB_ITEM_DATA> dbData = GData.PlayerParams.m_Items.Values.ToList().FindAll(data => data.Num > 0 && data.ItemData.cType == (byte)_ITEMDATA_.ITEMTYPE.HERO_LEVEL_UP);
         // While the tutorial window exists, the list is replaced with item 111 only, whatever the
         // count.
         if (TutorialWnd.g_Instance != null)
@@ -610,7 +610,7 @@ public class HeroLevelUpWnd : BaseWnd
         {
             if (item != null)
             {
-                if (item.ItemData.cType == (byte)_ITEMDATA_.Type.TYPE_EXP && item.ItemID != itemData.ItemID)
+                if (item.ItemData.cType == (byte)_ITEMDATA_.ITEMTYPE.HERO_LEVEL_UP && item.ItemID != itemData.ItemID)
                 {
                     th += (item.ItemData.uParam1[0] * item.Num);
                 }
@@ -620,7 +620,7 @@ public class HeroLevelUpWnd : BaseWnd
         // becomes 1200 after the floor below.
         float a = 1;
         DB_TOWN_DATA town = GData.PlayerParams.m_DBTownData;
-        if (town.CheckEventType(_TOWN_EVENT_DATA_.Type.EXP_ADD))
+        if (town.CheckEventType(_TOWN_EVENT_DATA_.Type.HeroLeveUpExp))
         {
             _TOWN_EVENT_DATA_ data = _GAMEDATA_<uint, _TOWN_EVENT_DATA_>.GetData(town.unEventXID);
             a += (data.nValue / 100f);
@@ -671,16 +671,16 @@ public class HeroLevelUpWnd : BaseWnd
             // with an item worth 1000 gives 3. This count uses the item's base exp, without the
             // event multiplier.
             int num = Mathf.CeilToInt((max - nowexp) / (float)itemData.ItemData.uParam1[0]);
-                PopupWnd.Create(2918, PopupWnd.MainType.PARAMENT, PopupWnd.MinorType.CANCEL_OK, max_num, closeAction, null).SetItemExchangeData(itemData, 0, num, newItemData == null ? 0 : newItemData.Num);
+                PopupWnd.Create(2918, PopupWnd.MainType.Confirm, PopupWnd.MinorType.ItemExchange, max_num, closeAction, null).SetItemExchangeData(itemData, 0, num, newItemData == null ? 0 : newItemData.Num);
         }
         else if (newItemData != null && newItemData.Num > 0)
         {
-            PopupWnd.Create(2918, PopupWnd.MainType.PARAMENT, PopupWnd.MinorType.CANCEL_OK, max_num, closeAction, null).SetItemExchangeData(itemData, 0, newItemData.Num, newItemData.Num);
+            PopupWnd.Create(2918, PopupWnd.MainType.Confirm, PopupWnd.MinorType.ItemExchange, max_num, closeAction, null).SetItemExchangeData(itemData, 0, newItemData.Num, newItemData.Num);
         }
         else
         {
             // Nothing more can be added: at the cap with none of this item selected.
-            PopupWnd.Create(3006, PopupWnd.MainType.INFORMATION, PopupWnd.MinorType.OK, null, null, null).SetMessageData(5825u);
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(5825u);
         }
     }
 
@@ -760,7 +760,7 @@ public class HeroLevelUpWnd : BaseWnd
         OnMergeCancel(null);
         float a = 1;
         DB_TOWN_DATA town = GData.PlayerParams.m_DBTownData;
-        if (town.CheckEventType(_TOWN_EVENT_DATA_.Type.EXP_ADD))
+        if (town.CheckEventType(_TOWN_EVENT_DATA_.Type.HeroLeveUpExp))
         {
             _TOWN_EVENT_DATA_ data = _GAMEDATA_<uint, _TOWN_EVENT_DATA_>.GetData(town.unEventXID);
             a += (data.nValue / 100f);
@@ -769,7 +769,7 @@ public class HeroLevelUpWnd : BaseWnd
         long nowVal = 0;
         // Item types are tried in descending ItemID order, and each type is added one piece at a
         // time. nowVal tracks the bonus-adjusted exp gathered so far.
-        foreach (var itemData in GData.PlayerParams.m_Items.Values.Where(data => data.Num > 0 && data.ItemData.cType == (byte)_ITEMDATA_.Type.TYPE_EXP).OrderByDescending(data => data.ItemID))
+        foreach (var itemData in GData.PlayerParams.m_Items.Values.Where(data => data.Num > 0 && data.ItemData.cType == (byte)_ITEMDATA_.ITEMTYPE.HERO_LEVEL_UP).OrderByDescending(data => data.ItemID))
         {
             for (int i = 1; i <= itemData.Num; i++)
             {
@@ -849,7 +849,7 @@ public class HeroLevelUpWnd : BaseWnd
         }
         float a = 1;
         DB_TOWN_DATA town = GData.PlayerParams.m_DBTownData;
-        if (town.CheckEventType(_TOWN_EVENT_DATA_.Type.EXP_ADD))
+        if (town.CheckEventType(_TOWN_EVENT_DATA_.Type.HeroLeveUpExp))
         {
             _TOWN_EVENT_DATA_ data = _GAMEDATA_<uint, _TOWN_EVENT_DATA_>.GetData(town.unEventXID);
             a += (data.nValue / 100f);
@@ -870,7 +870,7 @@ public class HeroLevelUpWnd : BaseWnd
         {
             return;
         }
-        if (data.ItemData.cType != (byte)_ITEMDATA_.Type.TYPE_EXP)
+        if (data.ItemData.cType != (byte)_ITEMDATA_.ITEMTYPE.HERO_LEVEL_UP)
         {
             return;
         }
@@ -956,18 +956,18 @@ public class HeroLevelUpWnd : BaseWnd
         // at the level-limit exp.
         if (GData.PlayerParams.m_lMoney < m_nNeedCostMoney)
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.INFORMATION, PopupWnd.MinorType.OK, null, null, null).SetMessageData(451u);
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(451u);
             return;
         }
 
         if (!m_ItemUnitList.Any(data => data.m_DBItem != null))
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.INFORMATION, PopupWnd.MinorType.OK, null, null, null).SetMessageData(2896u);
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(2896u);
             return;
         }
         if (m_Hero.exp >= _EXPDATA_.g_HeroExp.GetExp(m_Hero.GetLevelLimit()))
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.INFORMATION, PopupWnd.MinorType.OK, null, null, null).SetMessageData(2869u);
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(2869u);
             return;
         }
 
@@ -975,7 +975,7 @@ public class HeroLevelUpWnd : BaseWnd
         foreach (var unit in m_ItemUnitList)
         {
             var itemData = unit.m_DBItem;
-            if (itemData != null && itemData.ItemData != null && itemData.ItemData.cType == (byte)_ITEMDATA_.Type.TYPE_EXP)
+            if (itemData != null && itemData.ItemData != null && itemData.ItemData.cType == (byte)_ITEMDATA_.ITEMTYPE.HERO_LEVEL_UP)
             {
                 exp += (int)itemData.ItemData.uParam1[0];
             }
@@ -987,7 +987,7 @@ public class HeroLevelUpWnd : BaseWnd
         };
         // The extra line from string 2870 is appended only when the slot exp would pass the
         // level-limit threshold.
-        PopupWnd.Create(498, PopupWnd.MainType.PARAMENT, PopupWnd.MinorType.CANCEL_OK, func, null, null)
+        PopupWnd.Create(498, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Cost, func, null, null)
             .SetCostData(511, m_nNeedCostMoney, 499, m_Hero.exp + exp > _EXPDATA_.g_HeroExp.GetExp(m_Hero.GetLevelLimit()) ? "\n"+ _STRINGDATA_.GetString(2870):string.Empty);
     }
 

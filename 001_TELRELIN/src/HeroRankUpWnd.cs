@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using FY.ExtensionMethod;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using System;
@@ -270,7 +269,7 @@ public class HeroRankUpWnd : BaseWnd
             m_WarnLabel.text = String.Empty;
         }
 
-        bool isSage = hero.HeroData.eProfessionType == _HERODATA_.ProfessionType.SAGE;
+        bool isSage = hero.HeroData.eProfessionType == _HERODATA_.ProfessionType.Priest;
 
         m_HeroBefore.SetData(hero);
         m_HeroBefore.m_OrderLabel.text = "LV." + hero.level;
@@ -576,7 +575,7 @@ public class HeroRankUpWnd : BaseWnd
             return true;
         };
 
-        PopupWnd.Create(3009, PopupWnd.MainType.C, PopupWnd.MinorType.B, confirmFuc)
+        PopupWnd.Create(3009, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Message, confirmFuc)
             .SetMessageData(string.Format(_STRINGDATA_.GetString(3010), _HERODATA_.GetData(m_Hero.heroID).pName, GetUPRankNeedMoney(m_Hero.rank)));
     }
 
@@ -586,23 +585,23 @@ public class HeroRankUpWnd : BaseWnd
         // first failing reason is shown to the player.
         if (m_ItemNotEnouth)
         {
-            PopupWnd.Create( 3006, PopupWnd.MainType.A, PopupWnd.MinorType.B ).SetMessageData( 2515 );
+            PopupWnd.Create( 3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message ).SetMessageData( 2515 );
             return false;
         }
         else if(GData.PlayerParams.IsHeroUpRankLevelLimit(m_Hero) == false)
         {
             long limitLevel = _EXPDATA_.g_HeroLevelLimit.GetExp(m_Hero.rank);
-            PopupWnd.Create(3006, PopupWnd.MainType.A, PopupWnd.MinorType.B).SetMessageData(string.Format( _STRINGDATA_.GetString( 540 ),limitLevel ));
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(string.Format( _STRINGDATA_.GetString( 540 ),limitLevel ));
             return false;
         }
         else if (m_Hero.rank == 6 || m_Hero.rank >= m_Hero.HeroData.cMaxRank)
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.A, PopupWnd.MinorType.B).SetMessageData(2519);
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(2519);
             return false;
         }
         else if (GData.PlayerParams.m_lMoney < GetUPRankNeedMoney(m_Hero.rank))
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.A, PopupWnd.MinorType.B).SetMessageData(451);
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(451);
             return false;
         }
 
@@ -683,7 +682,7 @@ public class HeroRankUpWnd : BaseWnd
 			return g_Instance;
         }
 
-        TutorialWnd.RunTutorial( GData.PlayerParams.CheckTutorFlag( C2M_SendTutorFlag.TUTOR_FLAG.TUTOR_HERORANKUP ) );
+        TutorialWnd.RunTutorial( GData.PlayerParams.CheckTutorFlag( C2M_SendTutorFlag.TUTOR_FLAG.HeroRankUpWnd ) );
 
         g_Instance = GData.dataLoadManager.LoadUI<HeroRankUpWnd>("THSGUIEx/HeroWnd/HeroRankUpWnd");
         // The loaded window keeps its x and y, but its depth is reset to 0.

@@ -141,7 +141,7 @@ public class HeroUnit : MonoBehaviour
         ShowRank(0);
     }
 
-    public void SetData(DB_HERO_DATA hero, bool bShowInfo, Click funcBtn = null, string btnText = null)
+    public void SetData(DB_HERO_DATA hero, bool bShowInfo = false, Click funcBtn = null, string btnText = null)
     {
         // Returns early, leaving the card as it was, when the hero ID has no entry in the hero
         // table.
@@ -253,24 +253,24 @@ public class HeroUnit : MonoBehaviour
         // Job types not listed here leave the profession icon as it was.
         switch (monsterData.cJobType)
         {
-            case (byte)JOBTYPE.JOB_SABER:
+            case (byte)_HERODATA_.ProfessionType.Saber:
                 m_ProfessionIcon.spriteName = "Saber1";
                 break;
-            case (byte)JOBTYPE.JOB_LANCER:
+            case (byte)_HERODATA_.ProfessionType.Rider:
                 m_ProfessionIcon.spriteName = "Rider1";
                 break;
-            case (byte)JOBTYPE.JOB_CASTER:
+            case (byte)_HERODATA_.ProfessionType.Caster:
                 m_ProfessionIcon.spriteName = "Caster1";
                 break;
             // The sprite names don't match the job names (assassin uses "Priest1", berserker uses
             // "Pope1"); keep the mapping as it is.
-            case (byte)JOBTYPE.JOB_ASSASSIN:
+            case (byte)_HERODATA_.ProfessionType.Priest:
                 m_ProfessionIcon.spriteName = "Priest1";
                 break;
-            case (byte)JOBTYPE.JOB_BERSERKER:
+            case (byte)_HERODATA_.ProfessionType.Pope:
                 m_ProfessionIcon.spriteName = "Pope1";
                 break;
-            case (byte)JOBTYPE.JOB_ARCHER:
+            case (byte)_HERODATA_.ProfessionType.Archer:
                 m_ProfessionIcon.spriteName = "Archer1";
                 break;
         }

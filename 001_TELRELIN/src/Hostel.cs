@@ -58,7 +58,7 @@ public class Hostel : BaseWnd
 
     private int m_TabTypeIndex = 0;
 
-    private _HERODATA_.CountryType m_NowCountryType = _HERODATA_.CountryType.Demagogy;
+    private _HERODATA_.CountryType m_NowCountryType = _HERODATA_.CountryType.WoCity;
 
     private List<DB_HERO_DATA> m_ShowHeros = new List<DB_HERO_DATA>();
 
@@ -493,25 +493,25 @@ public class Hostel : BaseWnd
             if (typeIndex < TabTypeStrings.Length)
             {
                 List<DB_HERO_DATA> dbHeroDataList = new List<DB_HERO_DATA>();
-                if (TabTypeStrings[typeIndex] == Enum.GetName(typeof(_HERODATA_.CountryType), _HERODATA_.CountryType.Demagogy))
+                if (TabTypeStrings[typeIndex] == Enum.GetName(typeof(_HERODATA_.CountryType), _HERODATA_.CountryType.WoCity))
                 {
                     m_TabLabel[cnt].text = _STRINGDATA_.GetString(3841);
-                    dbHeroDataList = GetHeroByCountry(_HERODATA_.CountryType.Demagogy);
+                    dbHeroDataList = GetHeroByCountry(_HERODATA_.CountryType.WoCity);
                 }
-                else if (TabTypeStrings[typeIndex] == Enum.GetName(typeof(_HERODATA_.CountryType), _HERODATA_.CountryType.Heroism))
+                else if (TabTypeStrings[typeIndex] == Enum.GetName(typeof(_HERODATA_.CountryType), _HERODATA_.CountryType.HengCity))
                 {
                     m_TabLabel[cnt].text = _STRINGDATA_.GetString(3842);
-                    dbHeroDataList = GetHeroByCountry(_HERODATA_.CountryType.Heroism);
+                    dbHeroDataList = GetHeroByCountry(_HERODATA_.CountryType.HengCity);
                 }
-                else if (TabTypeStrings[typeIndex] == Enum.GetName(typeof(_HERODATA_.CountryType), _HERODATA_.CountryType.Idealist))
+                else if (TabTypeStrings[typeIndex] == Enum.GetName(typeof(_HERODATA_.CountryType), _HERODATA_.CountryType.FlowerCtty))
                 {
                     m_TabLabel[cnt].text = _STRINGDATA_.GetString(3843);
-                    dbHeroDataList = GetHeroByCountry(_HERODATA_.CountryType.Idealist);
+                    dbHeroDataList = GetHeroByCountry(_HERODATA_.CountryType.FlowerCtty);
                 }
-                else if (TabTypeStrings[typeIndex] == Enum.GetName(typeof(_HERODATA_.CountryType), _HERODATA_.CountryType.Anarchist))
+                else if (TabTypeStrings[typeIndex] == Enum.GetName(typeof(_HERODATA_.CountryType), _HERODATA_.CountryType.WensnForest))
                 {
                     m_TabLabel[cnt].text = _STRINGDATA_.GetString(3844);
-                    dbHeroDataList = GetHeroByCountry(_HERODATA_.CountryType.Anarchist);
+                    dbHeroDataList = GetHeroByCountry(_HERODATA_.CountryType.WensnForest);
                 }
 
                 m_TabBtn[cnt].SetActive(true);
@@ -901,8 +901,8 @@ public class Hostel : BaseWnd
             {
                 PopupWnd.Create(
                     3006u,
-                    PopupWnd.MainType.OK,
-                    PopupWnd.MinorType.Small).SetMessageData(3866u);
+                    PopupWnd.MainType.Alert,
+                    PopupWnd.MinorType.Message).SetMessageData(3866u);
                 return;
             }
 
@@ -915,8 +915,8 @@ public class Hostel : BaseWnd
                 {
                     PopupWnd.Create(
                         3006u,
-                        PopupWnd.MainType.OK,
-                        PopupWnd.MinorType.Small).SetMessageData(3865u);
+                        PopupWnd.MainType.Alert,
+                        PopupWnd.MinorType.Message).SetMessageData(3865u);
                     return;
                 }
 
@@ -925,7 +925,7 @@ public class Hostel : BaseWnd
                 {
                     PopupWnd.Create(
                         3006u,
-                        PopupWnd.MainType.OK, PopupWnd.MinorType.Small).
+                        PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).
                         SetMessageData(string.Format(_STRINGDATA_.GetString(3808u), dbHeroData.HeroData.pName, needFeel));
                     return;
                 }
@@ -938,7 +938,7 @@ public class Hostel : BaseWnd
 
             Action cAction = () =>
             {
-                TeamWnd.Create(TeamWnd.OpenType.Hostel, TeamWnd.ActionMode.Main, dbMapData, StageDetailApBtnDelegate);
+                TeamWnd.Create(TeamWnd.OpenType.FeelEdit, TeamWnd.ActionMode.Main, dbMapData, StageDetailApBtnDelegate);
                 g_Instance.m_MainScreenControll.m_BackEvent.Push(g_Instance.OnClickTeamBack);
                 // Pushes the menu back on z so that the team window shows in front of it.
                 g_Instance.m_Menu.transform.localPosition = new Vector3(0, 0, 500);
@@ -953,7 +953,7 @@ public class Hostel : BaseWnd
     /// An empty hero list is filled from the given party. Any hero currently out exploring blocks
     /// the battle.
     /// </summary>
-    public void StageDetailApBtnDelegate(DB_MAP_DATA dbMapData, List<long> heroUIDs, int iParty, string supInviteID = "", C2M_CreateBattle.BattleType cBattleType = C2M_CreateBattle.BattleType.bt_NonInvasive)
+    public void StageDetailApBtnDelegate(DB_MAP_DATA dbMapData, List<long> heroUIDs, int iParty, string supInviteID = "", C2M_CreateBattle.BattleType cBattleType = C2M_CreateBattle.BattleType.SELF_BATTLE)
     {
         if (heroUIDs.Count == 0)
         {
@@ -969,8 +969,8 @@ public class Hostel : BaseWnd
                 {
                     PopupWnd.Create(
                         3006u,
-                        PopupWnd.MainType.OK,
-                        PopupWnd.MinorType.Small).SetMessageData(7028u);
+                        PopupWnd.MainType.Alert,
+                        PopupWnd.MinorType.Message).SetMessageData(7028u);
                     return;
                 }
             }
@@ -1187,8 +1187,8 @@ public class Hostel : BaseWnd
         {
             PopupWnd.Create(
                3006u,
-               PopupWnd.MainType.OK,
-               PopupWnd.MinorType.Small).SetMessageData(3809u);
+               PopupWnd.MainType.Alert,
+               PopupWnd.MinorType.Message).SetMessageData(3809u);
             return;
         }
 
@@ -1276,8 +1276,8 @@ public class Hostel : BaseWnd
         {
             PopupWnd.Create(
                 3006u,
-                PopupWnd.MainType.OK,
-                PopupWnd.MinorType.Small).SetMessageData(3809u);
+                PopupWnd.MainType.Alert,
+                PopupWnd.MinorType.Message).SetMessageData(3809u);
             CloseGift();
         }
 
@@ -1493,8 +1493,8 @@ public class Hostel : BaseWnd
 
                         PopupWnd.Create(
                         3006u,
-                        PopupWnd.MainType.YES_NO,
-                        PopupWnd.MinorType.Small,
+                        PopupWnd.MainType.Confirm,
+                        PopupWnd.MinorType.Message,
                         comfirmAction).SetMessageData(3846u);
                     }
                     else
@@ -1507,8 +1507,8 @@ public class Hostel : BaseWnd
             return true;
         };
         PopupWnd.Create(2554u,
-            PopupWnd.MainType.YES_NO,
-            PopupWnd.MinorType.Middle,
+            PopupWnd.MainType.Confirm,
+            PopupWnd.MinorType.FeelItem,
             cancelAction).SetFeelItemData(m_SelectDBHero, unit.m_DBItem);
     }
 
@@ -1522,7 +1522,7 @@ public class Hostel : BaseWnd
 
         m_AwardInformation = AwardInformation.Create(transform);
         m_AwardInformation.transform.localPosition = new Vector3(0f, 0f, -1820f);
-        m_AwardInformation.SetData(AwardInformation.GetRewardType.Item, m_DragItem.m_DBItem.ItemID);
+        m_AwardInformation.SetData(AwardInformation.GetRewardType.Item, m_DragItem.m_DBItem.ItemID, m_DragItem.m_DBItem.Num);
     }
 
     #endregion
@@ -1619,8 +1619,8 @@ public class Hostel : BaseWnd
 
             PopupWnd.Create(
                 3849u,
-                PopupWnd.MainType.YES_NO, 
-                PopupWnd.MinorType.Small, 
+                PopupWnd.MainType.Confirm, 
+                PopupWnd.MinorType.Message, 
                 IsDefine)
             .SetMessageData(string.Format(_STRINGDATA_.GetString(3850), m_SelectDBHero.HeroData.pName, levelStr));
         }

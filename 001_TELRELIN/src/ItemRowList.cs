@@ -23,7 +23,7 @@ public class ItemRowList : MonoBehaviour
     public static ItemRowList Create(Transform tParent, Vector3 vPos, int nType)
     {
         ItemRowList obj = GData.dataLoadManager.LoadUI<ItemRowList>("THSGUIEx/ItemWnd/ItemRowList");
-        MainScreenControll.InitTransform(tParent, obj.transform, vPos);
+        GameMainObject.InitTransform(tParent, obj.transform, vPos);
         obj.SetActive(true);
         obj.Init(nType);
         return obj;

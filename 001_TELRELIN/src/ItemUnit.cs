@@ -38,7 +38,7 @@ public class ItemUnit : MonoBehaviour
     public static ItemUnit Create(Transform tParent)
     {
         ItemUnit unit = GData.dataLoadManager.LoadUI<ItemUnit>("THSGUIEx/ItemWnd/ItemUnit");
-        MainScreenControll.InitTransform(tParent, unit.transform);
+        GameMainObject.InitTransform(tParent, unit.transform);
         NGUITools.SetLayer(unit.gameObject, tParent.gameObject.layer);
         unit.Init();
         return unit;
@@ -77,7 +77,7 @@ public class ItemUnit : MonoBehaviour
 
         // The frame and background are set even when the atlas fails to load.
         m_FrameBg.spriteName = m_ItemXml.GetRankSmallFrameName();
-        if (itemData.cType == (byte)_ITEMDATA_.ITEMTYPE.IT_ELEMENT_STONE)
+        if (itemData.cType == (byte)_ITEMDATA_.ITEMTYPE.EQUIP_AFFIX)
         {
             m_ElementBg.spriteName = GData.PlayerParams.GetEelmentSmallBGName((byte)itemData.uParam2[0]);
         }
@@ -90,9 +90,9 @@ public class ItemUnit : MonoBehaviour
             Destroy(m_EffectObj);
         }
 
-        if (itemData.cType == (byte)_ITEMDATA_.ITEMTYPE.IT_HERO_FRAGMENT
-           || itemData.cType == (byte)_ITEMDATA_.ITEMTYPE.IT_PART_OF_EQUIP
-           || itemData.cType == (byte)_ITEMDATA_.ITEMTYPE.IT_NORMAL_FRAGMENT)
+        if (itemData.cType == (byte)_ITEMDATA_.ITEMTYPE.HERO_FRAGMENT
+           || itemData.cType == (byte)_ITEMDATA_.ITEMTYPE.EQUIP_FRAGMENT
+           || itemData.cType == (byte)_ITEMDATA_.ITEMTYPE.ITEM_FRAGMENT)
         {
             m_FragmentMark.SetActive(true);
         }
@@ -134,7 +134,7 @@ public class ItemUnit : MonoBehaviour
         // Non-stone items reset to the empty background so a reused slot loses any earlier stone
         // colour.
         m_ElementBg.spriteName = "BGSmall_Null";
-        if (m_DBItem.ItemData.cType == (byte)_ITEMDATA_.ITEMTYPE.IT_ELEMENT_STONE)
+        if (m_DBItem.ItemData.cType == (byte)_ITEMDATA_.ITEMTYPE.EQUIP_AFFIX)
         {
             m_ElementBg.spriteName = GData.PlayerParams.GetEelmentSmallBGName((byte)m_ItemXml.uParam2[0]);
         }
@@ -146,9 +146,9 @@ public class ItemUnit : MonoBehaviour
             Destroy(m_EffectObj);
         }
 
-        if (m_DBItem.ItemData.cType == (byte)_ITEMDATA_.ITEMTYPE.IT_HERO_FRAGMENT
-            || m_DBItem.ItemData.cType == (byte)_ITEMDATA_.ITEMTYPE.IT_PART_OF_EQUIP
-            || m_DBItem.ItemData.cType == (byte)_ITEMDATA_.ITEMTYPE.IT_NORMAL_FRAGMENT)
+        if (m_DBItem.ItemData.cType == (byte)_ITEMDATA_.ITEMTYPE.HERO_FRAGMENT
+            || m_DBItem.ItemData.cType == (byte)_ITEMDATA_.ITEMTYPE.EQUIP_FRAGMENT
+            || m_DBItem.ItemData.cType == (byte)_ITEMDATA_.ITEMTYPE.ITEM_FRAGMENT)
         {
             m_FragmentMark.SetActive(true);
         }
@@ -290,8 +290,8 @@ public class ItemUnit : MonoBehaviour
             DB_ITEM_DATA itemData = new DB_ITEM_DATA();
             itemData.ItemID = m_ItemXml.id;
             PopupWnd.Create(m_ItemXml.pName,
-                            PopupWnd.MainType.Message,
-                            PopupWnd.MinorType.ItemDetail,
+                            PopupWnd.MainType.Alert,
+                            PopupWnd.MinorType.UnitsMessage,
                             null,
                             null,
                             null,

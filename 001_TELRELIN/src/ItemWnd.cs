@@ -6,9 +6,6 @@ using System.Collections.Generic;
 using TELRELIN;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
-using Network.Client.GameServerAgent;
-using Network.Client.LoginServerAgent;
-using Network.Common.Protocols;
 
 public class ItemWnd : BaseWnd
 {
@@ -390,17 +387,17 @@ public class ItemWnd : BaseWnd
         uint id = 2502;
         switch ((_ITEMDATA_.ITEMTYPE)m_BeSelectItemUnit.m_DBItem.ItemData.cType)
         {
-            case _ITEMDATA_.ITEMTYPE.ITEMTYPE_ENERGY://1
+            case _ITEMDATA_.ITEMTYPE.GIFT://1
                 id = 2556;
                 break;
-            case _ITEMDATA_.ITEMTYPE.ITEMTYPE_HERORANKSEAL://2
-            case _ITEMDATA_.ITEMTYPE.ITEMTYPE_EQUIPRANKSEAL://3
+            case _ITEMDATA_.ITEMTYPE.HERO_RANK_UP://2
+            case _ITEMDATA_.ITEMTYPE.EQUIP_RANK_UP://3
                 id = 2557;
                 break;
-            case _ITEMDATA_.ITEMTYPE.ITEMTYPE_OPENBOX://19
+            case _ITEMDATA_.ITEMTYPE.OPENBOX://19
                 id = 2558;
                 break;
-            case _ITEMDATA_.ITEMTYPE.ITEMTYPE_HEROITEMPIECE://21
+            case _ITEMDATA_.ITEMTYPE.HERO_FRAGMENT://21
                 // A hero fragment reads "rank up" when the player already owns that hero, and
                 // "combine" otherwise.
                 _HERODATA_ heroData = _GAMEDATA_<uint, _HERODATA_>.GetData(m_BeSelectItemUnit.m_DBItem.ItemData.uParam3[0]);
@@ -413,29 +410,29 @@ public class ItemWnd : BaseWnd
                     id = 2559;
                 }
                 break;
-            case _ITEMDATA_.ITEMTYPE.ITEMTYPE_ITEMPIECE://22
-            case _ITEMDATA_.ITEMTYPE.ITEMTYPE_EQUIPITEMPIECE://23
+            case _ITEMDATA_.ITEMTYPE.ITEM_FRAGMENT://22
+            case _ITEMDATA_.ITEMTYPE.EQUIP_FRAGMENT://23
                 id = 2559;
                 break;
-            case _ITEMDATA_.ITEMTYPE.ITEMTYPE_HEROEXCEED://24
+            case _ITEMDATA_.ITEMTYPE.HERO_SURMOUNT://24
                 id = 2560;
                 break;
-            case _ITEMDATA_.ITEMTYPE.ITEMTYPE_BATTLESTAMINA://25
+            case _ITEMDATA_.ITEMTYPE.EQUIP_SURMOUNT://25
                 id = 2561;
                 break;
-            case _ITEMDATA_.ITEMTYPE.ITEMTYPE_EQUIPLEVELITEM://26
+            case _ITEMDATA_.ITEMTYPE.EQUIP_AFFIX://26
                 id = 2528;
                 break;
-            case _ITEMDATA_.ITEMTYPE.ITEMTYPE_HEROLEVEIUPITEM://27
+            case _ITEMDATA_.ITEMTYPE.HERO_LEVEL_UP://27
                 id = 2562;
                 break;
-            case _ITEMDATA_.ITEMTYPE.ITEMTYPE_STORY://28
+            case _ITEMDATA_.ITEMTYPE.LABORATORY_ITEM://28
                 id = 2563;
                 break;
-            case _ITEMDATA_.ITEMTYPE.ITEMTYPE_FISHITEM://29
+            case _ITEMDATA_.ITEMTYPE.BOSS_KEY://29
                 id = 2564;
                 break;
-            case _ITEMDATA_.ITEMTYPE.ITEMTYPE_EQUIPMERGE://32
+            case _ITEMDATA_.ITEMTYPE.EQUIP_LEVEL_UP://32
                 id = 1057;
                 break;
         }
@@ -459,24 +456,24 @@ public class ItemWnd : BaseWnd
         
         switch ((_ITEMDATA_.ITEMTYPE)m_BeSelectItemUnit.m_DBItem.ItemData.cType)
         {
-            case _ITEMDATA_.ITEMTYPE.ITEMTYPE_ENERGY://1
+            case _ITEMDATA_.ITEMTYPE.GIFT://1
                 // Most branches open another screen and destroy this window; BackAction is pushed
                 // or passed so that going back reopens the item window.
                 if (Hostel.g_Instance == null)
                     Hostel.Create(BackAction);
                 Destroy(gameObject);
                 break;
-            case _ITEMDATA_.ITEMTYPE.ITEMTYPE_HERORANKSEAL://2
+            case _ITEMDATA_.ITEMTYPE.HERO_RANK_UP://2
                 MainScreenControll.g_Instance.OpenHeroRankUpWnd();
                 MainScreenControll.g_Instance.m_BackEvent.Push(x => BackAction());
                 Destroy(gameObject);
                 break;
-            case _ITEMDATA_.ITEMTYPE.ITEMTYPE_EQUIPRANKSEAL://3
+            case _ITEMDATA_.ITEMTYPE.EQUIP_RANK_UP://3
                 MainScreenControll.g_Instance.OpenEquipRankUpWnd();
                 MainScreenControll.g_Instance.m_BackEvent.Push(x => BackAction());
                 Destroy(gameObject);
                 break;
-            case _ITEMDATA_.ITEMTYPE.ITEMTYPE_OPENBOX://19
+            case _ITEMDATA_.ITEMTYPE.OPENBOX://19
                 var openBoxData = _GAMEDATA_<uint, _OPENBOX_>.GetData(m_BeSelectItemUnit.m_DBItem.ItemData.uParam1[0]);
                 if (openBoxData != null)
                 {
@@ -505,7 +502,7 @@ public class ItemWnd : BaseWnd
                                     };
 
                                     // The warning still lets the player go on to the count popup.
-                                    PopupWnd.Create(3006, PopupWnd.MainType.SELECT, PopupWnd.MinorType.OK, popupWnd).SetMessageData(2070);
+                                    PopupWnd.Create(3006, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Message, popupWnd).SetMessageData(2070);
                                     return;
                                 }
                             }
@@ -515,32 +512,32 @@ public class ItemWnd : BaseWnd
                     ShowPopupWndByOpenBox();
                 }
                 break;
-            case _ITEMDATA_.ITEMTYPE.ITEMTYPE_HEROEXCEED://24
+            case _ITEMDATA_.ITEMTYPE.HERO_SURMOUNT://24
                 MainScreenControll.g_Instance.OpenHeroExceedWnd(true);
                 Destroy(gameObject);
                 break;
-            case _ITEMDATA_.ITEMTYPE.ITEMTYPE_EQUIPLEVELITEM://26
+            case _ITEMDATA_.ITEMTYPE.EQUIP_AFFIX://26
                 MainScreenControll.g_Instance.OpenEquipUpdateElementWnd();
                 EquipUpdateElementWnd.g_Instance.m_IsBackToItemWnd = true;
                 Destroy(gameObject);
                 break;
-            case _ITEMDATA_.ITEMTYPE.ITEMTYPE_HEROITEMPIECE://21
-            case _ITEMDATA_.ITEMTYPE.ITEMTYPE_ITEMPIECE://22
-            case _ITEMDATA_.ITEMTYPE.ITEMTYPE_EQUIPITEMPIECE://23
+            case _ITEMDATA_.ITEMTYPE.HERO_FRAGMENT://21
+            case _ITEMDATA_.ITEMTYPE.ITEM_FRAGMENT://22
+            case _ITEMDATA_.ITEMTYPE.EQUIP_FRAGMENT://23
                 var dbItemData = m_BeSelectItemUnit.m_DBItem;
                 int isHero = 0;
                 string heroName = string.Empty;
                 DB_HERO_DATA dbHeroData = null;
                 switch ((_ITEMDATA_.ITEMTYPE)dbItemData.ItemData.cType)
                 {
-                    case _ITEMDATA_.ITEMTYPE.ITEMTYPE_ITEMPIECE:
+                    case _ITEMDATA_.ITEMTYPE.ITEM_FRAGMENT:
                         var pieceItemData = _GAMEDATA_<uint, _ITEMDATA_>.GetData(dbItemData.ItemData.uParam3[0]);
                         if (pieceItemData == null)
                         {
                             return;
                         }
                         break;
-                    case _ITEMDATA_.ITEMTYPE.ITEMTYPE_EQUIPITEMPIECE:
+                    case _ITEMDATA_.ITEMTYPE.EQUIP_FRAGMENT:
                         var equipData = _GAMEDATA_<uint, _EQUIPDATA_>.GetData(dbItemData.ItemData.uParam3[0]);
                         // Equipment and hero fragments are silently ignored when the matching data
                         // is missing, it has no starting rank, or the storage is full.
@@ -549,7 +546,7 @@ public class ItemWnd : BaseWnd
                             return;
                         }
                         break;
-                    case _ITEMDATA_.ITEMTYPE.ITEMTYPE_HEROITEMPIECE:
+                    case _ITEMDATA_.ITEMTYPE.HERO_FRAGMENT:
                         var heroData = _GAMEDATA_<uint, _HERODATA_>.GetData(dbItemData.ItemData.uParam3[0]);
                         if (heroData == null || heroData.cInitRank <= 0 || GData.PlayerParams.IsHeroFull())
                         {
@@ -603,7 +600,7 @@ public class ItemWnd : BaseWnd
 
                             // A hero can only be combined once per use, so the amount is fixed at
                             // 1; other fragments take the amount typed into the popup.
-                            if (dbItemData.ItemData.cType == (byte)_ITEMDATA_.ITEMTYPE.ITEMTYPE_HEROITEMPIECE)
+                            if (dbItemData.ItemData.cType == (byte)_ITEMDATA_.ITEMTYPE.HERO_FRAGMENT)
                             {
                                 num = 1;
                             }
@@ -625,10 +622,10 @@ public class ItemWnd : BaseWnd
                     };
                     //使用碎片
 
-                    if (dbItemData.ItemData.cType == (byte)_ITEMDATA_.ITEMTYPE.ITEMTYPE_HEROITEMPIECE)
+                    if (dbItemData.ItemData.cType == (byte)_ITEMDATA_.ITEMTYPE.HERO_FRAGMENT)
                     {
-                        PopupWnd.Create(2559, PopupWnd.MainType.SELECT
-                            , PopupWnd.MinorType.UNITS, cb, null, null).SetUnitsMessageData(new List<DB_HERO_DATA>() { dbHeroData },
+                        PopupWnd.Create(2559, PopupWnd.MainType.Confirm
+                            , PopupWnd.MinorType.UnitsMessage, cb, null, null).SetUnitsMessageData(new List<DB_HERO_DATA>() { dbHeroData },
                                                                         null,
                                                                         null,
                                                                         heroName //描述資訊
@@ -636,39 +633,39 @@ public class ItemWnd : BaseWnd
                     }
                     else
                     {
-                        PopupWnd.Create(2559, PopupWnd.MainType.SELECT
-                            , PopupWnd.MinorType.NUMONLY, cb).SetItemExchangeData(m_BeSelectItemUnit.m_DBItem, 1, isHero, dbItemData.ItemData.uParam4[0]);
+                        PopupWnd.Create(2559, PopupWnd.MainType.Confirm
+                            , PopupWnd.MinorType.ItemExchange, cb).SetItemExchangeData(m_BeSelectItemUnit.m_DBItem, 1, isHero, dbItemData.ItemData.uParam4[0]);
                     }
                 }
                 else
                 {
-                    PopupWnd.Create(3006, PopupWnd.MainType.MESSAGE
-                        , PopupWnd.MinorType.OK).SetMessageData(1075);
+                    PopupWnd.Create(3006, PopupWnd.MainType.Alert
+                        , PopupWnd.MinorType.Message).SetMessageData(1075);
                 }
 
                 break;
-            case _ITEMDATA_.ITEMTYPE.ITEMTYPE_EQUIPPART:
-            case _ITEMDATA_.ITEMTYPE.ITEMTYPE_HEROLEVEIUPITEM:
+            case _ITEMDATA_.ITEMTYPE.HERO_EXP:
+            case _ITEMDATA_.ITEMTYPE.HERO_LEVEL_UP:
                 MainScreenControll.g_Instance.OpenHeroLevelUpWnd(true);
                 Destroy(gameObject);
                 break;
-            case _ITEMDATA_.ITEMTYPE.ITEMTYPE_STORY://28
+            case _ITEMDATA_.ITEMTYPE.LABORATORY_ITEM://28
                 LaboratoryWnd.Create(BackAction);
                 Destroy(gameObject);
                 break;
-            case _ITEMDATA_.ITEMTYPE.ITEMTYPE_FISHITEM://29
+            case _ITEMDATA_.ITEMTYPE.BOSS_KEY://29
                 //switch to BossWnd
-                int bossNum = GData.PlayerParams.m_Activities.FindAll(data => (data.IsActive(GData.ServerTime)) && (data.type == (uint)_ACTIVITY_.eACTIVITYTYPE.ACTIVE_BOSS)).Count;
+                int bossNum = GData.PlayerParams.m_Activities.FindAll(data => (data.IsActive(GData.ServerTime)) && (data.type == (uint)DB_ACTIVITY_DATA.FIGHT_BOSS)).Count;
                 if (bossNum <= 0)
                 {
-                    PopupWnd.Create(3006, PopupWnd.MainType.MESSAGE, PopupWnd.MinorType.OK).SetMessageData(10013);
+                    PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(10013);
                 }
                 else
                 {
                     MainScreenControll.g_Instance.PostPacket( new C2M_GetFightBossInfo(), true );
                 }
                 break;
-            case _ITEMDATA_.ITEMTYPE.ITEMTYPE_APITEM://7
+            case _ITEMDATA_.ITEMTYPE.AP://7
                 //體力道具
                 PopupWnd.Function cb2 = () =>
                 {
@@ -689,11 +686,11 @@ public class ItemWnd : BaseWnd
                     return true;
                 };
 
-                PopupWnd.Create(2554, PopupWnd.MainType.SELECT
-                    , PopupWnd.MinorType.NUMONLY, cb2).SetItemExchangeData(m_BeSelectItemUnit.m_DBItem, 1, 0);
+                PopupWnd.Create(2554, PopupWnd.MainType.Confirm
+                    , PopupWnd.MinorType.ItemExchange, cb2).SetItemExchangeData(m_BeSelectItemUnit.m_DBItem, 1, 0);
                 break;
-            case _ITEMDATA_.ITEMTYPE.ITEMTYPE_DRAWACTIVITYITEM://30
-                var tempData1 = GData.PlayerParams.m_Activities.FindAll(data => (data.type == (int)_ACTIVITY_.eACTIVITYTYPE.ACTIVE_RANDOM)
+            case _ITEMDATA_.ITEMTYPE.DRAW_ITEM://30
+                var tempData1 = GData.PlayerParams.m_Activities.FindAll(data => (data.type == (int)DB_ACTIVITY_DATA.DRAW)
                                                                                 && data.IsActive(GData.ServerTime)).OrderBy(x => x.target).ToList();
                 var drawActivityList = new List<_DRAWACTIVITY_>();
                 foreach (var tar in tempData1)
@@ -706,30 +703,30 @@ public class ItemWnd : BaseWnd
                 { ShowNothingShopPage(); return; }
                 uint itemId = m_BeSelectItemUnit.m_DBItem.ItemData.id;
                 // Draw items are matched to a draw currency by their position in this value list:
-                // index 0 to 4 map to box coins 1 to 5. Indexes past 4 keep the ITEM_BOX3 default.
+                // index 0 to 4 map to the coin types in order. Indexes past 4 keep the Money default.
                 var tempData2 = _GAMEDATA_<uint, _GAMEVAL_>.GetData(20251);
                 if (tempData2 == null)
                 { ShowNothingShopPage(); return; }
                 int coinIndex = tempData2.nValues.ToList().IndexOf((int)itemId);
                 if (coinIndex == -1)
                 { ShowNothingShopPage(); return; }
-                var coinType = _DRAWACTIVITY_.CoinType.ITEM_BOX3;
+                var coinType = _DRAWACTIVITY_.CoinType.Money;
                 switch (coinIndex)
                 {
                     case 0:
-                        coinType = _DRAWACTIVITY_.CoinType.ITEM_BOX1;
+                        coinType = _DRAWACTIVITY_.CoinType.PayPoint;
                         break;
                     case 1:
-                        coinType = _DRAWACTIVITY_.CoinType.ITEM_BOX2;
+                        coinType = _DRAWACTIVITY_.CoinType.FreePoint;
                         break;
                     case 2:
-                        coinType = _DRAWACTIVITY_.CoinType.ITEM_BOX3;
+                        coinType = _DRAWACTIVITY_.CoinType.Money;
                         break;
                     case 3:
-                        coinType = _DRAWACTIVITY_.CoinType.ITEM_BOX4;
+                        coinType = _DRAWACTIVITY_.CoinType.Reputation;
                         break;
                     case 4:
-                        coinType = _DRAWACTIVITY_.CoinType.ITEM_BOX5;
+                        coinType = _DRAWACTIVITY_.CoinType.Item;
                         break;
                 }
                 var drawActivity1 = drawActivityList.FirstOrDefault(x => x.eCoinType == coinType);
@@ -753,7 +750,7 @@ public class ItemWnd : BaseWnd
 
                 Destroy(gameObject);
                 break;
-            case _ITEMDATA_.ITEMTYPE.ITEMTYPE_EQUIPMERGE://32
+            case _ITEMDATA_.ITEMTYPE.EQUIP_LEVEL_UP://32
                 EquipMergeWnd.CreateEquipMergeWnd();
                 if (EquipMergeWnd.g_Instance != null)
                 {
@@ -788,15 +785,15 @@ public class ItemWnd : BaseWnd
         // The popup limits the count to the box open limit, which the message also shows.
         int openLimit = _GAMEVAL_.GetTreasureBoxOpenLimit();
 
-        PopupWnd.Create(2554, PopupWnd.MainType.SELECT
-                        , PopupWnd.MinorType.NUMONLY, cb).SetItemExchangeData(m_BeSelectItemUnit.m_DBItem
+        PopupWnd.Create(2554, PopupWnd.MainType.Confirm
+                        , PopupWnd.MinorType.ItemExchange, cb).SetItemExchangeData(m_BeSelectItemUnit.m_DBItem
                         , 1, openLimit, string.Format(_STRINGDATA_.GetString(2571), openLimit));
     }
 
     private void ShowNothingShopPage()
     {
         PopupWnd.Create(3006,
-                            PopupWnd.MainType.MESSAGE, PopupWnd.MinorType.OK).SetMessageData(2567);
+                            PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(2567);
     }
 
     private void OnFindItemBtn(GameObject go)

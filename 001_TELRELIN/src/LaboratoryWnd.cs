@@ -311,13 +311,13 @@ public class LaboratoryWnd : BaseWnd
     {
         switch (cata)
         {
-            case TELRELIN.Network.Protocols.GameClient.GameServer.M2C_TakeSecretLabResult.ValCatalogues.HeroAtk:
+            case TELRELIN.Network.Protocols.GameClient.GameServer.M2C_TakeSecretLabResult.ValCatalogues.Atk:
                 selectedHero.lab_atk = val;
                 break;
-            case TELRELIN.Network.Protocols.GameClient.GameServer.M2C_TakeSecretLabResult.ValCatalogues.HeroDef:
+            case TELRELIN.Network.Protocols.GameClient.GameServer.M2C_TakeSecretLabResult.ValCatalogues.Def:
                 selectedHero.lab_def = val;
                 break;
-            case TELRELIN.Network.Protocols.GameClient.GameServer.M2C_TakeSecretLabResult.ValCatalogues.HeroHP:
+            case TELRELIN.Network.Protocols.GameClient.GameServer.M2C_TakeSecretLabResult.ValCatalogues.HP:
                 selectedHero.lab_hp = val;
                 break;
             case TELRELIN.Network.Protocols.GameClient.GameServer.M2C_TakeSecretLabResult.ValCatalogues.Crit:
@@ -353,7 +353,7 @@ public class LaboratoryWnd : BaseWnd
 
         switch (cata)
         {
-            case TELRELIN.Network.Protocols.GameClient.GameServer.M2C_TakeSecretLabResult.ValCatalogues.HeroAtk:
+            case TELRELIN.Network.Protocols.GameClient.GameServer.M2C_TakeSecretLabResult.ValCatalogues.Atk:
                 m_LeftType[index].SetActive(true);
                 m_RightType[index].SetActive(true);
                 m_LeftTitle[index].SetActive(false);
@@ -363,7 +363,7 @@ public class LaboratoryWnd : BaseWnd
                 m_LeftType[index].MakePixelPerfect();
                 m_RightType[index].MakePixelPerfect();
                 break;
-            case TELRELIN.Network.Protocols.GameClient.GameServer.M2C_TakeSecretLabResult.ValCatalogues.HeroDef:
+            case TELRELIN.Network.Protocols.GameClient.GameServer.M2C_TakeSecretLabResult.ValCatalogues.Def:
                 m_LeftType[index].SetActive(true);
                 m_RightType[index].SetActive(true);
                 m_LeftTitle[index].SetActive(false);
@@ -373,7 +373,7 @@ public class LaboratoryWnd : BaseWnd
                 m_LeftType[index].MakePixelPerfect();
                 m_RightType[index].MakePixelPerfect();
                 break;
-            case TELRELIN.Network.Protocols.GameClient.GameServer.M2C_TakeSecretLabResult.ValCatalogues.HeroHP:
+            case TELRELIN.Network.Protocols.GameClient.GameServer.M2C_TakeSecretLabResult.ValCatalogues.HP:
                 m_LeftType[index].SetActive(true);
                 m_RightType[index].SetActive(true);
                 m_LeftTitle[index].SetActive(false);
@@ -432,7 +432,7 @@ public class LaboratoryWnd : BaseWnd
     {
         switch ((TELRELIN.Network.Protocols.GameClient.GameServer.M2C_TakeSecretLabResult.ValCatalogues)info.CType)
         {
-            case TELRELIN.Network.Protocols.GameClient.GameServer.M2C_TakeSecretLabResult.ValCatalogues.HeroAtk:
+            case TELRELIN.Network.Protocols.GameClient.GameServer.M2C_TakeSecretLabResult.ValCatalogues.Atk:
                 {
                     // Left column shows the base value (total minus the lab part) followed by the
                     // current lab bonus; right column shows the same base with the new bonus from
@@ -457,7 +457,7 @@ public class LaboratoryWnd : BaseWnd
                     }
                     break;
                 }
-            case TELRELIN.Network.Protocols.GameClient.GameServer.M2C_TakeSecretLabResult.ValCatalogues.HeroDef:
+            case TELRELIN.Network.Protocols.GameClient.GameServer.M2C_TakeSecretLabResult.ValCatalogues.Def:
                 {
                     int rightDef = selectedHero.nDefense - selectedHero.lab_def;
                     m_LeftVal[index].text = string.Format("{0}(+{1})", rightDef, selectedHero.lab_def);
@@ -476,7 +476,7 @@ public class LaboratoryWnd : BaseWnd
                     }
                     break;
                 }
-            case TELRELIN.Network.Protocols.GameClient.GameServer.M2C_TakeSecretLabResult.ValCatalogues.HeroHP:
+            case TELRELIN.Network.Protocols.GameClient.GameServer.M2C_TakeSecretLabResult.ValCatalogues.HP:
                 {
                     int rightHP = selectedHero.nHP - selectedHero.lab_hp;
                     m_LeftVal[index].text = string.Format("{0}(+{1})", rightHP, selectedHero.lab_hp);
@@ -592,7 +592,7 @@ public class LaboratoryWnd : BaseWnd
 
         if (selectedHero == null)
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.Warning, PopupWnd.MinorType.No_1_Button_Only).SetMessageData(2834);
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(2834);
             SetSwitch(false);
             m_Machine.spriteName = "lab_09";
             return;
@@ -600,7 +600,7 @@ public class LaboratoryWnd : BaseWnd
 
         if (itemDBData == null || itemDBData.Num < data.Val2)
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.Warning, PopupWnd.MinorType.No_1_Button_Only).SetMessageData(6112);
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(6112);
             SetSwitch(false);
             m_Machine.spriteName = "lab_09";
             return;
@@ -620,7 +620,7 @@ public class LaboratoryWnd : BaseWnd
 
         // The confirmation shows the item id and count from game value 13001. Only the Yes button
         // sends the request.
-        PopupWnd.Create(212, PopupWnd.MainType.Ability, PopupWnd.MinorType.Yes_No_On_Top, DoStartProcessHero, cancelFun).SetCostData((uint)data.Val1, data.Val2, 6106, selectedHero.HeroData.pName);
+        PopupWnd.Create(212, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Cost, DoStartProcessHero, cancelFun).SetCostData((uint)data.Val1, data.Val2, 6106, selectedHero.HeroData.pName);
     }
 
     /// <summary>

@@ -176,7 +176,7 @@ public class LibraryStoryUnit : UnityEngine.MonoBehaviour
                 }
                 UIEventListener.Get(m_ItemUnits[i].gameObject).onClick = (_) =>
                 {
-                    var popup = PopupWnd.Create(3006, PopupWnd.MainType.msgerror, PopupWnd.MinorType.okCommon);
+                    var popup = PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message);
                     popup.SetMessageData(2055);
                 };
 

@@ -6,8 +6,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
-using KXSGCodec;
-using Assets.Scripts.UI;
 
 public class LibraryWnd : BaseWnd
 {
@@ -69,7 +67,7 @@ public class LibraryWnd : BaseWnd
 
     public UIGrid m_DialogUnitsGrid;
     [HideInInspector]
-    public _DIALOG_.Type m_DialogType = _DIALOG_.Type.NONE;
+    public _DIALOG_.Type m_DialogType = _DIALOG_.Type.None;
 
 	public GameObject m_PagePreBtn;
 	public GameObject m_PageNextBtn;
@@ -269,17 +267,17 @@ public class LibraryWnd : BaseWnd
 
         UIEventListener.Get(m_MainStageDialogButton).onClick = (x) =>
         {
-            SetDialogType(_DIALOG_.Type.DRAMA);
+            SetDialogType(_DIALOG_.Type.MainStage);
         };
 
         UIEventListener.Get(m_ActivityDialogButton).onClick = (x) =>
         {
-            SetDialogType(_DIALOG_.Type.ACTIVITY);
+            SetDialogType(_DIALOG_.Type.Activity);
         };
 
         UIEventListener.Get(m_HeroDialogButton).onClick = (x) =>
         {
-            SetDialogType(_DIALOG_.Type.HERO);
+            SetDialogType(_DIALOG_.Type.Hero);
         };
 
 
@@ -379,13 +377,13 @@ public class LibraryWnd : BaseWnd
     {
         // HERO has no availability check here. An empty hero dialog list is reported only later,
         // from SetHeroFeelDialogs.
-        if(type == _DIALOG_.Type.DRAMA || type == _DIALOG_.Type.ACTIVITY)
+        if(type == _DIALOG_.Type.MainStage || type == _DIALOG_.Type.Activity)
         {
             List<_MAPAREADATA_> datas = GetStageDialog(type);
 
             if (datas.Count <= 0)
             {
-                PopupWnd.Create(3006, PopupWnd.MainType.ONE_BUTTON, PopupWnd.MinorType.MESSAGE, null, null, null).SetMessageData(2704);
+                PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(2704);
                 return;
             }
         }
@@ -397,10 +395,10 @@ public class LibraryWnd : BaseWnd
 
     public void SetDialogData()
     {
-        if (m_DialogType == _DIALOG_.Type.NONE)
+        if (m_DialogType == _DIALOG_.Type.None)
             return;
 
-        if (m_DialogType == _DIALOG_.Type.HERO)
+        if (m_DialogType == _DIALOG_.Type.Hero)
         {
             m_FeelHeros.SetActive(true);
             ShowDialogHero();
@@ -483,7 +481,7 @@ public class LibraryWnd : BaseWnd
         }
 
         UnityEngineExtension.SetActive(m_Num, true);
-        m_Num.text = GData._STRINGDATA_.GetString(4017) + " " + _nCount + "/" + heroDataList.Count();
+        m_Num.text = _STRINGDATA_.GetString(4017) + " " + _nCount + "/" + heroDataList.Count();
     }
 
     void HeroUnitClick(HeroUnit data)
@@ -620,8 +618,8 @@ public class LibraryWnd : BaseWnd
 
 
             PopupWnd.Create(559
-                , PopupWnd.MainType.ONE_BUTTON
-                , PopupWnd.MinorType.UNITS
+                , PopupWnd.MainType.Alert
+                , PopupWnd.MinorType.UnitsMessage
                 , null
                 , null
                 , null
@@ -730,7 +728,7 @@ public class LibraryWnd : BaseWnd
     {
         if (m_FeelHeroEquipAttach != null)
         {
-            if (m_FeelHeroEquipAttach.m_NowState == HeroComBat.PLAY_STATE.STAY)
+            if (m_FeelHeroEquipAttach.m_NowState == HeroEquipAttach.HeroState.Stay)
                 m_FeelHeroEquipAttach.SetMove();
             else
                 m_FeelHeroEquipAttach.SetStay();
@@ -832,7 +830,7 @@ public class LibraryWnd : BaseWnd
         }
 
         UnityEngineExtension.SetActive(m_Num, true);
-        m_Num.text = GData._STRINGDATA_.GetString(4017) + " " + _nValue
+        m_Num.text = _STRINGDATA_.GetString(4017) + " " + _nValue
             + "/" + _GAMEDATA_<uint, _EQUIPDATA_>.GetDataList().ToList().FindAll(data =>
             {//不显示普通攻击
                 return data.id > 100;
@@ -977,7 +975,7 @@ public class LibraryWnd : BaseWnd
         // buttons show.
         UpdatePage();
 
-        List<_MAPAREADATA_> datas = GetStageDialog(_DIALOG_.Type.DRAMA);
+        List<_MAPAREADATA_> datas = GetStageDialog(_DIALOG_.Type.MainStage);
         if (datas.Count <= 0)
         {
             // The grey tint only tells the player a type has nothing. Clicking still reaches
@@ -986,7 +984,7 @@ public class LibraryWnd : BaseWnd
             m_MainStageDialogButton.GetComponentInChildren<UILabel>().color = Color.gray;
         }
 
-        datas = GetStageDialog(_DIALOG_.Type.ACTIVITY);
+        datas = GetStageDialog(_DIALOG_.Type.Activity);
         if (datas.Count <= 0)
         {
             m_ActivityDialogButton.GetComponentInChildren<UISprite>().color = Color.gray;
@@ -1103,7 +1101,7 @@ public class LibraryWnd : BaseWnd
             // A hero's free dialogs come only from maps the player has data for, in open FEMALE
             // areas that list this hero in aNeedHero. Each such map can add up to two entries,
             // before and after battle.
-            if (mapAreaData == null || mapAreaData.type != _MAPAREADATA_.Type.FEMALE || mapAreaData.cOpen != 1 || !mapAreaData.aNeedHero.Any(y => y == m_FeelHeroData.heroID))
+            if (mapAreaData == null || mapAreaData.type != _MAPAREADATA_.Type.Favorite || mapAreaData.cOpen != 1 || !mapAreaData.aNeedHero.Any(y => y == m_FeelHeroData.heroID))
             {
                 continue;
             }
@@ -1146,7 +1144,7 @@ public class LibraryWnd : BaseWnd
         }
         else
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.ONE_BUTTON, PopupWnd.MinorType.MESSAGE, null, null, null).SetMessageData(2705);
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(2705);
             return;
         }
 
@@ -1275,10 +1273,10 @@ public class LibraryWnd : BaseWnd
         List<_MAPDATA_> maps = _GAMEDATA_<uint, _MAPDATA_>.GetDataList().ToList().FindAll(x => dialogIDs.Any(y => y == x.uPreBattleTalk || y == x.uFinishBattleTalk));
 
         List<_MAPAREADATA_> datas = new List<_MAPAREADATA_>();
-        if (type == _DIALOG_.Type.DRAMA)
+        if (type == _DIALOG_.Type.MainStage)
         {
             List<_MAPAREADATA_> areaList = _GAMEDATA_<uint, _MAPAREADATA_>.GetDataList().ToList()
-                .FindAll(x => x.type == _MAPAREADATA_.Type.NORMAL && x.cOpen > 0).FindAll(x =>    
+                .FindAll(x => x.type == _MAPAREADATA_.Type.Main && x.cOpen > 0).FindAll(x =>    
                 maps.Any(y => y.id > x.uPreMap && y.id <= x.uLastMap));
             datas = areaList.OrderBy(x => x.id).ToList();
 
@@ -1296,7 +1294,7 @@ public class LibraryWnd : BaseWnd
             // The activity list takes both ACTIVITY and SUMMER areas. It has no fallback, so it
             // can come back empty.
             List<_MAPAREADATA_> areaList = _GAMEDATA_<uint, _MAPAREADATA_>.GetDataList().ToList()
-                .FindAll(x => (x.type == _MAPAREADATA_.Type.ACTIVITY || x.type == _MAPAREADATA_.Type.SUMMER) && x.cOpen > 0).FindAll(x =>
+                .FindAll(x => (x.type == _MAPAREADATA_.Type.Activity || x.type == _MAPAREADATA_.Type.Attribute) && x.cOpen > 0).FindAll(x =>
                 maps.Any(y => y.id > x.uPreMap && y.id <= x.uLastMap));
 
             datas = areaList.OrderBy(x => x.id).ToList();
@@ -1317,7 +1315,7 @@ public class LibraryWnd : BaseWnd
         }
         else
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.ONE_BUTTON, PopupWnd.MinorType.MESSAGE, null, null, null).SetMessageData(2704);
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(2704);
             return;
         }
 

@@ -2,8 +2,6 @@ using System.Collections;
 using System.Linq;
 
 using TELRELIN;
-using TELRELIN.Audio;
-using TELRELIN.Security;
 
 using UnityEngine;
 using UnityEngine.EventSystems;

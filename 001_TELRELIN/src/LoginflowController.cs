@@ -6,7 +6,6 @@ using TELRELIN;
 using TELRELIN.GameData;
 using TELRELIN.Network;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
-using TELRELIN.Network.Protocols.GameClient.Validate;
 
 /// <summary>
 /// Drives the title, character creation, account login and transfer-code screens, then hands off to
@@ -222,22 +221,22 @@ public class LoginflowController : MonoBehaviour
 
     private void HandleProtocol(ProtocolBase ptl)
     {
-        // Every reply except A2C_ENTRYWORLD removes the loading indicator; entry keeps it while
+        // Every reply except A2C_EntryWorld removes the loading indicator; entry keeps it while
         // the connection is closed and the next flow is started.
-        if (ptl.ID != (int)ProtocolID.A2C_ENTRYWORLD)
+        if (ptl.ID != ProtocolID.A2C_EntryWorld)
         {
             NowLoading.DestroyNowLoading();
         }
 
         switch (ptl.ID)
         {
-            case (int)ProtocolID.A2C_ENTRYWORLD: 
+            case ProtocolID.A2C_EntryWorld: 
                 {
                     A2C_EntryWorld valueClass = (A2C_EntryWorld)ptl;
                     StartCoroutine(A2C_EntryWorldReceived(valueClass));
                 }break;
 
-            case (int)ProtocolID.A2C_CREATECHARACTER:
+            case ProtocolID.A2C_CreateCharacter:
                 {
                     A2C_CreateCharacter valueClass = (A2C_CreateCharacter)ptl;
                     // An empty account in the reply means creation failed, and cResult picks the
@@ -272,11 +271,11 @@ public class LoginflowController : MonoBehaviour
                         }
                     }
                 }break;
-            case (int)ProtocolID.A2C_SHOWCREATECHARWND:
+            case ProtocolID.A2C_NoAccount:
                 {
                     ShowCreateCharacterWnd();
                 }break;
-            case (int)ProtocolID.A2C_NOTE:
+            case ProtocolID.A2C_Note:
                 {
                     A2C_Note valueClass = (A2C_Note)ptl;
 
@@ -308,11 +307,11 @@ public class LoginflowController : MonoBehaviour
                     }
 
                 }break;
-            case (int)ProtocolID.A2C_INPUTCONTINUECODERESULT:
+            case ProtocolID.A2C_InputContinueCode:
                 {
                     StartCoroutine(A2C_InputContinueReceived((A2C_InputContinueCode)ptl));
                 }break;
-            case (int)ProtocolID.RC_LOGIN_SUCCESS:
+            case ProtocolID.A2C_CheckContinueCode:
                 {
                     // m_TitleControll is null after the character window has opened, and this line
                     // would then throw.

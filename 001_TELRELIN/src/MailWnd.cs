@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System;
 using TELRELIN;
 using TELRELIN.GameData;
+using GameData = TELRELIN.GameData;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 
 public class MailUnit : MonoBehaviour
@@ -306,7 +307,7 @@ public class MailWnd : BaseWnd
     {
         if (g_Instance != null)
             return;
-        TutorialWnd.RunTutorial(GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.Mail));
+        TutorialWnd.RunTutorial(GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.MailWnd));
         g_Instance = GData.dataLoadManager.LoadUI<MailWnd>("THSGUIEx/MailWnd/MailWnd", true);
         g_Instance.transform.parent = GData.m_MainPanel.transform;
         // z = -1820 places the window in front of the main panel's other content.

@@ -230,7 +230,7 @@ public class MainHeroSD : MonoBehaviour
             // The window switch is deferred through HeroRefreshController rather than run at once.
             Action action = delegate
             {
-                TeamWnd.Create(TeamWnd.OpenType.MainMapWnd);
+                TeamWnd.Create(TeamWnd.OpenType.Edit);
                 if (TeamWnd.g_Instance != null)
                 {
                     TeamWnd.g_Instance.m_BackAction = TeamWndBack;
@@ -285,7 +285,7 @@ public class MainHeroSD : MonoBehaviour
         {
             System.Action Action = () =>
             {
-                m_MainScreenControll.m_NextWnd = HeroDetailWnd.CreateHeroDetailWnd(CallBackNextWnd: true);
+                m_MainScreenControll.m_NextWnd = HeroDetailWnd.CreateHeroDetailWnd(CanRepeat: true);
                 m_MainScreenControll.m_NextWnd.transform.parent = m_MainScreenControll.transform;
                 m_MainScreenControll.m_NextAction = MainScreenControll.Action.LOAD_NEXT_WND;
                 // The next window is created hidden and only revealed when the main-screen step

@@ -153,7 +153,7 @@ public class MainMapWnd : BaseWnd
 		m_FightBossBtn.SetActive(false);
 		// The boss button starts hidden. It is shown only when the server reply in
 		// M2C_GetFightBossInfo names a valid boss map.
-		int bosscount = GData.PlayerParams.m_Activities.FindAll(p => p.IsActive(GData.ServerTime) && p.type == (int)ACTIVITYDATA.TYPE.GET_FIGHTBOSS_ACTIVITY).Count;
+		int bosscount = GData.PlayerParams.m_Activities.FindAll(p => p.IsActive(GData.ServerTime) && p.type == (int)DB_ACTIVITY_DATA.FIGHT_BOSS).Count;
 		if(bosscount >0){ SendFightBossArea(); }
 
 		UpDateNewTeamHeroIDs();
@@ -171,18 +171,18 @@ public class MainMapWnd : BaseWnd
 				if(GData.PlayerParams.GetPoint()+GData.PlayerParams.GetFreePoint() < _PRICEDATA_.GetEnergyResume())
 				{
 					//"你的元宝不足"
-					 PopupWnd.Create( 3006, PopupWnd.MainType.ByTime,  PopupWnd.MinorType.TimeBreif ).SetMessageData(339);	
+					 PopupWnd.Create( 3006, PopupWnd.MainType.Alert,  PopupWnd.MinorType.Message ).SetMessageData(339);	
 				}
 				else
 				{
 					//"确定使用["ffff00ff]"+_PRICEDATA_.GetEnergyResume().ToString()+"元宝[-]购买单位的能量补充卷吗？"
-					 PopupWnd.Create( 3006, PopupWnd.MainType.Confirm,  PopupWnd.MinorType.TimeBreif, m_MainScreenControll.EnegyResume).SetMessageData( String.Format(_STRINGDATA_.GetString( 509 ), _PRICEDATA_.GetEnergyResume()) );
+					 PopupWnd.Create( 3006, PopupWnd.MainType.Confirm,  PopupWnd.MinorType.Message, m_MainScreenControll.EnegyResume).SetMessageData( String.Format(_STRINGDATA_.GetString( 509 ), _PRICEDATA_.GetEnergyResume()) );
 				}
 			}
 			else
 			{
 				//"已经补满了"
-				 PopupWnd.Create( 3006, PopupWnd.MainType.ByTime,  PopupWnd.MinorType.TimeBreif ).SetMessageData(1093);
+				 PopupWnd.Create( 3006, PopupWnd.MainType.Alert,  PopupWnd.MinorType.Message ).SetMessageData(1093);
 			}
 		};
 
@@ -305,7 +305,7 @@ public class MainMapWnd : BaseWnd
 	{
 		List<_MAPAREADATA_> xmlAreaDatas = _GAMEDATA_<uint, _MAPAREADATA_>.GetDataList()
 			.ToList()
-				.FindAll(x=> x.type == _MAPAREADATA_.Type.MAIN && x.cOpen>0)
+				.FindAll(x=> x.type == _MAPAREADATA_.Type.Main && x.cOpen>0)
 					.OrderBy(a => a.id)
 						.ToList();
 
@@ -314,7 +314,7 @@ public class MainMapWnd : BaseWnd
 		foreach (_MAPAREADATA_ area in xmlAreaDatas)
 		{
 			count++;
-			if( area.type != _MAPAREADATA_.Type.MAIN )
+			if( area.type != _MAPAREADATA_.Type.Main )
 				continue;
 
 			if( area.uPreArea != 0 || area.uNextArea != 0)
@@ -495,15 +495,15 @@ public class MainMapWnd : BaseWnd
 
 		List<_MAPAREADATA_> xmlAreaDatas = _GAMEDATA_<uint, _MAPAREADATA_>.GetDataList()
 			.ToList()
-				.FindAll( data=>(data.type == _MAPAREADATA_.Type.ACTIVITY || data.type == _MAPAREADATA_.Type.ATTRIBUTE) && data.cOpen == 1 );
+				.FindAll( data=>(data.type == _MAPAREADATA_.Type.Activity || data.type == _MAPAREADATA_.Type.Attribute) && data.cOpen == 1 );
 
-		List<DB_ACTIVITY_DATA> dbActivityDatas = GData.PlayerParams.m_Activities.FindAll(data=>data.type == (int)ACTIVITYDATA.TYPE.OPEN_ACTIVITY && data.IsActive(GData.ServerTime));
+		List<DB_ACTIVITY_DATA> dbActivityDatas = GData.PlayerParams.m_Activities.FindAll(data=>data.type == (int)DB_ACTIVITY_DATA.LIMITED_POINT && data.IsActive(GData.ServerTime));
 
 		foreach (_MAPAREADATA_ mapAreaData in xmlAreaDatas)
 		{
 			if( dbActivityDatas.Any( data => data.target == mapAreaData.id ) )
 			{
-				if( mapAreaData.type == _MAPAREADATA_.Type.ACTIVITY )
+				if( mapAreaData.type == _MAPAREADATA_.Type.Activity )
 					actAreaDatas.Add( mapAreaData );
 				else
 					attributeAreaData.Add( mapAreaData );
@@ -550,9 +550,9 @@ public class MainMapWnd : BaseWnd
 
 		List<_MAPAREADATA_> xmlAreaDatas = _GAMEDATA_<uint, _MAPAREADATA_>.GetDataList()
 			.ToList()
-				.FindAll( data=>( data.type == _MAPAREADATA_.Type.ATTRIBUTE) && data.cOpen == 1 );
+				.FindAll( data=>( data.type == _MAPAREADATA_.Type.Attribute) && data.cOpen == 1 );
 		
-		List<DB_ACTIVITY_DATA> dbActivityDatas = GData.PlayerParams.m_Activities.FindAll(data=>data.type == (int)ACTIVITYDATA.TYPE.OPEN_ACTIVITY && data.IsActive(GData.ServerTime));
+		List<DB_ACTIVITY_DATA> dbActivityDatas = GData.PlayerParams.m_Activities.FindAll(data=>data.type == (int)DB_ACTIVITY_DATA.LIMITED_POINT && data.IsActive(GData.ServerTime));
 		
 		foreach (_MAPAREADATA_ mapAreaData in xmlAreaDatas)
 		{
@@ -675,12 +675,12 @@ public class MainMapWnd : BaseWnd
 			if(lastMapData!=null)
 			{
 				_MAPAREADATA_ lastMapAreaData = _GAMEDATA_<uint, _MAPAREADATA_>.GetData( lastMapData.uAreaXID );
-				if(lastMapAreaData.type == _MAPAREADATA_.Type.MAIN)
+				if(lastMapAreaData.type == _MAPAREADATA_.Type.Main)
 				{
 					uint newestMapXID = 0;
 					_MAPAREADATA_[] areaDatas = _GAMEDATA_<uint, _MAPAREADATA_>.GetDataList()
 						.ToList()
-							.FindAll( data=>data.type == _MAPAREADATA_.Type.MAIN && data.cOpen>0 )
+							.FindAll( data=>data.type == _MAPAREADATA_.Type.Main && data.cOpen>0 )
 								.OrderBy(data=>data.id)
 									.ToArray();
 					
@@ -748,10 +748,10 @@ public class MainMapWnd : BaseWnd
 			if(mapData != null)
 			{
 				_MAPAREADATA_ mapAreaData = _GAMEDATA_<uint, _MAPAREADATA_>.GetData( mapData.uAreaXID );
-				if(mapAreaData.type == _MAPAREADATA_.Type.ACTIVITY && m_ChapterObjs.Count > 0)
+				if(mapAreaData.type == _MAPAREADATA_.Type.Activity && m_ChapterObjs.Count > 0)
 				{
 					ChapterObjDelegate( mapAreaData );
-				}else if(mapAreaData.type == _MAPAREADATA_.Type.ATTRIBUTE)
+				}else if(mapAreaData.type == _MAPAREADATA_.Type.Attribute)
 				{
 					// For an attribute area the activity list is rebuilt, then the attribute list
 					// replaces it, before the area is opened. This keeps m_ToAttributeArea set so
@@ -818,7 +818,7 @@ public class MainMapWnd : BaseWnd
 			// it with the battle request.
 			m_FightBosslID = aFightBossObj.m_InfoData.bossData.id;
 			m_SelectedMapData = aFightBossObj.m_DBMapData;
-			TeamWnd.Create(TeamWnd.OpenType.SetTeam, TeamWnd.ActionMode.FightBoss, aFightBossObj.m_DBMapData, StageDetailApBtnDelegate);
+			TeamWnd.Create(TeamWnd.OpenType.BattleEdit, TeamWnd.ActionMode.FightBoss, aFightBossObj.m_DBMapData, StageDetailApBtnDelegate);
 		};
 
 		HeroRefreshController.Set(Callback);
@@ -883,12 +883,12 @@ public class MainMapWnd : BaseWnd
 
 		m_Chapter.text = mapAreaData.pName;
 
-		if(mapAreaData.type == _MAPAREADATA_.Type.MAIN)
+		if(mapAreaData.type == _MAPAREADATA_.Type.Main)
 		{
 			m_Title.text = _STRINGDATA_.GetString( 2001 );
 		}
 		else
-		if( mapAreaData.type == _MAPAREADATA_.Type.FIGHT_BOSS )
+		if( mapAreaData.type == _MAPAREADATA_.Type.ActivityWorldBoss )
 		{ 
 			m_Title.text = _STRINGDATA_.GetString( 1733 ); 
 		}
@@ -901,7 +901,7 @@ public class MainMapWnd : BaseWnd
 		m_GetAchievementRewardsButton.SetActive(false);
 			
 		//建立關卡，戰鬥boss關卡與一般關卡使用的Prefab是不一樣的
-		if( mapAreaData.type == _MAPAREADATA_.Type.FIGHT_BOSS )
+		if( mapAreaData.type == _MAPAREADATA_.Type.ActivityWorldBoss )
 		{
 			SendFightBossArea();
 		}
@@ -970,13 +970,13 @@ public class MainMapWnd : BaseWnd
 		Action Callback = delegate()
 		{ 
 			m_SelectedMapData = dbMapData;
-			TeamWnd.Create(TeamWnd.OpenType.SetTeam, TeamWnd.ActionMode.Main, dbMapData, StageDetailApBtnDelegate); 
+			TeamWnd.Create(TeamWnd.OpenType.BattleEdit, TeamWnd.ActionMode.Main, dbMapData, StageDetailApBtnDelegate); 
 		};
 
 		HeroRefreshController.Set(Callback);
 	}
 
-	public void StageDetailApBtnDelegate(DB_MAP_DATA dbMapData, List<long> heroUIDs, int iParty, string supInviteID = "", C2M_CreateBattle.BattleType cBattleType = C2M_CreateBattle.BattleType.ONCE)
+	public void StageDetailApBtnDelegate(DB_MAP_DATA dbMapData, List<long> heroUIDs, int iParty, string supInviteID = "", C2M_CreateBattle.BattleType cBattleType = C2M_CreateBattle.BattleType.SELF_BATTLE)
 	{
 		//檢查：當沒選中英雄時，會使用離開本次隊伍配置的最後一名英雄
 		if(heroUIDs.Count==0)
@@ -996,7 +996,7 @@ public class MainMapWnd : BaseWnd
 				if( GData.PlayerParams.IsExploreHero( db_hero_data.lUniqueID))
 				{
 					//"你不能出战正出刀在探险的英雄！"
-					PopupWnd.Create( 3006, PopupWnd.MainType.ByTime,  PopupWnd.MinorType.TimeBreif ).SetMessageData(7028);	
+					PopupWnd.Create( 3006, PopupWnd.MainType.Alert,  PopupWnd.MinorType.Message ).SetMessageData(7028);	
 					return;
 				}
 			}
@@ -1070,7 +1070,7 @@ public class MainMapWnd : BaseWnd
 					return true;
 				};
 				
-				PopupWnd.Create( 3006, PopupWnd.MainType.Confirm,  PopupWnd.MinorType.TimeBreif, func).SetMessageData(2064);
+				PopupWnd.Create( 3006, PopupWnd.MainType.Confirm,  PopupWnd.MinorType.Message, func).SetMessageData(2064);
 			}
 			else
 			{
@@ -1294,7 +1294,7 @@ public class MainMapWnd : BaseWnd
 	{
 		//置點活動列表
 		List<DB_ACTIVITY_DATA> activityList = GData.PlayerParams.m_Activities.FindAll(data=>(data.IsActive(GData.ServerTime))
-		                                                                                 	&& ( data.type == (int)ACTIVITYDATA.TYPE.SET_POINT_ACTIVITY ));
+		                                                                                 	&& ( data.type == (int)DB_ACTIVITY_DATA.SET_POINT ));
 		//是否有開啟的置點活動
 		m_SetPointBtn.SetActive(activityList.Count > 0);
 		
@@ -1317,7 +1317,7 @@ public class MainMapWnd : BaseWnd
 	{
 		//找出最近的置點活動
 		DB_ACTIVITY_DATA activityData = GData.PlayerParams.m_Activities
-			.FindAll(data=>(data.type == (int)ACTIVITYDATA.TYPE.SET_POINT_ACTIVITY)&&( data.date_start > GData.ServerTime ))
+			.FindAll(data=>(data.type == (int)DB_ACTIVITY_DATA.SET_POINT)&&( data.date_start > GData.ServerTime ))
 				.OrderBy(data=>data.date_start)
 					.FirstOrDefault();
 		if( activityData == null )
@@ -1337,7 +1337,7 @@ public class MainMapWnd : BaseWnd
 		if( CheckSetPointActivity() == false )
 		{
 			//"当前没有置点活动开启哦~"
-			PopupWnd.Create( 3006, PopupWnd.MainType.ByTime,  PopupWnd.MinorType.TimeBreif ).SetMessageData(9010);
+			PopupWnd.Create( 3006, PopupWnd.MainType.Alert,  PopupWnd.MinorType.Message ).SetMessageData(9010);
 			return;
 		}
 

@@ -25,6 +25,42 @@ public class MainScreenControll : MonoBehaviour
         LOAD_SELECT_WND,        // 增加一個Select Wnd
     }
 
+    // Indexes into m_DisAbleObj, as CloseMainScreen and OpenMainScreen use them.
+    public enum DisAbleType
+    {
+        MAIN_STAGE = 0,
+        SEARCH = 1,
+        RIGHT_BOT = 2,
+        PRIVATE_BACKPACK = 3,
+        PUB_BUTTON_Right = 4,
+        FUNC_WND = 4,
+        RETURN_BUTTON = 6,
+        WORLD_CHAT = 6,
+    }
+
+    // The m_DisAbleObj slots that lead out of an open window (home and back), which EquipMergeWnd
+    // grays while its result shows.
+    public enum DisAbleObjName
+    {
+        ArmyButton = 6,
+        ShopButton = 7,
+    }
+
+    public enum eMainScreenObj
+    {
+        DeptForm = 1,
+        LevelProgress = 2,
+        MailButton = 3,
+        GoldAdd = 6,
+        GemAdd = 7,
+    }
+
+    // Indexes into m_ExclamationMarkSprites, as CheckNewData uses them.
+    public enum ResetButtonType
+    {
+        ITEM = 0,
+    }
+
     [HideInInspector]
     public delegate void BackEvent(GameObject obj);
 
@@ -374,18 +410,18 @@ public class MainScreenControll : MonoBehaviour
 
     public void CheckTutorial()
     {
-        if (GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.MAKE_PARTY) != 0)
+        if (GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.FIRST_LOGIN) != 0)
         {
-            TutorialWnd.RunTutorial(GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.MAKE_PARTY));
+            TutorialWnd.RunTutorial(GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.FIRST_LOGIN));
         }
-        else if (GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.LOADAWARD) != 0)
+        else if (GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.TEACH_DRAW_HERO) != 0)
         {
-            TutorialWnd.RunTutorial(GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.LOADAWARD));
+            TutorialWnd.RunTutorial(GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.TEACH_DRAW_HERO));
         }
-        else if ((GData.PlayerParams.m_lTutorFlag & (long)C2M_SendTutorFlag.TUTOR_FLAG.GOVERNMENT) != 0 &&
-            GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.INIT_EQUIP) != 0)
+        else if ((GData.PlayerParams.m_lTutorFlag & (long)C2M_SendTutorFlag.TUTOR_FLAG.TEACH_DRAW_EQUIP) != 0 &&
+            GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.TEACH_CHANGE_EQUIP) != 0)
         {
-            TutorialWnd.RunTutorial(GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.INIT_EQUIP));
+            TutorialWnd.RunTutorial(GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.TEACH_CHANGE_EQUIP));
         }
     }
 
@@ -426,8 +462,8 @@ public class MainScreenControll : MonoBehaviour
         int activityCount = GData.PlayerParams.m_Activities.FindAll(data => data.type == 2 && data.IsActive(GData.ServerTime)).Count;
         if (activityCount == 0)
         {
-            PopupWnd wnd = PopupWnd.Create(3006, PopupWnd.MainType.k_MessageYes,
-                                                 PopupWnd.MinorType.k_Two, null, null);
+            PopupWnd wnd = PopupWnd.Create(3006, PopupWnd.MainType.Alert,
+                                                 PopupWnd.MinorType.Message, null, null);
             wnd.SetMessageData(2034);
         }
         else
@@ -443,8 +479,8 @@ public class MainScreenControll : MonoBehaviour
         int activityCount = GData.PlayerParams.m_Activities.FindAll(data => data.type == 2 && data.IsActive(GData.ServerTime)).Count;
         if (activityCount == 0)
         {
-            PopupWnd wnd = PopupWnd.Create(3006, PopupWnd.MainType.k_MessageYes,
-                                                 PopupWnd.MinorType.k_Two, null, null);
+            PopupWnd wnd = PopupWnd.Create(3006, PopupWnd.MainType.Alert,
+                                                 PopupWnd.MinorType.Message, null, null);
             wnd.SetMessageData(2034);
         }
         else
@@ -459,7 +495,7 @@ public class MainScreenControll : MonoBehaviour
     {
         System.Action action = () =>
         {
-            SetNextWindow(TeamWnd.Create(TeamWnd.OpenType.MainScreen));
+            SetNextWindow(TeamWnd.Create(TeamWnd.OpenType.Normal));
             m_DisAbleObj[3].SetActive(false);
         };
 
@@ -548,7 +584,7 @@ public class MainScreenControll : MonoBehaviour
 
         if (!GData.PlayerParams.IsCanFightTogether())
         {
-            ShowCanNotEnterMessage(_MAPAREADATA_.Type.Fight_together);
+            ShowCanNotEnterMessage(_MAPAREADATA_.Type.FightTogether);
             return;
         }
     }
@@ -565,8 +601,8 @@ public class MainScreenControll : MonoBehaviour
 
             if (map != null)
             {
-                PopupWnd wnd = PopupWnd.Create(2010, PopupWnd.MainType.k_MessageYes,
-                                                     PopupWnd.MinorType.k_Two, null, null);
+                PopupWnd wnd = PopupWnd.Create(2010, PopupWnd.MainType.Alert,
+                                                     PopupWnd.MinorType.Message, null, null);
                 wnd.SetMessageData(string.Format(_STRINGDATA_.GetString(2119), map.pName));
             }
         }
@@ -636,7 +672,7 @@ public class MainScreenControll : MonoBehaviour
         SetNextWindow(wnd);
         wnd.PlayVoice();
 
-        wnd.OpenBuildWnd(_TOWN_DATA_.ObjectType.TOWER);
+        wnd.OpenBuildWnd(_TOWN_DATA_.ObjectType.Tower);
     }
 
     public void OnClickWorldBoss(GameObject obj)
@@ -648,8 +684,8 @@ public class MainScreenControll : MonoBehaviour
         DB_ACTIVITY_DATA data = GData.PlayerParams.m_Activities.Find(r => r.IsActive(GData.ServerTime) && r.type == 26);
         if (data == null)
         {
-            PopupWnd wnd = PopupWnd.Create(2010, PopupWnd.MainType.k_MessageYes,
-                                                           PopupWnd.MinorType.k_Two, null, null);
+            PopupWnd wnd = PopupWnd.Create(2010, PopupWnd.MainType.Alert,
+                                                           PopupWnd.MinorType.Message, null, null);
             wnd.SetMessageData(2034);
             return;
         }
@@ -822,7 +858,7 @@ public class MainScreenControll : MonoBehaviour
                         g_Instance.PostPacket(new C2M_GetReleaseActivityChapterReward());
                         return true;
                     };
-                    var popWnd = PopupWnd.Create(13006, PopupWnd.MainType.k_MessageYes, PopupWnd.MinorType.k_Two, function, function);
+                    var popWnd = PopupWnd.Create(13006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, function, function);
                     popWnd.SetMessageData(_STRINGDATA_.GetString(13007));
                     // Clearing the mask click means the reward popup can only be closed by its
                     // button, which sends the claim.
@@ -842,7 +878,7 @@ public class MainScreenControll : MonoBehaviour
         {
             //协战开启通知
             PopupWnd wnd = PopupWnd.Create(564,
-                PopupWnd.MainType.k_MessageYes, PopupWnd.MinorType.k_Two, null, null, null);
+                PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null);
             wnd.SetMessageData(565);
             PlayerPrefs.SetString("UnlockMessage-Support", "done");
         }
@@ -851,7 +887,7 @@ public class MainScreenControll : MonoBehaviour
         {
             //玩家联合开启通知
             PopupWnd wnd = PopupWnd.Create(564,
-                PopupWnd.MainType.k_MessageYes, PopupWnd.MinorType.k_Two, null, null, null);
+                PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null);
             wnd.SetMessageData(566);
             PlayerPrefs.SetString("UnlockMessage-FightTogether", "done");
         }
@@ -989,8 +1025,8 @@ public class MainScreenControll : MonoBehaviour
         }
  
         // 新手教學進行中，不出現每日簽到獎勵
-        if ((GData.PlayerParams.m_lTutorFlag & (long)C2M_SendTutorFlag.TUTOR_FLAG.GOVERNMENT) != 0 &&
-            GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.INIT_EQUIP) != 0)
+        if ((GData.PlayerParams.m_lTutorFlag & (long)C2M_SendTutorFlag.TUTOR_FLAG.TEACH_DRAW_EQUIP) != 0 &&
+            GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.TEACH_CHANGE_EQUIP) != 0)
         {
             return;
         }
@@ -999,7 +1035,7 @@ public class MainScreenControll : MonoBehaviour
         // so the first login always counts as a new day.
         DateTime dateTime = DateTime.MinValue;
 
-        DB_AWARD_RECORD awardReward = GData.PlayerParams.GetNewAward((int)_AWARDRECORDDATA_.USING_TYPE.BATTLE);
+        DB_AWARD_RECORD awardReward = GData.PlayerParams.GetNewAward((int)DB_AWARD_RECORD.AWARD_TYPE.LOGIN_MONTH);
         if (awardReward != null)
             dateTime = new DateTime(awardReward.UpdateTime).Date;
 
@@ -1053,11 +1089,11 @@ public class MainScreenControll : MonoBehaviour
         // check.
         if (m_DailyFirstLogin == false) return;
         m_DailyFirstLogin = false;
-        DB_ACTIVITY_DATA activityData = GData.PlayerParams.GetActivity((int)_ACTIVITY_DATA_.TYPE.RELEASE_DAILY_AP);
+        DB_ACTIVITY_DATA activityData = GData.PlayerParams.GetActivity((int)DB_ACTIVITY_DATA.RELEASE_DAILY_AP);
         if (activityData == null) return;
 
         string message = string.Format(_STRINGDATA_.GetString(13011), activityData.target);
-        PopupWnd wnd = PopupWnd.Create(13010, PopupWnd.MainType.k_MessageYes, PopupWnd.MinorType.k_Two, null, null, null);
+        PopupWnd wnd = PopupWnd.Create(13010, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null);
         wnd.SetMessageData(message);
         UIEventListener.Get(wnd.m_Mask).onClick = null;
     }
@@ -1075,21 +1111,21 @@ public class MainScreenControll : MonoBehaviour
             int price = _PRICEDATA_.GetEnergyResume();
             if (GData.PlayerParams.GetPoint() + GData.PlayerParams.GetFreePoint() < price)
             {
-                PopupWnd wnd = PopupWnd.Create(3006, PopupWnd.MainType.k_MessageYes,
-                                                     PopupWnd.MinorType.k_Two, null, null);
+                PopupWnd wnd = PopupWnd.Create(3006, PopupWnd.MainType.Alert,
+                                                     PopupWnd.MinorType.Message, null, null);
                 wnd.SetMessageData(339);
             }
             else
             {
-                PopupWnd wnd = PopupWnd.Create(3006, PopupWnd.MainType.k_MessageYesNo,
-                                                     PopupWnd.MinorType.k_Two, EnegyResume, null);
+                PopupWnd wnd = PopupWnd.Create(3006, PopupWnd.MainType.Confirm,
+                                                     PopupWnd.MinorType.Message, EnegyResume, null);
                 wnd.SetMessageData(string.Format(_STRINGDATA_.GetString(509), price));
             }
         }
         else
         {
-            PopupWnd wnd = PopupWnd.Create(3006, PopupWnd.MainType.k_MessageYes,
-                                                 PopupWnd.MinorType.k_Two, null, null);
+            PopupWnd wnd = PopupWnd.Create(3006, PopupWnd.MainType.Alert,
+                                                 PopupWnd.MinorType.Message, null, null);
             wnd.SetMessageData(1093);
         }
     }
@@ -1291,7 +1327,7 @@ public class MainScreenControll : MonoBehaviour
     // 因為在資料上較不好做，所以強行判斷數值強行開啟
     private bool CheckSetPointActivity()
     {
-        List<DB_ACTIVITY_DATA> activityDatas = GData.PlayerParams.m_Activities.FindAll(data => data.IsActive(GData.ServerTime) && data.type == (byte)_ACTIVITY_DATA_.TYPE.SET_POINT_BACK);
+        List<DB_ACTIVITY_DATA> activityDatas = GData.PlayerParams.m_Activities.FindAll(data => data.IsActive(GData.ServerTime) && data.type == (byte)DB_ACTIVITY_DATA.SET_POINT);
         // The button reflects only activities active right now.
         m_SetPointBtn.SetActive(activityDatas.Count > 0);
         StartCoroutine(TimingOpenSetPointBtn());
@@ -1300,7 +1336,7 @@ public class MainScreenControll : MonoBehaviour
 
     private IEnumerator TimingOpenSetPointBtn()
     {
-        DB_ACTIVITY_DATA activityData = GData.PlayerParams.m_Activities.FindAll(data => data.type == (byte)_ACTIVITY_DATA_.TYPE.SET_POINT_BACK && data.date_start > GData.ServerTime).OrderBy(data => data.date_start).FirstOrDefault();
+        DB_ACTIVITY_DATA activityData = GData.PlayerParams.m_Activities.FindAll(data => data.type == (byte)DB_ACTIVITY_DATA.SET_POINT && data.date_start > GData.ServerTime).OrderBy(data => data.date_start).FirstOrDefault();
         if (activityData == null) yield break;
 
         TimeSpan timing = activityData.date_start - GData.ServerTime;
@@ -1314,7 +1350,7 @@ public class MainScreenControll : MonoBehaviour
     {
         if (CheckSetPointActivity() == false)
         {
-            var popWnd = PopupWnd.Create(3006, PopupWnd.MainType.k_MessageYes, PopupWnd.MinorType.k_Two, null, null);
+            var popWnd = PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null);
             popWnd.SetMessageData(9010);
             return;
         }
@@ -1348,8 +1384,8 @@ public class MainScreenControll : MonoBehaviour
         m_IsShowTip = true;
 
         PopupWnd wnd = PopupWnd.Create(1011,
-                                              PopupWnd.MainType.k_MessageYesNo,
-                                              PopupWnd.MinorType.k_Two,
+                                              PopupWnd.MainType.Confirm,
+                                              PopupWnd.MinorType.Message,
                                               IsQuit,
                                               IsCancle,
                                               null);
@@ -1921,20 +1957,20 @@ public class MainScreenControll : MonoBehaviour
 
     private void GetComerQuestAllID()
     {
-        m_ComerQuestAllIDs = _AWARDDATA_.GetDataList().Where(r => r.FinType == _AWARDDATA_.AwardFinType.FIN_TASK_OPEN_STAGEZONE1 ||
-                                                                    r.FinType == _AWARDDATA_.AwardFinType.FIN_TASK_OPEN_STAGEZONE2||
-                                                                    r.FinType == _AWARDDATA_.AwardFinType.FIN_TASK_OPEN_STORE||
-                                                                    r.FinType == _AWARDDATA_.AwardFinType.FIN_TASK_FINSTAGE1||
-                                                                    r.FinType == _AWARDDATA_.AwardFinType.FIN_TASK_OPEN_EQUIP_DETAIL||
-                                                                    r.FinType == _AWARDDATA_.AwardFinType.FIN_TASK_OPEN_TEAMPARTY||
-                                                                    r.FinType == _AWARDDATA_.AwardFinType.FIN_TASK_EQUIP_UPGRADE ||
-                                                                    r.FinType == _AWARDDATA_.AwardFinType.FIN_TASK_OPEN_HERO||
-                                                                    r.FinType == _AWARDDATA_.AwardFinType.FIN_TASK_HERODETAIL_LVUP ||
-                                                                    r.FinType == _AWARDDATA_.AwardFinType.FIN_TASK_OPEN_ITEMDETAIL||
-                                                                    r.FinType == _AWARDDATA_.AwardFinType.FIN_TASK_HERODETAIL_SOUL||
-                                                                    r.FinType == _AWARDDATA_.AwardFinType.FIN_TASK_HERODETAIL_STRONG||
-                                                                    r.FinType == _AWARDDATA_.AwardFinType.FIN_TASK_EQUIP_RANKUP ||
-                                                                    r.FinType == _AWARDDATA_.AwardFinType.FIN_TASK_HERODETAIL_CLASSUP).Select(i => i.id).ToList();
+        m_ComerQuestAllIDs = _AWARDDATA_.GetDataList().Where(r => r.FinType == _AWARDDATA_.AwardFinType.NEWCOMER_MAIN_OVER ||
+                                                                    r.FinType == _AWARDDATA_.AwardFinType.NEWCOMER_ACTIVITY_OVER||
+                                                                    r.FinType == _AWARDDATA_.AwardFinType.NEWCOMER_FAVORITE_OVER||
+                                                                    r.FinType == _AWARDDATA_.AwardFinType.NEWCOMER_STAGE||
+                                                                    r.FinType == _AWARDDATA_.AwardFinType.NEWCOMER_DRAW||
+                                                                    r.FinType == _AWARDDATA_.AwardFinType.NEWCOMER_EDITPARTY||
+                                                                    r.FinType == _AWARDDATA_.AwardFinType.NEWCOMER_EQUIPMERGE ||
+                                                                    r.FinType == _AWARDDATA_.AwardFinType.NEWCOMER_EQUIPCHANGE||
+                                                                    r.FinType == _AWARDDATA_.AwardFinType.NEWCOMER_ANY_OVER ||
+                                                                    r.FinType == _AWARDDATA_.AwardFinType.NEWCOMER_AWARD_GET||
+                                                                    r.FinType == _AWARDDATA_.AwardFinType.NEWCOMER_HEROEXCEED||
+                                                                    r.FinType == _AWARDDATA_.AwardFinType.NEWCOMER_HERORANKUP||
+                                                                    r.FinType == _AWARDDATA_.AwardFinType.NEWCOMER_EQUIPRANKUP ||
+                                                                    r.FinType == _AWARDDATA_.AwardFinType.NEWCOMER_HEROLEVEL).Select(i => i.id).ToList();
     }
 
     private bool ChickComerQuestEnd()
@@ -2009,7 +2045,7 @@ public class MainScreenControll : MonoBehaviour
             StopCoroutine(m_ComerQuestAnim);
         m_NewComerOpen = false;
         m_NewComer.SetActive(false);
-        PopupWnd wnd = PopupWnd.Create(3006, PopupWnd.MainType.k_MessageYes, PopupWnd.MinorType.k_Two, null, null);
+        PopupWnd wnd = PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null);
         wnd.SetMessageData(5709);
     }
 
@@ -2026,20 +2062,20 @@ public class MainScreenControll : MonoBehaviour
         // FindLast picks the last matching guide task in m_GetAwards. If none is found, the panel
         // is hidden.
         m_NowAward = GData.PlayerParams.m_GetAwards
-            .FindLast(r => (r.FinType == _AWARDDATA_.AwardFinType.FIN_TASK_OPEN_STAGEZONE1||
-                            r.FinType == _AWARDDATA_.AwardFinType.FIN_TASK_OPEN_STAGEZONE2||
-                            r.FinType == _AWARDDATA_.AwardFinType.FIN_TASK_OPEN_STORE||
-                            r.FinType == _AWARDDATA_.AwardFinType.FIN_TASK_FINSTAGE1||
-                            r.FinType == _AWARDDATA_.AwardFinType.FIN_TASK_OPEN_EQUIP_DETAIL||
-                            r.FinType == _AWARDDATA_.AwardFinType.FIN_TASK_OPEN_TEAMPARTY||
-                            r.FinType == _AWARDDATA_.AwardFinType.FIN_TASK_EQUIP_UPGRADE || 
-                            r.FinType == _AWARDDATA_.AwardFinType.FIN_TASK_OPEN_HERO||
-                            r.FinType == _AWARDDATA_.AwardFinType.FIN_TASK_HERODETAIL_LVUP || 
-                            r.FinType == _AWARDDATA_.AwardFinType.FIN_TASK_OPEN_ITEMDETAIL||
-                            r.FinType == _AWARDDATA_.AwardFinType.FIN_TASK_HERODETAIL_SOUL || 
-                            r.FinType == _AWARDDATA_.AwardFinType.FIN_TASK_HERODETAIL_STRONG || 
-                            r.FinType == _AWARDDATA_.AwardFinType.FIN_TASK_EQUIP_RANKUP ||
-                            r.FinType == _AWARDDATA_.AwardFinType.FIN_TASK_HERODETAIL_CLASSUP));
+            .FindLast(r => (r.FinType == _AWARDDATA_.AwardFinType.NEWCOMER_MAIN_OVER||
+                            r.FinType == _AWARDDATA_.AwardFinType.NEWCOMER_ACTIVITY_OVER||
+                            r.FinType == _AWARDDATA_.AwardFinType.NEWCOMER_FAVORITE_OVER||
+                            r.FinType == _AWARDDATA_.AwardFinType.NEWCOMER_STAGE||
+                            r.FinType == _AWARDDATA_.AwardFinType.NEWCOMER_DRAW||
+                            r.FinType == _AWARDDATA_.AwardFinType.NEWCOMER_EDITPARTY||
+                            r.FinType == _AWARDDATA_.AwardFinType.NEWCOMER_EQUIPMERGE || 
+                            r.FinType == _AWARDDATA_.AwardFinType.NEWCOMER_EQUIPCHANGE||
+                            r.FinType == _AWARDDATA_.AwardFinType.NEWCOMER_ANY_OVER || 
+                            r.FinType == _AWARDDATA_.AwardFinType.NEWCOMER_AWARD_GET||
+                            r.FinType == _AWARDDATA_.AwardFinType.NEWCOMER_HEROEXCEED || 
+                            r.FinType == _AWARDDATA_.AwardFinType.NEWCOMER_HERORANKUP || 
+                            r.FinType == _AWARDDATA_.AwardFinType.NEWCOMER_EQUIPRANKUP ||
+                            r.FinType == _AWARDDATA_.AwardFinType.NEWCOMER_HEROLEVEL));
         if (m_NowAward == null)
         {
             m_NewComerOpen = false;
@@ -2160,17 +2196,17 @@ public class MainScreenControll : MonoBehaviour
         switch (m_NowAward.FinType)
         {
             //關卡的第一頁前面
-            case _AWARDDATA_.AwardFinType.FIN_TASK_OPEN_STAGEZONE1:
+            case _AWARDDATA_.AwardFinType.NEWCOMER_MAIN_OVER:
 
             //主線戰鬥 (event - tutorial 25) 任務說明 => 第一章(繼續進行關卡戰鬥)
-            case _AWARDDATA_.AwardFinType.FIN_TASK_FINSTAGE1:
+            case _AWARDDATA_.AwardFinType.NEWCOMER_STAGE:
             // These task types all open the stage map at the newest stage area.
-            case _AWARDDATA_.AwardFinType.FIN_TASK_HERODETAIL_LVUP:
+            case _AWARDDATA_.AwardFinType.NEWCOMER_ANY_OVER:
                 //關卡的第一頁前面
                 OpenMainStageWindow(true, false);
                 break;
             //道具視窗
-            case _AWARDDATA_.AwardFinType.FIN_TASK_OPEN_ITEMDETAIL:
+            case _AWARDDATA_.AwardFinType.NEWCOMER_AWARD_GET:
                 _ITEMDATA_ itemData = _ITEMDATA_.GetData(m_NowAward.Finterm2);
                 if (itemData == null)
                 {
@@ -2182,11 +2218,11 @@ public class MainScreenControll : MonoBehaviour
                 }
                 break;
             //關卡的第二頁前面
-            case _AWARDDATA_.AwardFinType.FIN_TASK_OPEN_STAGEZONE2:
+            case _AWARDDATA_.AwardFinType.NEWCOMER_ACTIVITY_OVER:
                 OpenMainStageWindow(false, true);
                 break;
             // 旅館
-            case _AWARDDATA_.AwardFinType.FIN_TASK_OPEN_STORE:
+            case _AWARDDATA_.AwardFinType.NEWCOMER_FAVORITE_OVER:
                 {
                     // An existing Hostel is destroyed at once, so Hostel.Create does not meet the
                     // old instance in the same frame.
@@ -2219,7 +2255,7 @@ public class MainScreenControll : MonoBehaviour
                 }
                 break;
             // 看商店
-            case _AWARDDATA_.AwardFinType.FIN_TASK_OPEN_EQUIP_DETAIL:
+            case _AWARDDATA_.AwardFinType.NEWCOMER_DRAW:
                 {
                     OpenShopWnd();
                     if (ShopWnd.g_Instance != null && ShopWnd.g_Instance.PageObjList.Count != 0)
@@ -2229,14 +2265,14 @@ public class MainScreenControll : MonoBehaviour
                 }
                 break;
             //隊伍
-            case _AWARDDATA_.AwardFinType.FIN_TASK_OPEN_TEAMPARTY:
+            case _AWARDDATA_.AwardFinType.NEWCOMER_EDITPARTY:
                 TeamOnClick(null);
                 break;
             //角色 
-            case _AWARDDATA_.AwardFinType.FIN_TASK_OPEN_HERO:
+            case _AWARDDATA_.AwardFinType.NEWCOMER_EQUIPCHANGE:
                 // While the initial equipment tutorial flag is set, the hero task opens the
                 // equipment selection instead.
-                if (GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.INIT_EQUIP) != 0)
+                if (GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.TEACH_CHANGE_EQUIP) != 0)
                 {
                     EquipOnClick(null);
                 }
@@ -2250,7 +2286,7 @@ public class MainScreenControll : MonoBehaviour
                 }
                 break;
             //角色身體強化
-            case _AWARDDATA_.AwardFinType.FIN_TASK_HERODETAIL_STRONG:
+            case _AWARDDATA_.AwardFinType.NEWCOMER_HERORANKUP:
                 HeroOnClick(null);
                 // The sub-window is only opened when the selection window is not running its own
                 // tutorial.
@@ -2260,7 +2296,7 @@ public class MainScreenControll : MonoBehaviour
                 }
                 break;
             //角色能力強化
-            case _AWARDDATA_.AwardFinType.FIN_TASK_HERODETAIL_CLASSUP:
+            case _AWARDDATA_.AwardFinType.NEWCOMER_HEROLEVEL:
                 HeroOnClick(null);
                 if (SelectHeroWnd.g_Instance != null && !SelectHeroWnd.g_Instance.CheckTutorial())
                 {
@@ -2268,7 +2304,7 @@ public class MainScreenControll : MonoBehaviour
                 }
                 break;
             //角色超進化
-            case _AWARDDATA_.AwardFinType.FIN_TASK_HERODETAIL_SOUL:
+            case _AWARDDATA_.AwardFinType.NEWCOMER_HEROEXCEED:
                 HeroOnClick(null);
                 if (SelectHeroWnd.g_Instance != null && !SelectHeroWnd.g_Instance.CheckTutorial())
                 {
@@ -2276,7 +2312,7 @@ public class MainScreenControll : MonoBehaviour
                 }
                 break;
             //裝備擴散
-            case _AWARDDATA_.AwardFinType.FIN_TASK_EQUIP_UPGRADE:
+            case _AWARDDATA_.AwardFinType.NEWCOMER_EQUIPMERGE:
                 EquipOnClick(null);
                 if (SelectEquipWnd.g_Instance != null && !SelectEquipWnd.g_Instance.CheckTutorial())
                 {
@@ -2284,7 +2320,7 @@ public class MainScreenControll : MonoBehaviour
                 }
                 break;
             //裝備強化
-            case _AWARDDATA_.AwardFinType.FIN_TASK_EQUIP_RANKUP:
+            case _AWARDDATA_.AwardFinType.NEWCOMER_EQUIPRANKUP:
                 EquipOnClick(null);
                 if (SelectEquipWnd.g_Instance != null && !SelectEquipWnd.g_Instance.CheckTutorial())
                 {
@@ -2299,8 +2335,8 @@ public class MainScreenControll : MonoBehaviour
 
     private void ShowNewComerDataTip(GameObject obj)
     {
-        PopupWnd wnd = PopupWnd.Create(3006, PopupWnd.MainType.k_MessageYesNo,
-                                             PopupWnd.MinorType.k_Two, NewComerGuide, null);
+        PopupWnd wnd = PopupWnd.Create(3006, PopupWnd.MainType.Confirm,
+                                             PopupWnd.MinorType.Message, NewComerGuide, null);
         wnd.SetMessageData(m_NowAward.Condition);
         wnd.SetConFirmButtonText(1111);
         wnd.SetCancelButtonText(1106);
@@ -2339,7 +2375,7 @@ public class MainScreenControll : MonoBehaviour
                 NextStep();
             return true;
         };
-        PopupWnd.Create(2028, PopupWnd.MainType.k_MessageYesNo, PopupWnd.MinorType.k_Three, function, null, null).SetUnitsMessageData(new[] { dbItemData }, dbItemData.ItemData.pComment);
+        PopupWnd.Create(2028, PopupWnd.MainType.Confirm, PopupWnd.MinorType.UnitsMessage, function, null, null).SetUnitsMessageData(new[] { dbItemData }, dbItemData.ItemData.pComment);
     }
 
     private void ShowEquipDetail(DB_EQUIP_DATA dbEquipData)
@@ -2358,18 +2394,18 @@ public class MainScreenControll : MonoBehaviour
             g_Instance.NextStep();
             return true;
         };
-        PopupWnd.Create(2028, PopupWnd.MainType.k_MessageYesNo, PopupWnd.MinorType.k_Three, function, null, null).SetUnitsMessageData(new[] { dbEquipData }, dbEquipData.EquipData.pComment);
+        PopupWnd.Create(2028, PopupWnd.MainType.Confirm, PopupWnd.MinorType.UnitsMessage, function, null, null).SetUnitsMessageData(new[] { dbEquipData }, dbEquipData.EquipData.pComment);
     }
 
     private void OnNoneComerQuest(GameObject go)
     {
-        PopupWnd wnd = PopupWnd.Create(3006, PopupWnd.MainType.k_MessageYes, PopupWnd.MinorType.k_Two, null, null, null);
+        PopupWnd wnd = PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null);
         wnd.SetMessageData(4815);
     }
 
     private void OnCanGetComerQuestAward(GameObject go)
     {
-        PopupWnd wnd = PopupWnd.Create(3006, PopupWnd.MainType.k_MessageYes, PopupWnd.MinorType.k_Two, null, null, null);
+        PopupWnd wnd = PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null);
         wnd.SetMessageData(4816); 
     }
 
@@ -2472,13 +2508,13 @@ public class MainScreenControll : MonoBehaviour
 
     public void OpenActivityBtn()
     {
-        m_ActivityBtnVer3.SetActive(GData.PlayerParams.GetActivity((int)_ACTIVITY_DATA_.TYPE.RELEASE_BATTLE_BEING_SUPPORTER) != null &&
+        m_ActivityBtnVer3.SetActive(GData.PlayerParams.GetActivity((int)DB_ACTIVITY_DATA.RELEASE_CHAPTER) != null &&
                                     GData.PlayerParams.m_ReleaseActivityChapter != 0);
     }
 
     public void OpenActivityPurchaseBtn()
     {
-        DB_ACTIVITY_DATA releaseActivityPurchase = GData.PlayerParams.GetActivity((int)_ACTIVITY_DATA_.TYPE.RELEASE_ACTIVITY_PURCHASE);
+        DB_ACTIVITY_DATA releaseActivityPurchase = GData.PlayerParams.GetActivity((int)DB_ACTIVITY_DATA.ACTIVITY_PURCHASE);
         if (releaseActivityPurchase == null)
         {
             m_ActivityPurchaseBtn.SetActive(false);
@@ -2681,21 +2717,21 @@ public class MainScreenControll : MonoBehaviour
 
         // Excludes achievement pages, the complete-achievement type, and all newcomer guide tasks,
         // so the badge counts ordinary quests only.
-        List<_AWARDDATA_> awardList = GData.PlayerParams.m_GetAwards.FindAll(r => r.ePageType != _AWARDDATA_.PAGE_TYPE.ACHIEVEMENT).FindAll(r => r.FinType != _AWARDDATA_.AwardFinType.FIN_TASK_COMPLETE_ACHIEVEMENT &&
-                                                                                                                                      r.FinType != _AWARDDATA_.AwardFinType.FIN_TASK_OPEN_STAGEZONE1 &&
-                                                                                                                                      r.FinType != _AWARDDATA_.AwardFinType.FIN_TASK_OPEN_STAGEZONE2 &&
-                                                                                                                                      r.FinType != _AWARDDATA_.AwardFinType.FIN_TASK_OPEN_STORE &&
-                                                                                                                                      r.FinType != _AWARDDATA_.AwardFinType.FIN_TASK_FINSTAGE1 &&
-                                                                                                                                      r.FinType != _AWARDDATA_.AwardFinType.FIN_TASK_OPEN_EQUIP_DETAIL &&
-                                                                                                                                      r.FinType != _AWARDDATA_.AwardFinType.FIN_TASK_OPEN_TEAMPARTY &&
-                                                                                                                                      r.FinType != _AWARDDATA_.AwardFinType.FIN_TASK_EQUIP_UPGRADE &&
-                                                                                                                                      r.FinType != _AWARDDATA_.AwardFinType.FIN_TASK_OPEN_HERO &&
-                                                                                                                                      r.FinType != _AWARDDATA_.AwardFinType.FIN_TASK_HERODETAIL_LVUP &&
-                                                                                                                                      r.FinType != _AWARDDATA_.AwardFinType.FIN_TASK_OPEN_ITEMDETAIL &&
-                                                                                                                                      r.FinType != _AWARDDATA_.AwardFinType.FIN_TASK_HERODETAIL_SOUL &&
-                                                                                                                                      r.FinType != _AWARDDATA_.AwardFinType.FIN_TASK_HERODETAIL_STRONG &&
-                                                                                                                                      r.FinType != _AWARDDATA_.AwardFinType.FIN_TASK_EQUIP_RANKUP &&
-                                                                                                                                      r.FinType != _AWARDDATA_.AwardFinType.FIN_TASK_HERODETAIL_CLASSUP);
+        List<_AWARDDATA_> awardList = GData.PlayerParams.m_GetAwards.FindAll(r => r.ePageType != _AWARDDATA_.PAGE_TYPE.GROW).FindAll(r => r.FinType != _AWARDDATA_.AwardFinType.FIN_TASK_COMPLETE_ACHIEVEMENT &&
+                                                                                                                                      r.FinType != _AWARDDATA_.AwardFinType.NEWCOMER_MAIN_OVER &&
+                                                                                                                                      r.FinType != _AWARDDATA_.AwardFinType.NEWCOMER_ACTIVITY_OVER &&
+                                                                                                                                      r.FinType != _AWARDDATA_.AwardFinType.NEWCOMER_FAVORITE_OVER &&
+                                                                                                                                      r.FinType != _AWARDDATA_.AwardFinType.NEWCOMER_STAGE &&
+                                                                                                                                      r.FinType != _AWARDDATA_.AwardFinType.NEWCOMER_DRAW &&
+                                                                                                                                      r.FinType != _AWARDDATA_.AwardFinType.NEWCOMER_EDITPARTY &&
+                                                                                                                                      r.FinType != _AWARDDATA_.AwardFinType.NEWCOMER_EQUIPMERGE &&
+                                                                                                                                      r.FinType != _AWARDDATA_.AwardFinType.NEWCOMER_EQUIPCHANGE &&
+                                                                                                                                      r.FinType != _AWARDDATA_.AwardFinType.NEWCOMER_ANY_OVER &&
+                                                                                                                                      r.FinType != _AWARDDATA_.AwardFinType.NEWCOMER_AWARD_GET &&
+                                                                                                                                      r.FinType != _AWARDDATA_.AwardFinType.NEWCOMER_HEROEXCEED &&
+                                                                                                                                      r.FinType != _AWARDDATA_.AwardFinType.NEWCOMER_HERORANKUP &&
+                                                                                                                                      r.FinType != _AWARDDATA_.AwardFinType.NEWCOMER_EQUIPRANKUP &&
+                                                                                                                                      r.FinType != _AWARDDATA_.AwardFinType.NEWCOMER_HEROLEVEL);
         int duoData = 0;
         int questCount = 0;
 

@@ -169,9 +169,9 @@ public class MakeHeroAnim : MonoBehaviour
         C2M_DrawCard.Colume drawType = MakeHeroWnd.g_Instance.m_DrawType;
         switch (m_Xml.eCoinType)
         {
-            case _DRAWACTIVITY_.CoinType.CT_GOLD:
-            case _DRAWACTIVITY_.CoinType.CT_GEM:
-                if (drawType == C2M_DrawCard.Colume.COL_DRAW2 || drawType == C2M_DrawCard.Colume.COL_DRAW2A || drawType == C2M_DrawCard.Colume.COL_DRAW2B || drawType == C2M_DrawCard.Colume.COL_DRAW2C || drawType == C2M_DrawCard.Colume.COL_DRAW2D || drawType == C2M_DrawCard.Colume.COL_DRAW2E)
+            case _DRAWACTIVITY_.CoinType.FreePoint:
+            case _DRAWACTIVITY_.CoinType.PayPoint:
+                if (drawType == C2M_DrawCard.Colume.TEN_DRAW_1 || drawType == C2M_DrawCard.Colume.TEN_DRAW_2 || drawType == C2M_DrawCard.Colume.TEN_DRAW_3 || drawType == C2M_DrawCard.Colume.TEN_DRAW_4 || drawType == C2M_DrawCard.Colume.TEN_DRAW_5 || drawType == C2M_DrawCard.Colume.TEN_DRAW_6)
                 {
                     m_MachineImage.spriteName = "0296";
                     m_ValveIcon.spriteName = "0299";
@@ -192,9 +192,9 @@ public class MakeHeroAnim : MonoBehaviour
                     m_SmallEffectColorList.Add(new Color(0.27058825f, 0.5882353f, 0.9254902f));
                 }
                 break;
-            case _DRAWACTIVITY_.CoinType.CT_COMMONCOIN:
-            case _DRAWACTIVITY_.CoinType.CT_HIGHCOIN:
-            case _DRAWACTIVITY_.CoinType.CT_HIGH_COIN01:
+            case _DRAWACTIVITY_.CoinType.Money:
+            case _DRAWACTIVITY_.CoinType.Reputation:
+            case _DRAWACTIVITY_.CoinType.Item:
                 m_MachineImage.spriteName = "0298";
                 m_ValveIcon.spriteName = "0303";
                 m_SmallEffectColorList.Add(new Color(1f, 1f, 1f));
@@ -246,9 +246,9 @@ public class MakeHeroAnim : MonoBehaviour
         }
         switch (m_Xml.eCoinType)
         {
-            case _DRAWACTIVITY_.CoinType.CT_GOLD:
-            case _DRAWACTIVITY_.CoinType.CT_GEM:
-            case _DRAWACTIVITY_.CoinType.CT_HIGH_COIN01:
+            case _DRAWACTIVITY_.CoinType.FreePoint:
+            case _DRAWACTIVITY_.CoinType.PayPoint:
+            case _DRAWACTIVITY_.CoinType.Item:
                 if (!skipFlag)
                 {
                     StartCoroutine(SummSpritAni(m_RoundLight, MakeHeroUI02, 346, 348, m_PillarSpeed * m_Speed));
@@ -259,8 +259,8 @@ public class MakeHeroAnim : MonoBehaviour
                     m_RoundLight.spriteName = "0348";
                 }
                 break;
-            case _DRAWACTIVITY_.CoinType.CT_COMMONCOIN:
-            case _DRAWACTIVITY_.CoinType.CT_HIGHCOIN:
+            case _DRAWACTIVITY_.CoinType.Money:
+            case _DRAWACTIVITY_.CoinType.Reputation:
                 if (!skipFlag)
                 {
                     StartCoroutine(SummSpritAni(m_RoundLight, MakeHeroUI, 287, 289, m_PillarSpeed * m_Speed));
@@ -382,9 +382,9 @@ public class MakeHeroAnim : MonoBehaviour
         C2M_DrawCard.Colume drawType = MakeHeroWnd.g_Instance.m_DrawType;
         switch (m_Xml.eCoinType)
         {
-            case _DRAWACTIVITY_.CoinType.CT_GOLD:
-            case _DRAWACTIVITY_.CoinType.CT_GEM:
-                if (drawType == C2M_DrawCard.Colume.COL_DRAW2 || drawType == C2M_DrawCard.Colume.COL_DRAW2A || drawType == C2M_DrawCard.Colume.COL_DRAW2B || drawType == C2M_DrawCard.Colume.COL_DRAW2C || drawType == C2M_DrawCard.Colume.COL_DRAW2D || drawType == C2M_DrawCard.Colume.COL_DRAW2E)
+            case _DRAWACTIVITY_.CoinType.FreePoint:
+            case _DRAWACTIVITY_.CoinType.PayPoint:
+                if (drawType == C2M_DrawCard.Colume.TEN_DRAW_1 || drawType == C2M_DrawCard.Colume.TEN_DRAW_2 || drawType == C2M_DrawCard.Colume.TEN_DRAW_3 || drawType == C2M_DrawCard.Colume.TEN_DRAW_4 || drawType == C2M_DrawCard.Colume.TEN_DRAW_5 || drawType == C2M_DrawCard.Colume.TEN_DRAW_6)
                 {
                     m_LeftTopColor = new Color(0.8392157f, 0.72156864f, 0.52156866f);
                     m_LeftUnderColor = new Color(0.8392157f, 0.72156864f, 0.52156866f);
@@ -399,9 +399,9 @@ public class MakeHeroAnim : MonoBehaviour
                     m_RightUnderColor = new Color(0.4862745f, 0.8509804f, 0.49803922f);
                 }
                 break;
-            case _DRAWACTIVITY_.CoinType.CT_COMMONCOIN:
-            case _DRAWACTIVITY_.CoinType.CT_HIGHCOIN:
-            case _DRAWACTIVITY_.CoinType.CT_HIGH_COIN01:
+            case _DRAWACTIVITY_.CoinType.Money:
+            case _DRAWACTIVITY_.CoinType.Reputation:
+            case _DRAWACTIVITY_.CoinType.Item:
                 m_LeftTopColor = new Color(1f, 1f, 1f);
                 m_LeftUnderColor = new Color(1f, 1f, 1f);
                 m_RightTopColor = new Color(1f, 1f, 1f);
@@ -427,8 +427,8 @@ public class MakeHeroAnim : MonoBehaviour
     {
         switch (m_Xml.eCoinType)
         {
-            case _DRAWACTIVITY_.CoinType.CT_GOLD:
-            case _DRAWACTIVITY_.CoinType.CT_GEM:
+            case _DRAWACTIVITY_.CoinType.FreePoint:
+            case _DRAWACTIVITY_.CoinType.PayPoint:
                 m_ValveIcon.spriteName = "0300";
                 m_ValveIcon.transform.localPosition = new Vector3(0f, -259f, -5f);
                 m_ValveIcon.MakePixelPerfect();
@@ -442,9 +442,9 @@ public class MakeHeroAnim : MonoBehaviour
                 m_ValveIcon.MakePixelPerfect();
                 yield return new WaitForSeconds(0.4f * m_ValveSpeed * m_Speed);
                 break;
-            case _DRAWACTIVITY_.CoinType.CT_COMMONCOIN:
-            case _DRAWACTIVITY_.CoinType.CT_HIGHCOIN:
-            case _DRAWACTIVITY_.CoinType.CT_HIGH_COIN01:
+            case _DRAWACTIVITY_.CoinType.Money:
+            case _DRAWACTIVITY_.CoinType.Reputation:
+            case _DRAWACTIVITY_.CoinType.Item:
                 m_ValveIcon.spriteName = "0304";
                 m_ValveIcon.transform.localPosition = new Vector3(0f, -259f, -5f);
                 m_ValveIcon.MakePixelPerfect();

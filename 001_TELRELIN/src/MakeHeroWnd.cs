@@ -89,7 +89,7 @@ public class MakeHeroWnd : BaseWnd {
 
     /// <summary>
     /// Set in SetAgainInfo: 1 for single draws and 10 for ten draws, raised to 11 for ten draws
-    /// paid in LINE or HERO.
+    /// paid in PayPoint or FreePoint.
     /// </summary>
     private int m_AddHeroNum; // 是否是十抽 是 = 10 否 = 1
     private int m_Price; //再來一次價錢
@@ -452,7 +452,7 @@ public class MakeHeroWnd : BaseWnd {
         // 英雄卡片顯示抽到時的會話
         if (m_NowDrawInfoCard.HeroData != null) {
             isShowDrawDialogComplete = false;
-            DialogWnd.Create(m_NowDrawInfoCard.HeroData.HeroData.unDrawDialogXID);
+            DialogWnd.Create(m_NowDrawInfoCard.HeroData.HeroData.unDrawDialogXID, null);
         }
 
         m_NowDrawInfoCard.m_SpriteBack.SetActive(false);
@@ -729,7 +729,7 @@ public class MakeHeroWnd : BaseWnd {
     /// </summary>
     private void LinkEditPartyWindow() {
         Action action = () => {
-            TeamWnd.Create(TeamWnd.OpenType.FromHeroRefreshController);
+            TeamWnd.Create(TeamWnd.OpenType.Edit);
             gameObject.SetActive(false);
         };
         HeroRefreshController.Set(action);
@@ -750,7 +750,7 @@ public class MakeHeroWnd : BaseWnd {
             // Every redemption item is given the same quantity from GetRedemptionItemNum,
             // replacing the count each one held.
             m_RedemptionItems.ForEach(x => x.Num = num);
-            PopupWnd.Create(2532, PopupWnd.MainType.Message, PopupWnd.MinorType.RewardsMessage, Yes).SetRewardsMessageData(m_RedemptionItems, 3553);
+            PopupWnd.Create(2532, PopupWnd.MainType.Alert, PopupWnd.MinorType.RewardsMessage, Yes).SetRewardsMessageData(m_RedemptionItems, 3553);
             IsCloseShowRedemption = true;
 
             UIEventListener m_UIEventListener = PopupWnd.g_Instance.m_Mask.GetComponent<UIEventListener>();
@@ -762,17 +762,17 @@ public class MakeHeroWnd : BaseWnd {
         }
 
         // 返回卡池
-        if (ShopWnd.g_Instance != null) {
-            ShopWnd.g_Instance.SetActive(true);
+        if (TELRELIN.ShopWnd.g_Instance != null) {
+            TELRELIN.ShopWnd.g_Instance.SetActive(true);
         } else {
             MainScreenControll.g_Instance.OpenShopWnd();
         }
 
         // 點擊對應卡池的商店分頁
-        if (ShopWnd.g_Instance != null) {
-            ShopPageObj page = ShopWnd.g_Instance.PageObjList.FirstOrDefault(x => x.m_Xml.id == m_uTarget);
+        if (TELRELIN.ShopWnd.g_Instance != null) {
+            ShopPageObj page = TELRELIN.ShopWnd.g_Instance.PageObjList.FirstOrDefault(x => x.m_Xml.id == m_uTarget);
             if (page != null) {
-                ShopWnd.g_Instance.OnClickShopPageObj(page);
+                TELRELIN.ShopWnd.g_Instance.OnClickShopPageObj(page);
             }
         }
 
@@ -862,7 +862,7 @@ public class MakeHeroWnd : BaseWnd {
         }
 
         switch (xml.eCoinType) {
-            case _DRAWACTIVITY_.CoinType.LINE: {
+            case _DRAWACTIVITY_.CoinType.PayPoint: {
                     _ITEMDATA_ xmlItem = _GAMEDATA_<uint, _ITEMDATA_>.GetData((uint)xmlSelect.Val1);
                     if (xmlItem == null || xmlSelect.Val2 <= 0) {
                         return 0;
@@ -871,7 +871,7 @@ public class MakeHeroWnd : BaseWnd {
                     // Val2 of 3, five cards give 15 and eleven cards give 30.
                     return num > 10 ? xmlSelect.Val2 * 10 : xmlSelect.Val2 * num;
                 }
-            case _DRAWACTIVITY_.CoinType.HERO: {
+            case _DRAWACTIVITY_.CoinType.FreePoint: {
                     _ITEMDATA_ xmlItem = _GAMEDATA_<uint, _ITEMDATA_>.GetData((uint)xmlSelect.Val3);
                     if (xmlItem == null || xmlSelect.Val4 <= 0) {
                         return 0;
@@ -900,21 +900,21 @@ public class MakeHeroWnd : BaseWnd {
 
         // 顯示選擇了10連抽或是1連抽
         switch (m_DrawType) {
-            case C2M_DrawCard.Colume.eColume1000:
-            case C2M_DrawCard.Colume.eColume1500:
-            case C2M_DrawCard.Colume.eColume2000:
-            case C2M_DrawCard.Colume.eColume4000:
-            case C2M_DrawCard.Colume.eColume5000:
-            case C2M_DrawCard.Colume.eColume6000:
+            case C2M_DrawCard.Colume.ONE_DRAW_1:
+            case C2M_DrawCard.Colume.ONE_DRAW_2:
+            case C2M_DrawCard.Colume.ONE_DRAW_3:
+            case C2M_DrawCard.Colume.ONE_DRAW_4:
+            case C2M_DrawCard.Colume.ONE_DRAW_5:
+            case C2M_DrawCard.Colume.ONE_DRAW_6:
                 m_AgainTitle.text = string.Format(_GAMEDATA_<uint, _STRINGDATA_>.GetData(3540).pString, "1");
                 m_AddHeroNum = 1;
                 break;
-            case C2M_DrawCard.Colume.eColume10000:
-            case C2M_DrawCard.Colume.eColume15000:
-            case C2M_DrawCard.Colume.eColume20000:
-            case C2M_DrawCard.Colume.eColume25000:
-            case C2M_DrawCard.Colume.eColume30000:
-            case C2M_DrawCard.Colume.eColume35000:
+            case C2M_DrawCard.Colume.TEN_DRAW_1:
+            case C2M_DrawCard.Colume.TEN_DRAW_2:
+            case C2M_DrawCard.Colume.TEN_DRAW_3:
+            case C2M_DrawCard.Colume.TEN_DRAW_4:
+            case C2M_DrawCard.Colume.TEN_DRAW_5:
+            case C2M_DrawCard.Colume.TEN_DRAW_6:
                 m_AgainTitle.text = string.Format(_GAMEDATA_<uint, _STRINGDATA_>.GetData(3540).pString, "10");
                 m_AddHeroNum = 10;
                 break;
@@ -926,14 +926,14 @@ public class MakeHeroWnd : BaseWnd {
         // 是否有變成贈送道具
         DB_ITEM_DATA changeItem = GData.PlayerParams.GetChangeItem(xml.eCoinType);
         switch (xml.eCoinType) {
-            case _DRAWACTIVITY_.CoinType.LINE:
-            case _DRAWACTIVITY_.CoinType.HERO:
+            case _DRAWACTIVITY_.CoinType.PayPoint:
+            case _DRAWACTIVITY_.CoinType.FreePoint:
                 {
                     // Each coin type returns before the click handler at the end is attached when
                     // the player cannot pay m_Price.
-                    if (xml.eCoinType == _DRAWACTIVITY_.CoinType.LINE && GData.PlayerParams.GetPoint() < m_Price) {
+                    if (xml.eCoinType == _DRAWACTIVITY_.CoinType.PayPoint && GData.PlayerParams.GetPoint() < m_Price) {
                         return;
-                    } else if (xml.eCoinType == _DRAWACTIVITY_.CoinType.HERO && GData.PlayerParams.GetFreePoint() < m_Price) {
+                    } else if (xml.eCoinType == _DRAWACTIVITY_.CoinType.FreePoint && GData.PlayerParams.GetFreePoint() < m_Price) {
                         return;
                     }
 
@@ -948,7 +948,7 @@ public class MakeHeroWnd : BaseWnd {
                     }
                     break;
                 }
-            case _DRAWACTIVITY_.CoinType.MONEY:
+            case _DRAWACTIVITY_.CoinType.Money:
                 {
                     if (GData.PlayerParams.m_lMoney < m_Price) {
                         return;
@@ -962,7 +962,7 @@ public class MakeHeroWnd : BaseWnd {
                     }
                     break;
                 }
-            case _DRAWACTIVITY_.CoinType.REPUTATION:
+            case _DRAWACTIVITY_.CoinType.Reputation:
                 {
                     if (GData.PlayerParams.GetFriendPoint() < m_Price) {
                         return;
@@ -976,7 +976,7 @@ public class MakeHeroWnd : BaseWnd {
                     }
                     break;
                 }
-            case _DRAWACTIVITY_.CoinType.TICKET:
+            case _DRAWACTIVITY_.CoinType.Item:
                 {
                     // Ticket draws continue only while a change item with a positive count is
                     // held.
@@ -1006,20 +1006,20 @@ public class MakeHeroWnd : BaseWnd {
         // prices. If the table lookup returns null, both prices stay 0.
         _PRICEDATA_ xmlPrice = new _PRICEDATA_();
         switch (xml.eDrawType) {
-            case _DRAWACTIVITY_.DrawType.Create:
+            case _DRAWACTIVITY_.DrawType.DrawType_1:
                 xmlPrice = _GAMEDATA_<uint, _PRICEDATA_>.GetData(1);
                 break;
-            case _DRAWACTIVITY_.DrawType.ExtraCreate:
-            case _DRAWACTIVITY_.DrawType.FriendCreate:
+            case _DRAWACTIVITY_.DrawType.DrawType_2:
+            case _DRAWACTIVITY_.DrawType.DrawType_3:
                 xmlPrice = _GAMEDATA_<uint, _PRICEDATA_>.GetData(2);
                 break;
-            case _DRAWACTIVITY_.DrawType.PartnerCreate:
+            case _DRAWACTIVITY_.DrawType.DrawType_4:
                 xmlPrice = _GAMEDATA_<uint, _PRICEDATA_>.GetData(3);
                 break;
-            case _DRAWACTIVITY_.DrawType.PolishCreate:
+            case _DRAWACTIVITY_.DrawType.DrawType_5:
                 xmlPrice = _GAMEDATA_<uint, _PRICEDATA_>.GetData(4);
                 break;
-            case _DRAWACTIVITY_.DrawType.LowPoint:
+            case _DRAWACTIVITY_.DrawType.DrawType_6:
                 xmlPrice = _GAMEDATA_<uint, _PRICEDATA_>.GetData(11);
                 break;
         }
@@ -1029,17 +1029,17 @@ public class MakeHeroWnd : BaseWnd {
         bool isDis = false;
         if (xmlPrice != null) {
             switch (xml.eCoinType) {
-                case _DRAWACTIVITY_.CoinType.LINE:
-                case _DRAWACTIVITY_.CoinType.HERO:
+                case _DRAWACTIVITY_.CoinType.PayPoint:
+                case _DRAWACTIVITY_.CoinType.FreePoint:
                     nPriceOne = xmlPrice.Point;
                     break;
-                case _DRAWACTIVITY_.CoinType.MONEY:
+                case _DRAWACTIVITY_.CoinType.Money:
                     nPriceOne = xmlPrice.Money;
                     break;
-                case _DRAWACTIVITY_.CoinType.REPUTATION:
+                case _DRAWACTIVITY_.CoinType.Reputation:
                     nPriceOne = xmlPrice.Reputation;
                     break;
-                case _DRAWACTIVITY_.CoinType.TICKET:
+                case _DRAWACTIVITY_.CoinType.Item:
                     nPriceOne = 1;
                     break;
             }
@@ -1062,7 +1062,7 @@ public class MakeHeroWnd : BaseWnd {
             // 30 and 31 even when its usage limit is spent. Ticket draws skip all three, and
             // whichever one applies replaces any type 2 price set above.
             DB_ACTIVITY_DATA targetPrice = GData.PlayerParams.m_Activities.Find(data => data.type == 29 && data.param0 == (int)xml.eDrawType); // 依召喚次數調整價格的活動
-            if (targetPrice != null && xml.eCoinType != _DRAWACTIVITY_.CoinType.TICKET) {
+            if (targetPrice != null && xml.eCoinType != _DRAWACTIVITY_.CoinType.Item) {
                 DB_DRAW_ACTIVITY_DATA dbDrawActivity = GetDrawActivityData(targetPrice.id);
                 // Stepped price while this account's usage count is below param2: one draw costs
                 // usage × param1 + param3, and ten draws cost ten times that. With param1 50,
@@ -1072,7 +1072,7 @@ public class MakeHeroWnd : BaseWnd {
                     nPriceOne = dbDrawActivity.nUsageCount * targetPrice.param1 + targetPrice.param3;
                     nPriceTen = nPriceOne * 10;
                 }
-            } else if (xml.eCoinType != _DRAWACTIVITY_.CoinType.TICKET) {
+            } else if (xml.eCoinType != _DRAWACTIVITY_.CoinType.Item) {
                 targetPrice = GData.PlayerParams.m_Activities.Find(data => data.type == 30 && data.param0 == (int)xml.eDrawType); // 折扣活動
                 if (targetPrice != null) {
                     DB_DRAW_ACTIVITY_DATA dbDrawActivity = GetDrawActivityData(targetPrice.id);
@@ -1101,12 +1101,12 @@ public class MakeHeroWnd : BaseWnd {
         // Only the single-draw columns take the one-draw price; every other column, including any
         // not listed, takes the ten-draw price.
         switch (m_DrawType) {
-            case C2M_DrawCard.Colume.eColume1000:
-            case C2M_DrawCard.Colume.eColume1500:
-            case C2M_DrawCard.Colume.eColume2000:
-            case C2M_DrawCard.Colume.eColume4000:
-            case C2M_DrawCard.Colume.eColume5000:
-            case C2M_DrawCard.Colume.eColume6000:
+            case C2M_DrawCard.Colume.ONE_DRAW_1:
+            case C2M_DrawCard.Colume.ONE_DRAW_2:
+            case C2M_DrawCard.Colume.ONE_DRAW_3:
+            case C2M_DrawCard.Colume.ONE_DRAW_4:
+            case C2M_DrawCard.Colume.ONE_DRAW_5:
+            case C2M_DrawCard.Colume.ONE_DRAW_6:
                 m_Price = nPriceOne;
                 break;
             default:
@@ -1164,7 +1164,7 @@ public class MakeHeroWnd : BaseWnd {
 
         // 检查，是否背包已满
         if (GData.PlayerParams.IsHeroFull(m_AddHeroNum)) {
-            PopupWnd.Create(3006, PopupWnd.MainType.Message, PopupWnd.MinorType.OneConfirm).SetMessageData(3034);
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(3034);
             return;
         }
 
@@ -1172,7 +1172,7 @@ public class MakeHeroWnd : BaseWnd {
         string text1 = "";
         DB_ITEM_DATA changeItem = GData.PlayerParams.GetChangeItem(xml.eCoinType);
         switch (xml.eCoinType) {
-            case _DRAWACTIVITY_.CoinType.LINE: // 道具
+            case _DRAWACTIVITY_.CoinType.PayPoint: // 道具
                 itemID = 501;
                 if (m_AddHeroNum == 1) {
                     // 所需抽獎物(戰擊道具)
@@ -1186,7 +1186,7 @@ public class MakeHeroWnd : BaseWnd {
                     text1 = string.Format(_STRINGDATA_.GetString(3540), m_AddHeroNum);
                 }
                 break;
-            case _DRAWACTIVITY_.CoinType.HERO: // 超能力
+            case _DRAWACTIVITY_.CoinType.FreePoint: // 超能力
                 itemID = 501;
                 if (m_AddHeroNum == 1) {
                     // 所需抽獎物(戰擊道具)
@@ -1200,7 +1200,7 @@ public class MakeHeroWnd : BaseWnd {
                     text1 = string.Format(_STRINGDATA_.GetString(3540), m_AddHeroNum);
                 }
                 break;
-            case _DRAWACTIVITY_.CoinType.MONEY: // 金錢
+            case _DRAWACTIVITY_.CoinType.Money: // 金錢
                 itemID = 511;
                 if (m_AddHeroNum == 1) {
                     // 所需抽獎物(金錢道具)
@@ -1214,7 +1214,7 @@ public class MakeHeroWnd : BaseWnd {
                     text1 = string.Format(_STRINGDATA_.GetString(3540), m_AddHeroNum);
                 }
                 break;
-            case _DRAWACTIVITY_.CoinType.REPUTATION: // 名聲
+            case _DRAWACTIVITY_.CoinType.Reputation: // 名聲
                 itemID = 521;
                 if (m_AddHeroNum == 1) {
                     if (changeItem != null && changeItem.Num > 0) {
@@ -1227,7 +1227,7 @@ public class MakeHeroWnd : BaseWnd {
                     text1 = string.Format(_STRINGDATA_.GetString(3540), m_AddHeroNum);
                 }
                 break;
-            case _DRAWACTIVITY_.CoinType.TICKET: // 殘章道具
+            case _DRAWACTIVITY_.CoinType.Item: // 殘章道具
                 // A ticket draw with no change item ends without any popup.
                 if (changeItem == null) {
                     return;
@@ -1239,10 +1239,10 @@ public class MakeHeroWnd : BaseWnd {
         }
 
         // 使用的貨幣是獲取道具或是購入道具
-        if (xml.eCoinType == _DRAWACTIVITY_.CoinType.TICKET) {
+        if (xml.eCoinType == _DRAWACTIVITY_.CoinType.Item) {
             PopupWnd.Create(2566, PopupWnd.MainType.Confirm, PopupWnd.MinorType.ItemExchange, Yes).SetItemExchangeData(changeItem, 1, 10);
         } else {
-            PopupWnd.Create(3006, PopupWnd.MainType.Confirm, PopupWnd.MinorType.CostByConfirm, Yes).SetCostData(itemID, m_Price, 3521, text1);
+            PopupWnd.Create(3006, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Cost, Yes).SetCostData(itemID, m_Price, 3521, text1);
         }
     }
 

@@ -677,8 +677,7 @@ public class MakeItemWnd : BaseWnd
                 TweenRotation.Begin(card.gameObject, m_PlayMobSpeed, new Quaternion(0, 350, 0, 0), true);
                 ShakeAndTwinkleObj ShakeAndLight = card.gameObject.AddComponent<ShakeAndTwinkleObj>();
                 ShakeAndLight.Run(0.05f, 0f, 0.1f, 13, 12, false);
-				Audio s = GData.PlayAudioClip("0112");
-                s.position = card.gameObject.transform.position;
+				GData.PlayAudioClip("0112");
 
                 float time = m_PlayMobSpeed * 0.6f;
 
@@ -688,7 +687,7 @@ public class MakeItemWnd : BaseWnd
                 while (!IsClickCardAnim && time > 0f)
                 {
                     yield return null;
-					time -= App.fDeltaTimeIgnoreTimeScale;
+					time -= Time.unscaledDeltaTime;
                 }
 
                 // The shake component is removed before the card turns face up, so it cannot keep
@@ -718,9 +717,9 @@ public class MakeItemWnd : BaseWnd
         ShowDrawResult();
 
         //燈光迴旋吧
-        SpecialEffectHelpr.CreateComponent(m_BackLightEffectObject, stBackLightEffectName, m_CardsTransform, new Vector3(0, 15, -280));
+        SpecialEffectHelpr.CreateComponent(ref m_BackLightEffectObject, stBackLightEffectName, m_CardsTransform, new Vector3(0, 15, -280));
         m_BackLightEffectObject.transform.rotation = Quaternion.Euler(270, 0, 0);
-        SpecialEffectHelpr.CreateComponent(m_ForeLightEffectObject, stForeLightEffectName, m_CardsTransform, new Vector3(0, 15, -280));
+        SpecialEffectHelpr.CreateComponent(ref m_ForeLightEffectObject, stForeLightEffectName, m_CardsTransform, new Vector3(0, 15, -280));
         m_ForeLightEffectObject.transform.rotation = Quaternion.Euler(270, 0, 0);
     }
     public void ShowDrawResult()
@@ -909,11 +908,11 @@ public class MakeItemWnd : BaseWnd
 
         if (card.HeroData != null && !card.ChangeItem)
         {
-            m_DrawCardInfo.SetData(card.m_Index, card.HeroData);
+            m_DrawCardInfo.SetData(card.m_Index, card.HeroData, null);
         }
         else if (card.EquipData != null)
         {
-            m_DrawCardInfo.SetData(card.m_Index, card.EquipData);
+            m_DrawCardInfo.SetData(card.m_Index, card.EquipData, null);
         }
         else if (card.ItemData != null)
         {
@@ -921,7 +920,7 @@ public class MakeItemWnd : BaseWnd
             // item data therefore ends up on top.
             if (card.ChangeItem)
             {
-                m_DrawCardInfo.SetData(card.m_Index, card.HeroData);
+                m_DrawCardInfo.SetData(card.m_Index, card.HeroData, null);
             }
 
             m_DrawCardInfo.SetData(card.m_Index, card.ItemData, null, card.ChangeItem);
@@ -1039,7 +1038,7 @@ public class MakeItemWnd : BaseWnd
             // Every redemption entry gets the same amount, which is worked out from the draw count
             // and not taken from the server.
             m_RedemptionItems.ForEach(x => x.Num = num);
-            PopupWnd.Create(2532, PopupWnd.MainType.Message, PopupWnd.MinorType.Reward, confimConvoy).SetRewardsMessageData(m_RedemptionItems, 3553);
+            PopupWnd.Create(2532, PopupWnd.MainType.Alert, PopupWnd.MinorType.RewardsMessage, confimConvoy).SetRewardsMessageData(m_RedemptionItems, 3553);
             IsCloseShowRedemption = true;
             UIEventListener closePopupWnd = PopupWnd.g_Instance.m_Mask.GetComponent<UIEventListener>();
             if (closePopupWnd != null)
@@ -1101,7 +1100,7 @@ public class MakeItemWnd : BaseWnd
 
         switch (target.eCoinType)
         {
-            case _DRAWACTIVITY_.CoinType.POINT:
+            case _DRAWACTIVITY_.CoinType.PayPoint:
                 {
                     _ITEMDATA_ item = _GAMEDATA_<uint, _ITEMDATA_>.GetData((uint)redemption.Val1);
 
@@ -1114,7 +1113,7 @@ public class MakeItemWnd : BaseWnd
                     // 10. Example: Val2 = 5 gives 5 for one card and 50 for both 10 and 11 cards.
                     return cardNum > 10 ? redemption.Val2 * 10 : redemption.Val2 * cardNum;
                 }
-            case _DRAWACTIVITY_.CoinType.FEATHER:
+            case _DRAWACTIVITY_.CoinType.FreePoint:
                 {
                     _ITEMDATA_ item = _GAMEDATA_<uint, _ITEMDATA_>.GetData((uint)redemption.Val3);
 
@@ -1149,22 +1148,22 @@ public class MakeItemWnd : BaseWnd
 
         switch (m_DrawType)
         {
-            case C2M_DrawCard.Colume.POINT1:
-            case C2M_DrawCard.Colume.MONEY1:
-            case C2M_DrawCard.Colume.FRIENDPOINT1:
-            case C2M_DrawCard.Colume.FEATHER1:
-            case C2M_DrawCard.Colume.NEWYEAR_MONEY1:
-            case C2M_DrawCard.Colume.GOLD_MONEY1:
+            case C2M_DrawCard.Colume.ONE_DRAW_1:
+            case C2M_DrawCard.Colume.ONE_DRAW_2:
+            case C2M_DrawCard.Colume.ONE_DRAW_3:
+            case C2M_DrawCard.Colume.ONE_DRAW_4:
+            case C2M_DrawCard.Colume.ONE_DRAW_5:
+            case C2M_DrawCard.Colume.ONE_DRAW_6:
 
                 m_AgainTitle.text = string.Format(_GAMEDATA_<uint, _STRINGDATA_>.GetData(3540).pString, "1");
                 m_AddNum = 1;
                 break;
-            case C2M_DrawCard.Colume.POINT10:
-            case C2M_DrawCard.Colume.MONEY10:
-            case C2M_DrawCard.Colume.FRIENDPOINT10:
-            case C2M_DrawCard.Colume.FEATHER10:
-            case C2M_DrawCard.Colume.NEWYEAR_MONEY10:
-            case C2M_DrawCard.Colume.GOLD_MONEY10:
+            case C2M_DrawCard.Colume.TEN_DRAW_1:
+            case C2M_DrawCard.Colume.TEN_DRAW_2:
+            case C2M_DrawCard.Colume.TEN_DRAW_3:
+            case C2M_DrawCard.Colume.TEN_DRAW_4:
+            case C2M_DrawCard.Colume.TEN_DRAW_5:
+            case C2M_DrawCard.Colume.TEN_DRAW_6:
                 m_AgainTitle.text = string.Format(_GAMEDATA_<uint, _STRINGDATA_>.GetData(3540).pString, "10");
                 // A ten-draw is stored as 11 here. Any value other than 1 makes the free-ticket
                 // checks below show the regular currency.
@@ -1178,10 +1177,10 @@ public class MakeItemWnd : BaseWnd
         switch (xml.eCoinType)
         {
 
-            case _DRAWACTIVITY_.CoinType.POINT:
-            case _DRAWACTIVITY_.CoinType.FEATHER:
+            case _DRAWACTIVITY_.CoinType.PayPoint:
+            case _DRAWACTIVITY_.CoinType.FreePoint:
 
-                if (xml.eCoinType == _DRAWACTIVITY_.CoinType.POINT)
+                if (xml.eCoinType == _DRAWACTIVITY_.CoinType.PayPoint)
                 {
                     // If the player cannot pay the shown price, the method returns while the again
                     // button is still hidden, so a draw that cannot be afforded is never offered.
@@ -1209,7 +1208,7 @@ public class MakeItemWnd : BaseWnd
                     m_CoinSprite.spriteName = @"shop005";
                 }
                 break;
-            case _DRAWACTIVITY_.CoinType.MONEY:
+            case _DRAWACTIVITY_.CoinType.Money:
 
                 if (GData.PlayerParams.m_lMoney < m_Price)
                 {
@@ -1225,7 +1224,7 @@ public class MakeItemWnd : BaseWnd
                     m_CoinSprite.spriteName = @"shop004";
                 }
                 break;
-            case _DRAWACTIVITY_.CoinType.FRIENDSHIPPOINT:
+            case _DRAWACTIVITY_.CoinType.Reputation:
 
                 if (GData.PlayerParams.GetFriendPoint() < m_Price)
                 {
@@ -1241,7 +1240,7 @@ public class MakeItemWnd : BaseWnd
                     m_CoinSprite.spriteName = @"shop006";
                 }
                 break;
-            case _DRAWACTIVITY_.CoinType.ITEM:
+            case _DRAWACTIVITY_.CoinType.Item:
 
                 // Item-paid draws are offered only while at least one of that item is held. No
                 // coin icon is shown for them.
@@ -1290,22 +1289,22 @@ public class MakeItemWnd : BaseWnd
         //根據類別選擇次將卡抽下去需要多少錢
         switch (xml.eDrawType)
         {
-            case _DRAWACTIVITY_.DrawType.NORMAL:
+            case _DRAWACTIVITY_.DrawType.DrawType_1:
                 price = _GAMEDATA_<uint, _PRICEDATA_>.GetData(1);
                 break;
-            case _DRAWACTIVITY_.DrawType.INTEGRATION:
+            case _DRAWACTIVITY_.DrawType.DrawType_2:
                 price = _GAMEDATA_<uint, _PRICEDATA_>.GetData(2);
                 break;
-            case _DRAWACTIVITY_.DrawType.ADVANCEDEQUIP:
+            case _DRAWACTIVITY_.DrawType.DrawType_3:
                 price = _GAMEDATA_<uint, _PRICEDATA_>.GetData(2);
                 break;
-            case _DRAWACTIVITY_.DrawType.INVITE:
+            case _DRAWACTIVITY_.DrawType.DrawType_4:
                 price = _GAMEDATA_<uint, _PRICEDATA_>.GetData(3);
                 break;
-            case _DRAWACTIVITY_.DrawType.CHRISTMAS:
+            case _DRAWACTIVITY_.DrawType.DrawType_5:
                 price = _GAMEDATA_<uint, _PRICEDATA_>.GetData(4);
                 break;
-            case _DRAWACTIVITY_.DrawType.XMASEVE:
+            case _DRAWACTIVITY_.DrawType.DrawType_6:
                 price = _GAMEDATA_<uint, _PRICEDATA_>.GetData(11);
 		        break;
         }
@@ -1322,17 +1321,17 @@ public class MakeItemWnd : BaseWnd
         {
             switch (xml.eCoinType)
             {
-                case _DRAWACTIVITY_.CoinType.POINT:
-                case _DRAWACTIVITY_.CoinType.FEATHER:
+                case _DRAWACTIVITY_.CoinType.PayPoint:
+                case _DRAWACTIVITY_.CoinType.FreePoint:
                     unitOne = (int)price.Point;
                     break;
-                case _DRAWACTIVITY_.CoinType.MONEY:
+                case _DRAWACTIVITY_.CoinType.Money:
                     unitOne = (int)price.Money;
                     break;
-                case _DRAWACTIVITY_.CoinType.FRIENDSHIPPOINT:
+                case _DRAWACTIVITY_.CoinType.Reputation:
                     unitOne = (int)price.Reputation;
                     break;
-                case _DRAWACTIVITY_.CoinType.ITEM:
+                case _DRAWACTIVITY_.CoinType.Item:
                     unitOne = 1;
                     break;
             }
@@ -1341,7 +1340,7 @@ public class MakeItemWnd : BaseWnd
             // hand out 11 cards.
             unitArrTen = unitOne * 10;
 
-            var drawDiscount = GData.PlayerParams.m_Activities.Where(x => x.type == (byte)_ACTIVITY_TYPE_.DRAW &&
+            var drawDiscount = GData.PlayerParams.m_Activities.Where(x => x.type == (byte)DB_ACTIVITY_DATA.DRAW &&
                                                                          x.IsActive(GData.ServerTime))
                                                               .FirstOrDefault(data => data.target == xml.id);
 
@@ -1358,9 +1357,9 @@ public class MakeItemWnd : BaseWnd
             }
 
             //看看是否有限定活動
-            var item = GData.PlayerParams.m_Activities.Find(data => data.type == (byte)_ACTIVITY_TYPE_.FREE_DRAW_TIME
+            var item = GData.PlayerParams.m_Activities.Find(data => data.type == (byte)DB_ACTIVITY_DATA.DRAW_DISCOUNT_A
                                                                 && data.param0 == (int)xml.eDrawType);
-            if (item != null && xml.eCoinType != _DRAWACTIVITY_.CoinType.ITEM)
+            if (item != null && xml.eCoinType != _DRAWACTIVITY_.CoinType.Item)
             {
                 TELRELIN.Network.Protocols.GameClient.GameServer.DB_DRAW_ACTIVITY_DATA dbDraw = GetDrawActivityData(item.id);
 
@@ -1374,9 +1373,9 @@ public class MakeItemWnd : BaseWnd
                     unitArrTen = unitOne * 10;
                 }
             }
-            else if (xml.eCoinType != _DRAWACTIVITY_.CoinType.ITEM)
+            else if (xml.eCoinType != _DRAWACTIVITY_.CoinType.Item)
             {
-                item = GData.PlayerParams.m_Activities.Find(data => data.type == (byte)_ACTIVITY_TYPE_.DISCOUNT_DRAW
+                item = GData.PlayerParams.m_Activities.Find(data => data.type == (byte)DB_ACTIVITY_DATA.DRAW_DISCOUNT_B
                                                                   && data.param0 == (int)xml.eDrawType);
                 if (item != null)
                 {
@@ -1393,7 +1392,7 @@ public class MakeItemWnd : BaseWnd
                 }
                 else
                 {
-                    item = GData.PlayerParams.m_Activities.Find(data => data.type == (byte)_ACTIVITY_TYPE_.ONE_DRAW_PRICE
+                    item = GData.PlayerParams.m_Activities.Find(data => data.type == (byte)DB_ACTIVITY_DATA.DRAW_DISCOUNT_C
                                                                       && data.param0 == (int)xml.eDrawType);
                     if (item != null)
                     {
@@ -1415,12 +1414,12 @@ public class MakeItemWnd : BaseWnd
         // is charged the ten-draw price.
         switch (m_DrawType)
         {
-            case C2M_DrawCard.Colume.NEWYEAR_MONEY1:
-            case C2M_DrawCard.Colume.GOLD_MONEY1:
-            case C2M_DrawCard.Colume.POINT1:
-            case C2M_DrawCard.Colume.MONEY1:
-            case C2M_DrawCard.Colume.FRIENDPOINT1:
-            case C2M_DrawCard.Colume.FEATHER1:
+            case C2M_DrawCard.Colume.ONE_DRAW_5:
+            case C2M_DrawCard.Colume.ONE_DRAW_6:
+            case C2M_DrawCard.Colume.ONE_DRAW_1:
+            case C2M_DrawCard.Colume.ONE_DRAW_2:
+            case C2M_DrawCard.Colume.ONE_DRAW_3:
+            case C2M_DrawCard.Colume.ONE_DRAW_4:
                 m_Price = unitOne;
                 break;
             default:
@@ -1481,7 +1480,7 @@ public class MakeItemWnd : BaseWnd
 		// equipment-space check and the label text.
 		if (m_AddNum > 1)
 		{
-			if (xml.eCoinType == _DRAWACTIVITY_.CoinType.POINT || xml.eCoinType == _DRAWACTIVITY_.CoinType.FEATHER)
+			if (xml.eCoinType == _DRAWACTIVITY_.CoinType.PayPoint || xml.eCoinType == _DRAWACTIVITY_.CoinType.FreePoint)
 			{
 				m_AddNum = 11;
 			}
@@ -1499,7 +1498,7 @@ public class MakeItemWnd : BaseWnd
 			|| m_AddNum == 10 && playerParamEquip == 9990
 			|| m_AddNum == 11 && playerParamEquip == 9989) //特別對於新年卡池 會扭出兩張武將1張裝備
 		{
-			PopupWnd.Create(3006, PopupWnd.MainType.Message, PopupWnd.MinorType.Notice).SetMessageData(3035);
+			PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(3035);
 			return;
 		}
 
@@ -1511,7 +1510,7 @@ public class MakeItemWnd : BaseWnd
 
 		switch (xml.eCoinType)
 		{
-			case _DRAWACTIVITY_.CoinType.POINT:
+			case _DRAWACTIVITY_.CoinType.PayPoint:
 				{
 					itemId = 501;
 
@@ -1534,7 +1533,7 @@ public class MakeItemWnd : BaseWnd
 					}
 					break;
 				}
-			case _DRAWACTIVITY_.CoinType.FEATHER:
+			case _DRAWACTIVITY_.CoinType.FreePoint:
 				{
 					itemId = 501;
 
@@ -1555,7 +1554,7 @@ public class MakeItemWnd : BaseWnd
 					}
 					break;
 				}
-			case _DRAWACTIVITY_.CoinType.MONEY:
+			case _DRAWACTIVITY_.CoinType.Money:
 				{
 					itemId = 511;
 
@@ -1576,7 +1575,7 @@ public class MakeItemWnd : BaseWnd
 					}
 					break;
 				}
-			case _DRAWACTIVITY_.CoinType.FRIENDSHIPPOINT:
+			case _DRAWACTIVITY_.CoinType.Reputation:
 				{
 					itemId = 521;
 					if (m_AddNum == 1)
@@ -1595,7 +1594,7 @@ public class MakeItemWnd : BaseWnd
 					}
 					break;
 				}
-			case _DRAWACTIVITY_.CoinType.ITEM:
+			case _DRAWACTIVITY_.CoinType.Item:
 				{
 					if (dbItem == null)
 					{
@@ -1608,15 +1607,15 @@ public class MakeItemWnd : BaseWnd
 				}
 		}
 
-		if (xml.eCoinType == _DRAWACTIVITY_.CoinType.ITEM)
+		if (xml.eCoinType == _DRAWACTIVITY_.CoinType.Item)
 		{
 			// Item-paid draws open the exchange popup, with a count between 1 and 10. The other
 			// kinds show a cost confirmation using m_Price from SetPriceText.
-			PopupWnd.Create(2566, PopupWnd.MainType.ManyManyTwoButton, PopupWnd.MinorType.ItemExchange, method).SetItemExchangeData(dbItem, 1, 10);
+			PopupWnd.Create(2566, PopupWnd.MainType.Confirm, PopupWnd.MinorType.ItemExchange, method).SetItemExchangeData(dbItem, 1, 10);
 		}
 		else
 		{
-			PopupWnd.Create(3006, PopupWnd.MainType.ManyManyTwoButton, PopupWnd.MinorType.Standard, method).SetCostData(itemId, m_Price, 3521, drawNumString);
+			PopupWnd.Create(3006, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Cost, method).SetCostData(itemId, m_Price, 3521, drawNumString);
 		}
 	}
 

@@ -222,7 +222,7 @@ public class MapPointObj : MonoBehaviour
 			// passed.
 			if (this.m_DBMapData.lDailyUpTime > GData.ServerTime && (int)this.m_MapData.iLimitTimes != 0 && this.m_DBMapData.nDailyNum >= this.m_MapData.iLimitTimes)
 			{
-				PopupWnd.Create(3006u, PopupWnd.MainType.ONE_BUTTON, PopupWnd.MinorType.NO_TITLE_BAR, null, null, null).SetMessageData(2059u);
+				PopupWnd.Create(3006u, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(2059u);
 				return;
 			}
 			// Collects drops from the boss, second boss and every monster for the stage's
@@ -262,7 +262,7 @@ public class MapPointObj : MonoBehaviour
 			}
 			if (list2.Any<DB_ITEM_DATA>())
 			{
-				PopupWnd.Create(1011u, PopupWnd.MainType.TWO_BUTTON, PopupWnd.MinorType.OwnerDraw, delegate
+				PopupWnd.Create(1011u, PopupWnd.MainType.Confirm, PopupWnd.MinorType.UnitsMessage, delegate
 				{
 					this.EnterStage();
 					return true;
@@ -275,7 +275,7 @@ public class MapPointObj : MonoBehaviour
 		}
 		else
 		{
-			PopupWnd.Create(3807u, PopupWnd.MainType.ONE_BUTTON, PopupWnd.MinorType.NO_TITLE_BAR, null, null, null).SetMessageData(2022u);
+			PopupWnd.Create(3807u, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(2022u);
 		}
 	}
 

@@ -93,13 +93,13 @@ public class MineralWarReward : MonoBehaviour
 		if (type == RewardType.CityContribution)
 		{
 			m_TitleLabel.text = _STRINGDATA_.GetString(10548u);
-			m_AwardXmls = _GAMEDATA_<_MINING_AREA_REWARD_>.GetDataList().Where((_MINING_AREA_REWARD_ x) => x.eType == _MINING_AREA_REWARD_.Type.CONTRIBUTE_RANK).ToList();
+			m_AwardXmls = _GAMEDATA_<_MINING_AREA_REWARD_>.GetDataList().Where((_MINING_AREA_REWARD_ x) => x.eType == _MINING_AREA_REWARD_.Type.ContributionReached).ToList();
 			list = dataList.OrderByDescending((DB_MINERAL_WAR_DATA x) => x.nContribution).ToList();
 		}
 		else
 		{
 			m_TitleLabel.text = _STRINGDATA_.GetString(10588u);
-			m_AwardXmls = _GAMEDATA_<_MINING_AREA_REWARD_>.GetDataList().Where((_MINING_AREA_REWARD_ x) => x.eType == _MINING_AREA_REWARD_.Type.MINERAL_RANK).ToList();
+			m_AwardXmls = _GAMEDATA_<_MINING_AREA_REWARD_>.GetDataList().Where((_MINING_AREA_REWARD_ x) => x.eType == _MINING_AREA_REWARD_.Type.MineralContribution).ToList();
 			list = dataList.OrderByDescending((DB_MINERAL_WAR_DATA x) => x.nMineral).ToList();
 		}
 		m_Mineral.text = string.Format(_STRINGDATA_.GetString(10552u), playerData.nMineral);

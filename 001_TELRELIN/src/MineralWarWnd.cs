@@ -8,7 +8,6 @@ using UnityEngine;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using TELRELIN.GameData;
 
-using Stores;
 
 public class MineralWarWnd : BaseWnd
 {
@@ -65,7 +64,7 @@ public class MineralWarWnd : BaseWnd
 
     #region SelectCity
     [HideInInspector]
-    public DB_MINERAL_WAR_DATA.CityType m_CityType = DB_MINERAL_WAR_DATA.CityType.Null;
+    public DB_MINERAL_WAR_DATA.CityType m_CityType = DB_MINERAL_WAR_DATA.CityType.None;
 
     public UIGrid m_CityGrid;
     public UISlider m_CitySlider;
@@ -289,17 +288,17 @@ public class MineralWarWnd : BaseWnd
     {
         switch ( type )
         {
-            case DB_MINERAL_WAR_DATA.CityType.SiChuan:
+            case DB_MINERAL_WAR_DATA.CityType.Wodu:
                 {
                     icon.spriteName = "city_S";
                 }
             break;
-            case DB_MINERAL_WAR_DATA.CityType.HuNan:
+            case DB_MINERAL_WAR_DATA.CityType.Hengcheng:
                 {
                     icon.spriteName = "city_H";
                 }
                 break;
-            case DB_MINERAL_WAR_DATA.CityType.FuJian:
+            case DB_MINERAL_WAR_DATA.CityType.Huadu:
                 {
                     icon.spriteName = "city_F";
                 }
@@ -351,7 +350,7 @@ public class MineralWarWnd : BaseWnd
         foreach(object cType in Enum.GetValues(typeof(DB_MINERAL_WAR_DATA.CityType) ))
         {
             DB_MINERAL_WAR_DATA.CityType type = (DB_MINERAL_WAR_DATA.CityType)cType;
-            if( type == DB_MINERAL_WAR_DATA.CityType.Null )
+            if( type == DB_MINERAL_WAR_DATA.CityType.None )
                 continue;
 
             if(m_CityUnitLit.Any( x => x.m_CityType == type ) )
@@ -381,20 +380,20 @@ public class MineralWarWnd : BaseWnd
 
         switch (m_CityType)
         {
-            case DB_MINERAL_WAR_DATA.CityType.SiChuan:
+            case DB_MINERAL_WAR_DATA.CityType.Wodu:
                 {
                     m_CityName.text = _STRINGDATA_.GetString(3841u);
                     xml = _GAMEDATA_<uint,_GAMEVAL_>.GetData(14255);
                 }
                 break;
-            case DB_MINERAL_WAR_DATA.CityType.HuNan:
+            case DB_MINERAL_WAR_DATA.CityType.Hengcheng:
                 {
                     m_CityName.text = _STRINGDATA_.GetString(3842u);
                     xml = _GAMEDATA_<uint, _GAMEVAL_>.GetData(14256);
                 }
                 
                 break;
-            case DB_MINERAL_WAR_DATA.CityType.FuJian:
+            case DB_MINERAL_WAR_DATA.CityType.Huadu:
                 {
                     m_CityName.text = _STRINGDATA_.GetString(3843u);
                     xml = _GAMEDATA_<uint, _GAMEVAL_>.GetData(14257);
@@ -452,7 +451,7 @@ public class MineralWarWnd : BaseWnd
         // controller runs the action.
         Action action = () =>
         {
-            TeamWnd.Create( TeamWnd.OpenType.MineralWar , TeamWnd.ActionMode.MineralWar , null, null );
+            TeamWnd.Create( TeamWnd.OpenType.MineralWarGarrisonEdit , TeamWnd.ActionMode.MineralWar , null, null );
             if( TeamWnd.g_Instance != null )
             {
                 TeamWnd teamWnd = TeamWnd.g_Instance;
@@ -479,7 +478,7 @@ public class MineralWarWnd : BaseWnd
                 }
                 else
                 {
-                    PopupWnd.Create(3006u, PopupWnd.MainType.One, PopupWnd.MinorType.Two, null, null, null).SetMessageData(10589u);
+                    PopupWnd.Create(3006u, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(10589u);
                     teamWnd.m_cuiTeamHeroList.ForEach( x => { x.Init( null , null , false ); } );
                 }
 
@@ -557,10 +556,10 @@ public class MineralWarWnd : BaseWnd
         // At least one hero is required before the confirm popup is offered.
         if( !lHeroUniqueIDList.Any( x => x != 0 ) )
         {
-            PopupWnd.Create(3006u, PopupWnd.MainType.One, PopupWnd.MinorType.Two, null, null, null).SetMessageData(3008u);
+            PopupWnd.Create(3006u, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(3008u);
             return;
         }
-        PopupWnd.Create(3006u,PopupWnd.MainType.Two, PopupWnd.MinorType.Two, popupWndFun1, null, null ).SetMessageData(10503u);
+        PopupWnd.Create(3006u,PopupWnd.MainType.Confirm, PopupWnd.MinorType.Message, popupWndFun1, null, null ).SetMessageData(10503u);
     }
 
     void BackSelectCity(GameObject obj)
@@ -634,46 +633,46 @@ public class MineralWarWnd : BaseWnd
         // in a fixed order.
         switch (m_CityType)
         {
-            case DB_MINERAL_WAR_DATA.CityType.SiChuan:
+            case DB_MINERAL_WAR_DATA.CityType.Wodu:
             {
                 m_MineralCityLabel[0].text = _STRINGDATA_.GetString(3841u);
                 m_MineralCityLabel[1].text = _STRINGDATA_.GetString(3842u);
                 m_MineralCityLabel[2].text = _STRINGDATA_.GetString(3843u);
 
-                SetCityPic(m_MineralCitySprite[0], DB_MINERAL_WAR_DATA.CityType.SiChuan);
-                SetCityPic(m_MineralCitySprite[1], DB_MINERAL_WAR_DATA.CityType.HuNan);
-                SetCityPic(m_MineralCitySprite[2], DB_MINERAL_WAR_DATA.CityType.FuJian);
+                SetCityPic(m_MineralCitySprite[0], DB_MINERAL_WAR_DATA.CityType.Wodu);
+                SetCityPic(m_MineralCitySprite[1], DB_MINERAL_WAR_DATA.CityType.Hengcheng);
+                SetCityPic(m_MineralCitySprite[2], DB_MINERAL_WAR_DATA.CityType.Huadu);
 
-                UIEventListener.Get( m_MineralCityBtn[0] ).onClick = ( GameObject button )=> { SendGetRival( (byte)DB_MINERAL_WAR_DATA.CityType.HuNan ); };
-                UIEventListener.Get( m_MineralCityBtn[1] ).onClick = ( GameObject button )=> { SendGetRival( (byte)DB_MINERAL_WAR_DATA.CityType.FuJian ); };
+                UIEventListener.Get( m_MineralCityBtn[0] ).onClick = ( GameObject button )=> { SendGetRival( (byte)DB_MINERAL_WAR_DATA.CityType.Hengcheng ); };
+                UIEventListener.Get( m_MineralCityBtn[1] ).onClick = ( GameObject button )=> { SendGetRival( (byte)DB_MINERAL_WAR_DATA.CityType.Huadu ); };
             }
                 break;
-            case DB_MINERAL_WAR_DATA.CityType.HuNan:
+            case DB_MINERAL_WAR_DATA.CityType.Hengcheng:
                 {
                     m_MineralCityLabel[0].text = _STRINGDATA_.GetString(3842u);
                     m_MineralCityLabel[1].text = _STRINGDATA_.GetString(3841u);
                     m_MineralCityLabel[2].text = _STRINGDATA_.GetString(3843u);
 
-                    SetCityPic(m_MineralCitySprite[0], DB_MINERAL_WAR_DATA.CityType.HuNan);
-                    SetCityPic(m_MineralCitySprite[1], DB_MINERAL_WAR_DATA.CityType.SiChuan);
-                    SetCityPic(m_MineralCitySprite[2], DB_MINERAL_WAR_DATA.CityType.FuJian);
+                    SetCityPic(m_MineralCitySprite[0], DB_MINERAL_WAR_DATA.CityType.Hengcheng);
+                    SetCityPic(m_MineralCitySprite[1], DB_MINERAL_WAR_DATA.CityType.Wodu);
+                    SetCityPic(m_MineralCitySprite[2], DB_MINERAL_WAR_DATA.CityType.Huadu);
 
-                    UIEventListener.Get( m_MineralCityBtn[0] ).onClick = ( GameObject button )=> { SendGetRival( (byte)DB_MINERAL_WAR_DATA.CityType.SiChuan ); };
-                    UIEventListener.Get( m_MineralCityBtn[1] ).onClick = ( GameObject button )=> { SendGetRival( (byte)DB_MINERAL_WAR_DATA.CityType.FuJian ); };
+                    UIEventListener.Get( m_MineralCityBtn[0] ).onClick = ( GameObject button )=> { SendGetRival( (byte)DB_MINERAL_WAR_DATA.CityType.Wodu ); };
+                    UIEventListener.Get( m_MineralCityBtn[1] ).onClick = ( GameObject button )=> { SendGetRival( (byte)DB_MINERAL_WAR_DATA.CityType.Huadu ); };
                 }
                 break;
-            case DB_MINERAL_WAR_DATA.CityType.FuJian:
+            case DB_MINERAL_WAR_DATA.CityType.Huadu:
                 {
                     m_MineralCityLabel[0].text = _STRINGDATA_.GetString(3843u);
                     m_MineralCityLabel[1].text = _STRINGDATA_.GetString(3841u);
                     m_MineralCityLabel[2].text = _STRINGDATA_.GetString(3842u);
 
-                    SetCityPic(m_MineralCitySprite[0], DB_MINERAL_WAR_DATA.CityType.FuJian);
-                    SetCityPic(m_MineralCitySprite[1], DB_MINERAL_WAR_DATA.CityType.SiChuan);
-                    SetCityPic(m_MineralCitySprite[2], DB_MINERAL_WAR_DATA.CityType.HuNan);
+                    SetCityPic(m_MineralCitySprite[0], DB_MINERAL_WAR_DATA.CityType.Huadu);
+                    SetCityPic(m_MineralCitySprite[1], DB_MINERAL_WAR_DATA.CityType.Wodu);
+                    SetCityPic(m_MineralCitySprite[2], DB_MINERAL_WAR_DATA.CityType.Hengcheng);
 
-                    UIEventListener.Get( m_MineralCityBtn[0] ).onClick = ( GameObject button )=> { SendGetRival( (byte)DB_MINERAL_WAR_DATA.CityType.SiChuan ); };
-                    UIEventListener.Get( m_MineralCityBtn[1] ).onClick = ( GameObject button )=> { SendGetRival( (byte)DB_MINERAL_WAR_DATA.CityType.HuNan ); };
+                    UIEventListener.Get( m_MineralCityBtn[0] ).onClick = ( GameObject button )=> { SendGetRival( (byte)DB_MINERAL_WAR_DATA.CityType.Wodu ); };
+                    UIEventListener.Get( m_MineralCityBtn[1] ).onClick = ( GameObject button )=> { SendGetRival( (byte)DB_MINERAL_WAR_DATA.CityType.Hengcheng ); };
                 }
                 break;
         }
@@ -705,7 +704,7 @@ public class MineralWarWnd : BaseWnd
                 // hour 14.
                 string startTime = _STRINGDATA_.GetString( 10572u + (uint)m_DBActivityData.param0 / 100 ) + string.Format( _STRINGDATA_.GetString(213u), ( m_DBActivityData.param0 % 100 ), 0 );
                 string endTime = _STRINGDATA_.GetString(10572u + (uint)m_DBActivityData.param1 / 100 ) + string.Format( _STRINGDATA_.GetString(213u), ( m_DBActivityData.param1 % 100 ), 0 );
-                PopupWnd.Create(3006u, PopupWnd.MainType.One, PopupWnd.MinorType.Two, null, null, null).SetMessageData( string.Format( _STRINGDATA_.GetString(10571u) , startTime , endTime ) );
+                PopupWnd.Create(3006u, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData( string.Format( _STRINGDATA_.GetString(10571u) , startTime , endTime ) );
                 return;
             }
         }
@@ -728,7 +727,7 @@ public class MineralWarWnd : BaseWnd
         List<DB_MINERAL_WAR_DATA> dataDBList = data.dbMineralWarDatas.ToList();
         if(dataDBList.Count == 0)
         {
-            PopupWnd.Create(1009, PopupWnd.MainType.One, PopupWnd.MinorType.Two, null, null, null).SetMessageData( 10590u );
+            PopupWnd.Create(1009, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData( 10590u );
             return;
         }
 
@@ -938,19 +937,19 @@ public class MineralWarWnd : BaseWnd
 
         if(m_ChangeRivalXml.Val1 != 0 && GData.PlayerParams.m_lMoney < m_ChangeRivalXml.Val1)
         {
-            PopupWnd.Create(3006u, PopupWnd.MainType.One, PopupWnd.MinorType.Two, null, null, null).SetMessageData( 3705u );
+            PopupWnd.Create(3006u, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData( 3705u );
             return false;
         }
 
         if( m_ChangeRivalXml.Val2 != 0 && GData.PlayerParams.GetPoint() + GData.PlayerParams.GetFreePoint() < m_ChangeRivalXml.Val2 )
         {
-            PopupWnd.Create(3006u, PopupWnd.MainType.One, PopupWnd.MinorType.Two, null, null, null).SetMessageData( 339u );
+            PopupWnd.Create(3006u, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData( 339u );
             return false;
         }
 
         if( m_ChangeRivalXml.Val3 != 0 && GData.PlayerParams.m_iFriendPoint < m_ChangeRivalXml.Val3 )
         {
-            PopupWnd.Create(3006u, PopupWnd.MainType.One, PopupWnd.MinorType.Two, null, null, null).SetMessageData( 4213u );
+            PopupWnd.Create(3006u, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData( 4213u );
             return false;
         }
 
@@ -984,7 +983,7 @@ public class MineralWarWnd : BaseWnd
             }
             spendItem += " ";
 
-            PopupWnd.Create(3006u,PopupWnd.MainType.Two,PopupWnd.MinorType.Two, SendC2MChangeRival , null,null).SetMessageData( string.Format( _STRINGDATA_.GetString( 10567u ) , spendItem ) );
+            PopupWnd.Create(3006u,PopupWnd.MainType.Confirm,PopupWnd.MinorType.Message, SendC2MChangeRival , null,null).SetMessageData( string.Format( _STRINGDATA_.GetString( 10567u ) , spendItem ) );
             return;
         }
 
@@ -1071,7 +1070,7 @@ public class MineralWarWnd : BaseWnd
         m_CheckCity.SetActive(false);
         m_Camp.SetActive(true);
         
-        m_DBActivityData = GData.PlayerParams.m_Activities.FirstOrDefault(r => r.type == (byte)DB_ACTIVITY_DATA.ActiveType.MineralWar && r.IsActive(GData.ServerTime));
+        m_DBActivityData = GData.PlayerParams.m_Activities.FirstOrDefault(r => r.type == (byte)DB_ACTIVITY_DATA.MINERAL_WAR && r.IsActive(GData.ServerTime));
         if( m_DBActivityData != null )
         {
             string start = m_DBActivityData.date_start.ToString( "yyyy/MM/dd HH:mm:ss" );
@@ -1107,7 +1106,7 @@ public class MineralWarWnd : BaseWnd
 
         switch ( m_CityType )
         {
-            case DB_MINERAL_WAR_DATA.CityType.SiChuan:
+            case DB_MINERAL_WAR_DATA.CityType.Wodu:
                 {
                     m_CampTitle.text = _STRINGDATA_.GetString(10520u);
                     CityName = _STRINGDATA_.GetString(3841u);
@@ -1119,7 +1118,7 @@ public class MineralWarWnd : BaseWnd
                     m_ContributionAward.SetData( CityName , (int)contribution );
                 }
                 break;
-            case DB_MINERAL_WAR_DATA.CityType.HuNan:
+            case DB_MINERAL_WAR_DATA.CityType.Hengcheng:
                 {
                     m_CampTitle.text = _STRINGDATA_.GetString(10521u);
                     CityName = _STRINGDATA_.GetString(3842u);
@@ -1129,7 +1128,7 @@ public class MineralWarWnd : BaseWnd
                     m_ContributionAward.SetData( CityName , (int)contribution );
                 }
                 break;
-            case DB_MINERAL_WAR_DATA.CityType.FuJian:
+            case DB_MINERAL_WAR_DATA.CityType.Huadu:
                 {
                     m_CampTitle.text = _STRINGDATA_.GetString(10522u);
                     CityName = _STRINGDATA_.GetString(3843u);

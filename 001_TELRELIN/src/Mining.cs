@@ -216,7 +216,7 @@ public class Mining : MonoBehaviour
         m_BattleFinish.SetActive(false);
         switch (mine.eEventType)
         {
-            case _MININGEVENT_.EventType.battle:// 战斗
+            case _MININGEVENT_.EventType.Battle:// 战斗
                 {
                     _MAPDATA_ map = _GAMEDATA_<uint, _MAPDATA_>.GetData((uint)mine.Val2);
                     if (map == null)
@@ -238,7 +238,7 @@ public class Mining : MonoBehaviour
 
                     break;
                 }
-            case _MININGEVENT_.EventType.item:// 获得道具 天命
+            case _MININGEVENT_.EventType.Destiny:// 获得道具 天命
                 {
                     m_Destiny.SetActive(true);
                     m_ChanceBtn.SetActive(true);
@@ -270,7 +270,7 @@ public class Mining : MonoBehaviour
 
                     break;
                 }
-            case _MININGEVENT_.EventType.theasurewindows:// 诘问 宝箱
+            case _MININGEVENT_.EventType.QAndA:// 诘问 宝箱
                 {
                     m_QAndA.SetActive(true);
                     m_MiningContent.text = mine.Comment;
@@ -309,7 +309,7 @@ public class Mining : MonoBehaviour
 
                     break;
                 }
-            case _MININGEVENT_.EventType.chance:// 支付金钱 同获得道具容器
+            case _MININGEVENT_.EventType.Task:// 支付金钱 同获得道具容器
                 {
                     m_Destiny.SetActive(true);
                     m_ChanceBtn.SetActive(false);
@@ -568,7 +568,7 @@ public class Mining : MonoBehaviour
             MainScreenControll.g_Instance.PostPacket(c2mGet, true);
             return true;
         };
-        PopupWnd.Create(3006, PopupWnd.MainType.OKCANCLE, PopupWnd.MinorType.NPC, ok, null, null).SetMessageData(10535);
+        PopupWnd.Create(3006, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Message, ok, null, null).SetMessageData(10535);
     }
 
     private void OnClickRightBtn(GameObject obj)
@@ -630,7 +630,7 @@ public class Mining : MonoBehaviour
 
         Action badHero = () =>
         {
-            TeamWnd team = TeamWnd.Create(TeamWnd.OpenType.MineralWar, TeamWnd.ActionMode.Main, dbMapData, StageDetailApBtnDelegate);
+            TeamWnd team = TeamWnd.Create(TeamWnd.OpenType.MineralWarEdit, TeamWnd.ActionMode.Main, dbMapData, StageDetailApBtnDelegate);
             MineralWarWnd.g_Instance.m_MainScreenControll.m_BackEvent.Push(OnTeamWndBack);
             // The panel hides while the team window is open, and OnTeamWndBack shows it again when
             // the player backs out.
@@ -650,7 +650,7 @@ public class Mining : MonoBehaviour
         gameObject.SetActive(true);
     }
 
-    public void StageDetailApBtnDelegate(DB_MAP_DATA dbMapData, List<long> heroUIDs, int iParty, string supInviteID = "", C2M_CreateBattle.BattleType cBattleType = C2M_CreateBattle.BattleType.SinglePlayerInpoint)
+    public void StageDetailApBtnDelegate(DB_MAP_DATA dbMapData, List<long> heroUIDs, int iParty, string supInviteID = "", C2M_CreateBattle.BattleType cBattleType = C2M_CreateBattle.BattleType.SELF_BATTLE)
     {
         // An empty selection is filled from the chosen party. This adds to the caller's list
         // itself.
@@ -672,7 +672,7 @@ public class Mining : MonoBehaviour
             // is sent.
             if (GData.PlayerParams.IsExploreHero(dbHero.lUniqueID))
             {
-                PopupWnd.Create(3006, PopupWnd.MainType.OK, PopupWnd.MinorType.NPC).SetMessageData(7028);
+                PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(7028);
                 return;
             }
         }

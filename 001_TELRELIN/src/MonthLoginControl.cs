@@ -518,7 +518,7 @@ public class MonthLoginControl : MonoBehaviour
                 }
             }
 
-            PopupWnd.Create(4801, PopupWnd.MainType.Default, PopupWnd.MinorType.HorBtns).
+            PopupWnd.Create(4801, PopupWnd.MainType.Alert, PopupWnd.MinorType.RewardsMessage).
             SetRewardsMessageData(ItemList, String.Format(_STRINGDATA_.GetString(659), tempNum, rewardItemString));
 
             if (PopupWnd.g_Instance != null)
@@ -552,7 +552,7 @@ public class MonthLoginControl : MonoBehaviour
                 }
             }
 
-            PopupWnd.Create(4801, PopupWnd.MainType.Default, PopupWnd.MinorType.HorBtns).
+            PopupWnd.Create(4801, PopupWnd.MainType.Alert, PopupWnd.MinorType.RewardsMessage).
             SetRewardsMessageData(EquipList, String.Format(_STRINGDATA_.GetString(659), tempNum, rewardEquipString));
 
             if (PopupWnd.g_Instance != null)
@@ -568,7 +568,7 @@ public class MonthLoginControl : MonoBehaviour
         // 每天要领取的成就
         List<DB_AWARD_DATA> towardAwards = GData.PlayerParams.m_Awards.Values.ToList().FindAll(r =>
         {
-            return _AWARDDATA_.GetData(r.uAwardID) != null && _AWARDDATA_.GetData(r.uAwardID).FinType == _AWARDDATA_.AwardFinType._TODAY;
+            return _AWARDDATA_.GetData(r.uAwardID) != null && _AWARDDATA_.GetData(r.uAwardID).FinType == _AWARDDATA_.AwardFinType.KEEP_LOGIN;
         });
 
         bool bAlreadAward = false;
@@ -581,7 +581,7 @@ public class MonthLoginControl : MonoBehaviour
             // daily achievements are still unclaimed and are posted now.
             if (last.lFinishTime.Date != GData.ServerTime.Date)
             {
-                List<_AWARDDATA_> awardDatas = GData.PlayerParams.m_GetAwards.FindAll(r => r.FinType == _AWARDDATA_.AwardFinType._TODAY);
+                List<_AWARDDATA_> awardDatas = GData.PlayerParams.m_GetAwards.FindAll(r => r.FinType == _AWARDDATA_.AwardFinType.KEEP_LOGIN);
                 foreach (_AWARDDATA_ data in awardDatas)
                 {
                     C2M_SaveAward acquireAward = new C2M_SaveAward();
@@ -595,7 +595,7 @@ public class MonthLoginControl : MonoBehaviour
         }
         else
         {
-            List<_AWARDDATA_> awardDatas = GData.PlayerParams.m_GetAwards.FindAll(r => r.FinType == _AWARDDATA_.AwardFinType._TODAY);
+            List<_AWARDDATA_> awardDatas = GData.PlayerParams.m_GetAwards.FindAll(r => r.FinType == _AWARDDATA_.AwardFinType.KEEP_LOGIN);
             foreach (_AWARDDATA_ data in awardDatas)
             {
                 C2M_SaveAward acquireAward = new C2M_SaveAward();

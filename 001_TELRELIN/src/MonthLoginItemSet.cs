@@ -75,7 +75,7 @@ public class MonthLoginItemSet : MonoBehaviour
                 m_Pic1.spriteName = ItemXml.pSprite;
                 m_Rank.spriteName = ItemXml.GetRankSmallFrameName();
                 m_BG.spriteName = GData.PlayerParams.GetEelmentSmallBGName(0);
-                if (ItemXml.cType == (byte)XmlStructType_ITEMXML_.ITEM_ELEMENTBOX)
+                if (ItemXml.cType == (byte)TELRELIN.GameData._ITEMDATA_.ITEMTYPE.EQUIP_AFFIX)
                 {
                     m_BG.spriteName = GData.PlayerParams.GetEelmentSmallBGName((byte)ItemXml.uParam2[0]);
                 }
@@ -107,7 +107,7 @@ public class MonthLoginItemSet : MonoBehaviour
             }
         }
         // 检查是否有签到记录
-        TELRELIN.Network.Protocols.GameClient.GameServer.DB_AWARD_RECORD record = GData.PlayerParams.GetNewAward((byte)TELRELIN.Network.Protocols.GameClient.SaveAwardType.SAWT_LOGIN);
+        TELRELIN.Network.Protocols.GameClient.GameServer.DB_AWARD_RECORD record = GData.PlayerParams.GetNewAward((byte)TELRELIN.GameData._AWARDDATA_.AwardFinType.KEEP_LOGIN);
         if (record != null)
         {
             // The tick only ever turns on here; it is never cleared, so a reused tile keeps an
@@ -145,7 +145,7 @@ public class MonthLoginItemSet : MonoBehaviour
             TELRELIN.GameData._ITEMDATA_ ItemXml = TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._ITEMDATA_>.GetData(MonthXml.Item[0]);
             if (ItemXml != null)
             {
-                byte Element = (ItemXml.cType == (byte)XmlStructType_ITEMXML_.ITEM_ELEMENTBOX) ? (byte)ItemXml.uParam2[0] : (byte)0;
+                byte Element = (ItemXml.cType == (byte)TELRELIN.GameData._ITEMDATA_.ITEMTYPE.EQUIP_AFFIX) ? (byte)ItemXml.uParam2[0] : (byte)0;
                 m_Pic1.atlas = GData.dataLoadManager.LoadAtlas(ItemXml.pAtlas);
                 m_Pic1.spriteName = ItemXml.pSprite;
                 m_Rank.spriteName = ItemXml.GetRankSmallFrameName();
@@ -155,7 +155,7 @@ public class MonthLoginItemSet : MonoBehaviour
                 if (ItemXml.IsCurrencyType())
                     Number = Number * (int)ItemXml.uParam1[0];
                 m_Num.text = Number.ToString();
-                if (ItemXml.cType == (byte)XmlStructType_ITEMXML_.ITEM_ELEMENTBOX)
+                if (ItemXml.cType == (byte)TELRELIN.GameData._ITEMDATA_.ITEMTYPE.EQUIP_AFFIX)
                 {
                     m_BG.spriteName = GData.PlayerParams.GetEelmentSmallBGName((byte)ItemXml.uParam2[0]);
                 }
@@ -178,7 +178,7 @@ public class MonthLoginItemSet : MonoBehaviour
         }
 
         // 通过结果添加右上角对号
-        m_OK.SetActive(GData.PlayerParams.GetAwardCount((byte)TELRELIN.Network.Protocols.GameClient.SaveAwardType.SAWT_MONTH_LOGIN) >= AwardID % 100);
+        m_OK.SetActive(GData.PlayerParams.GetAwardCount((byte)TELRELIN.Network.Protocols.GameClient.GameServer.DB_AWARD_RECORD.AWARD_TYPE.LOGIN_MONTH) >= AwardID % 100);
     }
 
     public void ShowSelect(bool bShow)

@@ -382,7 +382,7 @@ public class MyDataDetail : BaseWnd
         {
             _SelectedHeroUnit = heroUnit;
             // The chosen unit is stored so the confirm callback knows which hero to send.
-            PopupWnd.Create(212, PopupWnd.MainType.YESNO, PopupWnd.MinorType.NOMSG, OnSelectHeroOK).
+            PopupWnd.Create(212, PopupWnd.MainType.Confirm, PopupWnd.MinorType.UnitsMessage, OnSelectHeroOK).
                 SetUnitsMessageData(new[] { heroData }, string.Format(TELRELIN.GameData._STRINGDATA_.GetString(4911), heroUnit.m_pName.text));
         }
     }
@@ -505,7 +505,7 @@ public class MyDataDetail : BaseWnd
         // Text that hits the indecent word filter shows a warning and is neither sent nor shown.
         if (TELRELIN.GameData._INDECENT_DATA_.CheckContent(str))
         {
-            var wnd = PopupWnd.Create(1011, PopupWnd.MainType.OK, PopupWnd.MinorType.NORMAL, null, null, null);
+            var wnd = PopupWnd.Create(1011, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null);
             wnd.SetMessageData(1099);
             return;
         }

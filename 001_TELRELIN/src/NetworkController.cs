@@ -43,7 +43,7 @@ public class NetworkController : MonoBehaviour
 		{
 			// A live endpoint is closed first, waiting until DisConnected, so the old endpoint's
 			// events are not mixed with the new one's.
-			if (m_TcpEndpoint.SocketStatus != TcpEndPoint.SOCKSETSTATE.ST_IDLE)
+			if (m_TcpEndpoint.SocketStatus != TcpEndPoint.SOCKSETSTATE.SOCKET_NULL)
 			{
 				m_TcpEndpoint.CloseConnect();
 				while (true)
@@ -90,7 +90,7 @@ public class NetworkController : MonoBehaviour
 	#region Private Method
 	void OnConnect(object sender, ConnectedEventArgs e)
 	{
-		if (e.result == ConnectedResult.SUCCESS)
+		if (e.result == ConnectedResult.Success)
 		{
 			connectStatus = ConnectStatus.Connected;
 		}

@@ -109,7 +109,7 @@ public class OtherPlayerObj : MonoBehaviour  {
 
         // Requires a mine-raid area entry in the map-area table; without one the click does
         // nothing.
-        _MAPAREADATA_ areaData = _GAMEDATA_<uint, _MAPAREADATA_>.GetDataList().FirstOrDefault(x => x.type == _MAPAREADATA_.Type.MineralWarpArea);
+        _MAPAREADATA_ areaData = _GAMEDATA_<uint, _MAPAREADATA_>.GetDataList().FirstOrDefault(x => x.type == _MAPAREADATA_.Type.MineralWarPlunder);
         if (areaData == null)
             return;
 
@@ -118,9 +118,9 @@ public class OtherPlayerObj : MonoBehaviour  {
         // click is ignored.
         switch ((DB_MINERAL_WAR_DATA.CityType)m_DBMineralWar.bCityType)
         {
-            case DB_MINERAL_WAR_DATA.CityType.Gondor: data = _GAMEDATA_<uint, _MAPDATA_>.GetData(400011); break;
-            case DB_MINERAL_WAR_DATA.CityType.Ninas: data = _GAMEDATA_<uint, _MAPDATA_>.GetData(400012); break;
-            case DB_MINERAL_WAR_DATA.CityType.Rohan: data = _GAMEDATA_<uint, _MAPDATA_>.GetData(400013); break;
+            case DB_MINERAL_WAR_DATA.CityType.Wodu: data = _GAMEDATA_<uint, _MAPDATA_>.GetData(400011); break;
+            case DB_MINERAL_WAR_DATA.CityType.Hengcheng: data = _GAMEDATA_<uint, _MAPDATA_>.GetData(400012); break;
+            case DB_MINERAL_WAR_DATA.CityType.Huadu: data = _GAMEDATA_<uint, _MAPDATA_>.GetData(400013); break;
         }
 
         if (data == null)
@@ -144,7 +144,7 @@ public class OtherPlayerObj : MonoBehaviour  {
         // if the player confirms.
         if (m_DBMineralWar.nMineral == 0)
         {
-            PopupWnd.Create(2887, PopupWnd.MainType.TwoButton, PopupWnd.MinorType.Failure, fun, null, null).SetMessageData(10591);
+            PopupWnd.Create(2887, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Message, fun, null, null).SetMessageData(10591);
         }
         else
         {
@@ -160,7 +160,7 @@ public class OtherPlayerObj : MonoBehaviour  {
         System.Action method = delegate()
         {
             //组队界面
-            TeamWnd.Create(TeamWnd.OpenType.ByOther, TeamWnd.ActionMode.MineralWar, dbMapData, StageDetailApBtnDelegate);
+            TeamWnd.Create(TeamWnd.OpenType.MineralWarEdit, TeamWnd.ActionMode.MineralWar, dbMapData, StageDetailApBtnDelegate);
             if (TeamWnd.g_Instance != null)
                 TeamWnd.g_Instance.m_BackAction = OnBackBtn;
 
@@ -175,7 +175,7 @@ public class OtherPlayerObj : MonoBehaviour  {
     /// Start-battle callback from the team screen: checks the chosen heroes, sends the
     /// create-battle request and tears down these windows.
     /// </summary>
-    public void StageDetailApBtnDelegate(DB_MAP_DATA dbMapData, List<long> heroUIDs, int iParty, string supInviteID = "", C2M_CreateBattle.BattleType cBattleType = C2M_CreateBattle.BattleType.MineralWar)
+    public void StageDetailApBtnDelegate(DB_MAP_DATA dbMapData, List<long> heroUIDs, int iParty, string supInviteID = "", C2M_CreateBattle.BattleType cBattleType = C2M_CreateBattle.BattleType.MINERAL_WAR)
     {
         // An empty selection falls back to every hero in the given party; this adds to the
         // caller's list.
@@ -195,7 +195,7 @@ public class OtherPlayerObj : MonoBehaviour  {
             // One hero out exploring cancels the whole battle with an error popup.
             if (GData.PlayerParams.IsExploreHero(stBattleHero.lUniqueID))
             {
-                PopupWnd.Create(3006, PopupWnd.MainType.OneButton, PopupWnd.MinorType.Failure, null, null, null)
+                PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null)
                     .SetMessageData(7028);
                 return;
             }
@@ -209,7 +209,7 @@ public class OtherPlayerObj : MonoBehaviour  {
 
         C2M_CreateBattle cmd = new C2M_CreateBattle();
         // The battle type is always MineralWar, whatever cBattleType is passed.
-        cmd.cBattleType = (byte)C2M_CreateBattle.BattleType.MineralWar;
+        cmd.cBattleType = (byte)C2M_CreateBattle.BattleType.MINERAL_WAR;
         cmd.lMapUID = dbMapData.lUID;
         cmd.uMapID = dbMapData.uMapXID;
         cmd.cMapDifficulty = dbMapData.cMapDifficulty;

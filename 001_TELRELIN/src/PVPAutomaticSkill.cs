@@ -127,7 +127,7 @@ public class PVPAutomaticSkill:Battle
             }
 
             int skillSuccProb = 0;
-            // Units without a ReleaseSkillRate title keep 0 here.
+            // Units without a SKILL_SUCC_PROB title keep 0 here.
             m_SkillSuccProbs.TryGetValue(unit._battleHero.m_DBHeroData.lUniqueID, out skillSuccProb);
 
             // 每个角色的 概率;
@@ -162,7 +162,7 @@ public class PVPAutomaticSkill:Battle
                 continue;
             }
             int priority = 0;
-            // Only units that hold a Precedence title are moved.
+            // Only units that hold a SKILL_ORDER title are moved.
             if (!m_PrioritylUIDs.TryGetValue(unit._battleHero.m_DBHeroData.lUniqueID,out priority)) {
                 continue;
             }
@@ -224,14 +224,14 @@ public class PVPAutomaticSkill:Battle
         if (!unit._battleMain._allUnitList.Contains(unit)) { return false; }
         if (unit._battleMain._allMonsterUnitList.Count == 0) { return false; }
         if (!unit._battleHero.CanAction()) { return false; }
-        if (unit._battleHero.m_BattleBuffs.ContainsKey((byte)TELRELIN.GameData._SKILLMARK_.eMark.Banish)) { return false; }
+        if (unit._battleHero.m_BattleBuffs.ContainsKey((byte)TELRELIN.GameData._SKILLDATA_.Effect.DisableHeroSkill)) { return false; }
 
         // This is assigned before the target search and stays assigned even when a later check
         // returns false.
         unit._skillData = skillData;
 
         BattleUnit target;
-        if (skillData.data.eWho == TELRELIN.GameData._SKILLDATA_.Who.One)
+        if (skillData.data.eWho == TELRELIN.GameData._SKILLDATA_.Who.Enemy)
         {
             target = TileManager.FindTarget(unit, true);
         }
@@ -252,7 +252,7 @@ public class PVPAutomaticSkill:Battle
         {
             return false;
         }
-        if (skillData.data.eWho == TELRELIN.GameData._SKILLDATA_.Who.One && !unit.InAttakRange(target, skillData))
+        if (skillData.data.eWho == TELRELIN.GameData._SKILLDATA_.Who.Enemy && !unit.InAttakRange(target, skillData))
         {
             return false;
         }
@@ -415,25 +415,25 @@ public class PVPAutomaticSkill:Battle
         {
             switch (config.eBuffType)
             {
-                case TELRELIN.GameData._PVPBUFF_.BuffType.AddHeroValue:
+                case TELRELIN.GameData._PVPBUFF_.BuffType.HP:
                     foreach (var index in units)
                     {
                         index._battleHero.ContinuousWinAddHero((int)config.fVlue1, config.fVlue2, 0, 0f, 0, 0f);
                     }
                     break;
-                case TELRELIN.GameData._PVPBUFF_.BuffType.Sacred:
+                case TELRELIN.GameData._PVPBUFF_.BuffType.ATK:
                     foreach (var index in units)
                     {
                         index._battleHero.ContinuousWinAddHero(0, 0f, (int)config.fVlue1, config.fVlue2, 0, 0f);
                     }
                     break;
-                case TELRELIN.GameData._PVPBUFF_.BuffType.AddQualityValue:
+                case TELRELIN.GameData._PVPBUFF_.BuffType.DEF:
                     foreach (var index in units)
                     {
                         index._battleHero.ContinuousWinAddHero(0, 0f, 0, 0f, (int)config.fVlue1, config.fVlue2);
                     }
                     break;
-                case TELRELIN.GameData._PVPBUFF_.BuffType.BattleAbility:
+                case TELRELIN.GameData._PVPBUFF_.BuffType.INITIAL_ENERGY:
                     foreach (var index in units)
                     {
                         // A flat energy bonus and a percentage bonus can both apply from one row.
@@ -451,25 +451,25 @@ public class PVPAutomaticSkill:Battle
                         }
                     }
                     break;
-                case TELRELIN.GameData._PVPBUFF_.BuffType.Crit:
+                case TELRELIN.GameData._PVPBUFF_.BuffType.SPEED:
                     foreach (var index in units)
                     {
                         index._unitData.ContinuousWinAddHero((int)config.fVlue1, config.fVlue2);
                     }
                     break;
-                case TELRELIN.GameData._PVPBUFF_.BuffType.IgnoresDamge:
+                case TELRELIN.GameData._PVPBUFF_.BuffType.CRIT:
                     foreach (var index in units)
                     {
                         index._battleHero.ContinuousWinAddHurt(config.fVlue1, 0f, 0f, 0f, 0);
                     }
                     break;
-                case TELRELIN.GameData._PVPBUFF_.BuffType.DeductPhysicalDamage:
+                case TELRELIN.GameData._PVPBUFF_.BuffType.CRIT_HURT:
                     foreach (var index in units)
                     {
                         index._battleHero.ContinuousWinAddHurt(0f, config.fVlue1, config.fVlue2, 0f, 0);
                     }
                     break;
-                case TELRELIN.GameData._PVPBUFF_.BuffType.DeductDirectDamageRate:
+                case TELRELIN.GameData._PVPBUFF_.BuffType.RESIST:
                     foreach (var index in units)
                     {
                         index._battleHero.ContinuousWinAddHurt(0f, 0f, 0f, config.fVlue1, (int)config.fVlue2);
@@ -493,21 +493,21 @@ public class PVPAutomaticSkill:Battle
         {
             switch (index.eType)
             {
-                case TELRELIN.GameData._PVPDESIGNATION_.Type.Career:
+                case TELRELIN.GameData._PVPDESIGNATION_.Type.HERO_JOB:
                     foreach (var index2 in units)
                     {
                         if (index2 == null || index2._unitData._dbHeroData == null)
                         {
                             continue;
                         }
-                        if (index2._unitData._dbHeroData.HeroData.eProfessionType == (byte)index.fVlue1)
+                        if ((byte)index2._unitData._dbHeroData.HeroData.eProfessionType == (byte)index.fVlue1)
                         {
                             AddDesignationBuff(index, index2);
                         }
                     }
                     break;
 
-                case TELRELIN.GameData._PVPDESIGNATION_.Type.ElementlType:
+                case TELRELIN.GameData._PVPDESIGNATION_.Type.EQUIP_ELEMENT:
                     foreach (var index2 in units)
                     {
                         // Element matching uses only the currently equipped item.
@@ -522,7 +522,7 @@ public class PVPAutomaticSkill:Battle
                     }
                     break;
 
-                case TELRELIN.GameData._PVPDESIGNATION_.Type.HeroID:
+                case TELRELIN.GameData._PVPDESIGNATION_.Type.HERO_ID:
                     foreach (var index2 in units
                         )
                     {
@@ -537,20 +537,20 @@ public class PVPAutomaticSkill:Battle
                     }
                     break;
 
-                case TELRELIN.GameData._PVPDESIGNATION_.Type.Gender:
+                case TELRELIN.GameData._PVPDESIGNATION_.Type.HERO_SEX:
                     foreach (var index2 in units)
                     {
                         if (index2 == null || index2._unitData._dbHeroData == null)
                         {
                             continue;
                         }
-                        if (index2._unitData._dbHeroData.HeroData.eSexType == (Byte)index.fVlue1)
+                        if ((byte)index2._unitData._dbHeroData.HeroData.eSexType == (Byte)index.fVlue1)
                         {
                             AddDesignationBuff(index, index2);
                         }
                     }
                     break;
-                case TELRELIN.GameData._PVPDESIGNATION_.Type.Level:
+                case TELRELIN.GameData._PVPDESIGNATION_.Type.HERO_RANK:
                     foreach (var index2 in units)
                     {
                         if (index2 == null || index2._unitData._dbHeroData == null)
@@ -565,14 +565,14 @@ public class PVPAutomaticSkill:Battle
                     }
                     break;
 
-                case TELRELIN.GameData._PVPDESIGNATION_.Type.Nation:
+                case TELRELIN.GameData._PVPDESIGNATION_.Type.CITY:
                     foreach (var index2 in units)
                     {
                         if (index2 == null || index2._unitData._dbHeroData == null)
                         {
                             continue;
                         }
-                        if (index2._unitData._dbHeroData.HeroData.Country == (byte)index.fVlue1)
+                        if ((byte)index2._unitData._dbHeroData.HeroData.Country == (byte)index.fVlue1)
                         {
                             AddDesignationBuff(index, index2);
                         }
@@ -588,15 +588,15 @@ public class PVPAutomaticSkill:Battle
     {
         switch (xml.eAbilityType)
         {
-            case TELRELIN.GameData._PVPDESIGNATION_.AbilityType.ReleaseSkillRate:
-                // Only the first ReleaseSkillRate title per unit counts; later ones are ignored.
+            case TELRELIN.GameData._PVPDESIGNATION_.AbilityType.SKILL_SUCC_PROB:
+                // Only the first SKILL_SUCC_PROB title per unit counts; later ones are ignored.
                 if (!m_SkillSuccProbs.ContainsKey(unit._unitData._dbHeroData.lUniqueID))
                 {
                     m_SkillSuccProbs.Add(unit._unitData._dbHeroData.lUniqueID, (int)xml.fVlue2);
                 }
                 break;
-            case TELRELIN.GameData._PVPDESIGNATION_.AbilityType.Precedence:
-                // Only the first Precedence title per unit counts.
+            case TELRELIN.GameData._PVPDESIGNATION_.AbilityType.SKILL_ORDER:
+                // Only the first SKILL_ORDER title per unit counts.
                 if (!m_PrioritylUIDs.ContainsKey(unit._unitData._dbHeroData.lUniqueID))
                 {
                     m_PrioritylUIDs.Add(unit._unitData._dbHeroData.lUniqueID, (int)xml.fVlue2);
@@ -604,16 +604,16 @@ public class PVPAutomaticSkill:Battle
                 break;
             // Stat, energy and damage abilities stack with every matching title and with
             // win-streak buffs.
-            case TELRELIN.GameData._PVPDESIGNATION_.AbilityType.AddHeroValue:
+            case TELRELIN.GameData._PVPDESIGNATION_.AbilityType.HP:
                 unit._battleHero.ContinuousWinAddHero((int)xml.fVlue2, xml.fVlue3, 0, 0f, 0, 0f);
                 break;
-            case TELRELIN.GameData._PVPDESIGNATION_.AbilityType.Sacred:
+            case TELRELIN.GameData._PVPDESIGNATION_.AbilityType.ATK:
                 unit._battleHero.ContinuousWinAddHero(0, 0f, (int)xml.fVlue2, xml.fVlue3, 0, 0f);
                 break;
-            case TELRELIN.GameData._PVPDESIGNATION_.AbilityType.AddQualityValue:
+            case TELRELIN.GameData._PVPDESIGNATION_.AbilityType.DEF:
                 unit._battleHero.ContinuousWinAddHero(0, 0f, 0, 0, (int)xml.fVlue2, xml.fVlue3);
                 break;
-            case TELRELIN.GameData._PVPDESIGNATION_.AbilityType.BattleAbility:
+            case TELRELIN.GameData._PVPDESIGNATION_.AbilityType.INITIAL_ENERGY:
                 if (xml.fVlue2 != 0)
                 {
                     unit._unitData.m_Skill_1_Energy += (int)xml.fVlue2;
@@ -625,16 +625,16 @@ public class PVPAutomaticSkill:Battle
                     unit._unitData.m_Skill_2_Energy += (int)Math.Round(unit._unitData.m_Skill_2_MaxEnergy * (xml.fVlue3 / 100.0f));
                 }
                 break;
-            case TELRELIN.GameData._PVPDESIGNATION_.AbilityType.Crit:
+            case TELRELIN.GameData._PVPDESIGNATION_.AbilityType.SPEED:
                 unit._unitData.ContinuousWinAddHero((int)xml.fVlue2, xml.fVlue3);
                 break;
-            case TELRELIN.GameData._PVPDESIGNATION_.AbilityType.IgnoresDamge:
+            case TELRELIN.GameData._PVPDESIGNATION_.AbilityType.CRIT:
                 unit._battleHero.ContinuousWinAddHurt(xml.fVlue2, 0f, 0f, 0f, 0);
                 break;
-            case TELRELIN.GameData._PVPDESIGNATION_.AbilityType.DeductPhysicalDamage:
+            case TELRELIN.GameData._PVPDESIGNATION_.AbilityType.CRIT_HURT:
                 unit._battleHero.ContinuousWinAddHurt(0f, xml.fVlue2, xml.fVlue3, 0, 0);
                 break;
-            case TELRELIN.GameData._PVPDESIGNATION_.AbilityType.DeductDirectDamageRate:
+            case TELRELIN.GameData._PVPDESIGNATION_.AbilityType.RESIST:
                 unit._battleHero.ContinuousWinAddHurt(0f, 0f, 0f, xml.fVlue2, (int)xml.fVlue3);
                 break;
             default:

@@ -141,20 +141,20 @@ public class PVPPlayerObj : MonoBehaviour
             return;
         }
 
-        // Any activity type other than PVP or PVP3 keeps the defaults: battle type 0 with the PVP
+        // Any activity type other than PVP_1V1 or PVP_3V3 keeps the defaults: battle type 0 with the PVP_1V1
         // map area.
         byte battleType = 0;
-        _MAPAREADATA_.Type cMapType = _MAPAREADATA_.Type.PVP;
+        _MAPAREADATA_.Type cMapType = _MAPAREADATA_.Type.PVP_1V1;
 
-        if (activityData.type == (byte)_ACTIVITY_.ActivityType.PVP)
+        if (activityData.type == (byte)DB_ACTIVITY_DATA.PVP_1V1)
         {
-            battleType = (byte)_MAPDATA_.BattleType.PVP;
-            cMapType = _MAPAREADATA_.Type.PVP;
+            battleType = (byte)C2M_CreateBattle.BattleType.PVP_1V1;
+            cMapType = _MAPAREADATA_.Type.PVP_1V1;
         }
-        else if (activityData.type == (byte)_ACTIVITY_.ActivityType.PVP3)
+        else if (activityData.type == (byte)DB_ACTIVITY_DATA.PVP_3V3)
         {
-            battleType = (byte)_MAPDATA_.BattleType.PVP3;
-            cMapType = _MAPAREADATA_.Type.PVP3;
+            battleType = (byte)C2M_CreateBattle.BattleType.PVP_3V3;
+            cMapType = _MAPAREADATA_.Type.PVP_3V3;
         }
 
         _MAPAREADATA_ mapAreaXml = _GAMEDATA_<uint, _MAPAREADATA_>.GetDataList().FirstOrDefault(x => x.type == cMapType);

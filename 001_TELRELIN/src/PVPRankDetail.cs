@@ -38,7 +38,7 @@ public class PVPRankDetail : MonoBehaviour
     DB_PVP_DATA m_PVPDate;
     int m_PageIndex;
 
-    byte m_ActivityType = (byte)_ACTIVITY_.ActivityType.PVP;
+    byte m_ActivityType = (byte)DB_ACTIVITY_DATA.PVP_1V1;
 
     public static PVPRankDetail Create(Transform tParent)
     {
@@ -112,7 +112,7 @@ public class PVPRankDetail : MonoBehaviour
 
         // Paging only exists for PVP3. Pages run from 0 to 2, and each arrow hides itself at the
         // matching end.
-        if (m_ActivityType == (byte)_ACTIVITY_.ActivityType.PVP3)
+        if (m_ActivityType == (byte)DB_ACTIVITY_DATA.PVP_3V3)
         {
             m_LeftPage.SetActive(m_PageIndex > 0);
             m_RightPage.SetActive(m_PageIndex < 2);    
@@ -129,7 +129,7 @@ public class PVPRankDetail : MonoBehaviour
 
     void OnClickChangePage(GameObject obj)
     {
-        if(m_ActivityType == (byte)_ACTIVITY_.ActivityType.PVP)
+        if(m_ActivityType == (byte)DB_ACTIVITY_DATA.PVP_1V1)
         {
             m_LeftPage.SetActive(false);
             m_RightPage.SetActive(false);

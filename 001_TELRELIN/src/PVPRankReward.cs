@@ -167,15 +167,15 @@ public class PVPRankReward : BaseWnd
 		m_Wins.text = ((data.PlayerData.nWin == 0 && flag) ? string.Format(_STRINGDATA_.GetString(1751u), " ---") : string.Format(_STRINGDATA_.GetString(1751u), data.PlayerData.nWin));
 		m_ActivityTime.text = string.Format(_STRINGDATA_.GetString(9003u), dB_ACTIVITY_DATA.date_end.ToString("yyyy/MM/dd HH:mm:ss"));
 		m_ActivityType = dB_ACTIVITY_DATA.type;
-		// Activity type 36 uses the Kings reward table and 37 the Annual table; any other type
+		// Activity type 36 uses the ScoreRank1V1 reward table and 37 the ScoreRank3V3 table; any other type
 		// keeps the previous list.
 		if (m_ActivityType == 36)
 		{
-			m_AwardXmls = _GAMEDATA_<uint, _PVP_REWARD_>.GetDataList().ToList().FindAll((_PVP_REWARD_ x) => x.eType == _PVP_REWARD_.Type.Kings).ToList();
+			m_AwardXmls = _GAMEDATA_<uint, _PVP_REWARD_>.GetDataList().ToList().FindAll((_PVP_REWARD_ x) => x.eType == _PVP_REWARD_.Type.ScoreRank1V1).ToList();
 		}
 		else if (m_ActivityType == 37)
 		{
-			m_AwardXmls = _GAMEDATA_<uint, _PVP_REWARD_>.GetDataList().ToList().FindAll((_PVP_REWARD_ x) => x.eType == _PVP_REWARD_.Type.Annual).ToList();
+			m_AwardXmls = _GAMEDATA_<uint, _PVP_REWARD_>.GetDataList().ToList().FindAll((_PVP_REWARD_ x) => x.eType == _PVP_REWARD_.Type.ScoreRank3V3).ToList();
 		}
 		UIEventListener.Get(m_Rank1Btn).onClick = OnClickRankBtn;
 		UIEventListener.Get(m_Rank11Btn).onClick = OnClickRankBtn;

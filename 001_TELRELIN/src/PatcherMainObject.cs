@@ -4,10 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using TELRELIN.GameData;
-using GameServerCSharp;
 using UnityEngine;
 using UnityEngine.Networking;
-using UnityEngine.Purchasing;
 
 public class PatcherMainObject : MonoBehaviour {
     public static PatcherMainObject g_Instance;
@@ -60,7 +58,7 @@ public class PatcherMainObject : MonoBehaviour {
     public static AssetBundleManifest Manifest { get; private set; }
 
     public static bool IsMaintain {
-        get { return GData.g_PatchType != GData.ePatchType.THSG && Manifest == null; }
+        get { return GData.g_PatchType != GData.PatchType.THSG && Manifest == null; }
     }
 
     public static PatcherMainObject CreatePatcherMainObject() {

@@ -76,13 +76,13 @@ public class PlayerRank : MonoBehaviour {
     {
         switch (type)
         {
-            case DB_MINERAL_WAR_DATA.CityType.Gondor: //城市
+            case DB_MINERAL_WAR_DATA.CityType.Wodu: //城市
                 lable.text = _STRINGDATA_.GetString(3841);
                 break;
-            case DB_MINERAL_WAR_DATA.CityType.Ninas: //城市
+            case DB_MINERAL_WAR_DATA.CityType.Hengcheng: //城市
                 lable.text = _STRINGDATA_.GetString(3842);
                 break;
-            case DB_MINERAL_WAR_DATA.CityType.Rohan: //城市
+            case DB_MINERAL_WAR_DATA.CityType.Huadu: //城市
                 lable.text = _STRINGDATA_.GetString(3843);
                 break;
         }

@@ -336,8 +336,7 @@ public class PlayerUnitIcon : Battle
 			//劇情關卡需要確保能量不會溢出，並且要顯示表情
 			if ((TutorialWnd.g_Instance != null
 			&& TutorialWnd.g_Instance.TutorialXML.uGroupID == 1
-			&& TutorialWnd.g_Instance.TutorialXML.id == 6)
-			|| BattleMain.g_kGameStateExplore.m_dungeonInfo.m_stWaveInfo[eWave._SupportAppear].m_iBossID >= 500000 || BattleMain.g_kGameStateExplore.m_dungeonInfo.m_uiDungeonType == 2)
+			&& TutorialWnd.g_Instance.TutorialXML.id == 6))
 			{
 
 			}
@@ -350,7 +349,7 @@ public class PlayerUnitIcon : Battle
 
 				//被阻斷時扣除回復能量
 				BattleBuff tBuff;
-				if (m_BattleUnit._battleHero.m_BattleBuffs.TryGetValue((byte)BattleBuff.EBUFF.CastBanSkillEnergy, out tBuff))
+				if (m_BattleUnit._battleHero.m_BattleBuffs.TryGetValue((byte)_SKILLDATA_.Effect.DisableHeroSkill, out tBuff))
 				{
 					// Under the CastBanSkillEnergy buff the buff's effect value is taken from both
 					// skills after the +1; for example, an effect of 3 gives a net -2 per second.
@@ -592,7 +591,7 @@ public class PlayerUnitIcon : Battle
 	public bool ChackCanUseSkill(SkillData skillData)
 	{
 		//伤害计算中啥都不能点
-		if (m_BattleUnit._battleMain._stateManager.GetCurStateID() != BattleMain.EBATTLE_STATE.eBATTLE_STATE_IDLE)
+		if (m_BattleUnit._battleMain._stateManager.GetCurStateID() != (int)BattleStates.NormalBattle)
 		{
 			return false;
 		}
@@ -619,7 +618,7 @@ public class PlayerUnitIcon : Battle
 		}
 
 		// 暈眩時無法點擊技能
-		if (m_BattleUnit._battleHero.m_BattleBuffs.ContainsKey((byte)BattleBuff.EBUFF.Interrupt) || m_BattleUnit._battleHero.m_BattleBuffs.ContainsKey((byte)BattleBuff.EBUFF.CastBanSkill) || m_BattleUnit._battleHero.m_BattleBuffs.ContainsKey((byte)BattleBuff.EBUFF.CastBanSkillEnergy))
+		if (m_BattleUnit._battleHero.m_BattleBuffs.ContainsKey((byte)_SKILLDATA_.Effect.Dizzy) || m_BattleUnit._battleHero.m_BattleBuffs.ContainsKey((byte)_SKILLDATA_.Effect.Silence) || m_BattleUnit._battleHero.m_BattleBuffs.ContainsKey((byte)_SKILLDATA_.Effect.DisableHeroSkill))
 		{
 			return false;
 		}

@@ -853,17 +853,14 @@ public class PopupWnd : MonoBehaviour
 
         switch ((GD._ITEMDATA_.ITEMTYPE)itemData.cType)
         {
-            case GD._ITEMDATA_.ITEMTYPE.INGOT:
-            case GD._ITEMDATA_.ITEMTYPE.PAY_POINT:
-            case GD._ITEMDATA_.ITEMTYPE.FREE_POINT:
+            case GD._ITEMDATA_.ITEMTYPE.POINT:
                 m_CostIconSprite.spriteName = "0033"; // 台幣符號
-                // All three point types show under the ingot type's name.
-                name = GD._STRINGDATA_.GetString((uint)GD._ITEMDATA_.g_uItemTypeXID[(uint)GD._ITEMDATA_.ITEMTYPE.INGOT]);
+                name = GD._STRINGDATA_.GetString((uint)GD._ITEMDATA_.g_uItemTypeXID[(uint)GD._ITEMDATA_.ITEMTYPE.POINT]);
                 break;
-            case GD._ITEMDATA_.ITEMTYPE.PAY_COIN: m_CostIconSprite.spriteName = "0066"; name = GD._STRINGDATA_.GetString(53); break; // 收費遊戲幣
+            case GD._ITEMDATA_.ITEMTYPE.REPUTATION: m_CostIconSprite.spriteName = "0066"; name = GD._STRINGDATA_.GetString(53); break; // 收費遊戲幣
             case GD._ITEMDATA_.ITEMTYPE.MONEY: m_CostIconSprite.spriteName = "0055"; name = GD._STRINGDATA_.GetString(54); break; // 免費遊戲幣
-            case GD._ITEMDATA_.ITEMTYPE.PVP_CURRENCY: m_CostIconSprite.spriteName = "0077"; m_CostIconSprite.MakePixelPerfect(); name = GD._STRINGDATA_.GetString(55); break; // 竟技場資訊點
-            case GD._ITEMDATA_.ITEMTYPE.WORLD_BOSS_CURRENCY: m_CostIconSprite.spriteName = "0045"; name = GD._STRINGDATA_.GetString(56); break; // 卡牌回憶碎片
+            case GD._ITEMDATA_.ITEMTYPE.PVPCurrency: m_CostIconSprite.spriteName = "0077"; m_CostIconSprite.MakePixelPerfect(); name = GD._STRINGDATA_.GetString(55); break; // 竟技場資訊點
+            case GD._ITEMDATA_.ITEMTYPE.GuildCurrency: m_CostIconSprite.spriteName = "0045"; name = GD._STRINGDATA_.GetString(56); break; // 卡牌回憶碎片
             // Any other item uses its own atlas, sprite and name from game data.
             default: m_CostIconSprite.atlas = GData.dataLoadManager.LoadAtlas(itemData.pAtlas); m_CostIconSprite.spriteName = itemData.pSprite; name = itemData.pName; break;
         }

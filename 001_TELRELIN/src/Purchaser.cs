@@ -6,7 +6,6 @@ using System;
 
 #if UNITY_PURCHASING
 using UnityEngine.Purchasing;
-using UnityEngine.Purchasing.Security;
 
 public class Purchaser : MonoBehaviour, IStoreListener
 {

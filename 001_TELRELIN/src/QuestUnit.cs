@@ -54,7 +54,7 @@ public class QuestUnit : MonoBehaviour {
                     }
 
                     string strMessage = string.Format(TELRELIN.GameData._STRINGDATA_.GetString(4808), data.Condition) + "\n" + string.Format(TELRELIN.GameData._STRINGDATA_.GetString(4809), m_AwardDes);
-                    PopupWnd.Create((uint)4807, PopupWnd.MainType.Primary, PopupWnd.MinorType.Confirm, null).SetMessageData(strMessage);
+                    PopupWnd.Create((uint)4807, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null).SetMessageData(strMessage);
                 }
             }
         }

@@ -12,7 +12,7 @@ public class QuestWnd : BaseWnd
         if (g_Instance != null)
             return g_Instance;
 
-        TutorialWnd.RunTutorial(GData.PlayerParams.CheckTutorFlag(TELRELIN.Network.Protocols.GameClient.GameServer.C2M_SendTutorFlag.TUTOR_FLAG.TUTOR_FLAG_AWARD));
+        TutorialWnd.RunTutorial(GData.PlayerParams.CheckTutorFlag(TELRELIN.Network.Protocols.GameClient.GameServer.C2M_SendTutorFlag.TUTOR_FLAG.QuestWnd));
 
         g_Instance = GData.dataLoadManager.LoadUI<QuestWnd>("THSGUIEx/QuestWnd/QuestWnd", true);
 
@@ -58,19 +58,19 @@ public class QuestWnd : BaseWnd
 
         UIEventListener.Get(m_Black).onClick = this.Close;
 
-        UIEventListener.Get(m_TabBtn[0]).onClick = delegate(GameObject button) { OnClickTabBtn(TELRELIN.GameData._AWARDDATA_.PAGE_TYPE.ACHIEVEMENT); };
+        UIEventListener.Get(m_TabBtn[0]).onClick = delegate(GameObject button) { OnClickTabBtn(TELRELIN.GameData._AWARDDATA_.PAGE_TYPE.MAIN); };
 
-        UIEventListener.Get(m_TabBtn[1]).onClick = delegate(GameObject button) { OnClickTabBtn(TELRELIN.GameData._AWARDDATA_.PAGE_TYPE.NORMAL); };
+        UIEventListener.Get(m_TabBtn[1]).onClick = delegate(GameObject button) { OnClickTabBtn(TELRELIN.GameData._AWARDDATA_.PAGE_TYPE.DAILY); };
 
-        UIEventListener.Get(m_TabBtn[2]).onClick = delegate(GameObject button) { OnClickTabBtn(TELRELIN.GameData._AWARDDATA_.PAGE_TYPE.DAILY); };
+        UIEventListener.Get(m_TabBtn[2]).onClick = delegate(GameObject button) { OnClickTabBtn(TELRELIN.GameData._AWARDDATA_.PAGE_TYPE.GROW); };
 
-        UIEventListener.Get(m_TabBtn[3]).onClick = delegate(GameObject button) { OnClickTabBtn(TELRELIN.GameData._AWARDDATA_.PAGE_TYPE.CHALLENGE); };
+        UIEventListener.Get(m_TabBtn[3]).onClick = delegate(GameObject button) { OnClickTabBtn(TELRELIN.GameData._AWARDDATA_.PAGE_TYPE.HERO); };
 
-        UIEventListener.Get(m_TabBtn[4]).onClick = delegate(GameObject button) { OnClickTabBtn(TELRELIN.GameData._AWARDDATA_.PAGE_TYPE.ACHIEVEMENT2); };
+        UIEventListener.Get(m_TabBtn[4]).onClick = delegate(GameObject button) { OnClickTabBtn(TELRELIN.GameData._AWARDDATA_.PAGE_TYPE.EQUIP); };
 
-        UIEventListener.Get(m_TabBtn[5]).onClick = delegate(GameObject button) { OnClickTabBtn(TELRELIN.GameData._AWARDDATA_.PAGE_TYPE.TIMELIMIT); };
+        UIEventListener.Get(m_TabBtn[5]).onClick = delegate(GameObject button) { OnClickTabBtn(TELRELIN.GameData._AWARDDATA_.PAGE_TYPE.ACTIVITY); };
 
-        UIEventListener.Get(m_TabBtn[6]).onClick = delegate(GameObject button) { OnClickTabBtn(TELRELIN.GameData._AWARDDATA_.PAGE_TYPE.WEEK); };
+        UIEventListener.Get(m_TabBtn[6]).onClick = delegate(GameObject button) { OnClickTabBtn(TELRELIN.GameData._AWARDDATA_.PAGE_TYPE.WEEKLY); };
 
         UIEventListener.Get(m_TabBtn[7]).onClick = delegate(GameObject button) { OnClickTabBtn(TELRELIN.GameData._AWARDDATA_.PAGE_TYPE.MONTH); };
 
@@ -118,7 +118,7 @@ public class QuestWnd : BaseWnd
 
         foreach (TELRELIN.GameData._AWARDDATA_ award in awardlist)
         {
-			if (GData.PlayerParams.IsGetAward(award.id, false, ref getcount) && award.ePageType != TELRELIN.GameData._AWARDDATA_.PAGE_TYPE.PAGE_NONE )
+			if (GData.PlayerParams.IsGetAward(award.id, false, ref getcount) && award.ePageType != TELRELIN.GameData._AWARDDATA_.PAGE_TYPE.NOT_DISPLAY )
             {
                 Orders.Add(award);
 
@@ -143,7 +143,7 @@ public class QuestWnd : BaseWnd
             if (GData.PlayerParams.IsCanAward(awardinfo) == false)
                 continue;
 
-            if (awardinfo.ePageType == TELRELIN.GameData._AWARDDATA_.PAGE_TYPE.PAGE_NONE)
+            if (awardinfo.ePageType == TELRELIN.GameData._AWARDDATA_.PAGE_TYPE.NOT_DISPLAY)
                 continue;
 
             Orders.Add(awardinfo);
@@ -205,7 +205,7 @@ public class QuestWnd : BaseWnd
 
         if (quests.Count <= 0)
         {
-            PopupWnd.Create((uint)3006, PopupWnd.MainType.Primary, PopupWnd.MinorType.Confirm).SetMessageData(200u);
+            PopupWnd.Create((uint)3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(200u);
         }
         else
         {
@@ -216,7 +216,7 @@ public class QuestWnd : BaseWnd
         }
     }
 
-    TELRELIN.GameData._AWARDDATA_.PAGE_TYPE m_PageType = TELRELIN.GameData._AWARDDATA_.PAGE_TYPE.NORMAL;
+    TELRELIN.GameData._AWARDDATA_.PAGE_TYPE m_PageType = TELRELIN.GameData._AWARDDATA_.PAGE_TYPE.DAILY;
     void OnClickTabBtn(TELRELIN.GameData._AWARDDATA_.PAGE_TYPE type,bool upData = false)
     {
         if (m_PageType == type && upData == false)

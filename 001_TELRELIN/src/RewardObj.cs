@@ -35,7 +35,7 @@ public class RewardObj : MonoBehaviour {
 
         m_Xml = xml;
 
-        // Big rewards replace this indexed title with the prize's name in SetInfo.
+        // WorldRank rewards replace this indexed title with the prize's name in SetInfo.
         m_AwardName.text = string.Format(_STRINGDATA_.GetString(10551), index);
         m_Comment.text = m_Xml.pComment;
 
@@ -62,7 +62,7 @@ public class RewardObj : MonoBehaviour {
                     return;
 
                 //显示类型
-                if (m_Xml.eType == _MINING_AREA_REWARD_.Type.Big)
+                if (m_Xml.eType == _MINING_AREA_REWARD_.Type.WorldRank)
                     m_AwardName.text = HeroData.pName;
 
                 //创建英雄数据
@@ -91,7 +91,7 @@ public class RewardObj : MonoBehaviour {
                     return;
 
                 //显示类型
-                if (m_Xml.eType == _MINING_AREA_REWARD_.Type.Big)
+                if (m_Xml.eType == _MINING_AREA_REWARD_.Type.WorldRank)
                     m_AwardName.text = EquipData.pName;
 
                 //更新界面装备实体数据
@@ -111,7 +111,7 @@ public class RewardObj : MonoBehaviour {
                     return;
 
                 //显示类型
-                if (m_Xml.eType == _MINING_AREA_REWARD_.Type.Big)
+                if (m_Xml.eType == _MINING_AREA_REWARD_.Type.WorldRank)
                     m_AwardName.text = ItemData.pName;
 
                 //更新界面道具实体数据

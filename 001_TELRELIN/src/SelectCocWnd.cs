@@ -59,7 +59,7 @@ public class SelectCocWnd : BaseWnd
         UnityEngineExtension.SetActive(g_Instance, false);
         if (CocWnd.g_Instance == null)
         {
-            CocWnd.Create(BackToSelectCocWndAction, TELRELIN.GameData._COMMODITY_DATA_.CocType.COC);
+            CocWnd.Create(BackToSelectCocWndAction, TELRELIN.GameData._COMMODITY_DATA_.CocType.Town);
         }
     }
 

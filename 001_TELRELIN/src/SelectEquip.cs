@@ -685,23 +685,23 @@ public class SelectEquip : BaseWnd
                 switch ((OrderObject.EquipOrderType)pair.Key)
                 {
                     case OrderObject.EquipOrderType.HeroArcher:
-                        dbs.AddRange(m_EquipList.FindAll(data => data.EquipData.eProfessionType == _EQUIPDATA_.ProfessionType.Ranger));
-                        m_NowFragmentLists.AddRange(GetFragmentDatas().FindAll(x => CheckFragmentEquipJob(x, _EQUIPDATA_.ProfessionType.Ranger)));
+                        dbs.AddRange(m_EquipList.FindAll(data => data.EquipData.eProfessionType == _EQUIPDATA_.ProfessionType.Archer));
+                        m_NowFragmentLists.AddRange(GetFragmentDatas().FindAll(x => CheckFragmentEquipJob(x, _EQUIPDATA_.ProfessionType.Archer)));
                         m_JobIcon.ToList().Find(r => r.spriteName == "Archer").spriteName += "_Bright";
                         break;
                     case OrderObject.EquipOrderType.HeroBishop:
-                        dbs.AddRange(m_EquipList.FindAll(data => data.EquipData.eProfessionType == _EQUIPDATA_.ProfessionType.Monk));
-                        m_NowFragmentLists.AddRange(GetFragmentDatas().FindAll(x => CheckFragmentEquipJob(x, _EQUIPDATA_.ProfessionType.Monk)));
+                        dbs.AddRange(m_EquipList.FindAll(data => data.EquipData.eProfessionType == _EQUIPDATA_.ProfessionType.Pope));
+                        m_NowFragmentLists.AddRange(GetFragmentDatas().FindAll(x => CheckFragmentEquipJob(x, _EQUIPDATA_.ProfessionType.Pope)));
                         m_JobIcon.ToList().Find(r => r.spriteName == "Pope").spriteName += "_Bright";
                         break;
                     case OrderObject.EquipOrderType.HeroKnight:
-                        dbs.AddRange(m_EquipList.FindAll(data => data.EquipData.eProfessionType == _EQUIPDATA_.ProfessionType.Fighter));
-                        m_NowFragmentLists.AddRange(GetFragmentDatas().FindAll(x => CheckFragmentEquipJob(x, _EQUIPDATA_.ProfessionType.Fighter)));
+                        dbs.AddRange(m_EquipList.FindAll(data => data.EquipData.eProfessionType == _EQUIPDATA_.ProfessionType.Rider));
+                        m_NowFragmentLists.AddRange(GetFragmentDatas().FindAll(x => CheckFragmentEquipJob(x, _EQUIPDATA_.ProfessionType.Rider)));
                         m_JobIcon.ToList().Find(r => r.spriteName == "Rider").spriteName += "_Bright";
                         break;
                     case OrderObject.EquipOrderType.HeroMaster:
-                        dbs.AddRange(m_EquipList.FindAll(data => data.EquipData.eProfessionType == _EQUIPDATA_.ProfessionType.Magician));
-                        m_NowFragmentLists.AddRange(GetFragmentDatas().FindAll(x => CheckFragmentEquipJob(x, _EQUIPDATA_.ProfessionType.Magician)));
+                        dbs.AddRange(m_EquipList.FindAll(data => data.EquipData.eProfessionType == _EQUIPDATA_.ProfessionType.Caster));
+                        m_NowFragmentLists.AddRange(GetFragmentDatas().FindAll(x => CheckFragmentEquipJob(x, _EQUIPDATA_.ProfessionType.Caster)));
                         m_JobIcon.ToList().Find(r => r.spriteName == "Caster").spriteName += "_Bright";
                         break;
                     case OrderObject.EquipOrderType.HeroSage:
@@ -710,8 +710,8 @@ public class SelectEquip : BaseWnd
                         m_JobIcon.ToList().Find(r => r.spriteName == "Priest").spriteName += "_Bright";
                         break;
                     case OrderObject.EquipOrderType.HeroWarrior:
-                        dbs.AddRange(m_EquipList.FindAll(data => data.EquipData.eProfessionType == _EQUIPDATA_.ProfessionType.Swordman));
-                        m_NowFragmentLists.AddRange(GetFragmentDatas().FindAll(x => CheckFragmentEquipJob(x, _EQUIPDATA_.ProfessionType.Swordman)));
+                        dbs.AddRange(m_EquipList.FindAll(data => data.EquipData.eProfessionType == _EQUIPDATA_.ProfessionType.Saber));
+                        m_NowFragmentLists.AddRange(GetFragmentDatas().FindAll(x => CheckFragmentEquipJob(x, _EQUIPDATA_.ProfessionType.Saber)));
                         m_JobIcon.ToList().Find(r => r.spriteName == "Saber").spriteName += "_Bright";
                         break;
                     default:

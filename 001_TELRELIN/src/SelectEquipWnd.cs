@@ -60,7 +60,7 @@ public class SelectEquipWnd : BaseWnd {
             NGUITools.SetLayer(gameObject, LayerMask.NameToLayer("Main"));
             // A tutorial already running is left alone rather than started twice.
             if (TutorialWnd.g_Instance == null) {
-                TutorialWnd.RunTutorial(GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.WITH_DISIN));
+                TutorialWnd.RunTutorial(GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.EquipWnd));
             }
         }
         
@@ -280,6 +280,6 @@ public class SelectEquipWnd : BaseWnd {
     /// True when the disintegration tutor flag is any nonzero value.
     /// </summary>
     public bool CheckTutorial() {
-        return !(GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.WITH_DISIN) == 0);
+        return !(GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.EquipWnd) == 0);
     }
 }

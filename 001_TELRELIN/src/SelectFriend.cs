@@ -1,4 +1,4 @@
-using TELRELIN.GameData._HERODATA_;
+using static TELRELIN.GameData._HERODATA_;
 using UnityEngine;
 using System;
 using TELRELIN.GameData;
@@ -6,8 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using TELRELIN.Network.Protocols;
-using UI.ColorExtensions;
-using UI.VectorExtension;
 
 public class SelectFriend : BaseWnd
 {

@@ -504,7 +504,7 @@ public class SelectHero : BaseWnd
                 // ignore the click.
                 if (m_CreateType == CreateType.Explore)
                 {
-                    PopupWnd.Create(3006u, PopupWnd.MainType.OneButton, PopupWnd.MinorType.Simple, null).SetMessageData(4240);
+                    PopupWnd.Create(3006u, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null).SetMessageData(4240);
                 }
             }
 
@@ -531,7 +531,7 @@ public class SelectHero : BaseWnd
                 ShowExploreBossWinner();
                 return true;
             };
-            PopupWnd.Create(144u, PopupWnd.MainType.TwoButton, PopupWnd.MinorType.Simple, func).SetMessageData(TELRELIN.GameData._STRINGDATA_.GetString(7029));
+            PopupWnd.Create(144u, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Message, func).SetMessageData(TELRELIN.GameData._STRINGDATA_.GetString(7029));
             return true;
         }
         return false;
@@ -857,33 +857,33 @@ public class SelectHero : BaseWnd
 					switch ((OrderObject.HeroOrderType)pair.Key)
 					{
 						case OrderObject.HeroOrderType.Archer:
-							m_NowSelectHeroLists.AddRange(results.FindAll((TELRELIN.Network.Protocols.GameClient.GameServer.DB_HERO_DATA data) => { return data.HeroData.eProfessionType == TELRELIN.GameData._HERODATA_.ProfessionType.ARCHER; }));
-							m_NowFragmentLists.AddRange(GetFragmentDatas().FindAll((x) => CheckFragmentHeroJob(x, TELRELIN.GameData._HERODATA_.ProfessionType.ARCHER)));
+							m_NowSelectHeroLists.AddRange(results.FindAll((TELRELIN.Network.Protocols.GameClient.GameServer.DB_HERO_DATA data) => { return data.HeroData.eProfessionType == TELRELIN.GameData._HERODATA_.ProfessionType.Archer; }));
+							m_NowFragmentLists.AddRange(GetFragmentDatas().FindAll((x) => CheckFragmentHeroJob(x, TELRELIN.GameData._HERODATA_.ProfessionType.Archer)));
 							m_JobIcon.ToList().Find((r) => r.spriteName == "Archer").spriteName += "_Bright";
 							break;
 						case OrderObject.HeroOrderType.Caster:
-							m_NowSelectHeroLists.AddRange(results.FindAll((TELRELIN.Network.Protocols.GameClient.GameServer.DB_HERO_DATA data) => { return data.HeroData.eProfessionType == TELRELIN.GameData._HERODATA_.ProfessionType.MAGE; }));
-							m_NowFragmentLists.AddRange(GetFragmentDatas().FindAll((x) => CheckFragmentHeroJob(x, TELRELIN.GameData._HERODATA_.ProfessionType.MAGE)));
+							m_NowSelectHeroLists.AddRange(results.FindAll((TELRELIN.Network.Protocols.GameClient.GameServer.DB_HERO_DATA data) => { return data.HeroData.eProfessionType == TELRELIN.GameData._HERODATA_.ProfessionType.Caster; }));
+							m_NowFragmentLists.AddRange(GetFragmentDatas().FindAll((x) => CheckFragmentHeroJob(x, TELRELIN.GameData._HERODATA_.ProfessionType.Caster)));
 							m_JobIcon.ToList().Find((r) => r.spriteName == "Caster").spriteName += "_Bright";
 							break;
 						case OrderObject.HeroOrderType.Pope:
-							m_NowSelectHeroLists.AddRange(results.FindAll((TELRELIN.Network.Protocols.GameClient.GameServer.DB_HERO_DATA data) => { return data.HeroData.eProfessionType == TELRELIN.GameData._HERODATA_.ProfessionType.PRISTS; }));
-							m_NowFragmentLists.AddRange(GetFragmentDatas().FindAll((x) => CheckFragmentHeroJob(x, TELRELIN.GameData._HERODATA_.ProfessionType.PRISTS)));
+							m_NowSelectHeroLists.AddRange(results.FindAll((TELRELIN.Network.Protocols.GameClient.GameServer.DB_HERO_DATA data) => { return data.HeroData.eProfessionType == TELRELIN.GameData._HERODATA_.ProfessionType.Pope; }));
+							m_NowFragmentLists.AddRange(GetFragmentDatas().FindAll((x) => CheckFragmentHeroJob(x, TELRELIN.GameData._HERODATA_.ProfessionType.Pope)));
 							m_JobIcon.ToList().Find((r) => r.spriteName == "Pope").spriteName += "_Bright";
 							break;
 						case OrderObject.HeroOrderType.Priest:
-							m_NowSelectHeroLists.AddRange(results.FindAll((TELRELIN.Network.Protocols.GameClient.GameServer.DB_HERO_DATA data) => { return data.HeroData.eProfessionType == TELRELIN.GameData._HERODATA_.ProfessionType.SHAMAN; }));
-							m_NowFragmentLists.AddRange(GetFragmentDatas().FindAll((x) => CheckFragmentHeroJob(x, TELRELIN.GameData._HERODATA_.ProfessionType.SHAMAN)));
+							m_NowSelectHeroLists.AddRange(results.FindAll((TELRELIN.Network.Protocols.GameClient.GameServer.DB_HERO_DATA data) => { return data.HeroData.eProfessionType == TELRELIN.GameData._HERODATA_.ProfessionType.Priest; }));
+							m_NowFragmentLists.AddRange(GetFragmentDatas().FindAll((x) => CheckFragmentHeroJob(x, TELRELIN.GameData._HERODATA_.ProfessionType.Priest)));
 							m_JobIcon.ToList().Find((r) => r.spriteName == "Priest").spriteName += "_Bright";
 							break;
 						case OrderObject.HeroOrderType.Rider:
-							m_NowSelectHeroLists.AddRange(results.FindAll((TELRELIN.Network.Protocols.GameClient.GameServer.DB_HERO_DATA data) => { return data.HeroData.eProfessionType == TELRELIN.GameData._HERODATA_.ProfessionType.RANGER; }));
-							m_NowFragmentLists.AddRange(GetFragmentDatas().FindAll((x) => CheckFragmentHeroJob(x, TELRELIN.GameData._HERODATA_.ProfessionType.RANGER)));
+							m_NowSelectHeroLists.AddRange(results.FindAll((TELRELIN.Network.Protocols.GameClient.GameServer.DB_HERO_DATA data) => { return data.HeroData.eProfessionType == TELRELIN.GameData._HERODATA_.ProfessionType.Rider; }));
+							m_NowFragmentLists.AddRange(GetFragmentDatas().FindAll((x) => CheckFragmentHeroJob(x, TELRELIN.GameData._HERODATA_.ProfessionType.Rider)));
 							m_JobIcon.ToList().Find((r) => r.spriteName == "Rider").spriteName += "_Bright";
 							break;
 						case OrderObject.HeroOrderType.Saber:
-							m_NowSelectHeroLists.AddRange(results.FindAll((TELRELIN.Network.Protocols.GameClient.GameServer.DB_HERO_DATA data) => { return data.HeroData.eProfessionType == TELRELIN.GameData._HERODATA_.ProfessionType.WARRIOR; }));
-							m_NowFragmentLists.AddRange(GetFragmentDatas().FindAll((x) => CheckFragmentHeroJob(x, TELRELIN.GameData._HERODATA_.ProfessionType.WARRIOR)));
+							m_NowSelectHeroLists.AddRange(results.FindAll((TELRELIN.Network.Protocols.GameClient.GameServer.DB_HERO_DATA data) => { return data.HeroData.eProfessionType == TELRELIN.GameData._HERODATA_.ProfessionType.Saber; }));
+							m_NowFragmentLists.AddRange(GetFragmentDatas().FindAll((x) => CheckFragmentHeroJob(x, TELRELIN.GameData._HERODATA_.ProfessionType.Saber)));
 							m_JobIcon.ToList().Find((r) => r.spriteName == "Saber").spriteName += "_Bright";
 							break;
 					}
@@ -1551,7 +1551,7 @@ public class SelectHero : BaseWnd
             {
                 if (m_CreateType == CreateType.Explore)
                 {
-                    PopupWnd.Create(3006u, PopupWnd.MainType.OneButton, PopupWnd.MinorType.Simple, null).SetMessageData(4240);
+                    PopupWnd.Create(3006u, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null).SetMessageData(4240);
                 }
             }
             if(m_CreateType == CreateType.Explore)

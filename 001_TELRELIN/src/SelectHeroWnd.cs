@@ -59,7 +59,7 @@ public class SelectHeroWnd : BaseWnd
         // player's Tutor_StarUp flag is nonzero.
         if (CheckTutorial())
         {
-            TutorialWnd.RunTutorial(GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.Tutor_StarUp));
+            TutorialWnd.RunTutorial(GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.HeroWnd));
         }
         // The tutorial mark stays on while a tutorial window is open at step 103 or earlier; when
         // no tutorial window exists it is off.
@@ -332,7 +332,7 @@ public class SelectHeroWnd : BaseWnd
         Action action = new Action(
         () =>
         {
-            m_MainScreenControll.m_NextWnd = TeamWnd.Create(TeamWnd.OpenType.HERO_PARTY);
+            m_MainScreenControll.m_NextWnd = TeamWnd.Create(TeamWnd.OpenType.Edit);
             m_MainScreenControll.m_NextWnd.transform.parent = m_MainScreenControll.transform;
             m_MainScreenControll.m_NextAction = MainScreenControll.Action.LOAD_NEXT_WND;
             m_MainScreenControll.m_NextWnd.SetActive(false);
@@ -354,7 +354,7 @@ public class SelectHeroWnd : BaseWnd
         Action action = new Action(
         () =>
         {
-            m_MainScreenControll.m_NextWnd = TeamWnd.Create(TeamWnd.OpenType.HERO_PARTY);
+            m_MainScreenControll.m_NextWnd = TeamWnd.Create(TeamWnd.OpenType.Edit);
             m_MainScreenControll.m_NextWnd.transform.parent = m_MainScreenControll.transform;
             m_MainScreenControll.m_NextAction = MainScreenControll.Action.LOAD_NEXT_WND;
             m_MainScreenControll.m_NextWnd.SetActive(false);
@@ -373,6 +373,6 @@ public class SelectHeroWnd : BaseWnd
 
     public bool CheckTutorial()
     {
-        return TutorialWnd.g_Instance == null && GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.Tutor_StarUp) != 0;
+        return TutorialWnd.g_Instance == null && GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.HeroWnd) != 0;
     }
 }

@@ -376,7 +376,7 @@ public class SelectItem : BaseWnd
 
         m_PressFlag = true;
         string str = dbItemData.ItemData.pName + "\n" + dbItemData.ItemData.pComment;
-        var wnd = PopupWnd.Create(4900, PopupWnd.MainType.TwoButton, PopupWnd.MinorType.DetailBtn, null, null, null);
+        var wnd = PopupWnd.Create(4900, PopupWnd.MainType.Confirm, PopupWnd.MinorType.UnitsMessage, null, null, null);
         wnd.SetUnitsMessageData(new DB_ITEM_DATA[] { dbItemData }, str);
     }
 

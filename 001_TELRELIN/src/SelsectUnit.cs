@@ -248,7 +248,7 @@ public class SelsectUnit : MonoBehaviour
 
         // Progress and the exchange or find button are set up only for hero, ability or equipment
         // shards with a positive count; any other item leaves them unset.
-        if (item == null || (item.cType != (byte)_ITEMDATA_.ITEMTYPE.TYPE_HEROSHARDS && item.cType != (byte)_ITEMDATA_.ITEMTYPE.TYPE_ABILITY_SHARDS && item.cType != (byte)_ITEMDATA_.ITEMTYPE.TYPE_EQUIP_SHARDS) || m_DBItem.Num <= 0)
+        if (item == null || (item.cType != (byte)_ITEMDATA_.ITEMTYPE.HERO_FRAGMENT && item.cType != (byte)_ITEMDATA_.ITEMTYPE.ITEM_FRAGMENT && item.cType != (byte)_ITEMDATA_.ITEMTYPE.EQUIP_FRAGMENT) || m_DBItem.Num <= 0)
         {
             return;
         }
@@ -302,7 +302,7 @@ public class SelsectUnit : MonoBehaviour
         byte rank = 0;
         switch ((_ITEMDATA_.ITEMTYPE)info.cType)
         {
-            case _ITEMDATA_.ITEMTYPE.TYPE_HEROSHARDS:
+            case _ITEMDATA_.ITEMTYPE.HERO_FRAGMENT:
                 _HERODATA_ heroData = _GAMEDATA_<uint, _HERODATA_>.GetData(dataId);
                 if (heroData == null)
                     return;
@@ -323,7 +323,7 @@ public class SelsectUnit : MonoBehaviour
                     heroDetailWnd.m_SelectHero.SetActive(false);
                 }
                 break;
-            case _ITEMDATA_.ITEMTYPE.TYPE_EQUIP_SHARDS:
+            case _ITEMDATA_.ITEMTYPE.EQUIP_FRAGMENT:
                 _EQUIPDATA_ equipsData = _GAMEDATA_<uint, _EQUIPDATA_>.GetData(dataId);
                 if (equipsData == null)
                     return;
@@ -355,20 +355,20 @@ public class SelsectUnit : MonoBehaviour
         int i_ExchangeDataType = 0;
         switch ((_ITEMDATA_.ITEMTYPE)itemData.cType)
         {
-            case _ITEMDATA_.ITEMTYPE.TYPE_ABILITY_SHARDS:
+            case _ITEMDATA_.ITEMTYPE.ITEM_FRAGMENT:
                 {
                     if (_GAMEDATA_<uint, _ITEMDATA_>.GetData(itemData.uParam3[0]) == null)
                         return;
                     break;
                 }
-            case _ITEMDATA_.ITEMTYPE.TYPE_EQUIP_SHARDS:
+            case _ITEMDATA_.ITEMTYPE.EQUIP_FRAGMENT:
                 {
                     _EQUIPDATA_ data = _GAMEDATA_<uint, _EQUIPDATA_>.GetData(itemData.uParam3[0]);
                     if (data == null || data.cInitRank <= 0 || GData.PlayerParams.IsEquipFull(1))
                         return;
                     break;
                 }
-            case _ITEMDATA_.ITEMTYPE.TYPE_HEROSHARDS:
+            case _ITEMDATA_.ITEMTYPE.HERO_FRAGMENT:
                 {
                     _HERODATA_ heroData = _GAMEDATA_<uint, _HERODATA_>.GetData(itemData.uParam3[0]);
                     // A hero exchange is refused when the roster has no room or the player already
@@ -398,7 +398,7 @@ public class SelsectUnit : MonoBehaviour
             return true;
         };
 
-        PopupWnd.Create(2559, PopupWnd.MainType.SUB_TITLE_BAR, PopupWnd.MinorType.ITEM_EXCHANGE, function, null, null).
+        PopupWnd.Create(2559, PopupWnd.MainType.Confirm, PopupWnd.MinorType.ItemExchange, function, null, null).
         SetItemExchangeData(m_ItemUnit.m_DBItem, 1, i_ExchangeDataType, itemData.uParam4[0]);
     }
 

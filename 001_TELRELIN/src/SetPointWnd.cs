@@ -183,15 +183,15 @@ public class SetPointWnd : BaseWnd
             m_AwardObjList[index].SetData(m_SetPointXmls[index], dbSetPointData, m_ActivityIDs, OnClickAwardObj);
 
             //主獎勵就秀出來
-            if (m_SetPointXmls[index].eRewardMode == _SETPOINT_.RewardMode.MAIN)
+            if (m_SetPointXmls[index].eRewardMode == _SETPOINT_.RewardMode.Main)
             {
                 m_AwardObjList[index].SetActive(true);
             }
         }
 
         //持續獎勵如果主獎勵都領完才秀出來
-        var isMainAllFinished = m_AwardObjList.FindAll(x => x.m_SetPointXml.eRewardMode == _SETPOINT_.RewardMode.MAIN).All(x => x.m_IsFinished);
-        m_AwardObjList.FindAll(x => x.m_SetPointXml.eRewardMode == _SETPOINT_.RewardMode.PERMANENT).ForEach(x => x.SetActive(isMainAllFinished));
+        var isMainAllFinished = m_AwardObjList.FindAll(x => x.m_SetPointXml.eRewardMode == _SETPOINT_.RewardMode.Main).All(x => x.m_IsFinished);
+        m_AwardObjList.FindAll(x => x.m_SetPointXml.eRewardMode == _SETPOINT_.RewardMode.Accumulate).ForEach(x => x.SetActive(isMainAllFinished));
 
         m_AwardGrid.repositionNow = true;
     }
@@ -213,15 +213,15 @@ public class SetPointWnd : BaseWnd
         // An award type other than the three listed is passed as None.
         AwardInformation.GetRewardType GetType = AwardInformation.GetRewardType.None;
 
-        if (obj.m_SetPointXml.AwardType == _SETPOINT_.Type.HERO)
+        if (obj.m_SetPointXml.AwardType == _SETPOINT_.Type.Hero)
         {
             GetType = AwardInformation.GetRewardType.Hero;
         }
-        if (obj.m_SetPointXml.AwardType == _SETPOINT_.Type.EQUIP)
+        if (obj.m_SetPointXml.AwardType == _SETPOINT_.Type.Equip)
         {
             GetType = AwardInformation.GetRewardType.Equip;
         }
-        if (obj.m_SetPointXml.AwardType == _SETPOINT_.Type.ITEM)
+        if (obj.m_SetPointXml.AwardType == _SETPOINT_.Type.Item)
         {
             GetType = AwardInformation.GetRewardType.Item;
         }
@@ -267,7 +267,7 @@ public class SetPointWnd : BaseWnd
         if (activitys.Count <= 0)
         {
             //活動時間已截止於XXX
-            PopupWnd.Create(3006, PopupWnd.MainType.BTN_1, PopupWnd.MinorType.NONE).SetMessageData(9010);
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(9010);
             OnBackBtn(null);
             return null;
         }

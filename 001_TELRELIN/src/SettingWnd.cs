@@ -1,7 +1,6 @@
 using TELRELIN;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
-using SocketLibrary;
 using System;
 using System.Text;
 using UnityEngine;

@@ -250,14 +250,14 @@ public class StageDetail : MonoBehaviour
         {
             UIEventListener.Get(go).onClick = delegate(GameObject x)
             {
-                PopupWnd.Create(3006u, PopupWnd.MainType.Normal, PopupWnd.MinorType.YESNO, null, null, null).SetMessageData(2054u);
+                PopupWnd.Create(3006u, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(2054u);
             };
         }
         foreach (UISprite go in this.m_AchievementGets)
         {
             UIEventListener.Get(go.gameObject).onClick = delegate(GameObject x)
             {
-                PopupWnd.Create(3006u, PopupWnd.MainType.Normal, PopupWnd.MinorType.YESNO, null, null, null).SetMessageData(2055u);
+                PopupWnd.Create(3006u, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(2055u);
             };
         }
 

@@ -340,7 +340,7 @@ public class SwitchCommodityWnd : BaseWnd
         // server.
         if (!unit.IsCanSwitch)
         {
-            PopupWnd.Create(3006, PopupWnd.MainType.REWARDITEM, PopupWnd.MinorType.DOUBLE, null, null, null).SetMessageData(3706);
+            PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(3706);
         }
         else
         {
@@ -379,7 +379,7 @@ public class SwitchCommodityWnd : BaseWnd
                 return true;
             };
 
-            PopupWnd.Create(2529, PopupWnd.MainType.MESSAGE, PopupWnd.MinorType.DOUBLE, yesFunction, null, null).SetMessageData(text);
+            PopupWnd.Create(2529, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Message, yesFunction, null, null).SetMessageData(text);
         }
     }
 
@@ -474,7 +474,7 @@ public class SwitchCommodityWnd : BaseWnd
                 break;
         }
 
-        PopupWnd.Create(1009, PopupWnd.MainType.REWARDITEM, PopupWnd.MinorType.SHOW_REWARD, m_MainScreenControll.PlayerEndComerQuestAnimation, m_MainScreenControll.PlayerEndComerQuestAnimation, null)
+        PopupWnd.Create(1009, PopupWnd.MainType.Alert, PopupWnd.MinorType.Rewards, m_MainScreenControll.PlayerEndComerQuestAnimation, m_MainScreenControll.PlayerEndComerQuestAnimation, null)
                 .SetRewardsData(newHeroData, newEquipData, newItemData);
 
         // The list is rebuilt from the server's updated offers. If the list is now empty, SetData

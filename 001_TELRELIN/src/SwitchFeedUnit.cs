@@ -1,4 +1,3 @@
-using PureMVC.Interfaces;
 
 using System.Collections.Generic;
 using System.Linq;

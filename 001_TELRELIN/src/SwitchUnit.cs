@@ -1,4 +1,3 @@
-using PureMVC.Interfaces;
 
 using System.Collections.Generic;
 using System.Linq;
@@ -110,7 +109,7 @@ public class SwitchUnit : MonoBehaviour
     {
         switch (xml.eCommodityType)
         {
-            case _SWITCH_COMMODITY_.CommodityType.IT_ITEM:
+            case _SWITCH_COMMODITY_.CommodityType.Item:
                 _ITEMDATA_ itemXml = _GAMEDATA_<_ITEMDATA_>.GetData(xml.uCommodityID);
                 if (itemXml == null)
                 {
@@ -130,7 +129,7 @@ public class SwitchUnit : MonoBehaviour
                 m_ItemUnit.GetComponent<BoxCollider>().enabled = false;
                 break;
 
-            case _SWITCH_COMMODITY_.CommodityType.SCT_EQUIP:
+            case _SWITCH_COMMODITY_.CommodityType.Equip:
                 _EQUIPDATA_ equipXml = _GAMEDATA_<_EQUIPDATA_>.GetData(xml.uCommodityID);
                 if (equipXml == null)
                 {
@@ -153,7 +152,7 @@ public class SwitchUnit : MonoBehaviour
                 m_EquipUnit.GetComponent<BoxCollider>().enabled = false;
                 break;
 
-            case _SWITCH_COMMODITY_.CommodityType.SCT_HERO:
+            case _SWITCH_COMMODITY_.CommodityType.Hero:
                 _HERODATA_ heroXml = _GAMEDATA_<_HERODATA_>.GetData(xml.uCommodityID);
                 if (heroXml == null)
                 {

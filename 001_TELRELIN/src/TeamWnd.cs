@@ -383,7 +383,7 @@ public partial class TeamWnd : BaseWnd
             }
             else
             {
-                PopupWnd.Create(2060u, PopupWnd.MainType.Warming, PopupWnd.MinorType.Organize, Organize_Reset, null, null).SetOrganizeData();
+                PopupWnd.Create(2060u, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Organize, Organize_Reset, null, null).SetOrganizeData();
             }
         };
     }
@@ -394,6 +394,23 @@ public partial class TeamWnd : BaseWnd
         selectTowerSupporter.transform.localPosition = new Vector3(0, 0, -400);
         selectTowerSupporter.SetData(dbTowerPlayerDatas);
         m_MainScreenControll.m_BackEvent.Push(x => Destroy(selectTowerSupporter.gameObject));
+    }
+
+    /// <summary>
+    /// Reads the organize popup's m_Value ("sortKey,elementIndex"). Element index 0 takes every
+    /// hero; index n keeps heroes with equipment of ELEMENT_TYPE n.
+    /// </summary>
+    private List<DB_HERO_DATA> GetOrganizeDataList()
+    {
+        string[] values = (PopupWnd.g_Instance != null && PopupWnd.g_Instance.m_Value != null) ? PopupWnd.g_Instance.m_Value.Split(',') : new[] { "Level", "0" };
+        int elementIndex = 0;
+        int.TryParse(values.ElementAtOrDefault(1), out elementIndex);
+        Dictionary<long, DB_HERO_DATA> dbHeroDataDictionary = new Dictionary<long, DB_HERO_DATA>();
+        if (elementIndex > 0)
+            AutoOrganize(ref dbHeroDataDictionary, values[0], (DB_EQUIP_DATA.ELEMENT_TYPE)elementIndex);
+        else
+            AutoOrganize(ref dbHeroDataDictionary, values[0]);
+        return dbHeroDataDictionary.Values.ToList();
     }
 
     private void AutoOrganize(ref Dictionary<long, DB_HERO_DATA> dbHeroDataDictionary, string abilityType, params DB_EQUIP_DATA.ELEMENT_TYPE[] elementTypes)
@@ -838,7 +855,7 @@ public partial class TeamWnd : BaseWnd
                 SetData(m_OpenType);
                 return true;
             };
-            PopupWnd.Create(3006u, PopupWnd.MainType.Confirm, PopupWnd.MinorType.TwoButton, closeFunction, noFunction).SetMessageData(2064u);
+            PopupWnd.Create(3006u, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Message, closeFunction, noFunction).SetMessageData(2064u);
         }
         else if (!(m_OpenType == OpenType.Edit || m_OpenType == OpenType.MineralWarEdit))
         {
@@ -871,7 +888,7 @@ public partial class TeamWnd : BaseWnd
 
     private int GetCostAp(int nCostAp)
     {
-        DB_ACTIVITY_DATA db_ActivityData = GData.PlayerParams.m_Activities.Find(data => data.type == (int)DB_ACTIVITY_DATA.ACTIVITY_TYPE.AT_AP_COST && data.IsActive(GData.ServerTime)
+        DB_ACTIVITY_DATA db_ActivityData = GData.PlayerParams.m_Activities.Find(data => data.type == (int)DB_ACTIVITY_DATA.AT_AP_COST && data.IsActive(GData.ServerTime)
             && data.target == m_MapData.uAreaXID);
         if (db_ActivityData != null)
         {
@@ -1043,7 +1060,7 @@ public partial class TeamWnd : BaseWnd
         {
             createType = SelectHero.CreateType.PartyPVP;    
         }
-        m_SelectHero = SelectHero.Create(createType, transform, new Vector3(0, 0, -280), nScreen: 1, heroOrderType: (OrderObject.HeroOrderType)PlayerPrefs.GetInt("HeroOrder"), dbHeroUniqueId: _teamHeroNowSelect.m_dbHeroData == null ? 0 : _teamHeroNowSelect.m_dbHeroData.lUniqueID);
+        m_SelectHero = SelectHero.Create(createType, transform, new Vector3(0, 0, -280), nLimit: 1, heroOrderType: (OrderObject.HeroOrderType)PlayerPrefs.GetInt("HeroOrder"), heroUID: _teamHeroNowSelect.m_dbHeroData == null ? 0 : _teamHeroNowSelect.m_dbHeroData.lUniqueID);
 
         m_SelectHero.m_LastWnd = gameObject;
         m_SelectHero.OnClickItem += OnClick_AddTeamHero;
@@ -1074,7 +1091,7 @@ public partial class TeamWnd : BaseWnd
         // emptied this way.
         if (m_cuiTeamHeroList.Count(teamHero => teamHero.m_dbHeroData != null) <= 1)
         {
-            PopupWnd.Create(3006u, PopupWnd.MainType.Warming, PopupWnd.MinorType.TwoButton).SetMessageData(3008u);
+            PopupWnd.Create(3006u, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(3008u);
             return;
         }
         if (unit.m_DBHeroData == null)
@@ -1483,22 +1500,22 @@ public partial class TeamWnd : BaseWnd
     {
         switch ((_HERODATA_.ProfessionType)type)
         {
-            case _HERODATA_.ProfessionType.PRO_ATTACK://物理
+            case _HERODATA_.ProfessionType.Saber://物理
                 UnityEngineExtension.SetActive(m_ProfessionIcons[5], true);
                 break;
-            case _HERODATA_.ProfessionType.PRO_ATTACK_MAGIC://魔攻
+            case _HERODATA_.ProfessionType.Caster://魔攻
                 UnityEngineExtension.SetActive(m_ProfessionIcons[3], true);
                 break;
-            case _HERODATA_.ProfessionType.PRO_ASSIST://奶
+            case _HERODATA_.ProfessionType.Priest://奶
                 UnityEngineExtension.SetActive(m_ProfessionIcons[1], true);
                 break;
-            case _HERODATA_.ProfessionType.PRO_CURSE://减益
+            case _HERODATA_.ProfessionType.Archer://减益
                 UnityEngineExtension.SetActive(m_ProfessionIcons[2], true);
                 break;
-            case _HERODATA_.ProfessionType.PRO_DEFENSE://物防
+            case _HERODATA_.ProfessionType.Rider://物防
                 UnityEngineExtension.SetActive(m_ProfessionIcons[0], true);
                 break;
-            case _HERODATA_.ProfessionType.PRO_DEFENSE_MAGIC://魔防
+            case _HERODATA_.ProfessionType.Pope://魔防
                 UnityEngineExtension.SetActive(m_ProfessionIcons[4], true);
                 break;
         }
@@ -1511,7 +1528,7 @@ public partial class TeamWnd : BaseWnd
             case DB_EQUIP_DATA.ELEMENT_TYPE.FIRE://火
                 UnityEngineExtension.SetActive(m_ElementIcons[1], true);
                 break;
-            case DB_EQUIP_DATA.ELEMENT_TYPE.WIND://风
+            case DB_EQUIP_DATA.ELEMENT_TYPE.ELECTRICAL://电
                 UnityEngineExtension.SetActive(m_ElementIcons[2], true);
                 break;
             case DB_EQUIP_DATA.ELEMENT_TYPE.WATER://水
@@ -1771,7 +1788,7 @@ public partial class TeamWnd : BaseWnd
                 {
                     return true;
                 }
-                _ITEMDATA_ itemKeyXml = _GAMEDATA_<uint, _ITEMDATA_>.GetDataList().Where(x => x.cType == (byte) DB_ITEM_DATA.ITEM_TYPE.IT_BOSS_KEY).FirstOrDefault();
+                _ITEMDATA_ itemKeyXml = _GAMEDATA_<uint, _ITEMDATA_>.GetDataList().Where(x => x.cType == (byte) _ITEMDATA_.ITEMTYPE.BOSS_KEY).FirstOrDefault();
                 if (itemKeyXml == null)
                 {
                     return false;
@@ -1779,7 +1796,7 @@ public partial class TeamWnd : BaseWnd
                 // Shortfall is bought at uParam1[0] each: 2 missing keys at 50 cost 100. Battle
                 // does not start; buying posts a packet only.
                 var cost = (m_MapData.nCostAP[0] - keyNum) * (int)itemKeyXml.uParam1[0];
-                PopupWnd.Create(3006u, PopupWnd.MainType.Confirm, PopupWnd.MinorType.TwoButton, () => {
+                PopupWnd.Create(3006u, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Message, () => {
                     C2M_BuyItemBossKey msgSend = new C2M_BuyItemBossKey();
                     msgSend.eCoins = 0;
                     msgSend.uItemID = itemKeyXml.id;
@@ -1795,7 +1812,7 @@ public partial class TeamWnd : BaseWnd
                 // difficulty.
                 if (GData.PlayerParams.GetTotalAP() < GetCostAp(m_MapData.nCostAP[m_DBMapData.cMapDifficulty]))
                 {
-                    PopupWnd.Create(2010u, PopupWnd.MainType.Warming, PopupWnd.MinorType.TwoButton).SetMessageData(2021u);
+                    PopupWnd.Create(2010u, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(2021u);
                     return false;
                 }
                 break;
@@ -1820,7 +1837,7 @@ public partial class TeamWnd : BaseWnd
                 List<DB_HERO_DATA> LowAttackList = m_cuiTeamHeroList.Where(r => r.m_dbHeroData != null).Select(r => r.m_dbHeroData).ToList();
                 if (LowAttackList.Count <= 0)
                 {
-                    PopupWnd.Create(3006u, PopupWnd.MainType.Warming, PopupWnd.MinorType.TwoButton).SetMessageData(3008u);
+                    PopupWnd.Create(3006u, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(3008u);
                     return;
                 }
                 string heroHelperInviteID = string.Empty;
@@ -1834,18 +1851,18 @@ public partial class TeamWnd : BaseWnd
                     heroHelperInviteID = string.Empty;
                 }
 
-                C2M_CreateBattle.BattleType cBattleType = C2M_CreateBattle.BattleType.BATTLE_FIGHTING_BOSS;
+                C2M_CreateBattle.BattleType cBattleType = C2M_CreateBattle.BattleType.SELF_BATTLE;
                 if (m_ActionMode == ActionMode.FightBoss)
                 {
-                    cBattleType = C2M_CreateBattle.BattleType.BATTLE_BOSSKEY;
+                    cBattleType = C2M_CreateBattle.BattleType.ACTIVITY_FIGHT_BOSS;
                 }
                 if (m_ActionMode == ActionMode.MineralWar)
                 {
-                    cBattleType = C2M_CreateBattle.BattleType.BATTLE_MINERAL_WAR;
+                    cBattleType = C2M_CreateBattle.BattleType.MINERAL_WAR;
                 }
                 if (m_ActionMode == ActionMode.TowerBoss)
                 {
-                    cBattleType = C2M_CreateBattle.BattleType.BATTLE_TOWER_BOSS;
+                    cBattleType = C2M_CreateBattle.BattleType.TOWER_BOSS;
                 }
 
                 if (m_StageDetailAPBtnByDBMapDataDelegate != null)
@@ -1871,13 +1888,13 @@ public partial class TeamWnd : BaseWnd
                 }
                 if (herosUID.Count <= 0)
                 {
-                    PopupWnd.Create(3006u, PopupWnd.MainType.Warming, PopupWnd.MinorType.TwoButton).SetMessageData(3008u);
+                    PopupWnd.Create(3006u, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(3008u);
                     return;
                 }
                 if (m_StageDetailAPBtnByDBMapDataDelegate != null)
                 {
                     // Support-type battles always use party 1 and no helper.
-                    m_StageDetailAPBtnByDBMapDataDelegate(m_DBMapData, herosUID, 1, string.Empty, C2M_CreateBattle.BattleType.BATTLE_SUPPORT);
+                    m_StageDetailAPBtnByDBMapDataDelegate(m_DBMapData, herosUID, 1, string.Empty, C2M_CreateBattle.BattleType.SUPPORT_BATTLE);
                 }
                 break;
             case ActionMode.FightTogether:
@@ -1947,7 +1964,7 @@ public partial class TeamWnd : BaseWnd
                 UpdateLastUseParty(_teamIndex);
                 return true;
             };
-            PopupWnd.Create(3006u, PopupWnd.MainType.Confirm, PopupWnd.MinorType.TwoButton, yesFunction).SetMessageData(2065u);
+            PopupWnd.Create(3006u, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Message, yesFunction).SetMessageData(2065u);
         }
         else
         {

@@ -4,7 +4,6 @@ using System.Xml;
 using UnityEngine;
 using TELRELIN;
 using TELRELIN.GameData;
-using FY.Utility;
 using UnityEngine.Networking;
 
 public class HERO_HELPER_DATA
@@ -141,11 +140,11 @@ public class TitleControll : MonoBehaviour
 			// The transfer password field masks its input; the ID field is left as typed.
 			m_ContinueCodePassWord.inputType = UIInput.InputType.Password;
 			break;
-		case ServerType.Test:
-		case ServerType.Alpha:
-		case ServerType.Beta:
-		case ServerType.Production:
-		case ServerType.Review:
+		case Utility.ServerType.Test:
+		case Utility.ServerType.Alpha:
+		case Utility.ServerType.Beta:
+		case Utility.ServerType.Production:
+		case Utility.ServerType.Review:
 			m_ContinueCodeBtn.SetActive(false);
 			break;
 		}
@@ -254,7 +253,7 @@ public class TitleControll : MonoBehaviour
 		m_ConnectionData = _GAMEDATA_<uint, _CONNECTION_>.GetData((uint)GData.g_ServerType);
 		// Only OMPV asks the verify service for a server address; other types keep the address
 		// from game data.
-		if (GData.g_ServerType == ServerType.OMPV)
+		if (GData.g_ServerType == Utility.ServerType.OMPV)
 		{
 			yield return SwitchServerIP();
 		}
@@ -266,7 +265,7 @@ public class TitleControll : MonoBehaviour
 	/// </summary>
 	private IEnumerator SwitchServerIP()
 	{
-		if (GData.g_ServerType == ServerType.OMPV)
+		if (GData.g_ServerType == Utility.ServerType.OMPV)
 		{
 			string platform = string.Empty;
 			platform = "android";

@@ -36,7 +36,7 @@ public class TowerAwardUnit : MonoBehaviour {
                     heroUnit.ShowRank((byte)towerBossAwardData.nGetValue);
                 }
                 break;
-            case _TOWER_BOSS_AWARD_DATA.AwardType.Equpment:
+            case _TOWER_BOSS_AWARD_DATA.AwardType.Equip:
                 _EQUIPDATA_ equipData = _GAMEDATA_<uint, _EQUIPDATA_>.GetData(towerBossAwardData.unArticleXID);
                 if (equipData != null)
                 {
@@ -72,7 +72,7 @@ public class TowerAwardUnit : MonoBehaviour {
                     m_TitleLabel.text = string.Format(_STRINGDATA_.GetString(4318u), towerBossAwardData.nUpperLimit, towerBossAwardData.nLowerLimit);
                 }
                 break;
-            case _TOWER_BOSS_AWARD_DATA.OrderType.Percent:
+            case _TOWER_BOSS_AWARD_DATA.OrderType.Percentage:
                 if (towerBossAwardData.nUpperLimit == towerBossAwardData.nLowerLimit)
                 {
                     m_TitleLabel.text = string.Format(_STRINGDATA_.GetString(4319u), towerBossAwardData.nUpperLimit);

@@ -345,7 +345,7 @@ public class TowerWnd : BaseWnd
 
         Action action = () =>
         {
-            TeamWnd teamWnd = TeamWnd.Create(TeamWnd.OpenType.Battle, TeamWnd.ActionMode.TowerBoss, dbMapData, EnterBattle);
+            TeamWnd teamWnd = TeamWnd.Create(TeamWnd.OpenType.TowerBoss, TeamWnd.ActionMode.TowerBoss, dbMapData, EnterBattle);
             m_MainScreenControll.m_BackEvent.Push((GameObject x) => { Destroy(teamWnd.gameObject); });
         };
         HeroRefreshController.Set(action);
@@ -372,7 +372,7 @@ public class TowerWnd : BaseWnd
                 // is not created.
                 if (GData.PlayerParams.IsExploreHero(db_HeroData.lUniqueID))
                 {
-                    PopupWnd.Create(3006, PopupWnd.MainType.s_释放按钮, PopupWnd.MinorType.c_按钮, null, null, null).SetMessageData(7028);
+                    PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(7028);
                     return;
                 }
             }

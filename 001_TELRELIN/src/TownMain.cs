@@ -225,7 +225,7 @@ public class TownMain : BaseWnd
         MoveCamera(0, SelectCocWnd.g_Instance == null ? 150 : -360);
 
         /* 地面立即Sprite（背景 - 前景 - 雨霧流光特效）配置 */
-        byte bSpriteIndex = _TOWN_DATA_.GetSpriteIndex((byte)GData.PlayerParams.m_iLevel, _TOWN_DATA_.ObjectType.GROUND);
+        byte bSpriteIndex = _TOWN_DATA_.GetSpriteIndex((byte)GData.PlayerParams.m_iLevel, _TOWN_DATA_.ObjectType.Ground);
         // The ground atlas is chosen by player level through the GROUND sprite index. It is always
         // loaded from the player's own level, even when visiting a friend.
         UIAtlas atlas = GData.dataLoadManager.LoadAtlas("Atlas/TownMainUI/TownMainGround_" + bSpriteIndex, false);
@@ -277,7 +277,7 @@ public class TownMain : BaseWnd
         UIEventListener.Get(m_Ground).onDrag = (GameObject obj, Vector2 v2Delta) => OnDragBackground(v2Delta);
 
         // The building loop stops at the enum's value count, so it assumes ObjectType values run
-        // contiguously from 0 and that GUILD is the first building type.
+        // contiguously from 0 and that Guild is the first building type.
         int nNumberOfType = System.Enum.GetValues(typeof(_TOWN_DATA_.ObjectType)).Length;
 
         // The building level follows the open type, so a friend's town shows buildings at the
@@ -294,9 +294,9 @@ public class TownMain : BaseWnd
         }
 
         /* 建造物件實例化 */
-        for (byte bType = (byte)_TOWN_DATA_.ObjectType.GUILD; bType < nNumberOfType; bType++)
+        for (byte bType = (byte)_TOWN_DATA_.ObjectType.Guild; bType < nNumberOfType; bType++)
         {
-            // A BuildingUnit is created for every type from GUILD up, and each one also forwards
+            // A BuildingUnit is created for every type from Guild up, and each one also forwards
             // drags so panning still works when a drag starts on a building.
             BuildingUnit building = BuildingUnit.Create(m_BuildingsTransform);
             building.SetData((_TOWN_DATA_.ObjectType)bType, bLevel);
@@ -462,11 +462,11 @@ public class TownMain : BaseWnd
         {
             _TOWN_DATA_.ObjectType type = unit.m_ObjectType;
 
-            if (type == _TOWN_DATA_.ObjectType.BOSS)
+            if (type == _TOWN_DATA_.ObjectType.Tower)
             {
-                // The BOSS building only shows a message popup and never starts the enter
+                // The Tower building only shows a message popup and never starts the enter
                 // animation.
-                PopupWnd.Create(3006, PopupWnd.MainType.BUTTON1, PopupWnd.MinorType.BUTTON2).SetMessageData(4218U);
+                PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(4218U);
                 return;
             }
 
@@ -484,9 +484,9 @@ public class TownMain : BaseWnd
     /// </summary>
     IEnumerator EnterBuild(BuildingUnit buildingUnit)
     {
-        // SWITCH_COC opens immediately and skips the zoom, because this screen stays alive when it
+        // Coc opens immediately and skips the zoom, because this screen stays alive when it
         // opens.
-        if (buildingUnit.m_ObjectType != _TOWN_DATA_.ObjectType.SWITCH_COC)
+        if (buildingUnit.m_ObjectType != _TOWN_DATA_.ObjectType.Coc)
         {
             // Each step moves one fifteenth of the way from the camera to the building. MoveCamera
             // clamps each step, so a building beyond the pan limits is not reached.
@@ -534,14 +534,14 @@ public class TownMain : BaseWnd
     /// </summary>
     public void OpenBuildWnd(_TOWN_DATA_.ObjectType objectType)
     {
-        // Cases that break fall through to DestroyObject, so the town is torn down. BOSS,
-        // SWITCH_COC and unknown types return and keep the town open.
+        // Cases that break fall through to DestroyObject, so the town is torn down. Tower,
+        // Coc and unknown types return and keep the town open.
         switch (objectType)
         {
-            case _TOWN_DATA_.ObjectType.GUILD:          // 冒險者公會 - 冒險商店
+            case _TOWN_DATA_.ObjectType.Guild:          // 冒險者公會 - 冒險商店
                 GuildMain.Create(BackAction);
                 break;
-            case _TOWN_DATA_.ObjectType.HOSTEL:         // 小酒館 - 酒館
+            case _TOWN_DATA_.ObjectType.Hostel:         // 小酒館 - 酒館
                 // The g_Instance checks stop a second window from opening if one already exists;
                 // the town is still destroyed in that case.
                 if (null == Hostel.g_Instance)
@@ -549,35 +549,35 @@ public class TownMain : BaseWnd
                     Hostel.Create(BackAction);
                 }
                 break;
-            case _TOWN_DATA_.ObjectType.GOLDCHAIN:      // 金鍊商行 - 商城
+            case _TOWN_DATA_.ObjectType.Pier:      // 金鍊商行 - 商城
                 if (null == GoldChainWnd.g_Instance)
                 {
                     GoldChainWnd.Create(BackAction);
                 }
                 break;
-            case _TOWN_DATA_.ObjectType.RESEARCH:       // 設施研究部 - 拍賣場、伺服器、團隊戰幫會
+            case _TOWN_DATA_.ObjectType.Laboratory:       // 設施研究部 - 拍賣場、伺服器、團隊戰幫會
                 if (null == LaboratoryWnd.g_Instance)
                 {
                     LaboratoryWnd.Create(BackAction);
                 }
                 break;
-            case _TOWN_DATA_.ObjectType.ADVENTURE:      // 法師的歇息廳 - 冒險商店     
+            case _TOWN_DATA_.ObjectType.Portal:      // 法師的歇息廳 - 冒險商店     
                 if (null == ExploreWnd.g_Instance)
                 {
                     ExploreWnd.CreateExploreWnd(BackAction);
                 }
                 break;
-            case _TOWN_DATA_.ObjectType.WISHING_WELL:   // 許願井
+            case _TOWN_DATA_.ObjectType.Library:   // 許願井
                 if (null == LibraryWnd.g_Instance)
                 {
                     LibraryWnd.Create(BackAction);
                 }
                 break;
-            case _TOWN_DATA_.ObjectType.BOSS:           // 危機工業地帶
-                PopupWnd popup1 = PopupWnd.Create((uint)3006, PopupWnd.MainType.BUTTON1, PopupWnd.MinorType.BUTTON2);
+            case _TOWN_DATA_.ObjectType.Tower:           // 危機工業地帶
+                PopupWnd popup1 = PopupWnd.Create((uint)3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message);
                 popup1.SetMessageData(4218U);
                 return;
-            case _TOWN_DATA_.ObjectType.SWITCH_COC:     // 切換玩家   
+            case _TOWN_DATA_.ObjectType.Coc:     // 切換玩家   
                 if (null == SelectCocWnd.g_Instance)
                 {
                     SelectCocWnd.CreateSelectCocWnd(BackAction);
@@ -587,12 +587,12 @@ public class TownMain : BaseWnd
                     SelectCocWnd.g_Instance.SetActive(true);
                 }
                 return;
-            case _TOWN_DATA_.ObjectType.TOWER:         // 礦坑實驗室 - PVP
-                // TOWER and GOLD only send a request and then destroy the town; the window is
+            case _TOWN_DATA_.ObjectType.Arena:         // 礦坑實驗室 - PVP
+                // Arena and Institute only send a request and then destroy the town; the window is
                 // expected to open when the response comes back.
                 MainScreenControll.g_Instance.PostPacket(new C2M_GetPVPRank());
                 break;
-            case _TOWN_DATA_.ObjectType.GOLD:     // 礦石礦工
+            case _TOWN_DATA_.ObjectType.Institute:     // 礦石礦工
                 MainScreenControll.g_Instance.PostPacket(new C2M_GetMineralWarData());
                 break;
             default:
@@ -611,12 +611,12 @@ public class TownMain : BaseWnd
         // overlays to how the town shows them, then recreates the town if it was destroyed.
         if (MainScreenControll.g_Instance != null)
         {
-            MainScreenControll.g_Instance.m_DisAbleObj[(int)MainScreenControll.DisableObj.MAIN_STAGE].SetActive(false);
-            MainScreenControll.g_Instance.m_DisAbleObj[(int)MainScreenControll.DisableObj.SEARCH].SetActive(false);
-            MainScreenControll.g_Instance.m_DisAbleObj[(int)MainScreenControll.DisableObj.RIGHT_BOT].SetActive(false);
-            MainScreenControll.g_Instance.m_DisAbleObj[(int)MainScreenControll.DisableObj.PRIVATE_BACKPACK].SetActive(false);
-            MainScreenControll.g_Instance.m_DisAbleObj[(int)MainScreenControll.DisableObj.PUB_BUTTON_Right].SetActive(false);
-            MainScreenControll.g_Instance.m_DisAbleObj[(int)MainScreenControll.DisableObj.WORLD_CHAT].SetActive(true);
+            MainScreenControll.g_Instance.m_DisAbleObj[(int)MainScreenControll.DisAbleType.MAIN_STAGE].SetActive(false);
+            MainScreenControll.g_Instance.m_DisAbleObj[(int)MainScreenControll.DisAbleType.SEARCH].SetActive(false);
+            MainScreenControll.g_Instance.m_DisAbleObj[(int)MainScreenControll.DisAbleType.RIGHT_BOT].SetActive(false);
+            MainScreenControll.g_Instance.m_DisAbleObj[(int)MainScreenControll.DisAbleType.PRIVATE_BACKPACK].SetActive(false);
+            MainScreenControll.g_Instance.m_DisAbleObj[(int)MainScreenControll.DisAbleType.PUB_BUTTON_Right].SetActive(false);
+            MainScreenControll.g_Instance.m_DisAbleObj[(int)MainScreenControll.DisAbleType.WORLD_CHAT].SetActive(true);
         }
 
         if (g_Instance == null)
@@ -635,8 +635,8 @@ public class TownMain : BaseWnd
         if (FriendWnd.g_Instance != null)
         {
             FriendWnd.g_Instance.SetActive(true);
-            m_MainScreenControll.m_DisAbleObj[(int)MainScreenControll.DisableObj.PRIVATE_BACKPACK].SetActive(true);
-            m_MainScreenControll.m_DisAbleObj[(int)MainScreenControll.DisableObj.PUB_BUTTON_Right].SetActive(true);
+            m_MainScreenControll.m_DisAbleObj[(int)MainScreenControll.DisAbleType.PRIVATE_BACKPACK].SetActive(true);
+            m_MainScreenControll.m_DisAbleObj[(int)MainScreenControll.DisAbleType.PUB_BUTTON_Right].SetActive(true);
         }
         else
         {
@@ -831,30 +831,30 @@ public class TownMain : BaseWnd
     {
         switch ((_TOWN_EVENT_DATA_.Type)bTownEventType)
         {
-            case _TOWN_EVENT_DATA_.Type.HERO_MILEAGE:             // 英雄累積 - 英雄等級分頁
-                LinkHeroWindow(_TOWN_EVENT_DATA_.Type.HERO_MILEAGE);
+            case _TOWN_EVENT_DATA_.Type.HeroLeveUpExp:             // 英雄累積 - 英雄等級分頁
+                LinkHeroWindow(_TOWN_EVENT_DATA_.Type.HeroLeveUpExp);
                 break;
-            case _TOWN_EVENT_DATA_.Type.EQUIP_WORKOUT:            // 裝備鍛鍊 - 裝備鍛鍊
-                LinkEquipWindow(_TOWN_EVENT_DATA_.Type.EQUIP_WORKOUT);
+            case _TOWN_EVENT_DATA_.Type.EquipBreakDown:            // 裝備鍛鍊 - 裝備鍛鍊
+                LinkEquipWindow(_TOWN_EVENT_DATA_.Type.EquipBreakDown);
                 break;
-            case _TOWN_EVENT_DATA_.Type.EQUIP_MERGE:              // 裝備融合 - 裝備融合
-                LinkEquipWindow(_TOWN_EVENT_DATA_.Type.EQUIP_MERGE);
+            case _TOWN_EVENT_DATA_.Type.EquipMerge:              // 裝備融合 - 裝備融合
+                LinkEquipWindow(_TOWN_EVENT_DATA_.Type.EquipMerge);
                 break;
-            case _TOWN_EVENT_DATA_.Type.ADVENTURE:                // 伊莎貝拉的冒險 - 箱子冒險(伊莎貝拉的冒險)
-            case _TOWN_EVENT_DATA_.Type.NPC_CONSIGNMENT:          // 同伴積分 - 箱子冒險(同伴委託)
-                OpenBuildWnd(_TOWN_DATA_.ObjectType.ADVENTURE);
+            case _TOWN_EVENT_DATA_.Type.ExploreTimeReduce:                // 伊莎貝拉的冒險 - 箱子冒險(伊莎貝拉的冒險)
+            case _TOWN_EVENT_DATA_.Type.ExploreAcceleration:          // 同伴積分 - 箱子冒險(同伴委託)
+                OpenBuildWnd(_TOWN_DATA_.ObjectType.Portal);
                 break;
-            case _TOWN_EVENT_DATA_.Type.WORLD:                    // 世界賽
-                // The WORLD event reuses the SWITCH_COC building, which opens SelectCocWnd and
+            case _TOWN_EVENT_DATA_.Type.CocDiscount:                    // 世界賽
+                // The WORLD event reuses the Coc building, which opens SelectCocWnd and
                 // keeps the town open.
-                OpenBuildWnd(_TOWN_DATA_.ObjectType.SWITCH_COC);
+                OpenBuildWnd(_TOWN_DATA_.ObjectType.Coc);
                 break;
-            case _TOWN_EVENT_DATA_.Type.TAVERN:                   // 酒館 - 酒館
-                OpenBuildWnd(_TOWN_DATA_.ObjectType.HOSTEL);
+            case _TOWN_EVENT_DATA_.Type.FeelAdd:                   // 酒館 - 酒館
+                OpenBuildWnd(_TOWN_DATA_.ObjectType.Hostel);
                 break;
-            case _TOWN_EVENT_DATA_.Type.MAIN_WEEKPK:              // 主線周年慶PK - 主線周年慶PK
-            case _TOWN_EVENT_DATA_.Type.MAIN_NERPRISE:            // 主線周年慶驚奇 - 主線周年慶驚奇
-            case _TOWN_EVENT_DATA_.Type.MAIN_SLOPE:               // 主線周年慶斜坡 - 主線周年慶斜坡
+            case _TOWN_EVENT_DATA_.Type.BattleEXP:              // 主線周年慶PK - 主線周年慶PK
+            case _TOWN_EVENT_DATA_.Type.BattleMoney:            // 主線周年慶驚奇 - 主線周年慶驚奇
+            case _TOWN_EVENT_DATA_.Type.BattleItem:               // 主線周年慶斜坡 - 主線周年慶斜坡
                 MainScreenControll.g_Instance.OpenMainStageWindow(false, false);
                 // The main-stage cases destroy the town here themselves, because they don't go
                 // through OpenBuildWnd.
@@ -874,7 +874,7 @@ public class TownMain : BaseWnd
         SelectHeroWnd selectHeroWnd = SelectHeroWnd.CreateSelectHeroWnd();
         switch (type)
         {
-            case _TOWN_EVENT_DATA_.Type.HERO_MILEAGE:
+            case _TOWN_EVENT_DATA_.Type.HeroLeveUpExp:
                 selectHeroWnd.onClickHeroLevelBtn(null);
                 break;
         }
@@ -889,10 +889,10 @@ public class TownMain : BaseWnd
         SelectEquipWnd selectEquipWnd = SelectEquipWnd.CreateSelectEquipWnd();
         switch (type)
         {
-            case _TOWN_EVENT_DATA_.Type.EQUIP_MERGE:
+            case _TOWN_EVENT_DATA_.Type.EquipMerge:
                 selectEquipWnd.onClickEquipMergeBtn(null);
                 break;
-            case _TOWN_EVENT_DATA_.Type.EQUIP_WORKOUT:
+            case _TOWN_EVENT_DATA_.Type.EquipBreakDown:
                 selectEquipWnd.onClickEquipDisintegrationBtn(null);
                 break;
         }
@@ -1000,25 +1000,25 @@ public class TownMain : BaseWnd
         // The flags are checked in priority order and only the first pending one runs. The later
         // steps also need the matching building to be unlocked at the current level, which means a
         // non-zero sprite index.
-        if (GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.BOXGACHA1) != 0)
+        if (GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.TownWnd) != 0)
         {
             StartCoroutine(TutorialMoveCamera(true, 0f, false));
-            TutorialWnd.RunTutorial(GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.BOXGACHA1));
+            TutorialWnd.RunTutorial(GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.TownWnd));
         }
-        else if (_TOWN_DATA_.GetSpriteIndex((byte)GData.PlayerParams.m_iLevel, _TOWN_DATA_.ObjectType.ADVENTURE) != 0 && GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.BOXGACHA_GACHA1) != 0)
+        else if (_TOWN_DATA_.GetSpriteIndex((byte)GData.PlayerParams.m_iLevel, _TOWN_DATA_.ObjectType.Portal) != 0 && GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.ExploreWnd) != 0)
         {
             StartCoroutine(TutorialMoveCamera(true, 0f, false));
-            TutorialWnd.RunTutorial(GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.BOXGACHA_GACHA1));
+            TutorialWnd.RunTutorial(GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.ExploreWnd));
         }
-        else if (_TOWN_DATA_.GetSpriteIndex((byte)GData.PlayerParams.m_iLevel, _TOWN_DATA_.ObjectType.GOLDCHAIN) != 0 && GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.BOSS_TUTORIAL) != 0)
+        else if (_TOWN_DATA_.GetSpriteIndex((byte)GData.PlayerParams.m_iLevel, _TOWN_DATA_.ObjectType.Pier) != 0 && GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.GoldChainWnd) != 0)
         {
             StartCoroutine(TutorialMoveCamera(false, -50f, false));
-            TutorialWnd.RunTutorial(GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.BOSS_TUTORIAL));
+            TutorialWnd.RunTutorial(GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.GoldChainWnd));
         }
-        else if (_TOWN_DATA_.GetSpriteIndex((byte)GData.PlayerParams.m_iLevel, _TOWN_DATA_.ObjectType.RESEARCH) != 0 && GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.LESSON) != 0)
+        else if (_TOWN_DATA_.GetSpriteIndex((byte)GData.PlayerParams.m_iLevel, _TOWN_DATA_.ObjectType.Laboratory) != 0 && GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.LaboratoryWnd) != 0)
         {
             StartCoroutine(TutorialMoveCamera(false, 0f, false));
-            TutorialWnd.RunTutorial(GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.LESSON));
+            TutorialWnd.RunTutorial(GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.LaboratoryWnd));
         }
     }
     #endregion

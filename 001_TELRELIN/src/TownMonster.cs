@@ -2,9 +2,7 @@ using UnityEngine;
 using System.Collections;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
-using TELRELIN.Network.Protocols.GameClient.Center2D;
 
-using TELRELIN.Network.Protocols.GameClient.Loader2C;
 
 public class TownMonster : MonoBehaviour
 {
@@ -123,11 +121,11 @@ public class TownMonster : MonoBehaviour
             switch ((_TOWN_TREASURE_DATA_.SkillType)(m_TownTreasureData.bSkillType))
             {
                 // 技能
-                case _TOWN_TREASURE_DATA_.SkillType.Skill:
+                case _TOWN_TREASURE_DATA_.SkillType.Heal:
                     m_SkillEffectObject = GData.CreateEffectObject("Data/par/Skill/00/07", transform, 0f, Vector3.zero, Vector3.zero, Vector3.one, "TownMain");
                     break;
                 // 爆擊
-                case _TOWN_TREASURE_DATA_.SkillType.Crit:
+                case _TOWN_TREASURE_DATA_.SkillType.ReduceAttack:
                     m_SkillEffectObject = GData.CreateEffectObject("Data/par/Skill/00/10", transform, 0f, Vector3.zero, Vector3.zero, Vector3.one, "TownMain");
                     break;
                 // 無敵
@@ -327,15 +325,15 @@ public class TownMonster : MonoBehaviour
                 switch ((_TOWN_TREASURE_DATA_.SkillType)(m_TownTreasureData.bSkillType))
                 {
                     // 技能
-                    case _TOWN_TREASURE_DATA_.SkillType.Skill:
+                    case _TOWN_TREASURE_DATA_.SkillType.Heal:
                         m_SkillEffectObject = GData.CreateEffectObject("Data/par/Skill/00/07", transform, 0f, Vector3.zero, Vector3.zero, Vector3.one, "TownMain");
                         break;
                     // 爆擊
-                    case _TOWN_TREASURE_DATA_.SkillType.Crit:
+                    case _TOWN_TREASURE_DATA_.SkillType.ReduceAttack:
                         m_SkillEffectObject = GData.CreateEffectObject("Data/par/Skill/00/10", transform, 0f, Vector3.zero, Vector3.zero, Vector3.one, "TownMain");
                         break;
                     // 反擊，像震波爆炸
-                    case _TOWN_TREASURE_DATA_.SkillType.Counter:
+                    case _TOWN_TREASURE_DATA_.SkillType.AddDefense:
                         m_SkillEffectObject = GData.CreateEffectObject("Data/par/Skill/00/12", transform, 1f, Vector3.zero, Vector3.zero, Vector3.one, "TownMain");
                         break;
                     // 無敵

@@ -209,7 +209,7 @@ public class TutorialWnd : MonoBehaviour
 
         switch (tutorial.actType)
         {
-            case _TUTORIAL_.ActType.IMAGE:
+            case _TUTORIAL_.ActType.NORMAL:
                 {
                     // 有圖片且有出現說明 或是僅有對話設定
                     if (tutorial.sdState == _TUTORIAL_.SDState.None && !string.IsNullOrEmpty(tutorial.pPic))
@@ -647,7 +647,7 @@ public class TutorialWnd : MonoBehaviour
             case _TUTORIAL_.SDState.Move:
                 m_HeroAni.SetMove();
                 break;
-            case _TUTORIAL_.SDState.Attach:
+            case _TUTORIAL_.SDState.Atk:
                 m_HeroAni.SetAttach();
                 break;
             case _TUTORIAL_.SDState.Hurt:
@@ -712,8 +712,8 @@ public class TutorialWnd : MonoBehaviour
     /// <param name="fY"></param>
     protected void SetArrow(_TUTORIAL_.ArrowType arrowType, float fX, float fY)
     {
-        // NONE leaves the arrow hidden, as Empty set it.
-        if (arrowType == _TUTORIAL_.ArrowType.NONE)
+        // None leaves the arrow hidden, as Empty set it.
+        if (arrowType == _TUTORIAL_.ArrowType.None)
         {
             return;
         }
@@ -723,16 +723,16 @@ public class TutorialWnd : MonoBehaviour
 
         switch (arrowType)
         {
-            case _TUTORIAL_.ArrowType.RIGHT:
+            case _TUTORIAL_.ArrowType.Right:
                 m_Arrow.transform.localEulerAngles = new Vector3(0, 0, 0);
                 break;
-            case _TUTORIAL_.ArrowType.LEFT:
+            case _TUTORIAL_.ArrowType.Left:
                 m_Arrow.transform.localEulerAngles = new Vector3(0, 0, 180);
                 break;
-            case _TUTORIAL_.ArrowType.UP:
+            case _TUTORIAL_.ArrowType.Up:
                 m_Arrow.transform.localEulerAngles = new Vector3(0, 0, 90);
                 break;
-            case _TUTORIAL_.ArrowType.DOWN:
+            case _TUTORIAL_.ArrowType.Down:
                 m_Arrow.transform.localEulerAngles = new Vector3(0, 0, 270);
                 break;
         }
@@ -740,7 +740,7 @@ public class TutorialWnd : MonoBehaviour
 
     protected void SetAutoArrow(_TUTORIAL_.ArrowType arrowType, float fX, float fY, int nW, int nH)
     {
-        if (arrowType == _TUTORIAL_.ArrowType.NONE)
+        if (arrowType == _TUTORIAL_.ArrowType.None)
         {
             return;
         }
@@ -756,25 +756,25 @@ public class TutorialWnd : MonoBehaviour
             nH = 100;
         var x = 0.0f;
         var y = 0.0f;
-        if (arrowType == _TUTORIAL_.ArrowType.UP)
+        if (arrowType == _TUTORIAL_.ArrowType.Up)
         {
             x = fX + nW + 55;
             y = fY - nH / 2;
             m_Arrow.transform.localEulerAngles = new Vector3(0, 0, 90);
         }
-        else if (arrowType == _TUTORIAL_.ArrowType.DOWN)
+        else if (arrowType == _TUTORIAL_.ArrowType.Down)
         {
             x = fX - 55;
             y = fY - nH / 2;
             m_Arrow.transform.localEulerAngles = new Vector3(0, 0, 270);
         }
-        else if (arrowType == _TUTORIAL_.ArrowType.RIGHT)
+        else if (arrowType == _TUTORIAL_.ArrowType.Right)
         {
             x = fX + nW / 2;
             y = fY - nH - 55;
             m_Arrow.transform.localEulerAngles = new Vector3(0, 0, 0);
         }
-        else if (arrowType == _TUTORIAL_.ArrowType.LEFT)
+        else if (arrowType == _TUTORIAL_.ArrowType.Left)
         {
             x = fX + nW / 2;
             y = fY + 55;
@@ -805,8 +805,8 @@ public class TutorialWnd : MonoBehaviour
     }
     protected void SkipCurrent(GameObject go)
     {
-        PopupWnd popWnd = PopupWnd.Create(1018u, PopupWnd.MainType.OK_CANCEL,
-            PopupWnd.MinorType.TITLE, DoSkipCurrent, null, () => { return false; });
+        PopupWnd popWnd = PopupWnd.Create(1018u, PopupWnd.MainType.Confirm,
+            PopupWnd.MinorType.Message, DoSkipCurrent, null, () => { return false; });
         popWnd.SetMessageData(7105);
     }
 
@@ -923,9 +923,9 @@ public class TutorialWnd : MonoBehaviour
         {
             //如果沒有教學了就關閉，也看有沒有要記錄進度
             Empty();
-            // When a group runs out of steps, CONTINUE groups keep the window for the next
+            // When a group runs out of steps, CREATE_ROLE groups keep the window for the next
             // trigger. All other groups close it.
-            if (m_Tutorial.startType == _TUTORIAL_.StartType.CONTINUE)
+            if (m_Tutorial.startType == _TUTORIAL_.StartType.CREATE_ROLE)
             {
                 SaveStep();
             }
@@ -1380,8 +1380,8 @@ public class TutorialWnd : MonoBehaviour
 	    { 
             LoadingBoard.Create();
 	    }
-        PopupWnd popWnd = PopupWnd.Create(7103u, PopupWnd.MainType.OK_CANCEL,
-            PopupWnd.MinorType.TITLE, confrimFunc,
+        PopupWnd popWnd = PopupWnd.Create(7103u, PopupWnd.MainType.Confirm,
+            PopupWnd.MinorType.Message, confrimFunc,
             () =>
             {
                 return ConfirmSkipTutorial();
@@ -1409,8 +1409,8 @@ public class TutorialWnd : MonoBehaviour
                 }
                 return false;
             };
-        popWnd2 = PopupWnd.Create(1018u, PopupWnd.MainType.OK_CANCEL,
-            PopupWnd.MinorType.TITLE, DoSkipTutorial, confrimFunc, null);
+        popWnd2 = PopupWnd.Create(1018u, PopupWnd.MainType.Confirm,
+            PopupWnd.MinorType.Message, DoSkipTutorial, confrimFunc, null);
         popWnd2.SetMessageData(7105);
 
         return true;
@@ -1817,7 +1817,7 @@ public class TutorialWnd : MonoBehaviour
     /// </summary>
     private void Send_OpenMainMapWnd()
     {
-        MainScreenControll.g_Instance.OpenMainStageWindow();
+        MainScreenControll.g_Instance.OpenMainStageWindow(false, false);
         TutorialBack();
     }
 
@@ -1826,7 +1826,7 @@ public class TutorialWnd : MonoBehaviour
     /// </summary>
     private void Send_OpenMainMapFirstStage()
     {
-        MainMapWnd.g_Instance.m_ChapterObjs.First().ClickMapPointObj();
+        MainMapWnd.g_Instance.m_ChapterObjs.First().ClickMapPointObj(null);
         TutorialBack();
     }
 
@@ -1835,7 +1835,7 @@ public class TutorialWnd : MonoBehaviour
     /// </summary>
     private void Send_StagePointObjToTeam()
     {
-        MainMapWnd.g_Instance.m_MapPointObjs.First().ClickMapPointObj();
+        MainMapWnd.g_Instance.m_MapPointObjs.First().ClickMapPointObj(null);
         TutorialBack();
     }
 
@@ -1896,7 +1896,7 @@ public class TutorialWnd : MonoBehaviour
     /// </summary>
     private void Send_OpenSelectFriendWnd()
     {
-        TeamWnd.g_Instance.CreateAllHelper();
+        TeamWnd.g_Instance.CreateAllHelper(null);
         TutorialBack();
     }
 
@@ -2033,7 +2033,7 @@ public class TutorialWnd : MonoBehaviour
     /// </summary>
     private void Send_OpenSelectHeroWnd()
     {
-        MainScreenControll.g_Instance.HeroOnClick();
+        MainScreenControll.g_Instance.HeroOnClick(null);
         TutorialBack();
     }
 
@@ -2170,7 +2170,7 @@ public class TutorialWnd : MonoBehaviour
     {
         if (SelectEquipWnd.g_Instance == null)
         {
-            MainScreenControll.g_Instance.EquipOnClick();
+            MainScreenControll.g_Instance.EquipOnClick(null);
         }
 
         // Bit 1024 of the local mask decides the branch. If it is set, the remaining steps are
@@ -2205,7 +2205,7 @@ public class TutorialWnd : MonoBehaviour
 
     private void Send_ShopOnClick()
     {
-        MainScreenControll.g_Instance.DrawOnClick();
+        MainScreenControll.g_Instance.DrawOnClick(null);
         TutorialBack();
     }
 
@@ -2299,7 +2299,7 @@ public class TutorialWnd : MonoBehaviour
             DestroyImmediate(MakeHeroWnd.g_Instance.gameObject);
         }
 
-        MainScreenControll.g_Instance.DrawOnClick();
+        MainScreenControll.g_Instance.DrawOnClick(null);
         TutorialBack();
         C2M_SendTutorFlag tuteFlag = new C2M_SendTutorFlag();
         tuteFlag.uAddTutorFlag = 512L;
@@ -2311,7 +2311,7 @@ public class TutorialWnd : MonoBehaviour
     //第一次快速升级（小解说頁面出现前的点击事件）
     private void Send_OnHeroLevelUp()
     {
-        MainScreenControll.g_Instance.HeroOnClick();
+        MainScreenControll.g_Instance.HeroOnClick(null);
         SelectHeroWnd.g_Instance.SetTutorialMark(false);
         TutorialBack();
     }
@@ -2319,7 +2319,7 @@ public class TutorialWnd : MonoBehaviour
     //第一次快速升级打开页面
     private void Send_OnHeroLevelUpWnd()
     {
-        SelectHeroWnd.g_Instance.onClickHeroLevelBtn();
+        SelectHeroWnd.g_Instance.onClickHeroLevelBtn(null);
         TutorialBack();
     }
 
@@ -2422,14 +2422,14 @@ public class TutorialWnd : MonoBehaviour
     //回到城市
     private void Send_TownOnClick()
     {
-        MainScreenControll.g_Instance.TownOnClick();
+        MainScreenControll.g_Instance.TownOnClick(null);
         TutorialBack();
     }
 
     //點選英雄技能按鈕
     private void Send_ClickHeroPrtyBtn()
     {
-        SelectHeroWnd.g_Instance.onClickHeroPrtyBtn();
+        SelectHeroWnd.g_Instance.onClickHeroPrtyBtn(null);
         TutorialBack();
     }
 
@@ -2509,7 +2509,7 @@ public class TutorialWnd : MonoBehaviour
         unit.transform.parent = wnd.m_FriendGrid.transform;
         unit.transform.localPosition = new Vector3(unit.transform.localPosition.x, unit.transform.localPosition.y, 0);
         unit.gameObject.AddComponent<UIDragScrollView>();
-        unit.SetData(friend);
+        unit.SetData(friend, FriendWnd.MessageType.ADD_FRIEND);
 
         // The grid must re-layout because an entry was added outside its normal fill.
         wnd.m_FriendGrid.repositionNow = true;
@@ -2754,7 +2754,7 @@ public class TutorialWnd : MonoBehaviour
     {
         if (TownMain.g_Instance != null)
         {
-            TownMain.g_Instance.OpenBuildWnd(_TOWN_DATA_.ObjectType.EXPLORE);
+            TownMain.g_Instance.OpenBuildWnd(_TOWN_DATA_.ObjectType.Portal);
         }
 
         TutorialBack();
@@ -2764,7 +2764,7 @@ public class TutorialWnd : MonoBehaviour
     {
         if (TownMain.g_Instance != null)
         {
-            TownMain.g_Instance.OpenBuildWnd(_TOWN_DATA_.ObjectType.GOLDCHAIN);
+            TownMain.g_Instance.OpenBuildWnd(_TOWN_DATA_.ObjectType.Pier);
         }
 
         TutorialBack();
@@ -2774,7 +2774,7 @@ public class TutorialWnd : MonoBehaviour
     {
         if (TownMain.g_Instance != null)
         {
-            TownMain.g_Instance.OpenBuildWnd(_TOWN_DATA_.ObjectType.LABORATORY);
+            TownMain.g_Instance.OpenBuildWnd(_TOWN_DATA_.ObjectType.Laboratory);
         }
 
         TutorialBack();
@@ -2784,7 +2784,7 @@ public class TutorialWnd : MonoBehaviour
     {
         if (TownMain.g_Instance != null)
         {
-            TownMain.g_Instance.OpenBuildWnd(_TOWN_DATA_.ObjectType.COCTOWN);
+            TownMain.g_Instance.OpenBuildWnd(_TOWN_DATA_.ObjectType.Coc);
         }
 
         if (SelectCocWnd.g_Instance != null)
@@ -2828,7 +2828,7 @@ public class TutorialWnd : MonoBehaviour
     {
         if (SelectCocWnd.g_Instance != null)
         {
-            SelectCocWnd.g_Instance.OpenFragmentWnd();
+            SelectCocWnd.g_Instance.OpenFragmentWnd(null);
         }
 
         if (SelectCocWnd.g_Instance != null)
@@ -2861,7 +2861,7 @@ public class TutorialWnd : MonoBehaviour
     {
         if (TownMain.g_Instance != null)
         {
-            TownMain.g_Instance.OpenBuildWnd(_TOWN_DATA_.ObjectType.GUILD);
+            TownMain.g_Instance.OpenBuildWnd(_TOWN_DATA_.ObjectType.Guild);
         }
         TutorialBack();
     }
@@ -2870,7 +2870,7 @@ public class TutorialWnd : MonoBehaviour
     {
         if (TownMain.g_Instance != null)
         {
-            TownMain.g_Instance.OpenBuildWnd(_TOWN_DATA_.ObjectType.PVPCRAFT);
+            TownMain.g_Instance.OpenBuildWnd(_TOWN_DATA_.ObjectType.Arena);
         }
         TutorialBack();
     }

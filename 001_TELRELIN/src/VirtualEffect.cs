@@ -15,7 +15,7 @@ public class VirtualEffect : MonoBehaviour
     public EditorHero m_targetSD;
     public int _destroyTime = 0;
 
-    protected Vector3 _targetPos = Vector3.zero;
+    public Vector3 _targetPos = Vector3.zero;
     public bool _canDelete = true;
     protected FlyObj _flyObj;
     protected float _startTime;

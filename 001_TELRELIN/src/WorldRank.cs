@@ -50,7 +50,7 @@ public class WorldRank : MonoBehaviour
 				m_HeroUnit = HeroUnit.Create(m_HeroTrans);
 				m_HeroUnit.transform.localPosition = Vector3.zero;
 				m_HeroUnit.SetData(wineralWarHeroInfo.mineralWarHero);
-				m_HeroUnit.SetRankFrameEffect();
+				m_HeroUnit.SetRankFrameEffect(1f);
 				m_HeroUnit.ShowRank(wineralWarHeroInfo.mineralWarHero.rank);
 				// The tap handler is attached only when a hero was found, so an entry without a
 				// hero never requests details.
@@ -64,13 +64,13 @@ public class WorldRank : MonoBehaviour
 		// City types other than Snow, Herb and Forest leave the sprite unchanged.
 		switch (type)
 		{
-		case DB_MINERAL_WAR_DATA.CityType.Snow:
+		case DB_MINERAL_WAR_DATA.CityType.Wodu:
 			icon.spriteName = "city_S";
 			break;
-		case DB_MINERAL_WAR_DATA.CityType.Herb:
+		case DB_MINERAL_WAR_DATA.CityType.Hengcheng:
 			icon.spriteName = "city_H";
 			break;
-		case DB_MINERAL_WAR_DATA.CityType.Forest:
+		case DB_MINERAL_WAR_DATA.CityType.Huadu:
 			icon.spriteName = "city_F";
 			break;
 		}
@@ -81,6 +81,6 @@ public class WorldRank : MonoBehaviour
 		C2M_GetMineralWarData c2M_GetMineralWarData = new C2M_GetMineralWarData();
 		// Data type 4 selects the detailed ranking request; the server reply is handled elsewhere.
 		c2M_GetMineralWarData.bDataType = 4;
-		MainScreenControll.g_Instance.PostPacket(c2M_GetMineralWarData, isShowWait: true);
+		MainScreenControll.g_Instance.PostPacket(c2M_GetMineralWarData, isShowLoading: true);
 	}
 }

@@ -7,9 +7,7 @@ using UnityEngine;
 using TELRELIN;
 using TELRELIN.GameData;
 using TELRELIN.Network;
-using TELRELIN.Network.MessageList;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
-using FY.Utility;
 
 namespace TELRELIN
 {
@@ -124,7 +122,7 @@ namespace TELRELIN
 			}
 			if (TutorialWnd.g_Instance == null)
 			{
-				TutorialWnd.RunTutorial(GData.PlayerParams.CheckTutorFlag(TELRELIN.Network.Protocols.GameClient.GameServer.C2M_SendTutorFlag.TUTOR_FLAG.TUTOR_FLAG_SHOP));
+				TutorialWnd.RunTutorial(GData.PlayerParams.CheckTutorFlag(TELRELIN.Network.Protocols.GameClient.GameServer.C2M_SendTutorFlag.TUTOR_FLAG.ShopWnd));
 			}
 			g_Instance = GData.dataLoadManager.LoadUI<ShopWnd>("THSGUIEx/ShopWnd/ShopWnd");
 			g_Instance.transform.parent = MainScreenControll.g_Instance.transform;
@@ -178,7 +176,7 @@ namespace TELRELIN
 			// Only draw activities that are active at server time are kept, sorted by target id.
 			// Page order follows this order, and OnClickShopPageObj looks up the activity by page
 			// index on this same list.
-			m_DBActivityList = GData.PlayerParams.m_Activities.FindAll((TELRELIN.Network.Protocols.GameClient.GameServer.DB_ACTIVITY_DATA data) => data.type == (int)TELRELIN.Network.Protocols.GameClient.GameServer.ACTIVITY_TYPE.DRAW_ACTIVITY && data.IsActive(GData.ServerTime)).OrderBy(x => x.target).ToList();
+			m_DBActivityList = GData.PlayerParams.m_Activities.FindAll((TELRELIN.Network.Protocols.GameClient.GameServer.DB_ACTIVITY_DATA data) => data.type == (int)TELRELIN.Network.Protocols.GameClient.GameServer.DB_ACTIVITY_DATA.DRAW && data.IsActive(GData.ServerTime)).OrderBy(x => x.target).ToList();
 			foreach (TELRELIN.Network.Protocols.GameClient.GameServer.DB_ACTIVITY_DATA data in m_DBActivityList)
 			{
 				// Activities whose draw table entry is missing get no page.
@@ -200,14 +198,14 @@ namespace TELRELIN
 			m_RecommedLeftBtn.SetActive(false);
 			switch (GData.g_ServerType)
 			{
-				case ServerType.TEST_SERVER:
-				case ServerType.DEVELOPE_SERVER:
-				case ServerType.PRIVILIX_TEST_SERVER:
-				case ServerType.PRIVILIX_TEST_SERVER2:
-				case ServerType.GAME_EXIT_SERVER:
-				case ServerType.DS_TEST_SERVER:
-				case ServerType.EVTANIX_SERVICE_SERVER:
-				case ServerType.EVTANIX_TEST_SERVER:
+				case Utility.ServerType.TEST_SERVER:
+				case Utility.ServerType.DEVELOPE_SERVER:
+				case Utility.ServerType.PRIVILIX_TEST_SERVER:
+				case Utility.ServerType.PRIVILIX_TEST_SERVER2:
+				case Utility.ServerType.GAME_EXIT_SERVER:
+				case Utility.ServerType.DS_TEST_SERVER:
+				case Utility.ServerType.EVTANIX_SERVICE_SERVER:
+				case Utility.ServerType.EVTANIX_TEST_SERVER:
 				default:
 					m_StorePointBtn.SetActive(true);
 					// On every server type except the two YX ones, the store button opens the
@@ -222,8 +220,8 @@ namespace TELRELIN
 						}
 					};
 					break;
-				case ServerType.YX_SERVER:
-				case ServerType.YX_TEST_SERVER:
+				case Utility.ServerType.YX_SERVER:
+				case Utility.ServerType.YX_TEST_SERVER:
 					m_StorePointBtn.SetActive(false);
 					break;
 			}
@@ -318,7 +316,7 @@ namespace TELRELIN
 			m_FreePointLabel.text = GData.GetValueToString(GData.PlayerParams.GetFreePoint());
 			// Point campaigns show only the paid and free point counters. Other campaigns show the
 			// general coin panel with just the relevant currency.
-			if (coinType == _DRAWACTIVITY_.CoinType.DRAW_COIN_POINT || coinType == _DRAWACTIVITY_.CoinType.DRAW_COIN_FREE_POINT)
+			if (coinType == _DRAWACTIVITY_.CoinType.PayPoint || coinType == _DRAWACTIVITY_.CoinType.FreePoint)
 			{
 				m_CoinInfo.SetActive(false);
 				m_OnlyPointCoin.SetActive(true);
@@ -326,8 +324,8 @@ namespace TELRELIN
 			else
 			{
 				m_CoinInfo.SetActive(true);
-				m_Money.SetActive(coinType == _DRAWACTIVITY_.CoinType.DRAW_COIN_MONEY);
-				m_Friend.SetActive(coinType == _DRAWACTIVITY_.CoinType.DRAW_COIN_FRIEND_POINT);
+				m_Money.SetActive(coinType == _DRAWACTIVITY_.CoinType.Money);
+				m_Friend.SetActive(coinType == _DRAWACTIVITY_.CoinType.Reputation);
 				m_OnlyPointCoin.SetActive(false);
 			}
 		}
@@ -425,7 +423,7 @@ namespace TELRELIN
 			}
 			switch (recommendinfo.eRecommendType)
 			{
-				case _DRAWACTIVITY_.RecommendType.TYPE_HERO:
+				case _DRAWACTIVITY_.RecommendType.Hero:
 					{
 						_HERODATA_ mHero = _HERODATA_.GetData(recommendinfo.uRecommendID);
 						if (mHero == null)
@@ -440,7 +438,7 @@ namespace TELRELIN
 						}
 					}
 					break;
-				case _DRAWACTIVITY_.RecommendType.TYPE_EQUIP:
+				case _DRAWACTIVITY_.RecommendType.Equip:
 					{
 						_EQUIPDATA_ mEquip = _EQUIPDATA_.GetData(recommendinfo.uRecommendID);
 						if (mEquip == null)
@@ -453,7 +451,7 @@ namespace TELRELIN
 						}
 					}
 					break;
-				case _DRAWACTIVITY_.RecommendType.TYPE_ITEM:
+				case _DRAWACTIVITY_.RecommendType.Item:
 					{
 						_ITEMDATA_ mItem = _ITEMDATA_.GetData(recommendinfo.uRecommendID);
 						if (mItem == null)
@@ -548,7 +546,7 @@ namespace TELRELIN
 				m_HeroJob.spriteName = hero.GetProfessionIconName();
 				MakeHeroSD(hero);
 				TweenAlpha.Begin(m_Photo.gameObject, 0.5f, 1f);
-				bool isMagicBook = dataSet.HeroData.eProfessionType == _HERODATA_.ProfessionType.PROFESSION_TYPE_MAGIC;
+				bool isMagicBook = dataSet.HeroData.eProfessionType == _HERODATA_.ProfessionType.Priest;
 				m_RecommedObjName.text = hero.pName;
 				m_HPLabel.text = dataSet.nHP.ToString();
 				m_HEALObject.SetActive(isMagicBook);
@@ -736,8 +734,8 @@ namespace TELRELIN
 			m_Exchange.SetActive(false);
 			switch (xml.eCoinType)
 			{
-				case _DRAWACTIVITY_.CoinType.DRAW_COIN_POINT:
-				case _DRAWACTIVITY_.CoinType.DRAW_COIN_FREE_POINT:
+				case _DRAWACTIVITY_.CoinType.PayPoint:
+				case _DRAWACTIVITY_.CoinType.FreePoint:
 					m_TitleBG.atlas = m_ShopUI;
 					m_TitleBG.spriteName = "shop009";
 					m_CoinSpriteOne.SetActive(true);
@@ -764,7 +762,7 @@ namespace TELRELIN
 					m_LotteryTenBG.spriteName = "0239";
 					m_LotteryTenLabel.text = _STRINGDATA_.GetString(3505);
 					break;
-				case _DRAWACTIVITY_.CoinType.DRAW_COIN_MONEY:
+				case _DRAWACTIVITY_.CoinType.Money:
 					m_TitleBG.atlas = m_ShopUI;
 					m_TitleBG.spriteName = "shop010";
 					m_CoinSpriteOne.SetActive(true);
@@ -789,7 +787,7 @@ namespace TELRELIN
 					m_LotteryTenBG.spriteName = "shop011";
 					m_LotteryTenLabel.text = string.Format(_STRINGDATA_.GetString(3540), 10);
 					break;
-				case _DRAWACTIVITY_.CoinType.DRAW_COIN_FRIEND_POINT:
+				case _DRAWACTIVITY_.CoinType.Reputation:
 					m_TitleBG.atlas = m_ShopUI;
 					m_TitleBG.spriteName = "shop010";
 					m_CoinSpriteOne.SetActive(true);
@@ -815,7 +813,7 @@ namespace TELRELIN
 					m_LotteryTenLabel.text = string.Format(_STRINGDATA_.GetString(3540), 10);
 					break;
 				// Draw-item campaigns hide both currency buttons and show one item draw button.
-				case _DRAWACTIVITY_.CoinType.DRAW_COIN_DRAW_ITEM:
+				case _DRAWACTIVITY_.CoinType.Item:
 					m_TitleBG.atlas = m_ShopUI;
 					m_TitleBG.spriteName = "shop010";
 					m_CoinSpriteOne.SetActive(false);
@@ -837,22 +835,22 @@ namespace TELRELIN
 			// instance built above.
 			switch (xml.eDrawType)
 			{
-				case _DRAWACTIVITY_.DrawType.TYPE_HERO:
+				case _DRAWACTIVITY_.DrawType.DrawType_1:
 					price = _PRICEDATA_.GetData(1);
 					break;
-				case _DRAWACTIVITY_.DrawType.TYPE_EQUIP:
+				case _DRAWACTIVITY_.DrawType.DrawType_2:
 					price = _PRICEDATA_.GetData(2);
 					break;
-				case _DRAWACTIVITY_.DrawType.TYPE_ITEM:
+				case _DRAWACTIVITY_.DrawType.DrawType_3:
 					price = _PRICEDATA_.GetData(3);
 					break;
-				case _DRAWACTIVITY_.DrawType.TYPE_HERO_RECRUIT:
+				case _DRAWACTIVITY_.DrawType.DrawType_4:
 					price = _PRICEDATA_.GetData(4);
 					break;
-				case _DRAWACTIVITY_.DrawType.TYPE_EQUIP_RECRUIT:
+				case _DRAWACTIVITY_.DrawType.DrawType_5:
 					price = _PRICEDATA_.GetData(11);
 					break;
-				case _DRAWACTIVITY_.DrawType.TYPE_ITEM_RECRUIT:
+				case _DRAWACTIVITY_.DrawType.DrawType_6:
 					price = _PRICEDATA_.GetData(12);
 					break;
 			}
@@ -866,17 +864,17 @@ namespace TELRELIN
 			{
 				switch (xml.eCoinType)
 				{
-					case _DRAWACTIVITY_.CoinType.DRAW_COIN_POINT:
-					case _DRAWACTIVITY_.CoinType.DRAW_COIN_FREE_POINT:
+					case _DRAWACTIVITY_.CoinType.PayPoint:
+					case _DRAWACTIVITY_.CoinType.FreePoint:
 						mOnePrice = price.Point;
 						break;
-					case _DRAWACTIVITY_.CoinType.DRAW_COIN_MONEY:
+					case _DRAWACTIVITY_.CoinType.Money:
 						mOnePrice = price.Money;
 						break;
-					case _DRAWACTIVITY_.CoinType.DRAW_COIN_FRIEND_POINT:
+					case _DRAWACTIVITY_.CoinType.Reputation:
 						mOnePrice = price.Reputation;
 						break;
-					case _DRAWACTIVITY_.CoinType.DRAW_COIN_DRAW_ITEM:
+					case _DRAWACTIVITY_.CoinType.Item:
 						mOnePrice = 1;
 						break;
 				}
@@ -902,8 +900,8 @@ namespace TELRELIN
 				// DRAW_DISCOUNT_FIXED applies, and otherwise DRAW_DISCOUNT_ITEM. Draw-item
 				// campaigns never take any of these discounts. Each discount holds only while the
 				// player's usage count is below param2.
-				drawDiscountPercentActivity = GData.PlayerParams.m_Activities.Find(data => data.type == (int)TELRELIN.Network.Protocols.GameClient.GameServer.ACTIVITY_TYPE.DRAW_DISCOUNT_PER && data.param0 == (int)xml.eDrawType);
-				if (drawDiscountPercentActivity != null && xml.eCoinType != _DRAWACTIVITY_.CoinType.DRAW_COIN_DRAW_ITEM)
+				drawDiscountPercentActivity = GData.PlayerParams.m_Activities.Find(data => data.type == (int)TELRELIN.Network.Protocols.GameClient.GameServer.DB_ACTIVITY_DATA.DRAW_DISCOUNT_A && data.param0 == (int)xml.eDrawType);
+				if (drawDiscountPercentActivity != null && xml.eCoinType != _DRAWACTIVITY_.CoinType.Item)
 				{
 					TELRELIN.Network.Protocols.GameClient.GameServer.DB_DRAW_ACTIVITY_DATA drawActivityData = GetDrawActivityData(drawDiscountPercentActivity.id);
 					if (drawActivityData.nUsageCount < drawDiscountPercentActivity.param2)
@@ -922,9 +920,9 @@ namespace TELRELIN
 				}
 				else
 				{
-					if (xml.eCoinType != _DRAWACTIVITY_.CoinType.DRAW_COIN_DRAW_ITEM)
+					if (xml.eCoinType != _DRAWACTIVITY_.CoinType.Item)
 					{
-						drawFixedDisCountActivity = GData.PlayerParams.m_Activities.Find(data => data.type == (int)TELRELIN.Network.Protocols.GameClient.GameServer.ACTIVITY_TYPE.DRAW_DISCOUNT_FIXED && data.param0 == (int)xml.eDrawType);
+						drawFixedDisCountActivity = GData.PlayerParams.m_Activities.Find(data => data.type == (int)TELRELIN.Network.Protocols.GameClient.GameServer.DB_ACTIVITY_DATA.DRAW_DISCOUNT_B && data.param0 == (int)xml.eDrawType);
 						if (drawFixedDisCountActivity != null)
 						{
 							TELRELIN.Network.Protocols.GameClient.GameServer.DB_DRAW_ACTIVITY_DATA drawActivityData = GetDrawActivityData(drawFixedDisCountActivity.id);
@@ -946,7 +944,7 @@ namespace TELRELIN
 						}
 						else
 						{
-							drawDiscountPercentActivity = GData.PlayerParams.m_Activities.Find(data => data.type == (int)TELRELIN.Network.Protocols.GameClient.GameServer.ACTIVITY_TYPE.DRAW_DISCOUNT_ITEM && data.param0 == (int)xml.eDrawType);
+							drawDiscountPercentActivity = GData.PlayerParams.m_Activities.Find(data => data.type == (int)TELRELIN.Network.Protocols.GameClient.GameServer.DB_ACTIVITY_DATA.DRAW_DISCOUNT_C && data.param0 == (int)xml.eDrawType);
 							if (drawDiscountPercentActivity != null)
 							{
 								TELRELIN.Network.Protocols.GameClient.GameServer.DB_DRAW_ACTIVITY_DATA drawActivityData = GetDrawActivityData(drawDiscountPercentActivity.id);
@@ -1073,7 +1071,7 @@ namespace TELRELIN
 			if (Activity != null)
 			{
 				// Only point campaigns show their start and end dates.
-				if (obj.m_Xml.eCoinType == _DRAWACTIVITY_.CoinType.DRAW_COIN_POINT || obj.m_Xml.eCoinType == _DRAWACTIVITY_.CoinType.DRAW_COIN_FREE_POINT)
+				if (obj.m_Xml.eCoinType == _DRAWACTIVITY_.CoinType.PayPoint || obj.m_Xml.eCoinType == _DRAWACTIVITY_.CoinType.FreePoint)
 				{
 					m_ActivityTime.text = string.Format(_STRINGDATA_.GetString(3550), Activity.date_start.ToString("yyyy/MM/dd"), Activity.date_end.ToString("yyyy/MM/dd"));
 					m_ActivityTime.SetActive(true);
@@ -1116,7 +1114,7 @@ namespace TELRELIN
 			}
 			// Each draw type and count picks a one-draw or ten-draw protocol code. Any number
 			// other than 1 is sent as the ten-draw variant.
-			byte drawType = (byte)TELRELIN.Network.Protocols.GameClient.GameServer._DRAW_TYPE_.DRAW_TYPE_NORMAL_HERO_1;
+			byte drawType = (byte)TELRELIN.Network.Protocols.GameClient.GameServer.C2M_DrawCard.Colume.ONE_DRAW_1;
 			uint targetID = 0;
 			string message = string.Empty;
 			TELRELIN.Network.Protocols.GameClient.GameServer.DB_ITEM_DATA itemData = GData.PlayerParams.GetChangeItem(xml.eCoinType);
@@ -1126,41 +1124,41 @@ namespace TELRELIN
 			int.TryParse(number == 1 ? m_CoinOneLabel.text : m_CoinTenLabel.text, out iOnePrice);
 			switch (xml.eDrawType)
 			{
-				case _DRAWACTIVITY_.DrawType.TYPE_HERO:
+				case _DRAWACTIVITY_.DrawType.DrawType_1:
 					if (number == 1)
-						drawType = (byte)TELRELIN.Network.Protocols.GameClient.GameServer._DRAW_TYPE_.DRAW_TYPE_NORMAL_HERO_1;
+						drawType = (byte)TELRELIN.Network.Protocols.GameClient.GameServer.C2M_DrawCard.Colume.ONE_DRAW_1;
 					else
-						drawType = (byte)TELRELIN.Network.Protocols.GameClient.GameServer._DRAW_TYPE_.DRAW_TYPE_NORMAL_HERO_10;
+						drawType = (byte)TELRELIN.Network.Protocols.GameClient.GameServer.C2M_DrawCard.Colume.TEN_DRAW_1;
 					break;
-				case _DRAWACTIVITY_.DrawType.TYPE_EQUIP:
+				case _DRAWACTIVITY_.DrawType.DrawType_2:
 					if (number == 1)
-						drawType = (byte)TELRELIN.Network.Protocols.GameClient.GameServer._DRAW_TYPE_.DRAW_TYPE_NORMAL_EQUIP_1;
+						drawType = (byte)TELRELIN.Network.Protocols.GameClient.GameServer.C2M_DrawCard.Colume.ONE_DRAW_2;
 					else
-						drawType = (byte)TELRELIN.Network.Protocols.GameClient.GameServer._DRAW_TYPE_.DRAW_TYPE_NORMAL_EQUIP_10;
+						drawType = (byte)TELRELIN.Network.Protocols.GameClient.GameServer.C2M_DrawCard.Colume.TEN_DRAW_2;
 					break;
-				case _DRAWACTIVITY_.DrawType.TYPE_ITEM:
+				case _DRAWACTIVITY_.DrawType.DrawType_3:
 					if (number == 1)
-						drawType = (byte)TELRELIN.Network.Protocols.GameClient.GameServer._DRAW_TYPE_.DRAW_TYPE_NORMAL_ITEM_1;
+						drawType = (byte)TELRELIN.Network.Protocols.GameClient.GameServer.C2M_DrawCard.Colume.ONE_DRAW_3;
 					else
-						drawType = (byte)TELRELIN.Network.Protocols.GameClient.GameServer._DRAW_TYPE_.DRAW_TYPE_NORMAL_ITEM_10;
+						drawType = (byte)TELRELIN.Network.Protocols.GameClient.GameServer.C2M_DrawCard.Colume.TEN_DRAW_3;
 					break;
-				case _DRAWACTIVITY_.DrawType.TYPE_HERO_RECRUIT:
+				case _DRAWACTIVITY_.DrawType.DrawType_4:
 					if (number == 1)
-						drawType = (byte)TELRELIN.Network.Protocols.GameClient.GameServer._DRAW_TYPE_.DRAW_TYPE_RECRUIT_HERO_1;
+						drawType = (byte)TELRELIN.Network.Protocols.GameClient.GameServer.C2M_DrawCard.Colume.ONE_DRAW_4;
 					else
-						drawType = (byte)TELRELIN.Network.Protocols.GameClient.GameServer._DRAW_TYPE_.DRAW_TYPE_RECRUIT_HERO_10;
+						drawType = (byte)TELRELIN.Network.Protocols.GameClient.GameServer.C2M_DrawCard.Colume.TEN_DRAW_4;
 					break;
-				case _DRAWACTIVITY_.DrawType.TYPE_EQUIP_RECRUIT:
+				case _DRAWACTIVITY_.DrawType.DrawType_5:
 					if (number == 1)
-						drawType = (byte)TELRELIN.Network.Protocols.GameClient.GameServer._DRAW_TYPE_.DRAW_TYPE_RECRUIT_EQUIP_1;
+						drawType = (byte)TELRELIN.Network.Protocols.GameClient.GameServer.C2M_DrawCard.Colume.ONE_DRAW_5;
 					else
-						drawType = (byte)TELRELIN.Network.Protocols.GameClient.GameServer._DRAW_TYPE_.DRAW_TYPE_RECRUIT_EQUIP_10;
+						drawType = (byte)TELRELIN.Network.Protocols.GameClient.GameServer.C2M_DrawCard.Colume.TEN_DRAW_5;
 					break;
-				case _DRAWACTIVITY_.DrawType.TYPE_ITEM_RECRUIT:
+				case _DRAWACTIVITY_.DrawType.DrawType_6:
 					if (number == 1)
-						drawType = (byte)TELRELIN.Network.Protocols.GameClient.GameServer._DRAW_TYPE_.DRAW_TYPE_RECRUIT_ITEM_1;
+						drawType = (byte)TELRELIN.Network.Protocols.GameClient.GameServer.C2M_DrawCard.Colume.ONE_DRAW_6;
 					else
-						drawType = (byte)TELRELIN.Network.Protocols.GameClient.GameServer._DRAW_TYPE_.DRAW_TYPE_RECRUIT_ITEM_10;
+						drawType = (byte)TELRELIN.Network.Protocols.GameClient.GameServer.C2M_DrawCard.Colume.TEN_DRAW_6;
 					break;
 			}
 			// 501, 511 and 521 are the cost ids passed to the popup for each currency. For a
@@ -1168,7 +1166,7 @@ namespace TELRELIN
 			// the cost.
 			switch (xml.eCoinType)
 			{
-				case _DRAWACTIVITY_.CoinType.DRAW_COIN_POINT:
+				case _DRAWACTIVITY_.CoinType.PayPoint:
 					targetID = 501;
 					if (number == 1)
 					{
@@ -1185,7 +1183,7 @@ namespace TELRELIN
 						message = string.Format(_STRINGDATA_.GetString(3540), "10+1");
 					}
 					break;
-				case _DRAWACTIVITY_.CoinType.DRAW_COIN_FREE_POINT:
+				case _DRAWACTIVITY_.CoinType.FreePoint:
 					targetID = 501;
 					if (number == 1)
 					{
@@ -1202,7 +1200,7 @@ namespace TELRELIN
 						message = string.Format(_STRINGDATA_.GetString(3540), "10+1");
 					}
 					break;
-				case _DRAWACTIVITY_.CoinType.DRAW_COIN_MONEY:
+				case _DRAWACTIVITY_.CoinType.Money:
 					{
 						targetID = 511;
 						if (number == 1)
@@ -1221,7 +1219,7 @@ namespace TELRELIN
 						}
 					}
 					break;
-				case _DRAWACTIVITY_.CoinType.DRAW_COIN_FRIEND_POINT:
+				case _DRAWACTIVITY_.CoinType.Reputation:
 					{
 						targetID = 521;
 						if (number == 1)
@@ -1241,7 +1239,7 @@ namespace TELRELIN
 					}
 					break;
 
-				case _DRAWACTIVITY_.CoinType.DRAW_COIN_DRAW_ITEM:
+				case _DRAWACTIVITY_.CoinType.Item:
 					// Draw-item campaigns need the draw item in stock. Without it, a message
 					// naming the item from game value 20251 is shown and no request is made.
 					if (itemData != null && itemData.Num > 0)
@@ -1273,7 +1271,7 @@ namespace TELRELIN
 							return;
 						}
 						string text = string.Format(_STRINGDATA_.GetString(3548), itemxml.pName);
-						PopupWnd.Create(3006, PopupWnd.MainType.SINGLE, PopupWnd.MinorType.MESSAGE, null, null, null).SetMessageData(text);
+						PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(text);
 						return;
 					}
 					break;
@@ -1296,13 +1294,13 @@ namespace TELRELIN
 			};
 			// Draw-item campaigns ask how many items to exchange, from 1 to 10. Other coin types
 			// show a cost confirmation instead.
-			if (xml.eCoinType == _DRAWACTIVITY_.CoinType.DRAW_COIN_DRAW_ITEM)
-				PopupWnd.Create(2566, PopupWnd.MainType.DUAL, PopupWnd.MinorType.VALUE, onSubmit).SetItemExchangeData(itemData, 1, 10);
+			if (xml.eCoinType == _DRAWACTIVITY_.CoinType.Item)
+				PopupWnd.Create(2566, PopupWnd.MainType.Confirm, PopupWnd.MinorType.ItemExchange, onSubmit).SetItemExchangeData(itemData, 1, 10);
 			else
 			{
-				PopupWnd mpopupWnd = PopupWnd.Create(3006, PopupWnd.MainType.DUAL, PopupWnd.MinorType.ITEM, onSubmit);
+				PopupWnd mpopupWnd = PopupWnd.Create(3006, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Cost, onSubmit);
 				mpopupWnd.SetCostData(targetID, iOnePrice, 3521, message);
-				if (xml.eCoinType == _DRAWACTIVITY_.CoinType.DRAW_COIN_POINT)
+				if (xml.eCoinType == _DRAWACTIVITY_.CoinType.PayPoint)
 				{
 					mpopupWnd.ShowPointCoinType(true);
 				}
@@ -1326,14 +1324,14 @@ namespace TELRELIN
 			// destroys itself, so the back button reopens the shop.
 			switch (xml.eShowType)
 			{
-				case _DRAWACTIVITY_.ShowType.TYPE_HERO:
+				case _DRAWACTIVITY_.ShowType.Show1:
 					m_MainScreenControll.m_NextWnd = MakeHeroWnd.Create();
 					m_MainScreenControll.m_NextWnd.transform.parent = m_MainScreenControll.transform;
 					MakeHeroWnd.g_Instance.SetData(recvparam);
 					m_MainScreenControll.m_NextAction = MainScreenControll.Action.LOAD_NEXT_WND;
 					m_MainScreenControll.NextStep();
 					break;
-				case _DRAWACTIVITY_.ShowType.TYPE_ITEM:
+				case _DRAWACTIVITY_.ShowType.Show2:
 					m_MainScreenControll.m_NextWnd = MakeItemWnd.Create(recvparam);
 					m_MainScreenControll.m_NextWnd.transform.parent = m_MainScreenControll.transform;
 					m_MainScreenControll.m_NextAction = MainScreenControll.Action.LOAD_NEXT_WND;

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Collections.Generic;
 using TELRELIN.Debug.Loggers;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
@@ -64,6 +65,8 @@ namespace TELRELIN.Network
 		protected List<ProtocolBase> m_ReceivedProtocolList = new List<ProtocolBase>();
 
 		private readonly Object m_SyncWriteStream = new Object();
+		// Each send runs after the one before it, so messages arrive in the order they were sent.
+		private Task m_SendChain = Task.CompletedTask;
 
 		public TcpEndPointBase(TcpClient tcpClient)
 		{
@@ -122,7 +125,7 @@ namespace TELRELIN.Network
 			if (SocketStatus != SOCKSETSTATE.SOCKET_CONNECT) return;
 			m_keepAliveLastSend = DateTime.Now;
 			
-			ThreadPool.QueueUserWorkItem((st) =>
+			lock (m_SyncWriteStream) m_SendChain = m_SendChain.ContinueWith((st) =>
 			{
 				try
 				{

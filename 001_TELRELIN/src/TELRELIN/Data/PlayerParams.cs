@@ -1,5 +1,4 @@
 using TELRELIN.GameData;
-using TELRELIN.GameTutorial;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using System;
 using System.Collections.Generic;
@@ -787,7 +786,7 @@ namespace TELRELIN.Data
         {
             foreach (DB_ITEM_DATA data in m_Items.Values)
             {
-                if (data.ItemData.cType == (byte)_ITEMDATA_.ITEMTYPE.GUILD_BOSS_ITEM)
+                if (data.ItemData.cType == (byte)_ITEMDATA_.ITEMTYPE.GUILD_BOSS)
                 {
                     if (data.Num > 0)
                     {
@@ -937,9 +936,9 @@ namespace TELRELIN.Data
 				{
 					continue;
 				}
-                if (Award.FinType == _AWARDDATA_.AwardFinType.FT_REGISTER_COUNT)
+                if (Award.FinType == _AWARDDATA_.AwardFinType.LOGIN_COUNT)
 				{
-					int cnt = GetAwardCount((byte)_AWARDDATA_.AwardFinType.FT_REGISTER_COUNT);
+					int cnt = GetAwardCount((byte)_AWARDDATA_.AwardFinType.LOGIN_COUNT);
 					// Registration awards are listed only when the count equals Finval exactly. A
 					// past claim re-offers the award only when it was made on a different calendar
 					// date, using unshifted server time here.
@@ -959,7 +958,7 @@ namespace TELRELIN.Data
 					}
 
 				}
-				else if (Award.Type == _AWARDDATA_.AwardType.ONCE_TIME)
+				else if (Award.Type == _AWARDDATA_.AwardType.ONCE)
                 {
                     if (!m_Awards.ContainsKey(Award.id))
                     {
@@ -1061,7 +1060,7 @@ namespace TELRELIN.Data
             if (CachedAwardData != null)
             {
                 DateTime getAwardTime = CachedAwardData.lFinishTime.AddHours(-5);
-                if (award.Type == _AWARDDATA_.AwardType.ONCE_TIME)
+                if (award.Type == _AWARDDATA_.AwardType.ONCE)
                 {
                     return false;
                 }
@@ -1069,7 +1068,7 @@ namespace TELRELIN.Data
                 {
                     return false;
                 }
-                if (award.Type == _AWARDDATA_.AwardType.CONTINUES_WEEK)
+                if (award.Type == _AWARDDATA_.AwardType.WEEKLY)
                 {
                     // Weeks are counted from Sunday, because DayOfWeek gives Sunday as 0.
                     // Subtracting that from the date lands on the Sunday that starts the week.
@@ -1080,7 +1079,7 @@ namespace TELRELIN.Data
                         return false;
                     }
                 }
-                if (award.Type == _AWARDDATA_.AwardType.CONTINUES_MONTH)
+                if (award.Type == _AWARDDATA_.AwardType.MONTH)
                 {
                     // The monthly check compares only the month number.
                     if (now.Month == getAwardTime.Month)
@@ -1089,7 +1088,7 @@ namespace TELRELIN.Data
                     }
                 }
             }
-            if (award.Type == _AWARDDATA_.AwardType.ONCE_TIME)
+            if (award.Type == _AWARDDATA_.AwardType.ONCE)
             {
                 return true;
             }
@@ -1099,7 +1098,7 @@ namespace TELRELIN.Data
             {
                 DateTime beforeTime = beforeAwardData.lFinishTime.AddHours(-5).Date;
                 // 如果是连续奖励
-                if (award.Type == _AWARDDATA_.AwardType.CONTINUES || award.Type == _AWARDDATA_.AwardType.CONTINUES_WEEK)
+                if (award.Type == _AWARDDATA_.AwardType.LOOP || award.Type == _AWARDDATA_.AwardType.WEEKLY)
                 {
                     // 如果前一个奖励不是今天领取的
                     if (beforeTime != now.Date)
@@ -1107,7 +1106,7 @@ namespace TELRELIN.Data
                         return false;
                     }
                 }
-                if (award.Type == _AWARDDATA_.AwardType.CONTINUES_WEEK)
+                if (award.Type == _AWARDDATA_.AwardType.WEEKLY)
                 {
                     // 同一周
                     DateTime beforeWeek = beforeTime.Date.AddDays(-(int)beforeTime.DayOfWeek);
@@ -1117,7 +1116,7 @@ namespace TELRELIN.Data
                         return false;
                     }
                 }
-                if (award.Type == _AWARDDATA_.AwardType.CONTINUES_MONTH)
+                if (award.Type == _AWARDDATA_.AwardType.MONTH)
                 {
                     // 前置任务不是本月的
                     if (now.Month != beforeTime.Month)
@@ -1128,7 +1127,7 @@ namespace TELRELIN.Data
             }
             // Changes Sunday from 0 to 7, so Monday to Sunday are 1 to 7 and can be compared with
             // DAILY_TYPE values. First half covers days 1, 3 and 5, and second half covers 2, 4
-            // and 6. Sunday only counts for SUNDAY or ALL_DAY.
+            // and 6. Sunday only counts for SUNDAY or DAILY.
             int dayOfWeek = (int)now.DayOfWeek;
             if (dayOfWeek == 0)
             {
@@ -1148,19 +1147,19 @@ namespace TELRELIN.Data
                         return true;
                     }
                     break;
-                case _AWARDDATA_.DAILY_TYPE.FIRST_HALF:
+                case _AWARDDATA_.DAILY_TYPE.W135:
                     if (dayOfWeek == 1 || dayOfWeek == 3 || dayOfWeek == 5)
                     {
                         return true;
                     }
                     break;
-                case _AWARDDATA_.DAILY_TYPE.SECOND_HALF:
+                case _AWARDDATA_.DAILY_TYPE.W246:
                     if (dayOfWeek == 2 || dayOfWeek == 4 || dayOfWeek == 6)
                     {
                         return true;
                     }
                     break;
-                case _AWARDDATA_.DAILY_TYPE.ALL_DAY:
+                case _AWARDDATA_.DAILY_TYPE.DAILY:
                     return true;
                 default:
                     break;
@@ -1190,8 +1189,8 @@ namespace TELRELIN.Data
                 // The registration count uses the newest record of its type, not the record for
                 // this award ID. It must match Finval exactly, so counts beyond the target do not
                 // qualify.
-                case _AWARDDATA_.AwardFinType.FT_REGISTER_COUNT:
-                    DB_AWARD_RECORD CacheData = GetNewAward((byte)_AWARDDATA_.AwardFinType.FT_REGISTER_COUNT);
+                case _AWARDDATA_.AwardFinType.LOGIN_COUNT:
+                    DB_AWARD_RECORD CacheData = GetNewAward((byte)_AWARDDATA_.AwardFinType.LOGIN_COUNT);
 
                     if (CacheData != null)
                     {
@@ -1205,7 +1204,7 @@ namespace TELRELIN.Data
                     {
                         return false;
                     }
-                case _AWARDDATA_.AwardFinType.FT_FRIEND_COUNT:
+                case _AWARDDATA_.AwardFinType.FRIEND_NUM:
                     Count = m_Friends.Count;
                     if (m_Friends.Count >= Award.Finval)
                     {
@@ -1215,7 +1214,7 @@ namespace TELRELIN.Data
                     {
                         return false;
                     }
-                case _AWARDDATA_.AwardFinType.FT_PLAYER_LEVEL:
+                case _AWARDDATA_.AwardFinType.PLAYER_LEVEL:
                     Count = m_iLevel;
                     if (m_iLevel >= Award.Finval)
                     {
@@ -1225,7 +1224,7 @@ namespace TELRELIN.Data
                     {
                         return false;
                     }
-                case _AWARDDATA_.AwardFinType.FT_BUY_DIAMOND:
+                case _AWARDDATA_.AwardFinType.OVER_POINT:
                     // Convert.ToInt32 throws if the lifetime point total goes beyond int range.
                     // The comparison itself still uses the long value.
                     Count = Convert.ToInt32(m_lTotalPoints);
@@ -1237,7 +1236,7 @@ namespace TELRELIN.Data
                     {
                         return false;
                     }
-                case _AWARDDATA_.AwardFinType.FT_MONEY:
+                case _AWARDDATA_.AwardFinType.MONEY_NUM:
                     Count = (int)m_lMoney;
                     if (m_lMoney >= Award.Finval)
                     {
@@ -1247,9 +1246,9 @@ namespace TELRELIN.Data
                     {
                         return false;
                     }
-                case _AWARDDATA_.AwardFinType.FT_UPGRADE_BUILD:
-                case _AWARDDATA_.AwardFinType.FT_CITY_LEVEL:
-                    if (Award.Type == _AWARDDATA_.AwardType.RANGE)
+                case _AWARDDATA_.AwardFinType.NEWCOMER_STAGE:
+                case _AWARDDATA_.AwardFinType.COMPLETE_CERTAIN_QUEST:
+                    if (Award.Type == _AWARDDATA_.AwardType.ONCE)
                     {
                         _MAPDATA_ mapData = _GAMEDATA_<_MAPDATA_>.GetData(Award.Finterm);
                         if (mapData == null)
@@ -1264,7 +1263,7 @@ namespace TELRELIN.Data
                         return false;
                     }
                     return false;
-                case _AWARDDATA_.AwardFinType.FT_HERO_LEVEL:
+                case _AWARDDATA_.AwardFinType.HERO_LEVEL_NUM:
                     foreach (DB_HERO_DATA hero in m_Heros.Values)
                     {
                         if (hero.heroID == Award.Finterm)
@@ -1279,7 +1278,7 @@ namespace TELRELIN.Data
                     return false;
                 // Counts heroes whose rank is at least Finterm and level at least Finterm2. It
                 // stops as soon as Finval heroes are found, so Count is capped at Finval.
-                case _AWARDDATA_.AwardFinType.FT_HERORANKCOUNT:
+                case _AWARDDATA_.AwardFinType.HERO_RANK:
                     foreach (DB_HERO_DATA hero in m_Heros.Values)
                     {
                         if (hero.rank >= Award.Finterm && hero.level >= Award.Finterm2)
@@ -1304,8 +1303,8 @@ namespace TELRELIN.Data
                             return false;
                         }
                     }
-                case _AWARDDATA_.AwardFinType.FT_CHAPTER_STAR:
-                    if (Award.Type == _AWARDDATA_.AwardType.RANGE)
+                case _AWARDDATA_.AwardFinType.STAGE_THREE_STAR:
+                    if (Award.Type == _AWARDDATA_.AwardType.ONCE)
                     {
                         _MAPDATA_ starMapData = _GAMEDATA_<_MAPDATA_>.GetData(Award.Finterm);
                         if (starMapData == null)
@@ -1325,7 +1324,7 @@ namespace TELRELIN.Data
                 // The award IDs from Finterm to Finterm2 form a set. Each one must already be
                 // claimed or be claimable now. Nested calls overwrite Count, which is then reset
                 // to 1 or 0.
-                case _AWARDDATA_.AwardFinType.FT_CLEAR_SUIT_PATCH:
+                case _AWARDDATA_.AwardFinType.NEWCOMER_MAIN_OVER:
                     bool IsCanget = true;
                     for (uint index = Award.Finterm; index <= Award.Finterm2; index++)
                     {
@@ -1376,17 +1375,17 @@ namespace TELRELIN.Data
                 FullType = 1;
                 return true;
             }
-            if (GetFragmentStackNum(_ITEMDATA_.ITEMTYPE.HUNCAI) >= _GAMEDATA_<_PRICEDATA_>.GetData(304).nParam[0])
+            if (GetFragmentStackNum(_ITEMDATA_.ITEMTYPE.ITEM_FRAGMENT) >= _GAMEDATA_<_PRICEDATA_>.GetData(304).nParam[0])
             {
                 FullType = 2;
                 return true;
             }
-            if (GetFragmentStackNum(_ITEMDATA_.ITEMTYPE.PIECE) >= _GAMEDATA_<_PRICEDATA_>.GetData(304).nParam[0])
+            if (GetFragmentStackNum(_ITEMDATA_.ITEMTYPE.HERO_FRAGMENT) >= _GAMEDATA_<_PRICEDATA_>.GetData(304).nParam[0])
             {
                 FullType = 3;
                 return true;
             }
-            if (GetFragmentStackNum(_ITEMDATA_.ITEMTYPE.EQUIP_PIECE) >= _GAMEDATA_<_PRICEDATA_>.GetData(304).nParam[0])
+            if (GetFragmentStackNum(_ITEMDATA_.ITEMTYPE.EQUIP_FRAGMENT) >= _GAMEDATA_<_PRICEDATA_>.GetData(304).nParam[0])
             {
                 FullType = 4;
                 return true;
@@ -1571,20 +1570,20 @@ namespace TELRELIN.Data
 				int iRate = 0;
 				switch (pHeroData.eProfessionType)
 				{
-				case _HERODATA_.ProfessionType.GUARDIAN:
+				case _HERODATA_.ProfessionType.Pope:
                     iRate = 7;
 					break;
-				case _HERODATA_.ProfessionType.TANK:
+				case _HERODATA_.ProfessionType.Rider:
 					iRate = 6;
 					break;
-				case _HERODATA_.ProfessionType.WARRIOR:
-				case _HERODATA_.ProfessionType.ANGEL:
+				case _HERODATA_.ProfessionType.Saber:
+				case _HERODATA_.ProfessionType.Priest:
                     iRate = 9;
 					break;
-				case _HERODATA_.ProfessionType.ASSASSIN:
+				case _HERODATA_.ProfessionType.Archer:
                     iRate = 5;
 					break;
-				case _HERODATA_.ProfessionType.MAGICIAN:
+				case _HERODATA_.ProfessionType.Caster:
                     iRate = 10;
 					break;
 				}
@@ -1711,9 +1710,9 @@ namespace TELRELIN.Data
             uint Number = 0;
             foreach (DB_ITEM_DATA pData in ItemList)
             {
-                if (pData.ItemData.cType == (byte)_ITEMDATA_.ITEMTYPE.HUNCAI ||
-                    pData.ItemData.cType == (byte)_ITEMDATA_.ITEMTYPE.PIECE ||
-                    pData.ItemData.cType == (byte)_ITEMDATA_.ITEMTYPE.EQUIP_PIECE)
+                if (pData.ItemData.cType == (byte)_ITEMDATA_.ITEMTYPE.ITEM_FRAGMENT ||
+                    pData.ItemData.cType == (byte)_ITEMDATA_.ITEMTYPE.HERO_FRAGMENT ||
+                    pData.ItemData.cType == (byte)_ITEMDATA_.ITEMTYPE.EQUIP_FRAGMENT)
                 {
                     continue;
                 }
@@ -1852,7 +1851,7 @@ namespace TELRELIN.Data
 		/// </summary>
 		public string GetCombineActivity()
 		{
-			DB_ACTIVITY_DATA dbActivityData = m_Activities.Find(x => { return x.type == (byte)DB_ACTIVITY_DATA.Type.COMBINE_ACTIVITY && x.IsActive(GData.ServerTime); });
+			DB_ACTIVITY_DATA dbActivityData = m_Activities.Find(x => { return x.type == (byte)DB_ACTIVITY_DATA.COMBINE && x.IsActive(GData.ServerTime); });
 			if (dbActivityData != null)
 			{
 				string ret = string.Empty;
@@ -1875,7 +1874,7 @@ namespace TELRELIN.Data
 
 		public string GetSellActivity()
 		{
-			DB_ACTIVITY_DATA dbActivityData = m_Activities.Find(x => { return x.type == (byte)DB_ACTIVITY_DATA.Type.SELL_ACTIVITY && x.IsActive(GData.ServerTime); });
+			DB_ACTIVITY_DATA dbActivityData = m_Activities.Find(x => { return x.type == (byte)DB_ACTIVITY_DATA.SELL && x.IsActive(GData.ServerTime); });
 			if (dbActivityData != null)
 			{
 				return _STRINGDATA_.GetString(781);
@@ -1923,7 +1922,7 @@ namespace TELRELIN.Data
 		{
 			foreach (DB_ACTIVITY_DATA dbActivityData in m_Activities)
 			{
-				if (dbActivityData.type == (byte)DB_ACTIVITY_DATA.Type.WORLD_BOSS && dbActivityData.IsActive(GData.ServerTime))
+				if (dbActivityData.type == (byte)DB_ACTIVITY_DATA.WORLD_BOSS && dbActivityData.IsActive(GData.ServerTime))
 				{
 					return dbActivityData;
 				}
@@ -2089,7 +2088,7 @@ namespace TELRELIN.Data
                     if (data.Num > oldData.Num)
                     {
                         num = data.Num - oldData.Num;
-                        newItemData.Add(DB_ITEM_DATA.CreateItem(data.ItemID, num));
+                        newItemData.Add(DB_ITEM_DATA.CreateItem(data.ItemID, num, m_lLoginID));
                     }
                     m_Items.Remove(data.lUniqueID);
                     m_Items.Add(data.lUniqueID, data);
@@ -2097,7 +2096,7 @@ namespace TELRELIN.Data
                 else
                 {
                     m_Items.Add(data.lUniqueID, data);
-                    newItemData.Add(DB_ITEM_DATA.CreateItem(data.ItemID, data.Num));
+                    newItemData.Add(DB_ITEM_DATA.CreateItem(data.ItemID, data.Num, m_lLoginID));
                 }
             }
             return newItemData.ToArray();
@@ -2457,44 +2456,44 @@ namespace TELRELIN.Data
 
 			switch (heroData.eProfessionType)
 			{
-				case _HERODATA_.ProfessionType.GUARDIAN:
-					if (equipData.cGrowUpFormula == (byte)_EQUIPDATA_.GrowUpFormula.GUARDIAN_ATTACK ||
-						equipData.cGrowUpFormula == (byte)_EQUIPDATA_.GrowUpFormula.GUARDIAN_HP)
+				case _HERODATA_.ProfessionType.Pope:
+					if (equipData.cGrowUpFormula == (byte)_EQUIPDATA_.GrowUpFormula.TwoHandHammer ||
+						equipData.cGrowUpFormula == (byte)_EQUIPDATA_.GrowUpFormula.HammerShield)
 					{
 						return true;
 					}
 					break;
-				case _HERODATA_.ProfessionType.TANK:
-					if (equipData.cGrowUpFormula == (byte)_EQUIPDATA_.GrowUpFormula.TANK_ATTACK ||
-						equipData.cGrowUpFormula == (byte)_EQUIPDATA_.GrowUpFormula.TANK_HP)
+				case _HERODATA_.ProfessionType.Rider:
+					if (equipData.cGrowUpFormula == (byte)_EQUIPDATA_.GrowUpFormula.PikeShield ||
+						equipData.cGrowUpFormula == (byte)_EQUIPDATA_.GrowUpFormula.SwordShield)
 					{
 						return true;
 					}
 					break;
-                case _HERODATA_.ProfessionType.WARRIOR:
-                    if (equipData.cGrowUpFormula == (byte)_EQUIPDATA_.GrowUpFormula.WARRIOR_ATTACK ||
-                        equipData.cGrowUpFormula == (byte)_EQUIPDATA_.GrowUpFormula.WARRIOR_HP)
+                case _HERODATA_.ProfessionType.Saber:
+                    if (equipData.cGrowUpFormula == (byte)_EQUIPDATA_.GrowUpFormula.OneHandSword ||
+                        equipData.cGrowUpFormula == (byte)_EQUIPDATA_.GrowUpFormula.TwoHandSword)
                     {
                         return true;
                     }
                     break;
-				case _HERODATA_.ProfessionType.ASSASSIN:
-					if (equipData.cGrowUpFormula == (byte)_EQUIPDATA_.GrowUpFormula.ASSASIN_ATTACK ||
-						equipData.cGrowUpFormula == (byte)_EQUIPDATA_.GrowUpFormula.ASSASIN_HP)
+				case _HERODATA_.ProfessionType.Archer:
+					if (equipData.cGrowUpFormula == (byte)_EQUIPDATA_.GrowUpFormula.Gun ||
+						equipData.cGrowUpFormula == (byte)_EQUIPDATA_.GrowUpFormula.Bow)
 					{
 						return true;
 					}
 					break;
-				case _HERODATA_.ProfessionType.MAGICIAN:
-					if (equipData.cGrowUpFormula == (byte)_EQUIPDATA_.GrowUpFormula.MAGICIAN_ATTACK ||
-						equipData.cGrowUpFormula == (byte)_EQUIPDATA_.GrowUpFormula.MAGICIAN_HP)
+				case _HERODATA_.ProfessionType.Caster:
+					if (equipData.cGrowUpFormula == (byte)_EQUIPDATA_.GrowUpFormula.Book ||
+						equipData.cGrowUpFormula == (byte)_EQUIPDATA_.GrowUpFormula.Adder)
 					{
 						return true;
 					}
 					break;
-                case _HERODATA_.ProfessionType.ANGEL:
-                    if (equipData.cGrowUpFormula == (byte)_EQUIPDATA_.GrowUpFormula.ANGEL_ATTACK ||
-                        equipData.cGrowUpFormula == (byte)_EQUIPDATA_.GrowUpFormula.ANGEL_HP)
+                case _HERODATA_.ProfessionType.Priest:
+                    if (equipData.cGrowUpFormula == (byte)_EQUIPDATA_.GrowUpFormula.ShortStaff ||
+                        equipData.cGrowUpFormula == (byte)_EQUIPDATA_.GrowUpFormula.LongStaff)
                     {
                         return true;
                     }
@@ -2591,15 +2590,15 @@ namespace TELRELIN.Data
 			}
 			switch (type)
 			{
-				case _DRAWACTIVITY_.CoinType.FEEL:
+				case _DRAWACTIVITY_.CoinType.PayPoint:
 					return m_Items.Values.FirstOrDefault(x => (int)x.ItemData.id == changeXml.Val1);
-				case _DRAWACTIVITY_.CoinType.BLOOD:
+				case _DRAWACTIVITY_.CoinType.FreePoint:
 					return m_Items.Values.FirstOrDefault(x => (int)x.ItemData.id == changeXml.Val2);
-				case _DRAWACTIVITY_.CoinType.TRIP_POINT:
+				case _DRAWACTIVITY_.CoinType.Money:
 					return m_Items.Values.FirstOrDefault(x => (int)x.ItemData.id == changeXml.Val3);
-				case _DRAWACTIVITY_.CoinType.HERO_COIN:
+				case _DRAWACTIVITY_.CoinType.Reputation:
 					return m_Items.Values.FirstOrDefault(x => (int)x.ItemData.id == changeXml.Val4);
-				case _DRAWACTIVITY_.CoinType.PVP_Coin:
+				case _DRAWACTIVITY_.CoinType.Item:
 					return m_Items.Values.FirstOrDefault(x => (int)x.ItemData.id == changeXml.Val5);
 				default:
 					return null;
@@ -2835,7 +2834,7 @@ namespace TELRELIN.Data
 		/// </summary>
 		public uint GetRankItemID(uint uHeroID)
 		{
-            var itemdata = _GAMEDATA_<_ITEMDATA_>.GetDataList().Where(x => { return x.cType == (byte)_ITEMDATA_.ITEMTYPE.PIECE; }).
+            var itemdata = _GAMEDATA_<_ITEMDATA_>.GetDataList().Where(x => { return x.cType == (byte)_ITEMDATA_.ITEMTYPE.HERO_FRAGMENT; }).
                            FirstOrDefault(x => { return x.uParam3[0] == uHeroID; });
             if (itemdata != null)
             {
@@ -3021,7 +3020,7 @@ namespace TELRELIN.Data
 			{
 				if (data.EquipData.uExclusiveHero != 0)
 				{
-					_ITEMDATA_ heroFeel = _GAMEDATA_<_ITEMDATA_>.GetDataList().ToList().Find(x => x.cType == (byte)_ITEMDATA_.ITEMTYPE.PIECE && x.uParam3[0] == data.EquipData.uExclusiveHero);
+					_ITEMDATA_ heroFeel = _GAMEDATA_<_ITEMDATA_>.GetDataList().ToList().Find(x => x.cType == (byte)_ITEMDATA_.ITEMTYPE.HERO_FRAGMENT && x.uParam3[0] == data.EquipData.uExclusiveHero);
 					if (null == heroFeel)
 					{
 						canLevelUp = false;
@@ -3315,7 +3314,7 @@ namespace TELRELIN.Data
         {
             List<DB_GOVERNMENT_DATA> dbGovernmentDataList = GData.PlayerParams.m_GovernmentList.Values.ToList().FindAll(data =>
             {
-                return data.bType == (byte)DB_GOVERNMENT_DATA.Type.ACTIVITY;
+                return data.bType == (byte)DB_GOVERNMENT_DATA.Type.Activity;
             });
             if (dbGovernmentDataList.Count == 0)
             {
@@ -3332,7 +3331,7 @@ namespace TELRELIN.Data
         }
         public bool IsNewActivityGovernment(DB_GOVERNMENT_DATA dbGovernmentData)
         {
-            if (dbGovernmentData == null || dbGovernmentData.bType != (byte)DB_GOVERNMENT_DATA.Type.ACTIVITY)
+            if (dbGovernmentData == null || dbGovernmentData.bType != (byte)DB_GOVERNMENT_DATA.Type.Activity)
             {
                 return false;
             }
@@ -3349,7 +3348,7 @@ namespace TELRELIN.Data
 			{
 				DB_GOVERNMENT_DATA dbGovernment = new DB_GOVERNMENT_DATA();
 				dbGovernment.id = i + 9;
-				dbGovernment.bType = (byte)DB_GOVERNMENT_DATA.Type.ACTIVITY;
+				dbGovernment.bType = (byte)DB_GOVERNMENT_DATA.Type.Activity;
 				ret.Add(dbGovernment);
 			}
 			return ret;
@@ -3380,7 +3379,7 @@ namespace TELRELIN.Data
 
         public bool IsCanSupport()
         {
-			var mapAreaData = _GAMEDATA_<_MAPAREADATA_>.GetDataList().FirstOrDefault(data => data.type == _MAPAREADATA_.Type.Assist);
+			var mapAreaData = _GAMEDATA_<_MAPAREADATA_>.GetDataList().FirstOrDefault(data => data.type == _MAPAREADATA_.Type.Support);
 			if (mapAreaData != null && m_Maps.Values.FirstOrDefault(r => r.uMapXID == mapAreaData.uPreMap) != null)
 			{
                 return true;
@@ -3391,7 +3390,7 @@ namespace TELRELIN.Data
         //是否能战斗托管
         public bool IsCanFightTogether()
         {
-			var mapAreaData = _GAMEDATA_<_MAPAREADATA_>.GetDataList().FirstOrDefault(data => data.type == _MAPAREADATA_.Type.Pick);
+			var mapAreaData = _GAMEDATA_<_MAPAREADATA_>.GetDataList().FirstOrDefault(data => data.type == _MAPAREADATA_.Type.FightTogether);
             if (mapAreaData != null && m_Maps.Values.FirstOrDefault(r => r.uMapXID == mapAreaData.uPreMap) != null)
             {
                 return true;

@@ -1,6 +1,4 @@
 using TELRELIN.Debug.Loggers;
-using TELRELIN.Debug.Constants;
-using Logger = TELRELIN.Debug.Loggers.Logger;
 using UnityEngine;
 
 namespace TELRELIN.Debug.Loggers
