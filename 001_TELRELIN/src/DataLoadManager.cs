@@ -15,9 +15,9 @@ public class DataLoadManager : MonoBehaviour
     private Dictionary<string, UIAtlas> m_AtlasCache = new Dictionary<string, UIAtlas>();
 
     /// <summary>
-    /// The asset at path, or null when neither a loaded bundle nor Resources has it.
+    /// The asset of that type at path, or null when neither a loaded bundle nor Resources has it.
     /// </summary>
-    private UnityEngine.Object LoadAsset(string path)
+    private UnityEngine.Object LoadAsset(string path, Type type)
     {
         if (string.IsNullOrEmpty(path))
         {
@@ -34,7 +34,7 @@ public class DataLoadManager : MonoBehaviour
                 }
             }
         }
-        return Resources.Load(path);
+        return Resources.Load(path, type);
     }
 
     /// <summary>
@@ -42,12 +42,12 @@ public class DataLoadManager : MonoBehaviour
     /// </summary>
     public GameObject LoadObject(string path)
     {
-        return LoadAsset(path) as GameObject;
+        return LoadAsset(path, typeof(GameObject)) as GameObject;
     }
 
     public T SpecialLoadObject<T>(string path) where T : UnityEngine.Object
     {
-        return LoadAsset(path) as T;
+        return LoadAsset(path, typeof(T)) as T;
     }
 
     /// <summary>
@@ -125,7 +125,7 @@ public class DataLoadManager : MonoBehaviour
 
     public AudioClip LoadAudioClip(string path)
     {
-        return LoadAsset(path) as AudioClip;
+        return LoadAsset(path, typeof(AudioClip)) as AudioClip;
     }
 
     public IEnumerator LoadAudioClipAsync(string path, Action<AudioClip> onLoaded)

@@ -212,6 +212,12 @@ namespace UnityEngine
                 {
                     if (!IsSerialized(f)) continue;
                     object cur = f.GetValue(c);
+                    // an array that the code sized but left empty gets its element objects, as the prefab's array would hold them
+                    Array arr = cur as Array;
+                    if (arr != null && (arr.GetType().GetElementType() == typeof(GameObject) || typeof(Component).IsAssignableFrom(arr.GetType().GetElementType())) && depth < MaxFillDepth)
+                        for (int i = 0; i < arr.Length; i++)
+                            if (!(arr.GetValue(i) is Object) || !Object.IsAlive((Object)arr.GetValue(i)))
+                                arr.SetValue(PlaceholderChild(arr.GetType().GetElementType(), f.Name + i, c, depth), i);
                     if (cur is Object ? Object.IsAlive((Object)cur) : cur != null) continue;
                     object v = FillValue(f.FieldType, f.Name, c, depth);
                     if (v != null) f.SetValue(c, v);
@@ -236,7 +242,7 @@ namespace UnityEngine
                 return l;
             }
             if (typeof(GameObject) == ft || typeof(Component).IsAssignableFrom(ft))
-                return depth < MaxFillDepth ? PlaceholderChild(ft, fieldName, owner, depth) : null;
+                return depth < MaxFillDepth && !IsSingleton(ft) ? PlaceholderChild(ft, fieldName, owner, depth) : null;
             if (typeof(Object).IsAssignableFrom(ft)) return null;
             if (!ft.IsValueType && ft.IsDefined(typeof(SerializableAttribute), false) && depth < MaxFillDepth)
             {
@@ -246,6 +252,15 @@ namespace UnityEngine
                 return r;
             }
             return null;
+        }
+
+        // A component that keeps a static instance of itself (g_Instance) is a prefab of its own, which a
+        // prefab can't point into: such a field stays null until the code sets it.
+        static bool IsSingleton(Type t)
+        {
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                if (f.FieldType == t && f.Name.IndexOf("nstance", StringComparison.Ordinal) >= 0) return true;
+            return false;
         }
 
         static List<object> FillList(Type et, string fieldName, Component owner, int depth)

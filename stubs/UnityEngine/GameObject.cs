@@ -354,6 +354,15 @@ namespace UnityEngine
         /// "" for a string, an empty list/array of plain values, a placeholder child GameObject for a GameObject field,
         /// a placeholder child holding the component for a Component field, ten such children for a list/array of them.</summary>
         public static void FillSerializedFields(Component c) { Cloner.FillSerializedFields(c, 0); }
+
+        /// <summary>The components that <paramref name="go"/> holds now, without a placeholder adding any.</summary>
+        public static List<T> HeldComponents<T>(GameObject go)
+        {
+            List<T> r = new List<T>();
+            foreach (Component c in go.m_Components)
+                if (c is T && !c.m_Destroyed) r.Add((T)(object)c);
+            return r;
+        }
     }
 
     public enum SendMessageOptions

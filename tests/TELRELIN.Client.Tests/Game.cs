@@ -1,0 +1,83 @@
+using System;
+using System.IO;
+using GameServer;
+using TELRELIN.GameData;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace TELRELIN.Client.Tests
+{
+    /// <summary>
+    /// The server stand-in on a free loopback port and the host's scene, driven by touch lines as a
+    /// player would. One player's files (server state, PlayerPrefs) live in a folder of the test's own.
+    /// </summary>
+    public sealed class Game : IDisposable
+    {
+        public readonly string Folder = Path.Combine(Path.GetTempPath(), "telrelin-test-" + Guid.NewGuid().ToString("N"));
+        public GameServerStandIn Server;
+
+        public Game()
+        {
+            Directory.CreateDirectory(Folder);
+            Server = new GameServerStandIn(0, Path.Combine(Folder, "server.bin"));
+            Server.Start();
+            PlayerPrefs.FilePath = Path.Combine(Folder, "prefs.txt");
+        }
+
+        /// <summary>Builds the scene anew and waits for the title's start button.</summary>
+        public void Start()
+        {
+            Engine.Reset();
+            Host.BuildScene();
+            Engine.Frame();
+            // The connection row points at the port that this test's server took.
+            _GAMEDATA_<uint, _CONNECTION_>.GetData((uint)GData.g_ServerType).wPort = (ushort)Server.AccountPort;
+            Wait(() => TitleControll.g_Instance != null && TitleControll.g_Instance.m_ConnectionData != null);
+        }
+
+        /// <summary>From the title through character creation (or the saved account) to the main screen.</summary>
+        public void Login(string name = "Alice")
+        {
+            Start();
+            Touch("click m_StartBtn");
+            if (GData.g_pAccount == string.Empty)
+            {
+                Wait(() => CreateCharacterWnd.g_Instance != null);
+                Touch("type m_NameInput " + name);
+                Touch("click CreateCharacterWnd/m_StartBtn");
+            }
+            Wait(() => MainScreenControll.g_Instance != null && MainScreenControll.g_Instance.gameObject.activeInHierarchy);
+            Engine.Run(1f);
+        }
+
+        public string Touch(string line)
+        {
+            string shown = TouchScreen.Execute(line);
+            Engine.Frame();
+            return shown;
+        }
+
+        /// <summary>Runs frames, in real time so that the server's answers arrive, until cond holds.</summary>
+        public void Wait(Func<bool> cond, float seconds = 10f)
+        {
+            Assert.True(Engine.RunUntil(cond, seconds, true), "timed out");
+        }
+
+        /// <summary>The text of the label on the active object with that name or path.</summary>
+        public string Label(string nameOrPath)
+        {
+            GameObject go = TouchScreen.Find(nameOrPath);
+            Assert.True(go != null, "no active " + nameOrPath);
+            return GameObject.HeldComponents<UILabel>(go)[0].text;
+        }
+
+        public void Dispose()
+        {
+            Engine.Reset();
+            Server.Stop();
+            try { Directory.Delete(Folder, true); } catch (IOException) { }
+        }
+    }
+}

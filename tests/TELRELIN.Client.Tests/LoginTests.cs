@@ -1,0 +1,51 @@
+using Xunit;
+
+namespace TELRELIN.Client.Tests
+{
+    public class LoginTests
+    {
+        [Fact]
+        public void NewAccountIsCreatedThroughTheCharacterWindowAndReachesTheMainScreen()
+        {
+            using (Game game = new Game())
+            {
+                game.Start();
+                game.Touch("click m_StartBtn");
+                game.Wait(() => CreateCharacterWnd.g_Instance != null);
+
+                // A name that the game's word check refuses gets its message, and nothing is sent.
+                game.Touch("type m_NameInput bad#name");
+                game.Touch("click CreateCharacterWnd/m_StartBtn");
+                Assert.Equal("The name contains words that are not allowed.", game.Label("PopupWnd/m_MessageLabel"));
+                Assert.Empty(game.Server.State.Players);
+
+                game.Touch("type m_NameInput Alice");
+                game.Touch("click CreateCharacterWnd/m_StartBtn");
+                game.Wait(() => MainScreenControll.g_Instance != null && MainScreenControll.g_Instance.gameObject.activeInHierarchy);
+                UnityEngine.Engine.Run(1f);
+
+                Assert.Equal("Alice", game.Label("MainScreen/m_MainName"));
+                Assert.Equal("1", game.Label("MainScreen/m_MainLevel"));
+                Assert.Equal("10000", game.Label("MainScreen/m_MainMoney"));
+                Assert.Equal("100", game.Label("MainScreen/m_MainPoint"));
+                Assert.NotEqual(string.Empty, GData.g_pAccount);
+            }
+        }
+
+        [Fact]
+        public void TheSavedAccountLogsInAgain()
+        {
+            using (Game game = new Game())
+            {
+                game.Login("Bob");
+                string account = GData.g_pAccount;
+
+                game.Login();
+
+                Assert.Null(CreateCharacterWnd.g_Instance);
+                Assert.Equal(account, GData.g_pAccount);
+                Assert.Equal("Bob", game.Label("MainScreen/m_MainName"));
+            }
+        }
+    }
+}
