@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using System.Xml;
 using TELRELIN.GameData;
@@ -16,9 +17,10 @@ namespace GameServer
     /// <summary>
     /// Listens on 127.0.0.1: the account server on the given port, the map server on the next one.
     /// Speaks the library's TcpEndPoint framing and protocol classes; each request is answered in
-    /// HandleAccount or HandleMap, a plain switch on the protocol ID. All work runs on one thread.
+    /// HandleAccount or HandleMap, a plain switch on the protocol ID, or by a method marked [Handles]
+    /// in the jobs' files (this class is partial). All work runs on one thread.
     /// </summary>
-    public class GameServerStandIn
+    public partial class GameServerStandIn
     {
         /// <summary>The uVersion the client sends in C2A_Login and C2A_CreateCharacter.</summary>
         public const uint ClientVersion = 1985334184u;
@@ -26,20 +28,26 @@ namespace GameServer
         public const uint VersionNotMatchNoteId = 1001;
         public const int DefaultPort = 7301;
         const string LoopbackIP = "127.0.0.1";
-        /// <summary>
-        /// The library sends each message from the thread pool, so two sent at once may swap;
-        /// replies on one connection leave one per gap, in order.
-        /// </summary>
-        const int SendGapMs = 15;
 
         class Connection
         {
             public TcpEndPoint EndPoint;
             public bool IsMap;
             public Player Player;
-            public Queue<ProtocolBase> Outbox = new Queue<ProtocolBase>();
-            public DateTime LastSend = DateTime.MinValue;
         }
+
+        /// <summary>Marks a job's answer to one request: void M(Connection c, ProtocolBase request).</summary>
+        [AttributeUsage(AttributeTargets.Method)]
+        class Handles : Attribute
+        {
+            public readonly ProtocolID ID;
+            public Handles(ProtocolID id) { ID = id; }
+        }
+
+        readonly Dictionary<ProtocolID, MethodInfo> m_Handlers = typeof(GameServerStandIn)
+            .GetMethods(BindingFlags.Instance | BindingFlags.NonPublic)
+            .Where(m => m.GetCustomAttribute<Handles>() != null)
+            .ToDictionary(m => m.GetCustomAttribute<Handles>().ID);
 
         readonly int m_RequestedPort;
         readonly string m_StatePath;
@@ -166,11 +174,6 @@ namespace GameServer
                             m_Connections.Remove(c);
                             continue;
                         }
-                        if (c.Outbox.Count > 0 && (DateTime.Now - c.LastSend).TotalMilliseconds >= SendGapMs)
-                        {
-                            c.EndPoint.SendProtocol(c.Outbox.Dequeue());
-                            c.LastSend = DateTime.Now;
-                        }
                     }
                 }
                 Thread.Sleep(5);
@@ -198,7 +201,7 @@ namespace GameServer
 
         void Send(Connection c, ProtocolBase p)
         {
-            c.Outbox.Enqueue(p);
+            c.EndPoint.SendProtocol(p);
         }
 
         void Save()
@@ -274,7 +277,8 @@ namespace GameServer
                     }
                     break;
                 default:
-                    Log("account server: unhandled " + ptl.ID);
+                    if (!Dispatch(c, ptl))
+                        Log("account server: unhandled " + ptl.ID);
                     break;
             }
         }
@@ -344,9 +348,21 @@ namespace GameServer
                     SendSelfData(c, c.Player);
                     break;
                 default:
-                    Log("map server: unhandled " + ptl.ID + (c.Player == null ? " (not logged in)" : ""));
+                    if (c.Player == null || !Dispatch(c, ptl))
+                        Log("map server: unhandled " + ptl.ID + (c.Player == null ? " (not logged in)" : ""));
                     break;
             }
+        }
+
+        /// <summary>Runs the job's [Handles] method for the request, then saves the state.</summary>
+        bool Dispatch(Connection c, ProtocolBase ptl)
+        {
+            MethodInfo handler;
+            if (!m_Handlers.TryGetValue(ptl.ID, out handler))
+                return false;
+            handler.Invoke(this, new object[] { c, ptl });
+            Save();
+            return true;
         }
 
         M2C_Government MakeGovernment(Player player)

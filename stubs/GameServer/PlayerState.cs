@@ -1,5 +1,6 @@
 // Stand-in for the game's server: the players it keeps, and their file.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -31,6 +32,24 @@ namespace GameServer
         public List<DB_HERO_DATA> Heroes = new List<DB_HERO_DATA>();
         public List<DB_EQUIP_DATA> Equips = new List<DB_EQUIP_DATA>();
         public List<DB_ITEM_DATA> Items = new List<DB_ITEM_DATA>();
+        /// <summary>What the jobs keep beyond the character: lists of the library's rows, and numbers, by name.</summary>
+        public Dictionary<string, IList> Lists = new Dictionary<string, IList>();
+        public Dictionary<string, long> Values = new Dictionary<string, long>();
+
+        /// <summary>The kept list of that name, made empty on first use.</summary>
+        public List<T> Rows<T>(string name) where T : ProtocolBase, new()
+        {
+            IList rows;
+            if (!Lists.TryGetValue(name, out rows))
+                Lists[name] = rows = new List<T>();
+            return (List<T>)rows;
+        }
+
+        public long Value(string name)
+        {
+            long value;
+            return Values.TryGetValue(name, out value) ? value : 0;
+        }
 
         public string InviteId { get { return LoginId.ToString(); } }
 
@@ -132,6 +151,19 @@ namespace GameServer
             packer.PackArray(Heroes.ToArray());
             packer.PackArray(Equips.ToArray());
             packer.PackArray(Items.ToArray());
+            packer.Pack_int32(Lists.Count);
+            foreach (KeyValuePair<string, IList> list in Lists)
+            {
+                packer.Pack_string(list.Key);
+                packer.Pack_string(list.Value.GetType().GetGenericArguments()[0].FullName);
+                packer.PackArray(list.Value.Cast<ProtocolBase>().ToArray());
+            }
+            packer.Pack_int32(Values.Count);
+            foreach (KeyValuePair<string, long> value in Values)
+            {
+                packer.Pack_string(value.Key);
+                packer.Pack_int64(value.Value);
+            }
         }
 
         public static Player Unpack(BinaryUnpacker unpacker)
@@ -152,6 +184,18 @@ namespace GameServer
             p.Heroes = unpacker.GetArray_ProtocolBase<DB_HERO_DATA>().ToList();
             p.Equips = unpacker.GetArray_ProtocolBase<DB_EQUIP_DATA>().ToList();
             p.Items = unpacker.GetArray_ProtocolBase<DB_ITEM_DATA>().ToList();
+            for (int n = unpacker.Get_int32(); n > 0; n--)
+            {
+                string name = unpacker.Get_string();
+                Type type = typeof(ProtocolBase).Assembly.GetType(unpacker.Get_string());
+                Array rows = (Array)typeof(BinaryUnpacker).GetMethod("GetArray_ProtocolBase").MakeGenericMethod(type).Invoke(unpacker, null);
+                IList list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(type));
+                foreach (object row in rows)
+                    list.Add(row);
+                p.Lists[name] = list;
+            }
+            for (int n = unpacker.Get_int32(); n > 0; n--)
+                p.Values[unpacker.Get_string()] = unpacker.Get_int64();
             return p;
         }
     }
@@ -162,7 +206,7 @@ namespace GameServer
     /// </summary>
     public class PlayerState
     {
-        const int FileVersion = 1;
+        const int FileVersion = 2;
         public const long FirstLoginId = 10001;
 
         public long NextLoginId = FirstLoginId;
