@@ -28,7 +28,9 @@ namespace TELRELIN.GameData
         /// </summary>
         public static void LoadDataFromXML1(XmlReaderFunc reader)
         {
+            LoadTable<_ACHIEVEMENTDATA_>(reader, _ACHIEVEMENTDATA_.Load);
             LoadTable<_AIDATA_>(reader, _AIDATA_.Load);
+            LoadTable<_AI_SPECIAL_>(reader, _AI_SPECIAL_.Load);
             LoadTable<_AWARDDATA_>(reader, _AWARDDATA_.Load);
             LoadTable<_COMMODITY_DATA_>(reader, _COMMODITY_DATA_.Load);
             LoadTable<_CONNECTION_>(reader, _CONNECTION_.Load);
