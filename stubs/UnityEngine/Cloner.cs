@@ -211,6 +211,8 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (!IsSerialized(f)) continue;
+                    // a hidden field holding one of the game's own components is made by the code, not by the prefab
+                    if (f.IsDefined(typeof(HideInInspector), false) && f.FieldType.Assembly == c.GetType().Assembly) continue;
                     object cur = f.GetValue(c);
                     // an array that the code sized but left empty gets its element objects, as the prefab's array would hold them
                     Array arr = cur as Array;

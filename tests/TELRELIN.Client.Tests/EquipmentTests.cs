@@ -1,0 +1,252 @@
+using System;
+using System.IO;
+using System.Linq;
+using GameServer;
+using TELRELIN.Network.Protocols.GameClient.GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace TELRELIN.Client.Tests
+{
+    /// <summary>
+    /// One login; then the server gives the player spare equipment (2005 and the exceedable 2006,
+    /// nobody wears them) and materials, and the player logs in again to receive them.
+    /// </summary>
+    public sealed class EquipmentFixture : IDisposable
+    {
+        public readonly Game Game = new Game();
+        /// <summary>The spare pieces by the job that uses them.</summary>
+        public readonly System.Collections.Generic.Dictionary<string, long> Uid = new System.Collections.Generic.Dictionary<string, long>();
+
+        public EquipmentFixture()
+        {
+            Game.Login();
+            Player p = Game.Server.State.Players[0];
+            string[] jobs = { "Detail", "MergeEater", "MergeFood", "RankUp", "Sell", "Disintegrate", "Element", "Exceed", "ExceedMaterial" };
+            foreach (string job in jobs)
+            {
+                DB_EQUIP_DATA e = TELRELIN.CommonFunction.WholeHero.CreateEquip(job.StartsWith("Exceed") ? 2006u : 2005u, 1, p.LoginId);
+                e.lUniqueID = p.NewUid(e.lUniqueID);
+                p.Equips.Add(e);
+                Uid[job] = e.lUniqueID;
+            }
+            // The rank-up piece is at its rank's level limit.
+            p.Equips.Last(e => e.lUniqueID == Uid["RankUp"]).cLevel = 10;
+            p.Equips.Last(e => e.lUniqueID == Uid["RankUp"]).lExp = 1800;
+            foreach (uint id in new uint[] { 15001, 16001, 16002 })
+            {
+                DB_ITEM_DATA item = DB_ITEM_DATA.CreateItem(id, 10, p.LoginId);
+                item.lUniqueID = p.NewUid(item.lUniqueID);
+                p.Items.Add(item);
+            }
+            Game.Server.State.Save(Path.Combine(Game.Folder, "server.bin"));
+            Game.Login();
+        }
+
+        public void Dispose() { Game.Dispose(); }
+    }
+
+    public class EquipmentTests : IClassFixture<EquipmentFixture>
+    {
+        readonly Game m_Game;
+        readonly Player m_Player;
+        readonly EquipmentFixture m_Fixture;
+
+        public EquipmentTests(EquipmentFixture fixture)
+        {
+            m_Fixture = fixture;
+            m_Game = fixture.Game;
+            m_Player = m_Game.Server.State.Players[0];
+        }
+
+        /// <summary>From the main screen's equipment button to the tool window behind the given button.</summary>
+        T Open<T>(string button) where T : MonoBehaviour
+        {
+            m_Game.Touch("click m_EquipBtnVer3");
+            m_Game.Wait(() => SelectEquipWnd.g_Instance != null && SelectEquipWnd.g_Instance.gameObject.activeInHierarchy);
+            m_Game.Touch("click SelectEquipWnd/" + button);
+            T wnd = null;
+            m_Game.Wait(() => (wnd = UnityEngine.Object.FindObjectOfType<T>()) != null && wnd.gameObject.activeInHierarchy);
+            Engine.Run(0.5f);
+            return wnd;
+        }
+
+        /// <summary>Clicks the unit that shows that equipment in the picker's list.</summary>
+        void ClickEquip(SelectEquip picker, DB_EQUIP_DATA equip)
+        {
+            EquipUnit unit = picker.m_EquipUnitList.First(u => u.gameObject.activeInHierarchy && u.m_DBEquipData != null && u.m_DBEquipData.lUniqueID == equip.lUniqueID);
+            UICamera.Click(unit.gameObject);
+            Engine.Frame();
+        }
+
+        /// <summary>Confirms the popup and waits until the server's answer has run.</summary>
+        void Confirm(Func<bool> answered)
+        {
+            m_Game.Touch("click PopupWnd/m_ConfirmButton");
+            m_Game.Wait(answered);
+            Engine.Run(2f);
+        }
+
+        /// <summary>The server's row of the spare piece for that job; null once it is gone.</summary>
+        DB_EQUIP_DATA Spare(string job)
+        {
+            return m_Player.Equips.FirstOrDefault(e => e.lUniqueID == m_Fixture.Uid[job]);
+        }
+
+        [Fact]
+        public void EquipmentListShowsTheStatsAndLocks()
+        {
+            EquipDetailWnd wnd = Open<EquipDetailWnd>("m_EquipWndBtn");
+            Assert.Equal(m_Player.Equips.Count.ToString(), m_Game.Label("EquipDetailWnd/SelectEquip/m_EquipNum"));
+
+            DB_EQUIP_DATA equip = Spare("Detail");
+            ClickEquip(wnd.m_SelectEquip, equip);
+            Assert.Equal("Equip 5", m_Game.Label("EquipDetailWnd/m_EquipName"));
+            // (20 + 2 * level 1) * 1.2^0
+            Assert.Equal("22", m_Game.Label("EquipDetailWnd/m_EquipATK"));
+            Assert.Equal("LV.1", m_Game.Label("EquipDetailWnd/m_Level"));
+
+            m_Game.Touch("click EquipDetailWnd/m_LockBtn");
+            m_Game.Wait(() => (GData.PlayerParams.m_Equips[equip.lUniqueID].flag & 0x80000000u) != 0);
+            Assert.NotEqual(0u, equip.flag & 0x80000000u);
+            Assert.Equal("Lock_On", wnd.m_Lock.spriteName);
+
+            m_Game.Touch("click EquipDetailWnd/m_LockBtn");
+            m_Game.Wait(() => (GData.PlayerParams.m_Equips[equip.lUniqueID].flag & 0x80000000u) == 0);
+            Assert.Equal(0u, equip.flag & 0x80000000u);
+        }
+
+        [Fact]
+        public void MergeFeedsEquipmentIntoOne()
+        {
+            EquipMergeWnd wnd = Open<EquipMergeWnd>("m_EquipMergeBtn");
+            DB_EQUIP_DATA eater = Spare("MergeEater");
+            long money = m_Player.Resources.money;
+            ClickEquip(wnd.m_SelectEquip, eater);
+            Assert.Equal("Equip 5", m_Game.Label("EquipMergeWnd/m_EquipName"));
+
+            m_Game.Touch("click EquipMergeWnd/m_MergeEquipObj");
+            SelectEquip feed = Picker();
+            ClickEquip(feed, Spare("MergeFood"));
+            m_Game.Touch("click m_SelectEquipWndTrans/SelectEquip/m_OKBtn");
+            // A same equipment feeds twice the rank's 40 exp: level 2 of the equip curve.
+            Assert.Equal("80", m_Game.Label("EquipMergeWnd/m_AddExp"));
+            Assert.Equal("2", m_Game.Label("EquipMergeWnd/m_NextEquipLevel"));
+
+            m_Game.Touch("click EquipMergeWnd/m_MergeOKBtn");
+            Confirm(() => !GData.PlayerParams.m_Equips.ContainsKey(m_Fixture.Uid["MergeFood"]));
+
+            Assert.Equal("2", m_Game.Label("EquipMergeWnd/m_NextLevelInfo"));
+            Assert.Equal(2, eater.cLevel);
+            Assert.Equal(80, eater.lExp);
+            Assert.Null(Spare("MergeFood"));
+            Assert.Equal(money - 100, m_Player.Resources.money);
+            Assert.Equal(money - 100, GData.PlayerParams.m_lMoney);
+        }
+
+
+        [Fact]
+        public void ElementUpdateGivesTheChosenElement()
+        {
+            EquipUpdateElementWnd wnd = Open<EquipUpdateElementWnd>("m_EquipUpdateElementBtn");
+            DB_EQUIP_DATA equip = Spare("Element");
+            ClickEquip(wnd.m_SelectEquip, equip);
+            // The first row is element 1, fire.
+            UICamera.Click(wnd.m_Grid.transform.GetChild(0).GetComponent<UpdateElementUnit>().m_GetElementBtn);
+            Confirm(() => GData.PlayerParams.m_Equips[equip.lUniqueID].cElement == 1);
+
+            Assert.Equal("Fire", m_Game.Label("EquipUpdateElementWnd/m_AfterElementLabel"));
+            Assert.Equal(1, equip.cElement);
+            // Row 10001 asks two crystals of a rank 1 piece.
+            Assert.Equal(8, m_Player.Items.First(i => i.ItemID == 15001).Num);
+        }
+
+        [Fact]
+        public void RankUpRaisesTheRank()
+        {
+            EquipRankUpWnd wnd = Open<EquipRankUpWnd>("m_EquipRankUpBtn");
+            DB_EQUIP_DATA equip = Spare("RankUp");
+            long money = m_Player.Resources.money;
+            ClickEquip(wnd.m_SelectEquip, equip);
+            Assert.Equal("500", m_Game.Label("EquipRankUpWnd/m_NeedCost"));
+            m_Game.Touch("click EquipRankUpWnd/m_RankUpOKBtn");
+            Confirm(() => GData.PlayerParams.m_Equips[equip.lUniqueID].cRank == 2);
+
+            Assert.True(wnd.m_RankUpSuccess.activeInHierarchy);
+            Assert.Equal(2, equip.cRank);
+            Assert.Equal(money - 500, GData.PlayerParams.m_lMoney);
+            Assert.Equal(7, m_Player.Items.First(i => i.ItemID == 16001).Num);
+        }
+
+        [Fact]
+        public void RankUpBelowTheLevelLimitIsRefused()
+        {
+            EquipRankUpWnd wnd = Open<EquipRankUpWnd>("m_EquipRankUpBtn");
+            ClickEquip(wnd.m_SelectEquip, Spare("Detail"));
+            m_Game.Touch("click EquipRankUpWnd/m_RankUpOKBtn");
+            Assert.Equal("The equipment must reach level 10 first.", m_Game.Label("PopupWnd/m_MessageLabel"));
+            m_Game.Touch("click PopupWnd/m_ConfirmButton");
+            Assert.Equal(1, Spare("Detail").cRank);
+        }
+
+        [Fact]
+        public void ExceedUsesACopyAndRaisesTheLevelCap()
+        {
+            EquipExceedWnd wnd = Open<EquipExceedWnd>("m_EquipExceedBtn");
+            DB_EQUIP_DATA equip = Spare("Exceed");
+            long money = m_Player.Resources.money;
+            ClickEquip(wnd.m_SelectEquip, equip);
+            m_Game.Touch("click EquipExceedWnd/m_OKBtn");
+            Confirm(() => GData.PlayerParams.m_Equips[equip.lUniqueID].bExceedFlag);
+
+            Assert.Equal("50", m_Game.Label("EquipExceedWnd/m_NextLVInfo"));
+            Assert.True(equip.bExceedFlag);
+            Assert.Equal(15, equip.nExceedATK);
+            Assert.Null(Spare("ExceedMaterial"));
+            Assert.False(GData.PlayerParams.m_Equips.ContainsKey(m_Fixture.Uid["ExceedMaterial"]));
+            Assert.Equal(money - 1000, m_Player.Resources.money);
+        }
+
+        [Fact]
+        public void SellGivesTheRanksPrice()
+        {
+            Open<EquipSellWnd>("m_EquipSellBtn");
+            long money = m_Player.Resources.money;
+            SelectEquip picker = Picker();
+            ClickEquip(picker, Spare("Sell"));
+            UICamera.Click(picker.m_OKBtn);
+            Assert.Equal("50", m_Game.Label("EquipSellWnd/m_Money"));
+            m_Game.Touch("click EquipSellWnd/m_CheckOKBtn");
+            Confirm(() => !GData.PlayerParams.m_Equips.ContainsKey(m_Fixture.Uid["Sell"]));
+
+            Assert.Null(Spare("Sell"));
+            Assert.Equal(money + 50, m_Player.Resources.money);
+            Assert.Equal((money + 50).ToString(), m_Game.Label("MainScreen/m_MainMoney"));
+        }
+
+        [Fact]
+        public void DisintegrationGivesMaterials()
+        {
+            EquipDisintegrationWnd wnd = Open<EquipDisintegrationWnd>("m_EquipBreakDownBtn");
+            long money = m_Player.Resources.money;
+            int shards = m_Player.Items.First(i => i.ItemID == 16001).Num;
+            ClickEquip(Picker(), Spare("Disintegrate"));
+            Assert.Equal("100", m_Game.Label("EquipDisintegrationWnd/m_NeedCost"));
+            m_Game.Touch("click EquipDisintegrationWnd/m_OKBtn");
+            Confirm(() => !GData.PlayerParams.m_Equips.ContainsKey(m_Fixture.Uid["Disintegrate"]));
+
+            Assert.True(wnd.m_DisintegrationSuccess.activeInHierarchy);
+            Assert.Null(Spare("Disintegrate"));
+            // Row 10201: two shards and one core for 100 money.
+            Assert.Equal(shards + 2, m_Player.Items.First(i => i.ItemID == 16001).Num);
+            Assert.Equal(shards + 2, GData.PlayerParams.m_Items.Values.First(i => i.ItemID == 16001).Num);
+            Assert.Equal(money - 100, m_Player.Resources.money);
+        }
+
+        /// <summary>The active picker that was opened last.</summary>
+        SelectEquip Picker()
+        {
+            return UnityEngine.Object.FindObjectsOfType<SelectEquip>().Last(p => p.gameObject.activeInHierarchy);
+        }
+    }
+}
