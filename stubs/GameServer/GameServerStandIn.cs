@@ -360,7 +360,15 @@ namespace GameServer
             MethodInfo handler;
             if (!m_Handlers.TryGetValue(ptl.ID, out handler))
                 return false;
-            handler.Invoke(this, new object[] { c, ptl });
+            try
+            {
+                handler.Invoke(this, new object[] { c, ptl });
+            }
+            catch (TargetInvocationException e)
+            {
+                Log(ptl.ID + " failed: " + e.InnerException);
+                return true;
+            }
             Save();
             return true;
         }
