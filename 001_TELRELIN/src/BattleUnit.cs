@@ -19,11 +19,11 @@ public class BattleUnit : Battle {
     public BattleMain _battleMain;
     public UnitData _unitData;
     public SkillData _skillData;
-    public BattleUnitRender _unitRender;
+    [System.NonSerialized] public BattleUnitRender _unitRender; // set in Init from the unit's own object
     public int nLocation;
     public BattlePointData _pos;
     public BattlePointData _oldpos;
-    public BattleUnit _attackTarget;
+    [System.NonSerialized] public BattleUnit _attackTarget; // chosen by the AI at run time
     public float _distance;
     public float _animationWaitTime;
     public int _orientation;

@@ -337,6 +337,7 @@ public partial class TeamWnd : BaseWnd
                 gameObject.transform.localPosition = new Vector3(0, 0, -400);
                 GetTeamHeroObj(true);
                 m_Btn.SetActive(true);
+                UIEventListener.Get(m_Btn).onClick = x => OnClick_GoBattle();
                 break;
             default:
                 break;

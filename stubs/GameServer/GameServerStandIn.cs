@@ -422,6 +422,7 @@ namespace GameServer
             Send(c, activity);
 
             Send(c, new M2C_GetGuildData());
+            SendMaps(c, player);
         }
 
         #endregion

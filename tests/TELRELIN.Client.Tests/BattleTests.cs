@@ -1,0 +1,93 @@
+using System.Linq;
+using GameServer;
+using TELRELIN.Network.Protocols.GameClient.GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace TELRELIN.Client.Tests
+{
+    /// <summary>The stage map, the party window and a stage battle through to its report.</summary>
+    public class BattleTests
+    {
+        static Player Saved(Game game) { return game.Server.State.Players.Single(); }
+
+        /// <summary>From the main screen to the first chapter's stage list.</summary>
+        static void OpenFirstChapter(Game game)
+        {
+            game.Touch("click m_AdventureBtn");
+            game.Wait(() => MainMapWnd.g_Instance != null && TouchScreen.Find("m_ChapterObjGrid/001") != null);
+            game.Touch("click m_ChapterObjGrid/001");
+        }
+
+        [Fact]
+        public void TheStageMapListsTheChapterItsStageAndTheStageDetail()
+        {
+            using (Game game = new Game())
+            {
+                game.Login();
+                OpenFirstChapter(game);
+
+                Assert.Equal("Main 1", game.Label("MainMapWnd/m_Chapter"));
+                Assert.Equal("Main 1 stage 1", game.Label("MapPointObj/m_Title"));
+                Assert.Equal("AP 5", game.Label("MapPointObj/m_AP"));
+                game.Touch("click MapPointObj/m_Btn");
+                Assert.Equal("Main 1 stage 1", game.Label("StageDetail/m_StageName"));
+            }
+        }
+
+        [Fact]
+        public void AStageBattleIsFoughtToTheWinReportAndRecordsTheClear()
+        {
+            using (Game game = new Game())
+            {
+                game.Login();
+                OpenFirstChapter(game);
+                game.Touch("click MapPointObj");
+                game.Wait(() => TeamWnd.g_Instance != null);
+                Assert.Equal("Stamina 5", game.Label("TeamWnd/_apCost"));
+                game.Touch("click TeamWnd/m_Btn");
+                game.Wait(() => BattleMain._instance != null && BattleMain._instance._allMonsterUnitList.Count > 0);
+
+                // The auto and speed-up buttons carry their components, as on the battle window.
+                TouchScreen.Find("_AutoBtn").GetComponent<BattleAutoBtn>();
+                TouchScreen.Find("_SpeedUpBtn").GetComponent<BattleSpeedUpBtn>();
+                game.Touch("click _AutoBtn");
+                game.Touch("click _SpeedUpBtn");
+                Assert.Equal(1, PlayerPrefs.GetInt("BattleAuto"));
+                Assert.Equal(1.3f, Time.timeScale);
+
+                Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance != null, 180f, false), "no win report");
+                game.Wait(() => BattleReportWin.g_Instance != null && TouchScreen.Find("BattleReportWin/m_GetExp") != null);
+                Engine.Run(5f);
+                Assert.Equal("+50", game.Label("BattleReportWin/m_GetExp"));
+                Assert.Equal("100", game.Label("BattleReportWin/m_GetMoney"));
+
+                Player player = Saved(game);
+                Assert.Equal(101u, player.Rows<DB_MAP_DATA>("maps").Single().uMapXID);
+                Assert.Equal(21 - 5, player.Resources.ap);
+                Assert.Equal(Player.StartMoney + 100, player.Resources.money);
+                Assert.Contains(GData.PlayerParams.m_Maps.Values, m => m.uMapXID == 101);
+                Assert.Equal(Player.StartMoney + 100, GData.PlayerParams.m_lMoney);
+            }
+        }
+
+        [Fact]
+        public void AStageThatCostsMoreStaminaThanThePlayerHasIsRefused()
+        {
+            using (Game game = new Game())
+            {
+                game.Login();
+                Saved(game).Resources.ap = 2;
+                game.Login();
+                OpenFirstChapter(game);
+                game.Touch("click MapPointObj");
+                game.Wait(() => TeamWnd.g_Instance != null);
+                game.Touch("click TeamWnd/m_Btn");
+
+                Assert.Equal("Not enough stamina.", game.Label("PopupWnd/m_MessageLabel"));
+                Assert.Null(BattleMain._instance);
+                Assert.Equal(2, Saved(game).Resources.ap);
+            }
+        }
+    }
+}
