@@ -331,6 +331,7 @@ public class MainScreenControll : MonoBehaviour
         UIEventListener.Get(m_EquipBtnVer3).onClick = EquipOnClick;
         UIEventListener.Get(m_TownBtnVer3).onClick = TownOnClick;
         UIEventListener.Get(m_SettingButton).onClick = (go) => { OpenSettingWindow(); };
+        UIEventListener.Get(m_MenuPic.gameObject).onClick = (go) => { OpenMenuWnd(); };
         UIEventListener.Get(m_TeamButton).onClick = TeamOnClick;
         UIEventListener.Get(m_AdventureBtn).onClick = (go) => { OpenMainStageWindow(false, false); };
         UIEventListener.Get(m_AddPointBtn).onClick = ShopOnClick;

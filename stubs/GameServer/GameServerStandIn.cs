@@ -368,12 +368,19 @@ namespace GameServer
         M2C_Government MakeGovernment(Player player)
         {
             M2C_Government reply = new M2C_Government();
-            reply.governmentlist = new DB_GOVERNMENT_DATA[0];
+            reply.governmentlist = Announcements();
             return reply;
         }
 
         /// <summary>The ten messages MainScreenControll.WaitLoading waits for.</summary>
         void SendSelfData(Connection c, Player player)
+        {
+            Send(c, MakeSelfData(player));
+            SendLoginData(c, player);
+        }
+
+        /// <summary>M2C_SelfData from the player's state.</summary>
+        M2C_SelfData MakeSelfData(Player player)
         {
             M2C_SelfData self = new M2C_SelfData();
             self.login_id = player.LoginId;
@@ -386,14 +393,17 @@ namespace GameServer
             self.ResourcesData = player.Resources;
             self.nLastUseParty = player.LastUseParty;
             self.pInviteId = player.InviteId;
-            DB_HERO_DATA servant = player.Heroes.FirstOrDefault();
-            self.nChatPicXid = servant == null ? 0 : servant.heroID;
+            self.nChatPicXid = Profile(player).nChatPicXid;
+            self.pIntro = Profile(player).pIntro;
             self.HeroLimit = _GAMEDATA_<_GAMEVAL_>.GetData(_GAMEVAL_.HeroLimitId) == null ? 0 : _GAMEDATA_<_GAMEVAL_>.GetData(_GAMEVAL_.HeroLimitId).Val1;
             self.ItemLimit = _GAMEDATA_<_GAMEVAL_>.GetData(_GAMEVAL_.ItemLimitId) == null ? 0 : _GAMEDATA_<_GAMEVAL_>.GetData(_GAMEVAL_.ItemLimitId).Val1;
             self.lLoginTime = DateTime.Now.Ticks;
             self.lTutorFlag = player.TutorFlag;
-            Send(c, self);
+            return self;
+        }
 
+        void SendLoginData(Connection c, Player player)
+        {
             Send(c, MakeGovernment(player));
 
             M2C_UpdateHeros heroes = new M2C_UpdateHeros();
