@@ -193,6 +193,9 @@ namespace TELRELIN.Client.Tests
             game.Start();
             Click("m_ContinueCodeBtn");
             game.Touch("type m_ContinueCodeID " + Alice.InviteId);
+            game.Touch("type m_ContinueCodePassWord abc-123");
+            Click("m_ContinueCodeOKBtn");
+            Assert.Equal("The continue code is wrong.", game.Label("APopupWnd/m_MessageLabel"));
             game.Touch("type m_ContinueCodePassWord wrong1");
             Click("m_ContinueCodeOKBtn");
             Click("APopupWnd/m_ConfirmButton", () => NowLoading.g_Instance == null);
