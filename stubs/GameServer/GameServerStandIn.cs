@@ -408,7 +408,7 @@ namespace GameServer
             items.items = player.Items.ToArray();
             Send(c, items);
 
-            Send(c, new M2C_UpdateFriendData());
+            Send(c, MakeFriendData(player));
 
             M2C_UpdateTownData town = new M2C_UpdateTownData();
             town.dbTownData.lTownUID = player.LoginId;

@@ -545,8 +545,8 @@ namespace TELRELIN.Data
 		{
 			for (int i = 0; i < data.Length; ++i)
 			{
-				m_CheckAddFriendList.Remove(data[i].InviteID);
-				m_CheckAddFriendList.Add(data[i].InviteID, data[i]);
+				m_CheckAddFriendList.Remove(data[i].InviteeID);
+				m_CheckAddFriendList.Add(data[i].InviteeID, data[i]);
 			}
 		}
 

@@ -1,0 +1,124 @@
+using System;
+using System.Linq;
+using GameServer;
+using TELRELIN.GameData;
+using UnityEngine;
+using Xunit;
+
+namespace TELRELIN.Client.Tests
+{
+    /// <summary>One login for a test class; the stand-in's own players are there to be friends with.</summary>
+    public class LoggedIn : IDisposable
+    {
+        public readonly Game Game = new Game();
+        public LoggedIn() { Game.Login("Tess"); }
+        public void Dispose() { Game.Dispose(); }
+
+        public Player Me { get { return Game.Server.State.Players.First(p => p.Name == "Tess"); } }
+        public Player Other(string name) { return Game.Server.State.Players.First(p => p.Name == name); }
+
+        public void OpenFriends()
+        {
+            if (FriendWnd.g_Instance == null)
+                Game.Touch("click m_FriendBtnVer3");
+            Game.Wait(() => FriendWnd.g_Instance != null);
+            Engine.Run(0.5f);
+        }
+
+        /// <summary>The friend window's row that shows that name.</summary>
+        public FriendUnit Row(string name)
+        {
+            return FriendWnd.g_Instance.m_FriendGrid.GetComponentsInChildren<FriendUnit>().FirstOrDefault(u => u.m_FriendName.text == name);
+        }
+
+        /// <summary>Touches a button of an object and lets the server answer.</summary>
+        public void Click(GameObject button, Func<bool> until)
+        {
+            UICamera.Click(button);
+            Engine.Frame();
+            Game.Wait(until);
+            Engine.Frame();
+        }
+
+        public string Popup()
+        {
+            string text = Game.Label("PopupWnd/m_MessageLabel");
+            Game.Touch("click PopupWnd/m_ConfirmButton");
+            return text;
+        }
+    }
+
+    public class FriendTests : IClassFixture<LoggedIn>
+    {
+        readonly LoggedIn m_In;
+        Game Game { get { return m_In.Game; } }
+        public FriendTests(LoggedIn loggedIn) { m_In = loggedIn; }
+
+        [Fact]
+        public void RequestsAreAcceptedAndRefusedAndAFriendGetsAGiftAndIsRemoved()
+        {
+            string kai = m_In.Other("Kai").InviteId, rin = m_In.Other("Rin").InviteId;
+            m_In.OpenFriends();
+            Game.Touch("click m_OtherInvite");
+            m_In.Click(m_In.Row("Kai").m_YesBtn, () => GData.PlayerParams.m_Friends.ContainsKey(kai));
+            m_In.Click(m_In.Row("Rin").m_NoBtn, () => !GData.PlayerParams.m_CheckFriendList.ContainsKey(rin));
+            Assert.Null(m_In.Row("Rin"));
+            Assert.Contains(m_In.Me.Rows<TELRELIN.Network.Protocols.GameClient.GameServer.DB_FRIEND_DATA>("friends"), f => f.pFriendID == kai);
+
+            Game.Touch("click m_FriendList");
+            Assert.Equal("Friends: 1/20", Game.Label("FriendWnd/m_FriendNum"));
+            Assert.Equal("3", m_In.Row("Kai").m_FriendLevel.text);
+            m_In.Click(m_In.Row("Kai").m_GiftBtn, () => GData.PlayerParams.m_Friends[kai].lUserSendTime.Date == DateTime.Today);
+            Assert.Equal(GameServerStandIn.GiftFriendPoints, m_In.Other("Kai").Resources.iFriendPoint);
+
+            UICamera.Click(m_In.Row("Kai").m_DelBtn);
+            Engine.Frame();
+            Assert.Equal("Remove Kai from your friends?", Game.Label("PopupWnd/m_MessageLabel"));
+            Game.Touch("click PopupWnd/m_ConfirmButton");
+            Game.Wait(() => GData.PlayerParams.m_Friends.Count == 0);
+            Assert.Equal("Friends: 0/20", Game.Label("FriendWnd/m_FriendNum"));
+            Assert.Empty(m_In.Other("Kai").Rows<TELRELIN.Network.Protocols.GameClient.GameServer.DB_FRIEND_DATA>("friends"));
+        }
+
+        [Fact]
+        public void AFoundPlayerIsAskedAndTheRequestWithdrawn()
+        {
+            string mio = m_In.Other("Mio").InviteId;
+            m_In.OpenFriends();
+            Game.Touch("type m_IDInput " + mio);
+            Game.Touch("click m_Search");
+            Game.Wait(() => PopupWnd.g_Instance != null && PopupWnd.g_Instance.m_FriendNameLabel.text == "Mio");
+            Game.Touch("click PopupWnd/m_ConfirmButton");
+            Game.Wait(() => GData.PlayerParams.m_CheckAddFriendList.ContainsKey(mio));
+            Assert.Single(m_In.Other("Mio").Rows<TELRELIN.Network.Protocols.GameClient.GameServer.M2C_DB_CHECKFRIEND_DATA>("friendRequests"));
+
+            Game.Touch("click m_AddFriend");
+            UICamera.Click(m_In.Row("Mio").m_DelAddFriendBtn);
+            Engine.Frame();
+            Game.Touch("click PopupWnd/m_ConfirmButton");
+            Game.Wait(() => !GData.PlayerParams.m_CheckAddFriendList.ContainsKey(mio));
+            Assert.Null(m_In.Row("Mio"));
+            Assert.Empty(m_In.Other("Mio").Rows<TELRELIN.Network.Protocols.GameClient.GameServer.M2C_DB_CHECKFRIEND_DATA>("friendRequests"));
+        }
+
+        [Fact]
+        public void AnUnknownIdIsNotFound()
+        {
+            m_In.OpenFriends();
+            Game.Touch("type m_IDInput 424242");
+            Game.Touch("click m_Search");
+            Game.Wait(() => PopupWnd.g_Instance != null);
+            Assert.Equal("No player has this ID.", m_In.Popup());
+        }
+
+        [Fact]
+        public void OnesOwnIdIsCopied()
+        {
+            m_In.OpenFriends();
+            Assert.Equal(m_In.Me.InviteId, Game.Label("FriendWnd/m_MyID"));
+            Game.Touch("click m_CopyMyID");
+            Assert.Equal("Your ID was copied.", m_In.Popup());
+            Assert.Equal(m_In.Me.InviteId, Native.GetCopiedString());
+        }
+    }
+}
