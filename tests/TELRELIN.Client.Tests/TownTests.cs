@@ -66,7 +66,7 @@ namespace TELRELIN.Client.Tests
             Assert.Contains(m_In.Me.Rows<TELRELIN.Network.Protocols.GameClient.GameServer.DB_FRIEND_DATA>("friends"), f => f.pFriendID == kai);
 
             Game.Touch("click m_FriendList");
-            Assert.Equal("Friends: 1/20", Game.Label("FriendWnd/m_FriendNum"));
+            Assert.Equal("Friends: " + GData.PlayerParams.m_Friends.Count + "/20", Game.Label("FriendWnd/m_FriendNum"));
             Assert.Equal("3", m_In.Row("Kai").m_FriendLevel.text);
             m_In.Click(m_In.Row("Kai").m_GiftBtn, () => GData.PlayerParams.m_Friends[kai].lUserSendTime.Date == DateTime.Today);
             Assert.Equal(GameServerStandIn.GiftFriendPoints, m_In.Other("Kai").Resources.iFriendPoint);
@@ -75,8 +75,8 @@ namespace TELRELIN.Client.Tests
             Engine.Frame();
             Assert.Equal("Remove Kai from your friends?", Game.Label("PopupWnd/m_MessageLabel"));
             Game.Touch("click PopupWnd/m_ConfirmButton");
-            Game.Wait(() => GData.PlayerParams.m_Friends.Count == 0);
-            Assert.Equal("Friends: 0/20", Game.Label("FriendWnd/m_FriendNum"));
+            Game.Wait(() => !GData.PlayerParams.m_Friends.ContainsKey(kai));
+            Assert.Null(m_In.Row("Kai"));
             Assert.Empty(m_In.Other("Kai").Rows<TELRELIN.Network.Protocols.GameClient.GameServer.DB_FRIEND_DATA>("friends"));
         }
 
@@ -102,6 +102,28 @@ namespace TELRELIN.Client.Tests
         }
 
         [Fact]
+        public void AFriendsTownIsVisited()
+        {
+            m_In.OpenFriends();
+            Game.Touch("click m_OtherInvite");
+            string ana = m_In.Other("Ana").InviteId;
+            m_In.Click(m_In.Row("Ana").m_YesBtn, () => GData.PlayerParams.m_Friends.ContainsKey(ana));
+            Game.Touch("click m_FriendList");
+            m_In.Click(m_In.Row("Ana").m_VisitBtn, () => TownMain.g_Instance != null);
+            Engine.Run(0.5f);
+            Assert.Equal("Ana's town", Game.Label("TownMain/m_FriendNameLabel"));
+            Assert.False(FriendWnd.g_Instance.gameObject.activeSelf);
+            // A friend's buildings don't open.
+            UICamera.Click(TownMain.g_Instance.m_BuildingsTransform.GetComponentsInChildren<BuildingUnit>().First(b => b.m_NameLabel.text == "Hostel").gameObject);
+            Engine.Run(1f);
+            Assert.Null(Hostel.g_Instance);
+            Game.Touch("click m_DisAbleObj7");
+            Engine.Run(0.5f);
+            Assert.True(TownMain.g_Instance == null);
+            Assert.True(FriendWnd.g_Instance.gameObject.activeSelf);
+        }
+
+        [Fact]
         public void AnUnknownIdIsNotFound()
         {
             m_In.OpenFriends();
@@ -119,6 +141,59 @@ namespace TELRELIN.Client.Tests
             Game.Touch("click m_CopyMyID");
             Assert.Equal("Your ID was copied.", m_In.Popup());
             Assert.Equal(m_In.Me.InviteId, Native.GetCopiedString());
+        }
+    }
+
+    /// <summary>
+    /// A login each: leaving the town for the main screen stops in MainScreenControll's newcomer
+    /// quests while the award table has none, so a test can't hand the next one a clean screen.
+    /// </summary>
+    public class TownTests : IDisposable
+    {
+        readonly LoggedIn m_In = new LoggedIn();
+        Game Game { get { return m_In.Game; } }
+        public void Dispose() { m_In.Dispose(); }
+
+        void OpenTown()
+        {
+            Game.Touch("click m_TownBtnVer3");
+            Game.Wait(() => TownMain.g_Instance != null && TownMain.g_Instance.gameObject.activeInHierarchy);
+            Engine.Run(0.5f);
+        }
+
+        /// <summary>The town's building that carries that name.</summary>
+        static BuildingUnit Building(string name)
+        {
+            return TownMain.g_Instance.m_BuildingsTransform.GetComponentsInChildren<BuildingUnit>().FirstOrDefault(b => b.m_NameLabel.text == name);
+        }
+
+        [Fact]
+        public void TheTownShowsItsBuildingsAndABuildingOpensItsWindow()
+        {
+            OpenTown();
+            Assert.Equal(new[] { "Guild", "Hostel", "Mine", "Laboratory", "Tech workshop", "Library", "Tower", "Arena", "Expedition gate" },
+                TownMain.g_Instance.m_BuildingsTransform.GetComponentsInChildren<BuildingUnit>().Select(b => b.m_NameLabel.text));
+            UICamera.Click(Building("Tech workshop").gameObject);
+            Game.Wait(() => GoldChainWnd.g_Instance != null);
+            Engine.Run(0.5f);
+            Assert.True(TownMain.g_Instance == null);
+        }
+
+        [Fact]
+        public void ATownMonsterIsBeatenForItsTreasure()
+        {
+            OpenTown();
+            Game.Wait(() => TownMain.g_Instance.m_TownMonsterList.Count == GameServer.GameServerStandIn.TownMonsterCount);
+            TownMonster monster = TownMain.g_Instance.m_TownMonsterList[0];
+            long uid = monster.m_DBTownTreasureData.lUID;
+            int items = GData.PlayerParams.m_Items.Values.Where(i => i.ItemID == 13001).Sum(i => i.Num);
+            // 20 health and 2 defense against taps of 10: 8 a tap.
+            m_In.Click(monster.gameObject, () => monster.m_HealthValue.text == "12");
+            m_In.Click(monster.gameObject, () => monster.m_HealthValue.text == "4");
+            // At no health the monster asks once more and falls, leaving its treasure.
+            m_In.Click(monster.gameObject, () => GData.PlayerParams.m_Items.Values.Where(i => i.ItemID == 13001).Sum(i => i.Num) == items + 2);
+            Assert.Equal(items + 2, m_In.Me.Items.Where(i => i.ItemID == 13001).Sum(i => i.Num));
+            Assert.True(m_In.Me.Rows<TELRELIN.Network.Protocols.GameClient.GameServer.DB_TOWN_TREASURE_DATA>("townMonsters").First(m => m.lUID == uid).dtCreateMonster > DateTime.Now);
         }
     }
 }

@@ -10,11 +10,11 @@ namespace GameServer
 {
     public partial class GameServerStandIn
     {
-        /// <summary>The stand-in's own players, made on first need; the first two ask each new player to be friends.</summary>
-        static readonly string[] OtherPlayerNames = { "Rin", "Kai", "Mio" };
-        static readonly int[] OtherPlayerLevels = { 5, 3, 4 };
+        /// <summary>The stand-in's own players, made on first need; the first ones ask each new player to be friends.</summary>
+        static readonly string[] OtherPlayerNames = { "Rin", "Kai", "Ana", "Mio" };
+        static readonly int[] OtherPlayerLevels = { 5, 3, 6, 4 };
         const string OtherAccountPrefix = "standin-";
-        const int OthersAsking = 2;
+        const int OthersAsking = 3;
         /// <summary>Friend points a gift gives the friend; the tables give none.</summary>
         public const int GiftFriendPoints = 10;
 
