@@ -417,6 +417,8 @@ namespace GameServer
 
             Send(c, new M2C_UpdateExploreData());
 
+            Send(c, MakeTechData(player));
+
             M2C_GetActivity activity = new M2C_GetActivity();
             activity.now = DateTime.Now.Ticks;
             Send(c, activity);

@@ -196,4 +196,56 @@ namespace TELRELIN.Client.Tests
             Assert.True(m_In.Me.Rows<TELRELIN.Network.Protocols.GameClient.GameServer.DB_TOWN_TREASURE_DATA>("townMonsters").First(m => m.lUID == uid).dtCreateMonster > DateTime.Now);
         }
     }
+
+    public class TechTests : IDisposable
+    {
+        readonly LoggedIn m_In = new LoggedIn();
+        Game Game { get { return m_In.Game; } }
+        public void Dispose() { m_In.Dispose(); }
+
+        void OpenWorkshop()
+        {
+            Game.Touch("click m_TownBtnVer3");
+            Game.Wait(() => TownMain.g_Instance != null && TownMain.g_Instance.gameObject.activeInHierarchy);
+            Engine.Run(0.5f);
+            UICamera.Click(TownMain.g_Instance.m_BuildingsTransform.GetComponentsInChildren<BuildingUnit>().First(b => b.m_NameLabel.text == "Tech workshop").gameObject);
+            Game.Wait(() => GoldChainWnd.g_Instance != null);
+            Engine.Run(0.5f);
+        }
+
+        [Fact]
+        public void TechIsRaisedAndResetForGold()
+        {
+            OpenWorkshop();
+            Assert.Equal("Points:5", Game.Label("GoldChainWnd/m_PointValues"));
+            Game.Touch("click m_AtkPlusBtn");
+            Game.Touch("click m_AtkPlusBtn");
+            Assert.Equal("Attack +2%", Game.Label("GoldChainWnd/m_AtkDetail"));
+            Game.Touch("click m_OKBtn");
+            Assert.Equal("Attack:0%->2%\n", m_In.Popup());
+            Game.Wait(() => GData.PlayerParams.m_TechDataS.Count == 1);
+            Engine.Frame();
+            Assert.Equal("2", Game.Label("GoldChainWnd/m_AtkPoint"));
+            Assert.Equal("Points:3", Game.Label("GoldChainWnd/m_PointValues"));
+            Assert.Equal(2, m_In.Me.Rows<TELRELIN.Network.Protocols.GameClient.GameServer.DB_TECH_DATA>("tech").Single(t => t.uTechID == 1).cLevel);
+
+            Game.Touch("click m_ResetBtn");
+            Assert.Equal("Reset the tech tree for 1000 gold?", m_In.Popup());
+            Game.Wait(() => GData.PlayerParams.m_TechDataS.Count == 0);
+            Engine.Frame();
+            Assert.Equal("Points:5", Game.Label("GoldChainWnd/m_PointValues"));
+            Assert.Equal("0", Game.Label("GoldChainWnd/m_AtkPoint"));
+            Assert.Equal(9000, GData.PlayerParams.m_lMoney);
+            Assert.Equal(9000, m_In.Me.Resources.money);
+            Assert.Empty(m_In.Me.Rows<TELRELIN.Network.Protocols.GameClient.GameServer.DB_TECH_DATA>("tech"));
+        }
+
+        [Fact]
+        public void ANewTreeHasNothingToReset()
+        {
+            OpenWorkshop();
+            Game.Touch("click m_ResetBtn");
+            Assert.Equal("There is nothing to reset.", m_In.Popup());
+        }
+    }
 }
