@@ -426,7 +426,7 @@ namespace GameServer
             items.items = player.Items.ToArray();
             Send(c, items);
 
-            Send(c, new M2C_UpdateFriendData());
+            Send(c, MakeFriendData(player));
 
             M2C_UpdateTownData town = new M2C_UpdateTownData();
             town.dbTownData.lTownUID = player.LoginId;
@@ -434,6 +434,8 @@ namespace GameServer
             Send(c, town);
 
             Send(c, new M2C_UpdateExploreData());
+
+            Send(c, MakeTechData(player));
 
             M2C_GetActivity activity = new M2C_GetActivity();
             activity.now = DateTime.Now.Ticks;

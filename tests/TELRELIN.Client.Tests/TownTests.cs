@@ -1,0 +1,251 @@
+using System;
+using System.Linq;
+using GameServer;
+using TELRELIN.GameData;
+using UnityEngine;
+using Xunit;
+
+namespace TELRELIN.Client.Tests
+{
+    /// <summary>One login for a test class; the stand-in's own players are there to be friends with.</summary>
+    public class LoggedIn : IDisposable
+    {
+        public readonly Game Game = new Game();
+        public LoggedIn() { Game.Login("Tess"); }
+        public void Dispose() { Game.Dispose(); }
+
+        public Player Me { get { return Game.Server.State.Players.First(p => p.Name == "Tess"); } }
+        public Player Other(string name) { return Game.Server.State.Players.First(p => p.Name == name); }
+
+        public void OpenFriends()
+        {
+            if (FriendWnd.g_Instance == null)
+                Game.Touch("click m_FriendBtnVer3");
+            Game.Wait(() => FriendWnd.g_Instance != null);
+            Engine.Run(0.5f);
+        }
+
+        /// <summary>The friend window's row that shows that name.</summary>
+        public FriendUnit Row(string name)
+        {
+            return FriendWnd.g_Instance.m_FriendGrid.GetComponentsInChildren<FriendUnit>().FirstOrDefault(u => u.m_FriendName.text == name);
+        }
+
+        /// <summary>Touches a button of an object and lets the server answer.</summary>
+        public void Click(GameObject button, Func<bool> until)
+        {
+            UICamera.Click(button);
+            Engine.Frame();
+            Game.Wait(until);
+            Engine.Frame();
+        }
+
+        public string Popup()
+        {
+            string text = Game.Label("PopupWnd/m_MessageLabel");
+            Game.Touch("click PopupWnd/m_ConfirmButton");
+            return text;
+        }
+    }
+
+    public class FriendTests : IClassFixture<LoggedIn>
+    {
+        readonly LoggedIn m_In;
+        Game Game { get { return m_In.Game; } }
+        public FriendTests(LoggedIn loggedIn) { m_In = loggedIn; }
+
+        [Fact]
+        public void RequestsAreAcceptedAndRefusedAndAFriendGetsAGiftAndIsRemoved()
+        {
+            string kai = m_In.Other("Kai").InviteId, rin = m_In.Other("Rin").InviteId;
+            m_In.OpenFriends();
+            Game.Touch("click m_OtherInvite");
+            m_In.Click(m_In.Row("Kai").m_YesBtn, () => GData.PlayerParams.m_Friends.ContainsKey(kai));
+            m_In.Click(m_In.Row("Rin").m_NoBtn, () => !GData.PlayerParams.m_CheckFriendList.ContainsKey(rin));
+            Assert.Null(m_In.Row("Rin"));
+            Assert.Contains(m_In.Me.Rows<TELRELIN.Network.Protocols.GameClient.GameServer.DB_FRIEND_DATA>("friends"), f => f.pFriendID == kai);
+
+            Game.Touch("click m_FriendList");
+            Assert.Equal("Friends: " + GData.PlayerParams.m_Friends.Count + "/20", Game.Label("FriendWnd/m_FriendNum"));
+            Assert.Equal("3", m_In.Row("Kai").m_FriendLevel.text);
+            m_In.Click(m_In.Row("Kai").m_GiftBtn, () => GData.PlayerParams.m_Friends[kai].lUserSendTime.Date == DateTime.Today);
+            Assert.Equal(GameServerStandIn.GiftFriendPoints, m_In.Other("Kai").Resources.iFriendPoint);
+
+            UICamera.Click(m_In.Row("Kai").m_DelBtn);
+            Engine.Frame();
+            Assert.Equal("Remove Kai from your friends?", Game.Label("PopupWnd/m_MessageLabel"));
+            Game.Touch("click PopupWnd/m_ConfirmButton");
+            Game.Wait(() => !GData.PlayerParams.m_Friends.ContainsKey(kai));
+            Assert.Null(m_In.Row("Kai"));
+            Assert.Empty(m_In.Other("Kai").Rows<TELRELIN.Network.Protocols.GameClient.GameServer.DB_FRIEND_DATA>("friends"));
+        }
+
+        [Fact]
+        public void AFoundPlayerIsAskedAndTheRequestWithdrawn()
+        {
+            string mio = m_In.Other("Mio").InviteId;
+            m_In.OpenFriends();
+            Game.Touch("type m_IDInput " + mio);
+            Game.Touch("click m_Search");
+            Game.Wait(() => PopupWnd.g_Instance != null && PopupWnd.g_Instance.m_FriendNameLabel.text == "Mio");
+            Game.Touch("click PopupWnd/m_ConfirmButton");
+            Game.Wait(() => GData.PlayerParams.m_CheckAddFriendList.ContainsKey(mio));
+            Assert.Single(m_In.Other("Mio").Rows<TELRELIN.Network.Protocols.GameClient.GameServer.M2C_DB_CHECKFRIEND_DATA>("friendRequests"));
+
+            Game.Touch("click m_AddFriend");
+            UICamera.Click(m_In.Row("Mio").m_DelAddFriendBtn);
+            Engine.Frame();
+            Game.Touch("click PopupWnd/m_ConfirmButton");
+            Game.Wait(() => !GData.PlayerParams.m_CheckAddFriendList.ContainsKey(mio));
+            Assert.Null(m_In.Row("Mio"));
+            Assert.Empty(m_In.Other("Mio").Rows<TELRELIN.Network.Protocols.GameClient.GameServer.M2C_DB_CHECKFRIEND_DATA>("friendRequests"));
+        }
+
+        [Fact]
+        public void AFriendsTownIsVisited()
+        {
+            m_In.OpenFriends();
+            Game.Touch("click m_OtherInvite");
+            string ana = m_In.Other("Ana").InviteId;
+            m_In.Click(m_In.Row("Ana").m_YesBtn, () => GData.PlayerParams.m_Friends.ContainsKey(ana));
+            Game.Touch("click m_FriendList");
+            m_In.Click(m_In.Row("Ana").m_VisitBtn, () => TownMain.g_Instance != null);
+            Engine.Run(0.5f);
+            Assert.Equal("Ana's town", Game.Label("TownMain/m_FriendNameLabel"));
+            Assert.False(FriendWnd.g_Instance.gameObject.activeSelf);
+            // A friend's buildings don't open.
+            UICamera.Click(TownMain.g_Instance.m_BuildingsTransform.GetComponentsInChildren<BuildingUnit>().First(b => b.m_NameLabel.text == "Hostel").gameObject);
+            Engine.Run(1f);
+            Assert.Null(Hostel.g_Instance);
+            Game.Touch("click m_DisAbleObj7");
+            Engine.Run(0.5f);
+            Assert.True(TownMain.g_Instance == null);
+            Assert.True(FriendWnd.g_Instance.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void AnUnknownIdIsNotFound()
+        {
+            m_In.OpenFriends();
+            Game.Touch("type m_IDInput 424242");
+            Game.Touch("click m_Search");
+            Game.Wait(() => PopupWnd.g_Instance != null);
+            Assert.Equal("No player has this ID.", m_In.Popup());
+        }
+
+        [Fact]
+        public void OnesOwnIdIsCopied()
+        {
+            m_In.OpenFriends();
+            Assert.Equal(m_In.Me.InviteId, Game.Label("FriendWnd/m_MyID"));
+            Game.Touch("click m_CopyMyID");
+            Assert.Equal("Your ID was copied.", m_In.Popup());
+            Assert.Equal(m_In.Me.InviteId, Native.GetCopiedString());
+        }
+    }
+
+    /// <summary>
+    /// A login each: leaving the town for the main screen stops in MainScreenControll's newcomer
+    /// quests while the award table has none, so a test can't hand the next one a clean screen.
+    /// </summary>
+    public class TownTests : IDisposable
+    {
+        readonly LoggedIn m_In = new LoggedIn();
+        Game Game { get { return m_In.Game; } }
+        public void Dispose() { m_In.Dispose(); }
+
+        void OpenTown()
+        {
+            Game.Touch("click m_TownBtnVer3");
+            Game.Wait(() => TownMain.g_Instance != null && TownMain.g_Instance.gameObject.activeInHierarchy);
+            Engine.Run(0.5f);
+        }
+
+        /// <summary>The town's building that carries that name.</summary>
+        static BuildingUnit Building(string name)
+        {
+            return TownMain.g_Instance.m_BuildingsTransform.GetComponentsInChildren<BuildingUnit>().FirstOrDefault(b => b.m_NameLabel.text == name);
+        }
+
+        [Fact]
+        public void TheTownShowsItsBuildingsAndABuildingOpensItsWindow()
+        {
+            OpenTown();
+            Assert.Equal(new[] { "Guild", "Hostel", "Mine", "Laboratory", "Tech workshop", "Library", "Tower", "Arena", "Expedition gate" },
+                TownMain.g_Instance.m_BuildingsTransform.GetComponentsInChildren<BuildingUnit>().Select(b => b.m_NameLabel.text));
+            UICamera.Click(Building("Tech workshop").gameObject);
+            Game.Wait(() => GoldChainWnd.g_Instance != null);
+            Engine.Run(0.5f);
+            Assert.True(TownMain.g_Instance == null);
+        }
+
+        [Fact]
+        public void ATownMonsterIsBeatenForItsTreasure()
+        {
+            OpenTown();
+            Game.Wait(() => TownMain.g_Instance.m_TownMonsterList.Count == GameServer.GameServerStandIn.TownMonsterCount);
+            TownMonster monster = TownMain.g_Instance.m_TownMonsterList[0];
+            long uid = monster.m_DBTownTreasureData.lUID;
+            int items = GData.PlayerParams.m_Items.Values.Where(i => i.ItemID == 13001).Sum(i => i.Num);
+            // 20 health and 2 defense against taps of 10: 8 a tap.
+            m_In.Click(monster.gameObject, () => monster.m_HealthValue.text == "12");
+            m_In.Click(monster.gameObject, () => monster.m_HealthValue.text == "4");
+            // At no health the monster asks once more and falls, leaving its treasure.
+            m_In.Click(monster.gameObject, () => GData.PlayerParams.m_Items.Values.Where(i => i.ItemID == 13001).Sum(i => i.Num) == items + 2);
+            Assert.Equal(items + 2, m_In.Me.Items.Where(i => i.ItemID == 13001).Sum(i => i.Num));
+            Assert.True(m_In.Me.Rows<TELRELIN.Network.Protocols.GameClient.GameServer.DB_TOWN_TREASURE_DATA>("townMonsters").First(m => m.lUID == uid).dtCreateMonster > DateTime.Now);
+        }
+    }
+
+    public class TechTests : IDisposable
+    {
+        readonly LoggedIn m_In = new LoggedIn();
+        Game Game { get { return m_In.Game; } }
+        public void Dispose() { m_In.Dispose(); }
+
+        void OpenWorkshop()
+        {
+            Game.Touch("click m_TownBtnVer3");
+            Game.Wait(() => TownMain.g_Instance != null && TownMain.g_Instance.gameObject.activeInHierarchy);
+            Engine.Run(0.5f);
+            UICamera.Click(TownMain.g_Instance.m_BuildingsTransform.GetComponentsInChildren<BuildingUnit>().First(b => b.m_NameLabel.text == "Tech workshop").gameObject);
+            Game.Wait(() => GoldChainWnd.g_Instance != null);
+            Engine.Run(0.5f);
+        }
+
+        [Fact]
+        public void TechIsRaisedAndResetForGold()
+        {
+            OpenWorkshop();
+            Assert.Equal("Points:5", Game.Label("GoldChainWnd/m_PointValues"));
+            Game.Touch("click m_AtkPlusBtn");
+            Game.Touch("click m_AtkPlusBtn");
+            Assert.Equal("Attack +2%", Game.Label("GoldChainWnd/m_AtkDetail"));
+            Game.Touch("click m_OKBtn");
+            Assert.Equal("Attack:0%->2%\n", m_In.Popup());
+            Game.Wait(() => GData.PlayerParams.m_TechDataS.Count == 1);
+            Engine.Frame();
+            Assert.Equal("2", Game.Label("GoldChainWnd/m_AtkPoint"));
+            Assert.Equal("Points:3", Game.Label("GoldChainWnd/m_PointValues"));
+            Assert.Equal(2, m_In.Me.Rows<TELRELIN.Network.Protocols.GameClient.GameServer.DB_TECH_DATA>("tech").Single(t => t.uTechID == 1).cLevel);
+
+            Game.Touch("click m_ResetBtn");
+            Assert.Equal("Reset the tech tree for 1000 gold?", m_In.Popup());
+            Game.Wait(() => GData.PlayerParams.m_TechDataS.Count == 0);
+            Engine.Frame();
+            Assert.Equal("Points:5", Game.Label("GoldChainWnd/m_PointValues"));
+            Assert.Equal("0", Game.Label("GoldChainWnd/m_AtkPoint"));
+            Assert.Equal(9000, GData.PlayerParams.m_lMoney);
+            Assert.Equal(9000, m_In.Me.Resources.money);
+            Assert.Empty(m_In.Me.Rows<TELRELIN.Network.Protocols.GameClient.GameServer.DB_TECH_DATA>("tech"));
+        }
+
+        [Fact]
+        public void ANewTreeHasNothingToReset()
+        {
+            OpenWorkshop();
+            Game.Touch("click m_ResetBtn");
+            Assert.Equal("There is nothing to reset.", m_In.Popup());
+        }
+    }
+}
