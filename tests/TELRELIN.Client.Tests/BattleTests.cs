@@ -9,7 +9,7 @@ namespace TELRELIN.Client.Tests
     /// <summary>The stage map, the party window and a stage battle through to its report.</summary>
     public class BattleTests
     {
-        static Player Saved(Game game) { return game.Server.State.Players.Single(); }
+        static Player Saved(Game game) { return game.Player; }
 
         /// <summary>From the main screen to the first chapter's stage list.</summary>
         static void OpenFirstChapter(Game game)

@@ -52,6 +52,9 @@ namespace TELRELIN.Client.Tests
             Engine.Run(1f);
         }
 
+        /// <summary>The server's state of the player who is logged in (the server keeps others too).</summary>
+        public Player Player { get { return Server.State.FindByAccount(GData.g_pAccount); } }
+
         public string Touch(string line)
         {
             string shown = TouchScreen.Execute(line);
