@@ -345,7 +345,9 @@ namespace GameServer
                     break;
                 case ProtocolID.C2M_RequestSelfData:
                     if (c.Player == null) goto default;
+                    SendAwardData(c, c.Player);
                     SendSelfData(c, c.Player);
+                    SendMailList(c, c.Player);
                     break;
                 default:
                     if (c.Player == null || !Dispatch(c, ptl))
