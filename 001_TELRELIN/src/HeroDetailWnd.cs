@@ -133,6 +133,7 @@ public class HeroDetailWnd : BaseWnd
 
 	//equip new
 	[HideInInspector]
+	[System.NonSerialized]
 	public SelectEquip m_SelectEquip = null;
 	[HideInInspector]
 	public GameObject m_WndObj = null;
@@ -154,6 +155,7 @@ public class HeroDetailWnd : BaseWnd
 
 	//SelectHero
 	[HideInInspector]
+	[System.NonSerialized]
 	public SelectHero m_SelectHero = null;
 
 	//关联英雄

@@ -61,6 +61,7 @@ public class HeroEquipWnd : BaseWnd {
 	public event Action<SelectEquip, EquipUnit[]> OnClickMultiItem;
 
 	//选择
+	[System.NonSerialized]
 	public SelectHero m_SelectHero;
 	public bool m_OpenSelect = true;
 

@@ -59,8 +59,10 @@ public class HeroLevelUpWnd : BaseWnd
     public GameObject m_MainEquipObj;
     public GameObject m_MergeEquipObj;
     [HideInInspector]
+    [System.NonSerialized]
     public SelectHero m_SelectHero;
     [HideInInspector]
+    [System.NonSerialized]
     public SelectItem m_SelectItem;
     public GameObject m_MergeOKBtn;
     public GameObject m_MergeCancelBtn;

@@ -137,9 +137,11 @@ public partial class TeamWnd : BaseWnd
     public UILabel m_NullTeamHero;
 
     [HideInInspector]
+    [System.NonSerialized]
     public SelectHero m_SelectHero;
 
     [HideInInspector]
+    [System.NonSerialized]
     public SelectFriend m_SelectFriend;
 
     public GameObject m_Tutorial;

@@ -210,7 +210,8 @@ namespace UnityEngine
             for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!IsSerialized(f)) continue;
+                    // a field hidden from the inspector holds in the prefab only what the code gives it
+                    if (!IsSerialized(f) || f.IsDefined(typeof(HideInInspector), true)) continue;
                     object cur = f.GetValue(c);
                     // an array that the code sized but left empty gets its element objects, as the prefab's array would hold them
                     Array arr = cur as Array;
