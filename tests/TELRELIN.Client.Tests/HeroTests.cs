@@ -88,7 +88,7 @@ namespace TELRELIN.Client.Tests
 
             DB_HERO_DATA hero = GData.PlayerParams.m_Heros[ServerHero(1001).lUniqueID];
             Assert.Equal("Hero 1", game.Label("HeroDetailWnd/m_MainHeroInfo/m_HeroName"));
-            Assert.Equal("12/60", game.Label("HeroDetailWnd/m_HeroLevel"));
+            Assert.Equal("12/" + hero.GetLevelLimit(), game.Label("HeroDetailWnd/m_HeroLevel"));
             Assert.Equal(hero.nHP.ToString(), game.Label("HeroDetailWnd/m_HeroHP"));
             Assert.Equal(hero.nAttack.ToString(), game.Label("HeroDetailWnd/m_HeroATK"));
             Assert.Equal(hero.nDefense.ToString(), game.Label("HeroDetailWnd/m_HeroDEF"));
@@ -139,6 +139,24 @@ namespace TELRELIN.Client.Tests
 
             Assert.Equal("Not enough seals to rank up.", game.Label("PopupWnd/m_MessageLabel"));
             Assert.Equal(1, ServerHero(1002).rank);
+        }
+
+        [Fact]
+        public void LimitBreakRaisesTheLevelCapForItsMaterialsAndGold()
+        {
+            long money = player.Resources.money;
+            int stones = ServerItems(14101);
+            OpenHero("m_HeroExceedBtn", 1001);
+            Assert.Equal("65", game.Label("HeroExceedWnd/m_HeroLevelAfter"));
+            game.Touch("click HeroExceedWnd/m_ExceedBtn");
+            Assert.Equal("Raise the limit of Hero 1 for 150 gold?", game.Label("PopupWnd/m_MessageLabel"));
+
+            Confirm(() => ServerHero(1001).nExceed == 1);
+
+            Assert.Equal(stones - 2, ServerItems(14101));
+            Assert.Equal(money - 150, player.Resources.money);
+            Assert.Equal(65, GData.PlayerParams.m_Heros[ServerHero(1001).lUniqueID].GetLevelLimit());
+            Assert.Equal("65", game.Label("HeroExceedWnd/m_SuccessHeroAfter"));
         }
     }
 }
