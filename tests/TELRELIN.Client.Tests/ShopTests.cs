@@ -1,0 +1,125 @@
+using System;
+using System.Linq;
+using GameServer;
+using TELRELIN.Network.Protocols.GameClient.GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace TELRELIN.Client.Tests
+{
+    /// <summary>One player, given the goods the jobs need on the server, logged in once.</summary>
+    public sealed class ShopFixture : IDisposable
+    {
+        public readonly Game Game = new Game();
+
+        public ShopFixture()
+        {
+            Game.Login("Shopper");
+            Player p = Game.Server.State.Players.Single();
+            foreach (uint id in new uint[] { 14001, 19001, 22001 })
+                ShopGoods.AddItem(p, id, 6);
+            p.FreePoints = 1000;
+            Game.Login();
+        }
+
+        public Player Player { get { return Game.Server.State.Players.Single(); } }
+
+        public void Dispose() { Game.Dispose(); }
+    }
+
+    public class ShopTests : IClassFixture<ShopFixture>
+    {
+        readonly ShopFixture m_Fixture;
+        readonly Game m_Game;
+
+        public ShopTests(ShopFixture fixture)
+        {
+            m_Fixture = fixture;
+            m_Game = fixture.Game;
+            // Each test starts on the main screen: what the last one opened goes.
+            foreach (BaseWnd wnd in GData.m_MainPanel.GetComponentsInChildren<BaseWnd>(true))
+                UnityEngine.Object.Destroy(wnd.gameObject);
+            foreach (PopupWnd popup in GData.m_MainPanel.GetComponentsInChildren<PopupWnd>(true))
+                UnityEngine.Object.Destroy(popup.gameObject);
+            m_Game.Touch("wait 0.1");
+        }
+
+        /// <summary>Opens the bag and touches the cell that holds the item.</summary>
+        void SelectItem(uint itemId)
+        {
+            m_Game.Touch("wait 0.5");
+            if (ItemWnd.g_Instance == null)
+            {
+                m_Game.Touch("click m_ItemButton");
+                m_Game.Wait(() => ItemWnd.g_Instance != null && ItemWnd.g_Instance.gameObject.activeInHierarchy);
+            }
+            ItemUnit cell = ItemWnd.g_Instance.GetComponentsInChildren<ItemUnit>().First(u => u.m_DBItem != null && u.m_DBItem.ItemID == itemId && u.gameObject.activeInHierarchy);
+            UICamera.Click(cell.gameObject);
+            Engine.Frame();
+        }
+
+        int Owned(uint itemId)
+        {
+            return GData.PlayerParams.GetItemList().Where(i => i.ItemID == itemId).Sum(i => i.Num);
+        }
+
+        [Fact]
+        public void ABoxOpensIntoItsContents()
+        {
+            SelectItem(19001);
+            Assert.Equal("Snack Box", m_Game.Label("ItemWnd/m_ItemNameLabel"));
+            Assert.Equal("Open", m_Game.Label("ItemWnd/m_UseButtonLabel"));
+            long money = GData.PlayerParams.m_lMoney;
+            int snacks = Owned(13001);
+            m_Game.Touch("click ItemWnd/m_UseItemBtn");
+            m_Game.Touch("click PopupWnd/m_ConfirmButton");
+            m_Game.Wait(() => Owned(19001) == 5);
+
+            Assert.Equal("2", m_Game.Label("PopupWnd/m_UnitsGrid/ItemUnit/m_Num"));
+            Assert.Equal(snacks + 2, Owned(13001));
+            Assert.Equal(money + 100, GData.PlayerParams.m_lMoney);
+            Assert.Equal(5, m_Fixture.Player.Items.Single(i => i.ItemID == 19001).Num);
+        }
+
+        [Fact]
+        public void AStaminaItemGivesEnergy()
+        {
+            SelectItem(14001);
+            int ap = GData.PlayerParams.m_AP;
+            m_Game.Touch("click ItemWnd/m_UseItemBtn");
+            m_Game.Touch("click PopupWnd/m_ConfirmButton");
+            m_Game.Wait(() => Owned(14001) == 5);
+
+            Assert.Equal("AP +20", m_Game.Label("PopupWnd/m_MessageLabel"));
+            Assert.Equal(ap + 20, GData.PlayerParams.m_AP);
+            Assert.Equal(ap + 20, m_Fixture.Player.Resources.ap);
+        }
+
+        [Fact]
+        public void FragmentsCombineAndTooFewGetTheMessage()
+        {
+            SelectItem(22001);
+            int snacks = Owned(13001);
+            m_Game.Touch("click ItemWnd/m_UseItemBtn");
+            m_Game.Touch("click PopupWnd/m_ConfirmButton");
+            m_Game.Wait(() => Owned(22001) == 1);
+
+            Assert.Equal("1", m_Game.Label("PopupWnd/m_UnitsGrid/ItemUnit/m_Num"));
+            Assert.Equal(snacks + 1, Owned(13001));
+            Assert.Equal(snacks + 1, m_Fixture.Player.Items.Single(i => i.ItemID == 13001).Num);
+
+            SelectItem(22001);
+            m_Game.Touch("click ItemWnd/m_UseItemBtn");
+            Assert.Equal("Not enough fragments.", m_Game.Label("PopupWnd/m_MessageLabel"));
+        }
+
+        [Fact]
+        public void AnItemJumpsToWhereItIsFound()
+        {
+            SelectItem(19001);
+            m_Game.Touch("click ItemWnd/m_FindItemBtn");
+            m_Game.Wait(() => FindItemStageWnd.g_Instance != null && FindItemStageWnd.g_Instance.gameObject.activeInHierarchy);
+            Assert.False(ItemWnd.g_Instance.gameObject.activeSelf);
+        }
+    }
+}
