@@ -419,6 +419,7 @@ namespace GameServer
 
             M2C_GetActivity activity = new M2C_GetActivity();
             activity.now = DateTime.Now.Ticks;
+            activity.activityData = activity.activityData.Concat(ShopActivities()).ToArray();
             Send(c, activity);
 
             Send(c, new M2C_GetGuildData());

@@ -64,7 +64,7 @@ namespace GameServer
         /// <summary>
         /// A new character: the servant hero (C2A_CreateCharacter.SERVANT_HERO1/2) and the first other
         /// heroes of the hero table, each with its init_equip and init_equip2 worn, all in party 1;
-        /// the first items of the item table; level 1 with full AP from the exp table.
+        /// the first items of the item table that are no currency; level 1 with full AP from the exp table.
         /// </summary>
         public static Player Create(string account, long loginId, string name, byte servant)
         {
@@ -114,7 +114,7 @@ namespace GameServer
                 p.Heroes.Add(hero);
             }
 
-            foreach (_ITEMDATA_ itemData in _GAMEDATA_<uint, _ITEMDATA_>.GetDataList().Take(StartItemKinds))
+            foreach (_ITEMDATA_ itemData in _GAMEDATA_<uint, _ITEMDATA_>.GetDataList().Where(i => !i.IsCurrencyType()).Take(StartItemKinds))
             {
                 DB_ITEM_DATA item = DB_ITEM_DATA.CreateItem(itemData.id, StartItemNum, loginId);
                 item.lUniqueID = p.NewUid(item.lUniqueID);

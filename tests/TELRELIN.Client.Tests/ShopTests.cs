@@ -19,6 +19,7 @@ namespace TELRELIN.Client.Tests
             foreach (uint id in new uint[] { 14001, 19001, 22001 })
                 ShopGoods.AddItem(p, id, 6);
             p.FreePoints = 1000;
+            p.Points = 1000;
             Game.Login();
         }
 
@@ -120,6 +121,49 @@ namespace TELRELIN.Client.Tests
             m_Game.Touch("click ItemWnd/m_FindItemBtn");
             m_Game.Wait(() => FindItemStageWnd.g_Instance != null && FindItemStageWnd.g_Instance.gameObject.activeInHierarchy);
             Assert.False(ItemWnd.g_Instance.gameObject.activeSelf);
+        }
+
+        void OpenGacha()
+        {
+            m_Game.Touch("click m_DrawBtnVer3");
+            m_Game.Wait(() => ShopWnd.g_Instance != null && ShopWnd.g_Instance.gameObject.activeInHierarchy);
+        }
+
+        [Fact]
+        public void TenHeroDrawsAndOneGearDrawLandInTheLists()
+        {
+            OpenGacha();
+            Assert.Equal("Hero draw", m_Game.Label("ShopWnd/m_ActivityTitle"));
+            Assert.Equal("300", m_Game.Label("ShopWnd/m_CoinTenLabel"));
+            int heroes = GData.PlayerParams.m_Heros.Count;
+            m_Game.Touch("click ShopWnd/m_LotteryTen");
+            m_Game.Touch("click PopupWnd/m_ConfirmButton");
+            m_Game.Wait(() => MakeHeroWnd.g_Instance != null);
+
+            Assert.Equal(heroes + 11, GData.PlayerParams.m_Heros.Count);
+            Assert.Equal(heroes + 11, m_Fixture.Player.Heroes.Count);
+            Assert.Equal(700, GData.PlayerParams.GetPoint());
+
+            OpenGacha();
+            UICamera.Click(ShopWnd.g_Instance.PageObjList[1].gameObject);
+            Assert.Equal("Gear draw", m_Game.Label("ShopWnd/m_ActivityTitle"));
+            long money = GData.PlayerParams.m_lMoney;
+            int owned = GData.PlayerParams.m_Equips.Count + GData.PlayerParams.GetItemList().Sum(i => i.Num);
+            m_Game.Touch("click ShopWnd/m_LotteryOne");
+            m_Game.Touch("click PopupWnd/m_ConfirmButton");
+            m_Game.Wait(() => MakeItemWnd.g_Instance != null);
+
+            Assert.Equal(money - 500, GData.PlayerParams.m_lMoney);
+            Assert.True(GData.PlayerParams.m_Equips.Count + GData.PlayerParams.GetItemList().Sum(i => i.Num) > owned);
+        }
+
+        [Fact]
+        public void TheDrawNoteShowsItsText()
+        {
+            OpenGacha();
+            m_Game.Touch("click ShopWnd/m_NoteBtn");
+            m_Game.Wait(() => NoteWnd.g_Instance != null && NoteWnd.g_Instance.gameObject.activeInHierarchy);
+            Assert.StartsWith("Notice on draws", m_Game.Label("NoteWnd/m_ContentLabel"));
         }
     }
 }

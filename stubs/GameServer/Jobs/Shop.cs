@@ -194,5 +194,168 @@ namespace GameServer
         }
 
         #endregion
+
+        #region gacha
+
+        /// <summary>First id of the activities the shop jobs run.</summary>
+        const uint ShopActivityFirstId = 1301;
+
+        /// <summary>
+        /// The activities that the shop jobs run, open from yesterday for a month at every hour: one
+        /// draw activity per _DRAWACTIVITY_ row, its hero/equipment/item weights by the page's show
+        /// type (Show1 heroes, Show2 equipment and items).
+        /// </summary>
+        static DB_ACTIVITY_DATA[] ShopActivities()
+        {
+            List<DB_ACTIVITY_DATA> list = new List<DB_ACTIVITY_DATA>();
+            foreach (_DRAWACTIVITY_ draw in _GAMEDATA_<uint, _DRAWACTIVITY_>.GetDataList())
+            {
+                DB_ACTIVITY_DATA a = ShopActivity((uint)list.Count, DB_ACTIVITY_DATA.DRAW, draw.id);
+                bool heroes = draw.eShowType == _DRAWACTIVITY_.ShowType.Show1;
+                a.param0 = heroes ? 100 : 0;
+                a.param1 = heroes ? 0 : 50;
+                a.param2 = heroes ? 0 : 50;
+                list.Add(a);
+            }
+            return list.ToArray();
+        }
+
+        static DB_ACTIVITY_DATA ShopActivity(uint index, int type, uint target)
+        {
+            DB_ACTIVITY_DATA a = new DB_ACTIVITY_DATA();
+            a.id = ShopActivityFirstId + index;
+            a.date_start = DateTime.Today.AddDays(-1);
+            a.date_end = DateTime.Today.AddDays(30);
+            a.time_start = 0;
+            a.time_end = 700;
+            a.type = (byte)type;
+            a.target = target;
+            return a;
+        }
+
+        /// <summary>The _PRICEDATA_ row of a draw type, as ShopWnd.SetPriceText reads it.</summary>
+        static readonly uint[] DrawPriceIds = { 1, 2, 3, 4, 11, 12 };
+
+        /// <summary>
+        /// C2M_DrawCard: DrawType is the draw table's column (C2M_DrawCard.Colume); a ten draw is ten
+        /// from its column and one from the next (TEN_ADD). Each pick chooses heroes, equipment or
+        /// items by the activity's weights, then one row of that table by the column's weights.
+        /// Paid by the activity's coin, at its price or the _PRICEDATA_ row's.
+        /// </summary>
+        [Handles(ProtocolID.C2M_DrawCard)]
+        void DrawCard(Connection c, ProtocolBase request)
+        {
+            C2M_DrawCard req = (C2M_DrawCard)request;
+            Player p = c.Player;
+            DB_ACTIVITY_DATA activity = ShopActivities().FirstOrDefault(a => a.type == DB_ACTIVITY_DATA.DRAW && a.target == req.uTarget);
+            _DRAWACTIVITY_ xml = _GAMEDATA_<uint, _DRAWACTIVITY_>.GetData(req.uTarget);
+            int column = req.DrawType;
+            int drawTypeIndex = (column - (int)C2M_DrawCard.Colume.ONE_DRAW_1) / 3;
+            bool ten = (column - (int)C2M_DrawCard.Colume.ONE_DRAW_1) % 3 == 1;
+            if (activity == null || xml == null || drawTypeIndex < 0 || drawTypeIndex >= DrawPriceIds.Length)
+            {
+                Log("C2M_DrawCard: no draw " + req.uTarget + "/" + column);
+                return;
+            }
+            _PRICEDATA_ price = _GAMEDATA_<uint, _PRICEDATA_>.GetData(DrawPriceIds[drawTypeIndex]);
+            int one = price == null ? 0 : xml.eCoinType == _DRAWACTIVITY_.CoinType.Money ? price.Money
+                : xml.eCoinType == _DRAWACTIVITY_.CoinType.Reputation ? price.Reputation : price.Point;
+            int cost = ten ? (activity.DrawTenPrice != 0 ? activity.DrawTenPrice : one * 10) : (activity.DrawOnePrice != 0 ? activity.DrawOnePrice : one);
+            if (!ShopPay(p, xml.eCoinType, cost))
+            {
+                Log("C2M_DrawCard: " + cost + " " + xml.eCoinType + " not there");
+                Send(c, new M2C_DrawCard());
+                return;
+            }
+
+            M2C_DrawCard reply = new M2C_DrawCard();
+            reply.DrawType = req.DrawType;
+            reply.uTarget = req.uTarget;
+            List<DB_HERO_DATA> heroes = new List<DB_HERO_DATA>();
+            List<DB_EQUIP_DATA> equips = new List<DB_EQUIP_DATA>();
+            List<DB_ITEM_DATA> items = new List<DB_ITEM_DATA>();
+            List<DB_ITEM_DATA> drawnItems = new List<DB_ITEM_DATA>();
+            int[] kinds = { activity.DrawHeroProb, activity.DrawEquipProb, activity.DrawItemProb };
+            for (int n = 0; n < (ten ? 11 : 1); n++)
+            {
+                int col = n < 10 ? column : column + 1;
+                switch (ShopGoods.Pick(kinds))
+                {
+                    case 0:
+                        int h = ShopGoods.Pick(_GAMEDATA_<uint, _DRAWCARDDATA_>.GetData((uint)col).nProbs);
+                        DB_HERO_DATA hero = h < 0 ? null : ShopGoods.AddHero(p, (uint)_DRAWCARDDATA_.g_Hero.nProbs[h], (byte)_DRAWCARDDATA_.g_Rank.nProbs[h]);
+                        if (hero != null) heroes.Add(hero);
+                        break;
+                    case 1:
+                        int e = ShopGoods.Pick(_GAMEDATA_<uint, _DRAWEQUIPDATA_>.GetData((uint)col).nProbs);
+                        DB_EQUIP_DATA equip = e < 0 ? null : ShopGoods.AddEquip(p, (uint)_DRAWEQUIPDATA_.g_Equip.nProbs[e], (byte)_DRAWEQUIPDATA_.g_Rank.nProbs[e]);
+                        if (equip != null) equips.Add(equip);
+                        break;
+                    case 2:
+                        int i = ShopGoods.Pick(_GAMEDATA_<uint, _DRAWITEMDATA_>.GetData((uint)col).nProbs);
+                        DB_ITEM_DATA item = i < 0 ? null : ShopGoods.AddItem(p, (uint)_DRAWITEMDATA_.g_Item.nProbs[i], _DRAWITEMDATA_.g_Number.nProbs[i]);
+                        if (item == null) break;
+                        if (!items.Contains(item)) items.Add(item);
+                        drawnItems.Add(new DB_ITEM_DATA { lUniqueID = item.lUniqueID, ItemID = item.ItemID, PlayerID = p.LoginId, Num = _DRAWITEMDATA_.g_Number.nProbs[i] });
+                        break;
+                }
+            }
+            reply.heros = heroes.ToArray();
+            reply.DBEquips = equips.ToArray();
+            reply.DrawEquips = equips.ToArray();
+            reply.Items = items.ToArray();
+            reply.DrawItems = drawnItems.ToArray();
+
+            List<DB_DRAW_ACTIVITY_DATA> usage = p.Rows<DB_DRAW_ACTIVITY_DATA>("drawActivity");
+            DB_DRAW_ACTIVITY_DATA used = usage.FirstOrDefault(u => u.unActivityID == activity.id);
+            if (used == null)
+                usage.Add(used = new DB_DRAW_ACTIVITY_DATA { lAccountID = p.LoginId, unActivityID = activity.id });
+            used.nUsageCount++;
+            Log("C2M_DrawCard: " + (ten ? 11 : 1) + " from " + xml.id + " for " + cost + " " + xml.eCoinType);
+            SendShopPurse(c, p);
+            Send(c, new M2C_UpdateDrawActivityDatas { dbDrawActivityDatas = usage.ToArray() });
+            Send(c, reply);
+        }
+
+        /// <summary>Takes cost of the coin; false (and nothing taken) when the player has less.</summary>
+        static bool ShopPay(Player p, _DRAWACTIVITY_.CoinType coin, long cost)
+        {
+            switch (coin)
+            {
+                case _DRAWACTIVITY_.CoinType.PayPoint:
+                    if (p.Points < cost) return false;
+                    p.Points -= cost;
+                    return true;
+                case _DRAWACTIVITY_.CoinType.FreePoint:
+                    if (p.Points + p.FreePoints < cost) return false;
+                    long free = Math.Min(p.FreePoints, cost);
+                    p.FreePoints -= free;
+                    p.Points -= cost - free;
+                    return true;
+                case _DRAWACTIVITY_.CoinType.Money:
+                    if (p.Resources.money < cost) return false;
+                    p.Resources.money -= cost;
+                    return true;
+                case _DRAWACTIVITY_.CoinType.Reputation:
+                    if (p.Resources.reputation < cost) return false;
+                    p.Resources.reputation -= cost;
+                    return true;
+            }
+            return false;
+        }
+
+        /// <summary>The player's points and resources as they now stand.</summary>
+        void SendShopPurse(Connection c, Player p)
+        {
+            M2C_UpdatePoint points = new M2C_UpdatePoint();
+            points.iPoint = (int)p.Points;
+            points.iTotalPoint = (int)p.TotalPoints;
+            points.iFreePoint = (int)p.FreePoints;
+            points.iTotalFreePoint = (int)p.TotalFreePoints;
+            Send(c, points);
+            Send(c, p.Resources);
+        }
+
+        #endregion
     }
 }
