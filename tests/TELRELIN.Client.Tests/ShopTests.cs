@@ -158,6 +158,28 @@ namespace TELRELIN.Client.Tests
         }
 
         [Fact]
+        public void TheOddsShowPerRankAndPerPiece()
+        {
+            OpenGacha();
+            m_Game.Touch("click ShopWnd/m_ProbabilityBtn");
+            m_Game.Wait(() => Probability.g_Instance != null && Probability.g_Instance.gameObject.activeInHierarchy);
+            Assert.Equal("60.00%", m_Game.Label("Probability/m_RankProbLabels0"));
+            Assert.Equal("40.00%", m_Game.Label("Probability/m_RankProbLabels1"));
+            Assert.False(Probability.g_Instance.m_EquipBtn.activeSelf);
+
+            m_Game.Touch("click Probability/m_CloseBtn");
+            Assert.Null(Probability.g_Instance);
+            UICamera.Click(ShopWnd.g_Instance.PageObjList[1].gameObject);
+            m_Game.Touch("click ShopWnd/m_ProbabilityBtn");
+            m_Game.Wait(() => Probability.g_Instance != null && Probability.g_Instance.gameObject.activeInHierarchy);
+            Assert.Equal("35.00%", m_Game.Label("Probability/m_RankProbLabels0"));
+            m_Game.Touch("click Probability/m_ItemBtn");
+            m_Game.Wait(() => Probability.g_Instance.m_ItemProbability.gameObject.activeInHierarchy);
+            ItemUnit snack = Probability.g_Instance.m_ItemProbability.GetComponentsInChildren<ItemUnit>().First(u => u.m_ItemXml != null && u.m_ItemXml.id == 13001);
+            Assert.Equal("[FFF3DF]Hero Snack\n40.00%[-]", snack.m_SelectLabel.text);
+        }
+
+        [Fact]
         public void TheDrawNoteShowsItsText()
         {
             OpenGacha();

@@ -357,5 +357,90 @@ namespace GameServer
         }
 
         #endregion
+
+        #region draw odds
+
+        /// <summary>
+        /// The one-draw column of the activity's draw type, each entry's chance in hundredths of a
+        /// percent (its weight's share of the column, times the share of its kind in the activity),
+        /// and the sum per rank (index rank - 1).
+        /// </summary>
+        static bool ShopDrawOdds(uint target, int kind, int[] weights, int[] ranks, out float[] odds, out int[] rankOdds)
+        {
+            odds = new float[weights.Length];
+            rankOdds = new int[0];
+            DB_ACTIVITY_DATA activity = ShopActivities().FirstOrDefault(a => a.type == DB_ACTIVITY_DATA.DRAW && a.target == target);
+            if (activity == null)
+                return false;
+            int[] kinds = { activity.DrawHeroProb, activity.DrawEquipProb, activity.DrawItemProb };
+            int total = weights.Where(w => w > 0).Sum();
+            if (total <= 0)
+                return true;
+            double share = (double)kinds[kind] / kinds.Where(k => k > 0).Sum();
+            rankOdds = new int[ranks.Length == 0 ? 0 : ranks.Max()];
+            for (int i = 0; i < weights.Length; i++)
+            {
+                odds[i] = (float)Math.Round(Math.Max(weights[i], 0) * share * 10000 / total);
+                if (ranks[i] > 0)
+                    rankOdds[ranks[i] - 1] += (int)odds[i];
+            }
+            return true;
+        }
+
+        static int ShopOddsColumn(uint target)
+        {
+            _DRAWACTIVITY_ xml = _GAMEDATA_<uint, _DRAWACTIVITY_>.GetData(target);
+            return (int)C2M_DrawCard.Colume.ONE_DRAW_1 + 3 * (xml == null ? 0 : (int)xml.eDrawType);
+        }
+
+        [Handles(ProtocolID.C2M_GetDrawInfo)]
+        void GetDrawInfo(Connection c, ProtocolBase request)
+        {
+            uint target = ((C2M_GetDrawInfo)request).DrawActivityID;
+            M2C_GetDrawInfo reply = new M2C_GetDrawInfo();
+            reply.DrawHeroId = _DRAWCARDDATA_.g_Hero.nProbs;
+            reply.DrawHeroRank = _DRAWCARDDATA_.g_Rank.nProbs;
+            float[] odds;
+            int[] rankOdds;
+            if (!ShopDrawOdds(target, 0, _GAMEDATA_<uint, _DRAWCARDDATA_>.GetData((uint)ShopOddsColumn(target)).nProbs, reply.DrawHeroRank, out odds, out rankOdds))
+                return;
+            reply.DrawRankProb = rankOdds;
+            reply.DrawHeroProbInfo = odds.Select((o, i) => new HeroProbInfo { uHeroID = (uint)reply.DrawHeroId[i], fProbability = o }).ToArray();
+            Send(c, reply);
+        }
+
+        [Handles(ProtocolID.C2M_GetDrawEquipInfo)]
+        void GetDrawEquipInfo(Connection c, ProtocolBase request)
+        {
+            uint target = ((C2M_GetDrawEquipInfo)request).DrawActivityID;
+            M2C_GetDrawEquipInfo reply = new M2C_GetDrawEquipInfo();
+            reply.DrawEquipId = _DRAWEQUIPDATA_.g_Equip.nProbs;
+            reply.DrawEquipRank = _DRAWEQUIPDATA_.g_Rank.nProbs;
+            float[] odds;
+            int[] rankOdds;
+            if (!ShopDrawOdds(target, 1, _GAMEDATA_<uint, _DRAWEQUIPDATA_>.GetData((uint)ShopOddsColumn(target)).nProbs, reply.DrawEquipRank, out odds, out rankOdds))
+                return;
+            reply.DrawRankProb = rankOdds;
+            reply.DrawEquipProbInfo = odds.Select((o, i) => new EquipProbInfo { uEquipID = (uint)reply.DrawEquipId[i], fProbability = o }).ToArray();
+            Send(c, reply);
+        }
+
+        /// <summary>Items have no rank column: each entry's rank is its item's own.</summary>
+        [Handles(ProtocolID.C2M_GetDrawItemInfo)]
+        void GetDrawItemInfo(Connection c, ProtocolBase request)
+        {
+            uint target = ((C2M_GetDrawItemInfo)request).DrawActivityID;
+            int[] ids = _DRAWITEMDATA_.g_Item.nProbs;
+            int[] ranks = ids.Select(id => (int)(_GAMEDATA_<uint, _ITEMDATA_>.GetData((uint)id) == null ? 0 : _GAMEDATA_<uint, _ITEMDATA_>.GetData((uint)id).cRank)).ToArray();
+            float[] odds;
+            int[] rankOdds;
+            if (!ShopDrawOdds(target, 2, _GAMEDATA_<uint, _DRAWITEMDATA_>.GetData((uint)ShopOddsColumn(target)).nProbs, ranks, out odds, out rankOdds))
+                return;
+            M2C_GetDrawItemInfo reply = new M2C_GetDrawItemInfo();
+            reply.DrawItemProbInfo = odds.Select((o, i) => new ItemProbInfo { uItemID = (uint)ids[i], cRank = (byte)ranks[i], nNum = _DRAWITEMDATA_.g_Number.nProbs[i], fProbability = o }).ToArray();
+            Send(c, reply);
+        }
+
+        #endregion
     }
 }
