@@ -385,6 +385,7 @@ public class MainScreenControll : MonoBehaviour
         }
 
         CheckLogin();
+        PurchaserExt.Start(gameObject);
         SetFriendRequestIcon();
         OpenWorldBossBtn();
         OpenEncounterBtn();

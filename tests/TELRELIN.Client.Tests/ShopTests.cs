@@ -187,5 +187,38 @@ namespace TELRELIN.Client.Tests
             m_Game.Wait(() => NoteWnd.g_Instance != null && NoteWnd.g_Instance.gameObject.activeInHierarchy);
             Assert.StartsWith("Notice on draws", m_Game.Label("NoteWnd/m_ContentLabel"));
         }
+
+        /// <summary>The buy button of the product row with that name in the open top-up window.</summary>
+        void Buy(string product)
+        {
+            ChargeObj row = ChargeWnd.g_Instance.GetComponentsInChildren<ChargeObj>().First(o => o.m_nameLabel.text == product);
+            UICamera.Click(row.m_BuyBtn);
+            m_Game.Touch("wait 0.2");
+        }
+
+        [Fact]
+        public void ATopUpSetsTheCapThenTheStoreAnswersUnpaidAndNoPointsCome()
+        {
+            m_Game.Touch("click m_ShopBtnVer3");
+            m_Game.Wait(() => ChargeWnd.g_Instance != null && ChargeWnd.g_Instance.gameObject.activeInHierarchy);
+            m_Game.Wait(() => Purchaser.Instance != null);
+            Assert.Equal(new[] { "Small pouch", "Large chest" }, ChargeWnd.g_Instance.GetComponentsInChildren<ChargeObj>().Select(o => o.m_nameLabel.text));
+            long points = GData.PlayerParams.GetPoint();
+
+            Buy("Small pouch");
+            Assert.True(ChargeWnd.g_Instance.m_WarmingWnd.activeSelf);
+            m_Game.Touch("click ChargeWnd/m_LimitBtn0");
+            m_Game.Wait(() => !ChargeWnd.g_Instance.m_WarmingWnd.activeSelf);
+            Assert.Equal(0, m_Fixture.Player.Rows<DB_IABLIMIT_DATA>("iabLimit").Single().cType);
+
+            Buy("Small pouch");
+            m_Game.Touch("wait 1");
+            Assert.False(PurchaserExt.click_lock);
+            Assert.Equal(points, GData.PlayerParams.GetPoint());
+            Assert.Equal(points, m_Fixture.Player.Points);
+
+            Buy("Large chest");
+            Assert.Equal("This would pass your monthly spending limit.", m_Game.Label("PopupWnd/m_MessageLabel"));
+        }
     }
 }

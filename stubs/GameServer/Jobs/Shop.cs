@@ -442,5 +442,34 @@ namespace GameServer
         }
 
         #endregion
+
+        #region top-up
+
+        /// <summary>
+        /// The monthly spending cap: a new one may be chosen once the last is 30 days old (the
+        /// window ChargeWnd checks); cType 0 and 1 are the caps it knows.
+        /// </summary>
+        [Handles(ProtocolID.C2M_SetIabLimit)]
+        void SetIabLimit(Connection c, ProtocolBase request)
+        {
+            C2M_SetIabLimit req = (C2M_SetIabLimit)request;
+            List<DB_IABLIMIT_DATA> limits = c.Player.Rows<DB_IABLIMIT_DATA>("iabLimit");
+            M2C_SetIabLimit reply = new M2C_SetIabLimit();
+            if (limits.Count > 0 && limits[0].lCreateTime.AddDays(30) > DateTime.Now)
+                reply.cResult = (byte)C2M_SetIabLimit.Result.NotEndTime;
+            else if (req.cType > 1)
+                reply.cResult = (byte)C2M_SetIabLimit.Result.ErrorType;
+            else
+            {
+                limits.Clear();
+                limits.Add(new DB_IABLIMIT_DATA { lAID = c.Player.LoginId, cType = req.cType, lCreateTime = DateTime.Now });
+                reply.cResult = (byte)C2M_SetIabLimit.Result.Success;
+            }
+            if (limits.Count > 0)
+                reply.cIabLimitData = limits[0];
+            Send(c, reply);
+        }
+
+        #endregion
     }
 }
