@@ -386,6 +386,7 @@ public class MainScreenControll : MonoBehaviour
         }
 
         CheckLogin();
+        PurchaserExt.Start(gameObject);
         SetFriendRequestIcon();
         OpenWorldBossBtn();
         OpenEncounterBtn();

@@ -1,0 +1,224 @@
+using System;
+using System.Linq;
+using GameServer;
+using TELRELIN.Network.Protocols.GameClient.GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace TELRELIN.Client.Tests
+{
+    /// <summary>One player, given the goods the jobs need on the server, logged in once.</summary>
+    public sealed class ShopFixture : IDisposable
+    {
+        public readonly Game Game = new Game();
+
+        public ShopFixture()
+        {
+            Game.Login("Shopper");
+            Player p = Game.Player;
+            foreach (uint id in new uint[] { 14501, 19001, 22001 })
+                ShopGoods.AddItem(p, id, 6);
+            p.FreePoints = 1000;
+            p.Points = 1000;
+            Game.Login();
+        }
+
+        public Player Player { get { return Game.Player; } }
+
+        public void Dispose() { Game.Dispose(); }
+    }
+
+    public class ShopTests : IClassFixture<ShopFixture>
+    {
+        readonly ShopFixture m_Fixture;
+        readonly Game m_Game;
+
+        public ShopTests(ShopFixture fixture)
+        {
+            m_Fixture = fixture;
+            m_Game = fixture.Game;
+            // Each test starts on the main screen: what the last one opened goes.
+            foreach (BaseWnd wnd in GData.m_MainPanel.GetComponentsInChildren<BaseWnd>(true))
+                UnityEngine.Object.Destroy(wnd.gameObject);
+            foreach (PopupWnd popup in GData.m_MainPanel.GetComponentsInChildren<PopupWnd>(true))
+                UnityEngine.Object.Destroy(popup.gameObject);
+            m_Game.Touch("wait 0.1");
+        }
+
+        /// <summary>Opens the bag and touches the cell that holds the item.</summary>
+        void SelectItem(uint itemId)
+        {
+            m_Game.Touch("wait 0.5");
+            if (ItemWnd.g_Instance == null)
+            {
+                m_Game.Touch("click m_ItemButton");
+                m_Game.Wait(() => ItemWnd.g_Instance != null && ItemWnd.g_Instance.gameObject.activeInHierarchy);
+            }
+            ItemUnit cell = ItemWnd.g_Instance.GetComponentsInChildren<ItemUnit>().First(u => u.m_DBItem != null && u.m_DBItem.ItemID == itemId && u.gameObject.activeInHierarchy);
+            UICamera.Click(cell.gameObject);
+            Engine.Frame();
+        }
+
+        int Owned(uint itemId)
+        {
+            return GData.PlayerParams.GetItemList().Where(i => i.ItemID == itemId).Sum(i => i.Num);
+        }
+
+        [Fact]
+        public void ABoxOpensIntoItsContents()
+        {
+            SelectItem(19001);
+            Assert.Equal("Snack Box", m_Game.Label("ItemWnd/m_ItemNameLabel"));
+            Assert.Equal("Open", m_Game.Label("ItemWnd/m_UseButtonLabel"));
+            long money = GData.PlayerParams.m_lMoney;
+            int snacks = Owned(13001);
+            m_Game.Touch("click ItemWnd/m_UseItemBtn");
+            m_Game.Touch("click PopupWnd/m_ConfirmButton");
+            m_Game.Wait(() => Owned(19001) == 5);
+
+            Assert.Equal("2", m_Game.Label("PopupWnd/m_UnitsGrid/ItemUnit/m_Num"));
+            Assert.Equal(snacks + 2, Owned(13001));
+            Assert.Equal(money + 100, GData.PlayerParams.m_lMoney);
+            Assert.Equal(5, m_Fixture.Player.Items.Single(i => i.ItemID == 19001).Num);
+        }
+
+        [Fact]
+        public void AStaminaItemGivesEnergy()
+        {
+            SelectItem(14501);
+            int ap = GData.PlayerParams.m_AP;
+            m_Game.Touch("click ItemWnd/m_UseItemBtn");
+            m_Game.Touch("click PopupWnd/m_ConfirmButton");
+            m_Game.Wait(() => Owned(14501) == 5);
+
+            Assert.Equal("AP +20", m_Game.Label("PopupWnd/m_MessageLabel"));
+            Assert.Equal(ap + 20, GData.PlayerParams.m_AP);
+            Assert.Equal(ap + 20, m_Fixture.Player.Resources.ap);
+        }
+
+        [Fact]
+        public void FragmentsCombineAndTooFewGetTheMessage()
+        {
+            SelectItem(22001);
+            int snacks = Owned(13001);
+            m_Game.Touch("click ItemWnd/m_UseItemBtn");
+            m_Game.Touch("click PopupWnd/m_ConfirmButton");
+            m_Game.Wait(() => Owned(22001) == 1);
+
+            Assert.Equal("1", m_Game.Label("PopupWnd/m_UnitsGrid/ItemUnit/m_Num"));
+            Assert.Equal(snacks + 1, Owned(13001));
+            Assert.Equal(snacks + 1, m_Fixture.Player.Items.Single(i => i.ItemID == 13001).Num);
+
+            SelectItem(22001);
+            m_Game.Touch("click ItemWnd/m_UseItemBtn");
+            Assert.Equal("Not enough fragments.", m_Game.Label("PopupWnd/m_MessageLabel"));
+        }
+
+        [Fact]
+        public void AnItemJumpsToWhereItIsFound()
+        {
+            SelectItem(19001);
+            m_Game.Touch("click ItemWnd/m_FindItemBtn");
+            m_Game.Wait(() => FindItemStageWnd.g_Instance != null && FindItemStageWnd.g_Instance.gameObject.activeInHierarchy);
+            Assert.False(ItemWnd.g_Instance.gameObject.activeSelf);
+        }
+
+        void OpenGacha()
+        {
+            m_Game.Touch("click m_DrawBtnVer3");
+            m_Game.Wait(() => ShopWnd.g_Instance != null && ShopWnd.g_Instance.gameObject.activeInHierarchy);
+        }
+
+        [Fact]
+        public void TenHeroDrawsAndOneGearDrawLandInTheLists()
+        {
+            OpenGacha();
+            Assert.Equal("Hero draw", m_Game.Label("ShopWnd/m_ActivityTitle"));
+            Assert.Equal("300", m_Game.Label("ShopWnd/m_CoinTenLabel"));
+            int heroes = GData.PlayerParams.m_Heros.Count;
+            m_Game.Touch("click ShopWnd/m_LotteryTen");
+            m_Game.Touch("click PopupWnd/m_ConfirmButton");
+            m_Game.Wait(() => MakeHeroWnd.g_Instance != null);
+
+            Assert.Equal(heroes + 11, GData.PlayerParams.m_Heros.Count);
+            Assert.Equal(heroes + 11, m_Fixture.Player.Heroes.Count);
+            Assert.Equal(700, GData.PlayerParams.GetPoint());
+
+            OpenGacha();
+            UICamera.Click(ShopWnd.g_Instance.PageObjList[1].gameObject);
+            Assert.Equal("Gear draw", m_Game.Label("ShopWnd/m_ActivityTitle"));
+            long money = GData.PlayerParams.m_lMoney;
+            int owned = GData.PlayerParams.m_Equips.Count + GData.PlayerParams.GetItemList().Sum(i => i.Num);
+            m_Game.Touch("click ShopWnd/m_LotteryOne");
+            m_Game.Touch("click PopupWnd/m_ConfirmButton");
+            m_Game.Wait(() => MakeItemWnd.g_Instance != null);
+
+            Assert.Equal(money - 500, GData.PlayerParams.m_lMoney);
+            Assert.True(GData.PlayerParams.m_Equips.Count + GData.PlayerParams.GetItemList().Sum(i => i.Num) > owned);
+        }
+
+        [Fact]
+        public void TheOddsShowPerRankAndPerPiece()
+        {
+            OpenGacha();
+            m_Game.Touch("click ShopWnd/m_ProbabilityBtn");
+            m_Game.Wait(() => Probability.g_Instance != null && Probability.g_Instance.gameObject.activeInHierarchy);
+            Assert.Equal("60.00%", m_Game.Label("Probability/m_RankProbLabels0"));
+            Assert.Equal("40.00%", m_Game.Label("Probability/m_RankProbLabels1"));
+            Assert.False(Probability.g_Instance.m_EquipBtn.activeSelf);
+
+            m_Game.Touch("click Probability/m_CloseBtn");
+            Assert.Null(Probability.g_Instance);
+            UICamera.Click(ShopWnd.g_Instance.PageObjList[1].gameObject);
+            m_Game.Touch("click ShopWnd/m_ProbabilityBtn");
+            m_Game.Wait(() => Probability.g_Instance != null && Probability.g_Instance.gameObject.activeInHierarchy);
+            Assert.Equal("35.00%", m_Game.Label("Probability/m_RankProbLabels0"));
+            m_Game.Touch("click Probability/m_ItemBtn");
+            m_Game.Wait(() => Probability.g_Instance.m_ItemProbability.gameObject.activeInHierarchy);
+            ItemUnit snack = Probability.g_Instance.m_ItemProbability.GetComponentsInChildren<ItemUnit>().First(u => u.m_ItemXml != null && u.m_ItemXml.id == 13001);
+            Assert.Equal("[FFF3DF]Hero Snack\n40.00%[-]", snack.m_SelectLabel.text);
+        }
+
+        [Fact]
+        public void TheDrawNoteShowsItsText()
+        {
+            OpenGacha();
+            m_Game.Touch("click ShopWnd/m_NoteBtn");
+            m_Game.Wait(() => NoteWnd.g_Instance != null && NoteWnd.g_Instance.gameObject.activeInHierarchy);
+            Assert.StartsWith("Notice on draws", m_Game.Label("NoteWnd/m_ContentLabel"));
+        }
+
+        /// <summary>The buy button of the product row with that name in the open top-up window.</summary>
+        void Buy(string product)
+        {
+            ChargeObj row = ChargeWnd.g_Instance.GetComponentsInChildren<ChargeObj>().First(o => o.m_nameLabel.text == product);
+            UICamera.Click(row.m_BuyBtn);
+            m_Game.Touch("wait 0.2");
+        }
+
+        [Fact]
+        public void ATopUpSetsTheCapThenTheStoreAnswersUnpaidAndNoPointsCome()
+        {
+            m_Game.Touch("click m_ShopBtnVer3");
+            m_Game.Wait(() => ChargeWnd.g_Instance != null && ChargeWnd.g_Instance.gameObject.activeInHierarchy);
+            m_Game.Wait(() => Purchaser.Instance != null);
+            Assert.Equal(new[] { "Small pouch", "Large chest" }, ChargeWnd.g_Instance.GetComponentsInChildren<ChargeObj>().Select(o => o.m_nameLabel.text));
+            long points = GData.PlayerParams.GetPoint();
+
+            Buy("Small pouch");
+            Assert.True(ChargeWnd.g_Instance.m_WarmingWnd.activeSelf);
+            m_Game.Touch("click ChargeWnd/m_LimitBtn0");
+            m_Game.Wait(() => !ChargeWnd.g_Instance.m_WarmingWnd.activeSelf);
+            Assert.Equal(0, m_Fixture.Player.Rows<DB_IABLIMIT_DATA>("iabLimit").Single().cType);
+
+            Buy("Small pouch");
+            m_Game.Touch("wait 1");
+            Assert.False(PurchaserExt.click_lock);
+            Assert.Equal(points, GData.PlayerParams.GetPoint());
+            Assert.Equal(points, m_Fixture.Player.Points);
+
+            Buy("Large chest");
+            Assert.Equal("This would pass your monthly spending limit.", m_Game.Label("PopupWnd/m_MessageLabel"));
+        }
+    }
+}
