@@ -69,6 +69,8 @@ public void SetData(DB_GUILD_GYM_DATA dbGuildGymData, DB_GUILD_GYM_MACHINE_DATA 
     m_DbHeroData = dbHeroData ?? new DB_HERO_DATA();
 
     m_Button.SetActive(true);
+    // A unit with a machine shows no lock (OnClickButton reads the lock as "not yet bought").
+    m_Lock.SetActive(false);
     m_IsOwn = m_DbGuildGymData.accountID == GData.PlayerParams.m_lLoginID;
 
     var heroData = _GAMEDATA_<uint, _HERODATA_>.GetData(m_DbHeroData.heroID);

@@ -387,6 +387,8 @@ public class TownMain : BaseWnd
         }
 
         g_Instance.m_OpenType = type;
+        // The friend-name label shows only in a friend's town (SetVisitData turns it on).
+        g_Instance.m_FriendNameLabel.gameObject.SetActive(type == Type.Friend);
         return g_Instance;
     }
 

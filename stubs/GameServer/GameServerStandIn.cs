@@ -421,7 +421,7 @@ namespace GameServer
             activity.now = DateTime.Now.Ticks;
             Send(c, activity);
 
-            Send(c, new M2C_GetGuildData());
+            Send(c, MakeGuildData(player));
         }
 
         #endregion
