@@ -444,7 +444,7 @@ namespace GameServer
             activity.activityData = activity.activityData.Concat(ShopActivities()).ToArray();
             Send(c, activity);
 
-            Send(c, new M2C_GetGuildData());
+            Send(c, MakeGuildData(player));
             SendMaps(c, player);
         }
 
