@@ -464,10 +464,10 @@ public class TownMain : BaseWnd
         {
             _TOWN_DATA_.ObjectType type = unit.m_ObjectType;
 
-            if (type == _TOWN_DATA_.ObjectType.Tower)
+            if (type == _TOWN_DATA_.ObjectType.Tower && !GData.IsTower)
             {
-                // The Tower building only shows a message popup and never starts the enter
-                // animation.
+                // Without the tower flag the Tower building only shows a message popup and never
+                // starts the enter animation.
                 PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(4218U);
                 return;
             }
@@ -536,8 +536,8 @@ public class TownMain : BaseWnd
     /// </summary>
     public void OpenBuildWnd(_TOWN_DATA_.ObjectType objectType)
     {
-        // Cases that break fall through to DestroyObject, so the town is torn down. Tower,
-        // Coc and unknown types return and keep the town open.
+        // Cases that break fall through to DestroyObject, so the town is torn down. Tower
+        // without the tower flag, Coc and unknown types return and keep the town open.
         switch (objectType)
         {
             case _TOWN_DATA_.ObjectType.Guild:          // 冒險者公會 - 冒險商店
@@ -576,6 +576,11 @@ public class TownMain : BaseWnd
                 }
                 break;
             case _TOWN_DATA_.ObjectType.Tower:           // 危機工業地帶
+                if (GData.IsTower)
+                {
+                    TowerWnd.Create(BackAction);
+                    break;
+                }
                 PopupWnd popup1 = PopupWnd.Create((uint)3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message);
                 popup1.SetMessageData(4218U);
                 return;

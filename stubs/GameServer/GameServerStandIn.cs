@@ -439,6 +439,7 @@ namespace GameServer
 
             M2C_GetActivity activity = new M2C_GetActivity();
             activity.now = DateTime.Now.Ticks;
+            activity.activityData = ModeActivities();
             Send(c, activity);
 
             Send(c, new M2C_GetGuildData());

@@ -1,0 +1,221 @@
+using System;
+using System.Linq;
+using GameServer;
+using TELRELIN.GameData;
+using TELRELIN.Network.Protocols.GameClient.GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace TELRELIN.Client.Tests
+{
+    /// <summary>One login for the arena, the mineral war and the tower; each test enters from the town.</summary>
+    public sealed class ModesFixture : IDisposable
+    {
+        public readonly Game Game = new Game();
+        public ModesFixture() { Game.Login("Pia"); }
+        public void Dispose() { Game.Dispose(); }
+        public Player Me { get { return Game.Server.State.Players.First(p => p.Name == "Pia"); } }
+    }
+
+    public class PvpTests : IClassFixture<ModesFixture>
+    {
+        readonly ModesFixture m_Fixture;
+        Game Game { get { return m_Fixture.Game; } }
+        Player Me { get { return m_Fixture.Me; } }
+
+        public PvpTests(ModesFixture fixture)
+        {
+            m_Fixture = fixture;
+            // Back to the main screen: the windows of an earlier test are closed.
+            foreach (MonoBehaviour wnd in new MonoBehaviour[] { PVPRankReward.g_Instance, PVPWnd.g_Instance, TeamWnd.g_Instance, TowerWnd.g_Instance, MineralWarWnd.g_Instance, TownMain.g_Instance, PopupWnd.g_Instance })
+                if (wnd != null)
+                    UnityEngine.Object.Destroy(wnd.gameObject);
+            MainScreenControll.g_Instance.m_BackEvent.Clear();
+            Engine.Run(0.5f);
+        }
+
+        /// <summary>From the main screen's town button to the building of that type.</summary>
+        void Enter(_TOWN_DATA_.ObjectType type, Func<bool> opened)
+        {
+            Game.Touch("click m_TownBtnVer3");
+            Game.Wait(() => TownMain.g_Instance != null && TownMain.g_Instance.m_BuildingsTransform.GetComponentsInChildren<BuildingUnit>().Any());
+            Click(TownMain.g_Instance.m_BuildingsTransform.GetComponentsInChildren<BuildingUnit>().First(b => b.m_ObjectType == type).gameObject, opened);
+        }
+
+        /// <summary>Touches an object and waits until the answer has shown.</summary>
+        void Click(GameObject button, Func<bool> until)
+        {
+            UICamera.Click(button);
+            Engine.Frame();
+            Game.Wait(until);
+            Engine.Run(0.5f);
+        }
+
+        string Popup()
+        {
+            string text = Game.Label("PopupWnd/m_MessageLabel");
+            Game.Touch("click PopupWnd/m_ConfirmButton");
+            return text;
+        }
+
+        DB_PVP_DATA MyPvp(int type)
+        {
+            return Me.Rows<DB_PVP_DATA>("pvp").First(r => r.uActivityID == type * 100 + 1);
+        }
+
+        PVPWnd OpenArena1V1()
+        {
+            Enter(_TOWN_DATA_.ObjectType.Arena, () => PVPWnd.g_Instance != null);
+            PVPWnd wnd = PVPWnd.g_Instance;
+            Click(wnd.m_Go1V1Btn, () => wnd.m_InfoPage.activeSelf && wnd.MainPVPInfo.BattlePlayers.Length > 0);
+            return wnd;
+        }
+
+        [Fact]
+        public void ArenaShowsTheRankAndRivalsAndTheDefenceTeamIsSet()
+        {
+            PVPWnd wnd = OpenArena1V1();
+            Assert.Equal("Rank:  ---", Game.Label("PVPWnd/m_RankLabel"));
+            Assert.Equal("Challenges: 5/5", wnd.m_ChallengeLabel.text);
+            Assert.Equal(GameServerStandIn.PvpRivalCount, wnd.m_PlayerGrid.GetComponentsInChildren<PVPPlayerObj>().Length);
+
+            // No defence team (another test may have set one): a rival can't be challenged.
+            MyPvp(36).lHeroUID1s = new long[0];
+            Click(wnd.m_ChangeRivalBtn, () => wnd.lHeroUID1s.Count == 0);
+            UICamera.Click(wnd.m_PlayerGrid.GetComponentsInChildren<PVPPlayerObj>()[0].gameObject);
+            Engine.Frame();
+            Assert.Equal("The team needs at least one hero.", Popup());
+
+            Click(wnd.m_TeamBtn, () => TeamWnd.g_Instance != null);
+            TeamWnd.g_Instance.m_cuiTeamHeroList[0].Init(GData.PlayerParams.m_Heros.Values.First(), null, false);
+            Click(TeamWnd.g_Instance.m_Btn, () => wnd.lHeroUID1s.Count == 1);
+            Assert.True(TeamWnd.g_Instance == null && wnd.gameObject.activeSelf);
+            Assert.Equal(new[] { GData.PlayerParams.m_Heros.Values.First().lUniqueID }, MyPvp(36).lHeroUID1s);
+        }
+
+        [Fact]
+        public void TheRankingOpensWithThePlayersByScore()
+        {
+            PVPWnd wnd = OpenArena1V1();
+            MyPvp(36).lHeroUID1s = new[] { Me.Heroes[0].lUniqueID };
+            Click(wnd.m_RankBtn, () => PVPRankReward.g_Instance != null);
+            PVPPlayerRank[] rows = PVPRankReward.g_Instance.m_RankGrid.GetComponentsInChildren<PVPPlayerRank>();
+            // Everyone is at 0 points: all share the first place.
+            Assert.Equal(GameServerStandIn.PvpRivalCount + 2, rows.Length);
+            Assert.All(rows, r => Assert.Equal("1", r.m_RankNum.text));
+            Assert.Equal("Rank:  ---", PVPRankReward.g_Instance.m_Rank.text);
+        }
+
+        [Fact]
+        public void MoreChallengesAreBoughtWithPoints()
+        {
+            PVPWnd wnd = OpenArena1V1();
+            long points = Me.FreePoints + Me.Points;
+            Click(wnd.m_AddChallengeBtn, () => PopupWnd.g_Instance != null);
+            Assert.Equal("Buy more challenges for 10 points?", Game.Label("PopupWnd/m_MessageLabel"));
+            Game.Touch("click PopupWnd/m_ConfirmButton");
+            Game.Wait(() => wnd.m_ChallengeLabel.text == "Challenges: 10/10");
+            Assert.Equal(points - 10, Me.FreePoints + Me.Points);
+            Assert.Equal(5, MyPvp(36).nAddChallenge);
+        }
+
+        [Fact]
+        public void TheTreasureChestOpensWithEnoughTreasure()
+        {
+            PVPWnd wnd = OpenArena1V1();
+            Click(wnd.m_TreasureBtn, () => PopupWnd.g_Instance != null);
+            Assert.Equal("Not enough treasure for a chest.", Popup());
+
+            // Three won fights' treasure; new rivals bring the player's row anew.
+            MyPvp(36).nTreasure = 3;
+            Click(wnd.m_ChangeRivalBtn, () => wnd.MainPVPInfo.PlayerPVP.nTreasure == 3);
+            int snacks = GData.PlayerParams.m_Items.Values.Where(i => i.ItemID == 13001).Sum(i => i.Num);
+            Click(wnd.m_TreasureBtn, () => PopupWnd.g_Instance != null);
+            Assert.Equal("You opened a treasure chest.", Popup());
+            Assert.Equal("Treasure: 0", wnd.m_TreasureLabel.text);
+            Assert.Equal(0, MyPvp(36).nTreasure);
+            Assert.Equal(snacks + 2, GData.PlayerParams.m_Items.Values.Where(i => i.ItemID == 13001).Sum(i => i.Num));
+        }
+
+        [Fact]
+        public void TheTowerShowsItsBossAndTakesTheSupportedHeroAndShowsTheRanking()
+        {
+            Enter(_TOWN_DATA_.ObjectType.Tower, () => TowerWnd.g_Instance != null && TowerWnd.g_Instance.m_FloorLabel.text != "");
+            TowerWnd wnd = TowerWnd.g_Instance;
+            Assert.Equal("Tower floor 1", Game.Label("TowerWnd/m_FloorLabel"));
+            Assert.Equal("Slime King", wnd.m_BossNameLabel.text);
+            Assert.Equal("400/400", wnd.m_BossHealthLabel.text);
+            // No entry on this floor yet: the supported hero window is open, with the fees of _GAMEVAL_.
+            Assert.True(wnd.m_SetSupportedHeroWindow.activeSelf);
+            Assert.Equal("100", wnd.m_CostButtons[1].GetComponentInChildren<UILabel>().text);
+
+            DB_HERO_DATA hero = GData.PlayerParams.m_Heros.Values.First();
+            Click(wnd.m_SetSupportedHeroUnitTransform.GetComponentInChildren<HeroUnit>().gameObject, () => wnd.GetComponentInChildren<SelectHero>() != null);
+            Click(wnd.GetComponentInChildren<SelectHero>().GetComponentsInChildren<HeroUnit>().First(u => u.m_DBHeroData != null && u.m_DBHeroData.lUniqueID == hero.lUniqueID).gameObject, () => wnd.m_ATKLabel.text != "");
+            Assert.Equal(hero.nAttack.ToString(), wnd.m_ATKLabel.text);
+            UICamera.Click(wnd.m_CostButtons[1]);
+            Click(wnd.m_SetSupportedHeroConfirmButton, () => Me.Rows<DB_TOWER_PLAYER_DATA>("tower").Count == 1);
+            DB_TOWER_PLAYER_DATA entry = Me.Rows<DB_TOWER_PLAYER_DATA>("tower")[0];
+            Assert.Equal(hero.lUniqueID, entry.dbSupportedHeroData.lUniqueID);
+            Assert.Equal(100, entry.nSupportCost);
+            Assert.False(wnd.m_SetSupportedHeroWindow.activeSelf);
+
+            // The entry stands on the ranking with no damage yet: no rank.
+            Click(wnd.m_RankingButton, () => wnd.m_Leaderboard.activeSelf);
+            Assert.Equal("Pia", wnd.m_NameLabel.text);
+        }
+
+        /// <summary>From the town's mine building into the camp, joining Wodu with the first hero first if needed.</summary>
+        MineralWarWnd OpenCamp()
+        {
+            Enter(_TOWN_DATA_.ObjectType.Institute, () => MineralWarWnd.g_Instance != null);
+            MineralWarWnd wnd = MineralWarWnd.g_Instance;
+            if (Me.Rows<DB_MINERAL_WAR_DATA>("mineralWar").Count == 0)
+            {
+                Assert.True(wnd.m_DialogLogObj.activeSelf);
+                Click(wnd.m_NextBtn, () => wnd.m_SelectCity.activeSelf);
+                Click(wnd.m_CityGrid.GetComponentsInChildren<CityUnit>().First(u => u.m_CityType == DB_MINERAL_WAR_DATA.CityType.Wodu).gameObject, () => wnd.m_CheckCity.activeSelf);
+                Click(wnd.m_CheckCityOkBtn, () => TeamWnd.g_Instance != null);
+                Assert.Equal("Choose the heroes who guard your mine.", Popup());
+                TeamWnd.g_Instance.m_cuiTeamHeroList[0].Init(GData.PlayerParams.m_Heros.Values.First(), null, false);
+                Click(TeamWnd.g_Instance.m_Btn, () => PopupWnd.g_Instance != null);
+                Assert.Equal("Join the mineral war with this party?", Game.Label("PopupWnd/m_MessageLabel"));
+                Game.Touch("click PopupWnd/m_ConfirmButton");
+            }
+            Game.Wait(() => wnd.m_CampTitle.text != "");
+            Engine.Run(0.5f);
+            return wnd;
+        }
+
+        [Fact]
+        public void TheMineralWarIsJoinedAndTheCampShowsTheCity()
+        {
+            MineralWarWnd wnd = OpenCamp();
+            DB_MINERAL_WAR_DATA row = Me.Rows<DB_MINERAL_WAR_DATA>("mineralWar").Single();
+            Assert.Equal((byte)DB_MINERAL_WAR_DATA.CityType.Wodu, row.bCityType);
+            Assert.Equal(GData.PlayerParams.m_Heros.Values.First().lUniqueID, row.lHeroUniqueIDs[0]);
+            Assert.Equal("Wodu camp", Game.Label("MineralWarWnd/m_CampTitle"));
+            Assert.Equal("0", wnd.m_PlayerMineral.text);
+
+            // The city's mines: its people (the player and the stand-in's player of Wodu).
+            Click(wnd.m_CityRank.m_RankAwardBtn, () => wnd.m_CampReward.m_CampPeople.text != "");
+            Assert.Equal("People: 3", wnd.m_CampReward.m_CampPeople.text);
+        }
+
+        [Fact]
+        public void RivalsOfAnotherCityAreShownAndChangedForMoney()
+        {
+            MineralWarWnd wnd = OpenCamp();
+            Click(wnd.m_GoBattle, () => wnd.m_MineralCityLabel[0].text == "Wodu");
+            Click(wnd.m_MineralCityBtn[0], () => wnd.m_SelectOtherGrid.GetComponentsInChildren<OtherPlayerObj>().Any(o => o.DBMineralWar != null));
+            Assert.Equal(new[] { "Kai" }, wnd.m_SelectOtherGrid.GetComponentsInChildren<OtherPlayerObj>().Where(o => o.DBMineralWar != null).Select(o => o.m_PlayerName.text));
+
+            long money = Me.Resources.money;
+            Click(wnd.m_ChangeRivalBtn, () => PopupWnd.g_Instance != null);
+            Assert.Equal("Change the rivals for 500 money ?", Game.Label("PopupWnd/m_MessageLabel"));
+            Game.Touch("click PopupWnd/m_ConfirmButton");
+            Game.Wait(() => GData.PlayerParams.m_lMoney == money - 500);
+            Assert.Equal(money - 500, Me.Resources.money);
+        }
+    }
+}
