@@ -211,8 +211,14 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (!IsSerialized(f)) continue;
-                    // a hidden field holding one of the game's own components is made by the code, not by the prefab
-                    if (f.IsDefined(typeof(HideInInspector), false) && f.FieldType.Assembly == c.GetType().Assembly) continue;
+                    // a field hidden from the inspector holds in the prefab no object but what the code gives it:
+                    // a reference stays null, a list or array of them is empty
+                    if (f.IsDefined(typeof(HideInInspector), true) && HoldsObjects(f.FieldType))
+                    {
+                        if (f.GetValue(c) == null && f.FieldType != f.FieldType.GetElementType() && !typeof(Object).IsAssignableFrom(f.FieldType))
+                            f.SetValue(c, f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Activator.CreateInstance(f.FieldType));
+                        continue;
+                    }
                     object cur = f.GetValue(c);
                     // an array that the code sized but left empty gets its element objects, as the prefab's array would hold them
                     Array arr = cur as Array;
@@ -224,6 +230,13 @@ namespace UnityEngine
                     object v = FillValue(f.FieldType, f.Name, c, depth);
                     if (v != null) f.SetValue(c, v);
                 }
+        }
+
+        static bool HoldsObjects(Type t)
+        {
+            if (t.IsArray) t = t.GetElementType();
+            else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) t = t.GetGenericArguments()[0];
+            return typeof(Object).IsAssignableFrom(t);
         }
 
         static object FillValue(Type ft, string fieldName, Component owner, int depth)

@@ -184,7 +184,7 @@ namespace TELRELIN.Client.Tests
             EquipRankUpWnd wnd = Open<EquipRankUpWnd>("m_EquipRankUpBtn");
             ClickEquip(wnd.m_SelectEquip, Spare("Detail"));
             m_Game.Touch("click EquipRankUpWnd/m_RankUpOKBtn");
-            Assert.Equal("The equipment must reach level 10 first.", m_Game.Label("PopupWnd/m_MessageLabel"));
+            Assert.Equal("Level 10 must be reached first.", m_Game.Label("PopupWnd/m_MessageLabel"));
             m_Game.Touch("click PopupWnd/m_ConfirmButton");
             Assert.Equal(1, Spare("Detail").cRank);
         }
