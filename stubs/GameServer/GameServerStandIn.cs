@@ -441,7 +441,7 @@ namespace GameServer
 
             M2C_GetActivity activity = new M2C_GetActivity();
             activity.now = DateTime.Now.Ticks;
-            activity.activityData = activity.activityData.Concat(ShopActivities()).ToArray();
+            activity.activityData = ModeActivities().Concat(ShopActivities()).ToArray();
             Send(c, activity);
 
             Send(c, MakeGuildData(player));
