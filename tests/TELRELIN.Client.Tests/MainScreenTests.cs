@@ -97,6 +97,8 @@ namespace TELRELIN.Client.Tests
             // 10 stamina 9.5 minutes ago: three whole 3-minute steps came back.
             Assert.Equal("13/21", game.Label("MainScreen/m_MainAP"));
             Assert.Equal(player.Heroes.Count, MainScreenControll.g_Instance.m_MainHeroSDs.Count);
+            // The marquee runs the announcement that M2C_Government brought.
+            Assert.Equal("Welcome to the game.", game.Label("MainScreen/m_Marquee"));
             // Claimable: the first keep-login day, "Reach level 1" and "Hold 5000 gold"; two reward mails.
             Assert.Equal("3", game.Label("MainScreen/m_QuestRequest"));
             Assert.Equal("2", game.Label("MainScreen/m_NewAward"));
