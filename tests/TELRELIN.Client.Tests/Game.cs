@@ -38,7 +38,7 @@ namespace TELRELIN.Client.Tests
         }
 
         /// <summary>From the title through character creation (or the saved account) to the main screen.</summary>
-        public void Login(string name = "Alice")
+        public void Login(string name = "Alice", bool skipTutorial = true)
         {
             Start();
             Touch("click m_StartBtn");
@@ -50,6 +50,17 @@ namespace TELRELIN.Client.Tests
             }
             Wait(() => MainScreenControll.g_Instance != null && MainScreenControll.g_Instance.gameObject.activeInHierarchy);
             Engine.Run(1f);
+            if (skipTutorial && TutorialWnd.g_Instance != null)
+                SkipTutorial();
+        }
+
+        /// <summary>The new player's first-login lesson: a tap, "Skip" on the first-battle question, then confirm.</summary>
+        public void SkipTutorial()
+        {
+            Wait(() => { Touch("click TutorialWnd"); return TouchScreen.Find("PopupWnd/m_CancelButton") != null; });
+            Touch("click PopupWnd/m_CancelButton");
+            Touch("click PopupWnd/m_ConfirmButton");
+            Wait(() => TutorialWnd.g_Instance == null && (GData.PlayerParams.m_lTutorFlag & 3) == 3);
         }
 
         /// <summary>The server's state of the player who is logged in (the server keeps others too).</summary>
