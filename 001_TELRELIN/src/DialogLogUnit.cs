@@ -2,7 +2,7 @@ using UnityEngine;
 using TELRELIN.GameData;
 
 /// <summary>
-/// One line of the dialog log: speaker and text.
+/// One line of the dialog log: speaker and text, named and worded as DialogWnd shows the line.
 /// </summary>
 public class DialogLogUnit : MonoBehaviour
 {
@@ -11,7 +11,8 @@ public class DialogLogUnit : MonoBehaviour
 
     public void SetData(_DIALOG_ data)
     {
-        m_Name.text = data.pName;
-        m_Talk.text = data.pTalk;
+        // The player's own lines carry the player's name; "{0}" in a line is the player's name too.
+        m_Name.text = data.cHeroType == _DIALOG_.HeroType.PLAYER ? GData.PlayerParams.m_pName : data.pName;
+        m_Talk.text = data.pTalk.IndexOf("{0}") >= 0 ? string.Format(data.pTalk, GData.PlayerParams.m_pName) : data.pTalk;
     }
 }

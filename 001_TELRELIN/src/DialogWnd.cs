@@ -487,7 +487,8 @@ public class DialogWnd : MonoBehaviour
         // Each clone is parented to the grid and repositioned, so the log order follows the order
         // of AddLog calls.
         var CDialogLogUnit = Instantiate(m_DialogLogUnitCache);
-        
+        // The template is inactive, and so is its clone until it is turned on here.
+        CDialogLogUnit.gameObject.SetActive(true);
         CDialogLogUnit.transform.parent = m_DialogLogGrid.transform;
         CDialogLogUnit.transform.localPosition = Vector3.zero;
         CDialogLogUnit.SetData(nextDialog);

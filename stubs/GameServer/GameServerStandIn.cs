@@ -445,6 +445,7 @@ namespace GameServer
             Send(c, activity);
 
             Send(c, MakeGuildData(player));
+            Send(c, MakeDialogData(player));
             SendMaps(c, player);
         }
 

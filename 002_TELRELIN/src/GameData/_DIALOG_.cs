@@ -108,7 +108,7 @@ namespace TELRELIN.GameData
 
                 // Lines keep their table row order within each id, and that order is the playback
                 // order.
-                DialogList[nID].Add(new _DIALOG_());
+                DialogList[nID].Add(new _DIALOG_ { id = nID });
             }
         }
         public static Dictionary<uint, List<_DIALOG_>> DialogList = new Dictionary<uint, List<_DIALOG_>>();

@@ -1,0 +1,74 @@
+using System.Linq;
+using TELRELIN.Network.Protocols.GameClient.GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace TELRELIN.Client.Tests
+{
+    /// <summary>The story dialog before a stage's first battle (chapter "Main 2", stage 401, dialog list 2).</summary>
+    public class DialogTests
+    {
+        /// <summary>Waits until the window takes taps again (the line's effects are done), then taps.</summary>
+        static void Tap(Game game, GameObject button)
+        {
+            game.Wait(() => UIEventListener.Get(DialogWnd.g_Instance.m_NextBtn).onClick != null);
+            UICamera.Click(button);
+            Engine.Frame();
+        }
+
+        static void WaitForLine(Game game, string name, string talk)
+        {
+            game.Wait(() => DialogWnd.g_Instance.m_TalkText.text == talk);
+            Assert.Equal(name, game.Label("DialogWnd/m_TalkerName"));
+            Assert.Equal(talk, game.Label("DialogWnd/m_TalkText"));
+        }
+
+        [Fact]
+        public void AStageStoryPlaysItsLinesWithNextAutoAndTheLogIsSavedAndSkipGoesToTheBattle()
+        {
+            using (Game game = new Game())
+            {
+                game.Login();
+                foreach (uint id in new uint[] { 101, 102 })
+                    game.Player.Rows<DB_MAP_DATA>("maps").Add(new DB_MAP_DATA { lUID = id, lPlayerID = game.Player.LoginId, uMapXID = id });
+                game.Login();
+                game.Touch("click m_AdventureBtn");
+                game.Wait(() => MainMapWnd.g_Instance != null && TouchScreen.Find("m_ChapterObjGrid/001") != null);
+                game.Touch("click m_ChapterObjGrid/001");
+                Assert.Equal("Main 2", game.Label("MainMapWnd/m_Chapter"));
+                game.Touch("click MapPointObj");
+                game.Wait(() => TeamWnd.g_Instance != null);
+                game.Touch("click TeamWnd/m_Btn");
+
+                game.Wait(() => DialogWnd.g_Instance != null);
+                WaitForLine(game, "Hero 18", "The road north is open at last.");
+                Assert.Equal("Main 2", game.Label("DialogWnd/m_TitleLabel"));
+                Assert.NotNull(TouchScreen.Find("DialogWnd/m_LeftHeroEmoticonsPic"));
+                game.Wait(() => GData.PlayerParams.m_DBDialogDataList.Any(d => d.unXmlID == 2));
+                Assert.Equal(2u, game.Player.Rows<DB_DIALOG_DATA>("dialogs").Single().unXmlID);
+
+                DialogWnd wnd = DialogWnd.g_Instance;
+                Tap(game, wnd.m_AutoBtn);
+                Assert.Equal("auto_p", wnd.m_AutoBtnBG.spriteName);
+                WaitForLine(game, "Hero 19", "Then we march before the enemy wakes.");
+                Tap(game, wnd.m_AutoBtn);
+                Assert.Equal("auto_n", wnd.m_AutoBtnBG.spriteName);
+                Tap(game, wnd.m_NextBtn);
+                WaitForLine(game, "Alice", "Follow me, all of you.");
+
+                Tap(game, wnd.m_LogBtn);
+                Assert.True(wnd.m_DialogLogObj.activeSelf);
+                DialogLogUnit[] log = wnd.m_DialogLogGrid.GetComponentsInChildren<DialogLogUnit>();
+                Assert.Equal(new[] { "Hero 18", "Hero 19", "Alice" }, log.Select(u => u.m_Name.text));
+                Assert.Equal("Follow me, all of you.", log[2].m_Talk.text);
+                UICamera.Click(wnd.m_DialogMask);
+                Engine.Frame();
+                Assert.False(wnd.m_DialogLogObj.activeSelf);
+
+                UICamera.Click(wnd.m_SkipBtn);
+                game.Wait(() => BattleMain._instance != null);
+                Assert.Null(DialogWnd.g_Instance);
+            }
+        }
+    }
+}
