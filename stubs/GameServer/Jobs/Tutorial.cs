@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the tutorial's finished lessons and the story dialogs seen.
+// Stand-in for the game's server: the tutorial's finished lessons.
 using TELRELIN.Network;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 
