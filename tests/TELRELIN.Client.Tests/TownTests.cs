@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using GameServer;
 using TELRELIN.GameData;
+using TELRELIN.Network.Protocols.GameClient.GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -246,6 +247,97 @@ namespace TELRELIN.Client.Tests
             OpenWorkshop();
             Game.Touch("click m_ResetBtn");
             Assert.Equal("There is nothing to reset.", m_In.Popup());
+        }
+    }
+
+    /// <summary>One account with the buildings' items; each test logs in again and goes to a building from the main screen.</summary>
+    public sealed class BuildingFixture : IDisposable
+    {
+        public readonly Game Game = new Game();
+
+        public BuildingFixture()
+        {
+            Game.Login("Bea");
+            Player p = Game.Player;
+            foreach (uint id in new uint[] { 17001 })
+            {
+                DB_ITEM_DATA item = DB_ITEM_DATA.CreateItem(id, 10, p.LoginId);
+                item.lUniqueID = p.NewUid(item.lUniqueID);
+                p.Items.Add(item);
+            }
+        }
+
+        public void Dispose() { Game.Dispose(); }
+    }
+
+    public class BuildingTests : IClassFixture<BuildingFixture>
+    {
+        readonly Game Game;
+        Player Me { get { return Game.Player; } }
+
+        public BuildingTests(BuildingFixture fixture)
+        {
+            Game = fixture.Game;
+            Game.Login();
+        }
+
+        /// <summary>From the main screen to the town and that building's window.</summary>
+        void OpenBuilding(string name, Func<bool> open)
+        {
+            Game.Touch("click m_TownBtnVer3");
+            Game.Wait(() => TownMain.g_Instance != null && TownMain.g_Instance.gameObject.activeInHierarchy);
+            Engine.Run(0.5f);
+            UICamera.Click(TownMain.g_Instance.m_BuildingsTransform.GetComponentsInChildren<BuildingUnit>().First(b => b.m_NameLabel.text == name).gameObject);
+            Game.Wait(open);
+            Engine.Run(0.5f);
+        }
+
+        static HeroUnit HeroInList(uint heroId)
+        {
+            return Engine.SceneObjects().Where(go => go.activeInHierarchy && go.transform.parent != null && go.transform.parent.name == "m_Grid")
+                .SelectMany(go => GameObject.HeldComponents<HeroUnit>(go))
+                .FirstOrDefault(u => u.m_DBHeroData != null && u.m_DBHeroData.heroID == heroId);
+        }
+
+        /// <summary>Pulls the laboratory's lever down to its stop and lets go.</summary>
+        static void PullLever()
+        {
+            GameObject bar = LaboratoryWnd.g_Instance.m_Bar;
+            UICamera.Press(bar, true);
+            UICamera.Drag(bar, new Vector2(0f, -200f));
+            UICamera.Press(bar, false);
+            Engine.Frame();
+        }
+
+        [Fact]
+        public void TheLaboratoryResearchesAHeroForAReagent()
+        {
+            OpenBuilding("Laboratory", () => LaboratoryWnd.g_Instance != null);
+            Game.Touch("click m_PlusImg");
+            Game.Wait(() => HeroInList(1001) != null);
+            UICamera.Click(HeroInList(1001).gameObject);
+            Engine.Frame();
+            DB_HERO_DATA hero = GData.PlayerParams.m_Heros.Values.First(h => h.heroID == 1001);
+            PullLever();
+            Assert.Equal("Use 1 Lab Reagent to research " + hero.HeroData.pName + "?", Game.Label("PopupWnd/m_MessageLabel"));
+            Game.Touch("click PopupWnd/m_ConfirmButton");
+            Game.Wait(() => LaboratoryWnd.g_Instance.m_ItemNum.text == "9/1");
+            Engine.Run(1.5f);
+            DB_HERO_DATA server = Me.Heroes.First(h => h.heroID == 1001);
+            Assert.Equal(server.lab_atk, hero.lab_atk);
+            Assert.Equal(server.lab_hp, hero.lab_hp);
+            Assert.Equal(server.lab_crit, hero.lab_crit);
+            Assert.Equal((hero.nAttack - hero.lab_atk) + "(" + hero.lab_atk + "/50)", Game.Label("LaboratoryWnd/m_HeroValue0"));
+            Assert.True(LaboratoryWnd.g_Instance.m_ResultGroup.activeSelf);
+            Assert.Equal(9, Me.Items.Where(i => i.ItemID == 17001).Sum(i => i.Num));
+        }
+
+        [Fact]
+        public void TheLaboratoryWantsAHeroFirst()
+        {
+            OpenBuilding("Laboratory", () => LaboratoryWnd.g_Instance != null);
+            PullLever();
+            Assert.Equal("Choose a hero first.", Game.Label("PopupWnd/m_MessageLabel"));
         }
     }
 }
