@@ -403,6 +403,7 @@ namespace GameServer
             self.ResourcesData = player.Resources;
             self.nLastUseParty = player.LastUseParty;
             self.pInviteId = player.InviteId;
+            self.lLeader = Leader(player).lUniqueID;
             self.nChatPicXid = Profile(player).nChatPicXid;
             self.pIntro = Profile(player).pIntro;
             self.HeroLimit = _GAMEDATA_<_GAMEVAL_>.GetData(_GAMEVAL_.HeroLimitId) == null ? 0 : _GAMEDATA_<_GAMEVAL_>.GetData(_GAMEVAL_.HeroLimitId).Val1;
@@ -435,7 +436,7 @@ namespace GameServer
             town.dbTownData.lAccountID = player.LoginId;
             Send(c, town);
 
-            Send(c, new M2C_UpdateExploreData());
+            Send(c, new M2C_UpdateExploreData { ExploreDataS = player.Rows<DB_EXPLORE_DATA>("explores").ToArray() });
 
             Send(c, MakeTechData(player));
 

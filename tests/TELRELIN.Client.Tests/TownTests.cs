@@ -265,6 +265,7 @@ namespace TELRELIN.Client.Tests
                 item.lUniqueID = p.NewUid(item.lUniqueID);
                 p.Items.Add(item);
             }
+            p.Points = 100;
         }
 
         public void Dispose() { Game.Dispose(); }
@@ -338,6 +339,45 @@ namespace TELRELIN.Client.Tests
             OpenBuilding("Laboratory", () => LaboratoryWnd.g_Instance != null);
             PullLever();
             Assert.Equal("Choose a hero first.", Game.Label("PopupWnd/m_MessageLabel"));
+        }
+        [Fact]
+        public void AnExpeditionStartsIsSpedUpAndSettles()
+        {
+            long money = GData.PlayerParams.m_lMoney, points = Me.Points + Me.FreePoints;
+            int snacks = Me.Items.Where(i => i.ItemID == 13001).Sum(i => i.Num);
+            OpenBuilding("Expedition gate", () => ExploreWnd.g_Instance != null);
+            Game.Touch("click m_LocalIce");
+            Game.Wait(() => ExploreWnd.g_Instance.m_StageName.text != "");
+            Assert.Equal("Ice Field", Game.Label("ExploreWnd/m_StageName"));
+            Assert.Equal("00 30 00", Game.Label("ExploreWnd/m_CostTime"));
+            Game.Touch("click ExploreWnd/m_ExploreNoHeros0");
+            Game.Wait(() => HeroInList(1001) != null);
+            UICamera.Click(HeroInList(1001).gameObject);
+            Engine.Frame();
+            Assert.Equal("This hero is in a party. Send it anyway?", Game.Label("PopupWnd/m_MessageLabel"));
+            Game.Touch("click PopupWnd/m_ConfirmButton");
+            Game.Touch("click SelectHero/m_OKBtn");
+            Game.Touch("click ExploreWnd/m_Explore");
+            Game.Wait(() => GData.PlayerParams.m_ExploreDataS.ContainsKey(101));
+            Engine.Run(0.5f);
+            DB_EXPLORE_DATA running = Me.Rows<DB_EXPLORE_DATA>("explores").Single();
+            Assert.Equal(Me.Heroes.First(h => h.heroID == 1001).lUniqueID, running.lHero1);
+            Assert.True(running.EndTime > DateTime.Now.AddMinutes(29));
+            Assert.True(ExploreWnd.g_Instance.m_CountTime[0].gameObject.activeSelf);
+
+            Game.Touch("click m_LocalIce");
+            Game.Wait(() => ExploreWnd.g_Instance.m_InfoBtnsObj.activeSelf);
+            Game.Touch("click m_ExploerSpeenBtn");
+            Assert.Equal("Finish now for 15 points?", Game.Label("PopupWnd/m_MessageLabel"));
+            Game.Touch("click PopupWnd/m_ConfirmButton");
+            Game.Wait(() => ExploreWnd.g_Instance.m_Result.activeSelf);
+            Engine.Frame();
+            Assert.Equal(new DateTime(0), GData.PlayerParams.m_ExploreDataS[101].EndTime);
+            Assert.Equal(new DateTime(0), running.EndTime);
+            Assert.Equal(points - 15, Me.Points + Me.FreePoints);
+            Assert.Equal(money + 200, GData.PlayerParams.m_lMoney);
+            Assert.Equal(snacks + 1, Me.Items.Where(i => i.ItemID == 13001).Sum(i => i.Num));
+            Assert.Single(ExploreWnd.g_Instance.m_ResultGrid.GetComponentsInChildren<MapShowObj>());
         }
     }
 }
