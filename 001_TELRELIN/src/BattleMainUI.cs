@@ -83,7 +83,7 @@ public class BattleMainUI : BaseWnd
     /// PVP相关。
     /// </summary>
     public GameObject m_PVP;
-    public Transform[] m_PVPHeroTrans;
+    public Transform[] m_PVPHeroTrans = new Transform[2];
     public UILabel[] m_PVPName;
     public UILabel m_PVPTime;
     /// <summary>

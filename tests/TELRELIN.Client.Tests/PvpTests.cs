@@ -94,6 +94,36 @@ namespace TELRELIN.Client.Tests
         }
 
         [Fact]
+        public void AnArenaFightIsFoughtToItsReportAndScored()
+        {
+            PVPWnd wnd = OpenArena1V1();
+            DB_PVP_DATA row = MyPvp(36);
+            // The player's whole team against one hero of the rival's.
+            row.lHeroUID1s = Me.Heroes.Select(h => h.lUniqueID).ToArray();
+            Click(wnd.m_ChangeRivalBtn, () => wnd.lHeroUID1s.Count == Me.Heroes.Count);
+            int score = row.nScore, wins = row.nWin, challenges = row.nChallengeNum;
+            PVPPlayerObj rival = wnd.m_PlayerGrid.GetComponentsInChildren<PVPPlayerObj>()[0];
+            DB_PVP_DATA rivalRow = Game.Server.State.Players.First(p => p.LoginId == rival.DBPVPData.lAID).Rows<DB_PVP_DATA>("pvp").First(r => r.uActivityID == row.uActivityID);
+            rivalRow.lHeroUID1s = rivalRow.lHeroUID1s.Take(1).ToArray();
+            Click(rival.gameObject, () => BattleMain._instance != null);
+            Assert.Null(PVPWnd.g_Instance);
+            Assert.Equal(challenges + 1, MyPvp(36).nChallengeNum);
+
+            Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance != null, 240f, false), "no win report");
+            Engine.Run(3f);
+            Assert.Equal((score + DB_PVP_DATA.PVP_WIN) + "(+" + DB_PVP_DATA.PVP_WIN + ")", BattleReportWin.g_Instance.m_GetPVPScore.text);
+            Assert.Equal(score + DB_PVP_DATA.PVP_WIN, MyPvp(36).nScore);
+            Assert.Equal(wins + 1, MyPvp(36).nWin);
+
+            // Back from the report, the arena shows the new score.
+            Click(BattleReportWin.g_Instance.m_PVP, () => PVPWnd.g_Instance != null);
+            Assert.Equal(score + DB_PVP_DATA.PVP_WIN, GData.PlayerParams.m_MainPVPInfo.PlayerPVP.nScore);
+            // The other tests start from no fights.
+            row.nScore = row.nMaxScore = row.nWin = row.nContinuousWinNum = row.nTreasure = 0;
+            row.nChallengeNum = challenges;
+        }
+
+        [Fact]
         public void TheRankingOpensWithThePlayersByScore()
         {
             PVPWnd wnd = OpenArena1V1();

@@ -64,6 +64,8 @@ namespace GameServer
         void CreateBattle(Connection c, ProtocolBase request)
         {
             C2M_CreateBattle req = (C2M_CreateBattle)request;
+            if (CreateModeBattle(c, req))
+                return;
             Player player = c.Player;
             M2C_CreateBattle reply = new M2C_CreateBattle();
             reply.cBattleType = req.cBattleType;
@@ -142,6 +144,8 @@ namespace GameServer
         void BattleEnd(Connection c, ProtocolBase request)
         {
             C2M_BattleEnd req = (C2M_BattleEnd)request;
+            if (EndModeBattle(c, req))
+                return;
             Player player = c.Player;
             _MAPDATA_ map = _GAMEDATA_<uint, _MAPDATA_>.GetData((uint)player.Value("battle.map"));
             if (map == null || player.Value("battle.seed") != req.iRandSeed)
