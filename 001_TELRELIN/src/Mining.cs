@@ -9,8 +9,8 @@ using UnityEngine;
 public class Mining : MonoBehaviour
 {
     public UILabel m_MiningContent;
-    public GameObject[] m_BingoBtns;
-    public UISprite[] m_BingoSprites;
+    public GameObject[] m_BingoBtns = new GameObject[16];
+    public UISprite[] m_BingoSprites = new UISprite[16];
     public GameObject[] m_BingoLines;
     public UILabel m_AddMineralLable;
     public GameObject m_Battle;

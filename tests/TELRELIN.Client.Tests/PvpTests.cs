@@ -233,6 +233,28 @@ namespace TELRELIN.Client.Tests
         }
 
         [Fact]
+        public void TheMiningBoardIsDealtAndADestinyGivesItsOre()
+        {
+            MineralWarWnd wnd = OpenCamp();
+            Click(wnd.m_GoBattle, () => wnd.m_MineralPit.activeSelf);
+            Click(wnd.m_BigBtn, () => PopupWnd.g_Instance != null);
+            Assert.Equal("New veins were found.", Popup());
+            DB_MINERAL_WAR_DATA row = Me.Rows<DB_MINERAL_WAR_DATA>("mineralWar").Single();
+            Assert.Equal(16, row.uMiningEventIDs.Length);
+
+            // A cell with a Destiny event: take the ore.
+            int cell = Array.FindIndex(row.uMiningEventIDs, id => id == 1);
+            int mineral = row.nMineral;
+            Click(wnd.m_Mining.m_BingoBtns[cell], () => wnd.m_Mining.m_Destiny.activeSelf);
+            Assert.Equal("Take the ore, or try your luck?", wnd.m_Mining.m_MiningContent.text);
+            Click(wnd.m_Mining.m_DestinyBtn, () => PopupWnd.g_Instance != null);
+            Assert.Equal("You got 100 ore.", Popup());
+            Assert.Equal(mineral + 100, row.nMineral);
+            Assert.Equal(1, row.MiningEventFills[cell]);
+            Assert.Equal((mineral + 100).ToString(), wnd.m_PlayerMineral.text);
+        }
+
+        [Fact]
         public void RivalsOfAnotherCityAreShownAndChangedForMoney()
         {
             MineralWarWnd wnd = OpenCamp();
