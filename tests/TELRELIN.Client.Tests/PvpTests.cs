@@ -94,6 +94,36 @@ namespace TELRELIN.Client.Tests
         }
 
         [Fact]
+        public void AnArenaFightIsFoughtToItsReportAndScored()
+        {
+            PVPWnd wnd = OpenArena1V1();
+            DB_PVP_DATA row = MyPvp(36);
+            // The player's whole team against one hero of the rival's.
+            row.lHeroUID1s = Me.Heroes.Select(h => h.lUniqueID).ToArray();
+            Click(wnd.m_ChangeRivalBtn, () => wnd.lHeroUID1s.Count == Me.Heroes.Count);
+            int score = row.nScore, wins = row.nWin, challenges = row.nChallengeNum;
+            PVPPlayerObj rival = wnd.m_PlayerGrid.GetComponentsInChildren<PVPPlayerObj>()[0];
+            DB_PVP_DATA rivalRow = Game.Server.State.Players.First(p => p.LoginId == rival.DBPVPData.lAID).Rows<DB_PVP_DATA>("pvp").First(r => r.uActivityID == row.uActivityID);
+            rivalRow.lHeroUID1s = rivalRow.lHeroUID1s.Take(1).ToArray();
+            Click(rival.gameObject, () => BattleMain._instance != null);
+            Assert.Null(PVPWnd.g_Instance);
+            Assert.Equal(challenges + 1, MyPvp(36).nChallengeNum);
+
+            Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance != null, 240f, false), "no win report");
+            Engine.Run(3f);
+            Assert.Equal((score + DB_PVP_DATA.PVP_WIN) + "(+" + DB_PVP_DATA.PVP_WIN + ")", BattleReportWin.g_Instance.m_GetPVPScore.text);
+            Assert.Equal(score + DB_PVP_DATA.PVP_WIN, MyPvp(36).nScore);
+            Assert.Equal(wins + 1, MyPvp(36).nWin);
+
+            // Back from the report, the arena shows the new score.
+            Click(BattleReportWin.g_Instance.m_PVP, () => PVPWnd.g_Instance != null);
+            Assert.Equal(score + DB_PVP_DATA.PVP_WIN, GData.PlayerParams.m_MainPVPInfo.PlayerPVP.nScore);
+            // The other tests start from no fights.
+            row.nScore = row.nMaxScore = row.nWin = row.nContinuousWinNum = row.nTreasure = 0;
+            row.nChallengeNum = challenges;
+        }
+
+        [Fact]
         public void TheRankingOpensWithThePlayersByScore()
         {
             PVPWnd wnd = OpenArena1V1();
@@ -200,6 +230,28 @@ namespace TELRELIN.Client.Tests
             // The city's mines: its people (the player and the stand-in's player of Wodu).
             Click(wnd.m_CityRank.m_RankAwardBtn, () => wnd.m_CampReward.m_CampPeople.text != "");
             Assert.Equal("People: 3", wnd.m_CampReward.m_CampPeople.text);
+        }
+
+        [Fact]
+        public void TheMiningBoardIsDealtAndADestinyGivesItsOre()
+        {
+            MineralWarWnd wnd = OpenCamp();
+            Click(wnd.m_GoBattle, () => wnd.m_MineralPit.activeSelf);
+            Click(wnd.m_BigBtn, () => PopupWnd.g_Instance != null);
+            Assert.Equal("New veins were found.", Popup());
+            DB_MINERAL_WAR_DATA row = Me.Rows<DB_MINERAL_WAR_DATA>("mineralWar").Single();
+            Assert.Equal(16, row.uMiningEventIDs.Length);
+
+            // A cell with a Destiny event: take the ore.
+            int cell = Array.FindIndex(row.uMiningEventIDs, id => id == 1);
+            int mineral = row.nMineral;
+            Click(wnd.m_Mining.m_BingoBtns[cell], () => wnd.m_Mining.m_Destiny.activeSelf);
+            Assert.Equal("Take the ore, or try your luck?", wnd.m_Mining.m_MiningContent.text);
+            Click(wnd.m_Mining.m_DestinyBtn, () => PopupWnd.g_Instance != null);
+            Assert.Equal("You got 100 ore.", Popup());
+            Assert.Equal(mineral + 100, row.nMineral);
+            Assert.Equal(1, row.MiningEventFills[cell]);
+            Assert.Equal((mineral + 100).ToString(), wnd.m_PlayerMineral.text);
         }
 
         [Fact]
