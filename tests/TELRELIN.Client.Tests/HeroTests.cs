@@ -12,17 +12,22 @@ namespace TELRELIN.Client.Tests
     public sealed class HeroFixture : IDisposable
     {
         public readonly Game Game = new Game();
+        public readonly long SpareEquip;
 
         public HeroFixture()
         {
             Game.Login();
-            Player p = Game.Server.State.Players[0];
+            Player p = Game.Player;
             foreach (uint id in new uint[] { 13101, 14001, 14101, 15101 })
             {
-                DB_ITEM_DATA item = DB_ITEM_DATA.CreateItem(id, 10, p.LoginId);
+                DB_ITEM_DATA item = DB_ITEM_DATA.CreateItem(id, 20, p.LoginId);
                 item.lUniqueID = p.NewUid(item.lUniqueID);
                 p.Items.Add(item);
             }
+            DB_EQUIP_DATA spare = TELRELIN.CommonFunction.WholeHero.CreateEquip(2005, 1, p.LoginId);
+            spare.lUniqueID = p.NewUid(spare.lUniqueID);
+            p.Equips.Add(spare);
+            SpareEquip = spare.lUniqueID;
             p.Resources.money = 100000;
             DB_HERO_DATA hero = p.Heroes.First(h => h.heroID == 1001);
             hero.level = 12;
@@ -36,12 +41,14 @@ namespace TELRELIN.Client.Tests
     {
         readonly Game game;
         readonly Player player;
+        readonly long spareEquip;
 
         public HeroTests(HeroFixture fixture)
         {
+            spareEquip = fixture.SpareEquip;
             game = fixture.Game;
             game.Login();
-            player = game.Server.State.Players[0];
+            player = game.Player;
         }
 
         DB_HERO_DATA ServerHero(uint heroId) { return player.Heroes.First(h => h.heroID == heroId); }
@@ -61,6 +68,11 @@ namespace TELRELIN.Client.Tests
             game.Touch("click m_HeroBtnVer3");
             game.Touch("click " + task);
             game.Wait(() => FindHeroUnit(heroId) != null);
+        }
+
+        static T FindUnit<T>(Func<T, bool> match) where T : Component
+        {
+            return Engine.SceneObjects().Where(go => go.activeInHierarchy).SelectMany(go => GameObject.HeldComponents<T>(go)).FirstOrDefault(match);
         }
 
         static HeroUnit FindHeroUnit(uint heroId)
@@ -157,6 +169,84 @@ namespace TELRELIN.Client.Tests
             Assert.Equal(money - 150, player.Resources.money);
             Assert.Equal(65, GData.PlayerParams.m_Heros[ServerHero(1001).lUniqueID].GetLevelLimit());
             Assert.Equal("65", game.Label("HeroExceedWnd/m_SuccessHeroAfter"));
+        }
+
+        [Fact]
+        public void LevelUpFeedsTheCakesAndFollowsTheExpCurve()
+        {
+            long money = player.Resources.money;
+            int cakes = ServerItems(13101);
+            OpenHero("m_HeroLevelBtn", 1001);
+            game.Touch("click HeroLevelUpWnd/m_ItemTrans0");
+            UICamera.Click(FindUnit<ItemUnit>(u => u.m_DBItem != null && u.m_DBItem.ItemID == 13101).gameObject);
+            Engine.Frame();
+            game.Touch("click PopupWnd/m_CounterMaxButton");
+            game.Touch("click PopupWnd/m_ConfirmButton");
+            game.Touch("click HeroLevelUpWnd/m_ConfirmButton");
+            Assert.Equal("1000", game.Label("HeroLevelUpWnd/m_AddExp"));
+            Assert.Equal("13", game.Label("HeroLevelUpWnd/m_NextHeroLevel"));
+            game.Touch("click HeroLevelUpWnd/m_MergeOKBtn");
+            Confirm(() => ServerHero(1001).level == 13);
+            Assert.Equal("13", game.Label("HeroLevelUpWnd/m_NextLevelInfo"));
+            game.Wait(() => !HeroLevelUpWnd.g_Instance.m_EffectMask.activeSelf);
+            game.Touch("click HeroLevelUpWnd/m_MergeSuccess");
+
+            Assert.Equal("LV.13", game.Label("HeroLevelUpWnd/m_HeroLevel"));
+            Assert.Equal(_EXPDATA_.g_HeroExp.GetExp(12) + 1000, ServerHero(1001).exp);
+            Assert.Equal(13, GData.PlayerParams.m_Heros[ServerHero(1001).lUniqueID].level);
+            Assert.Equal(cakes - 20, ServerItems(13101));
+            Assert.Equal(money - 2000, player.Resources.money);
+        }
+
+        [Fact]
+        public void LevelUpWithoutItemsGetsItsMessage()
+        {
+            OpenHero("m_HeroLevelBtn", 1002);
+            game.Touch("click HeroLevelUpWnd/m_MergeOKBtn");
+
+            Assert.Equal("Choose the items to feed first.", game.Label("PopupWnd/m_MessageLabel"));
+        }
+
+        [Fact]
+        public void GiftFromTheDetailRaisesTheAffectionByTheItemsRule()
+        {
+            int flowers = ServerItems(15101), feeling = ServerHero(1001).nFeeling;
+            OpenHero("m_HeroWndBtn", 1001);
+            game.Touch("click HeroDetailWnd/m_FeelAddBtn");
+            UICamera.Click(FindUnit<ItemUnit>(u => u.m_DBItem != null && u.m_DBItem.ItemID == 15101 && u.transform.parent.name == "m_GiftGrid").gameObject);
+            Engine.Frame();
+            game.Touch("click PopupWnd/m_CounterPlusButton");
+            Assert.Equal("+10 affection", game.Label("PopupWnd/m_FeelLabel1"));
+
+            Confirm(() => ServerHero(1001).nFeeling == feeling + 10);
+
+            Assert.Equal(flowers - 2, ServerItems(15101));
+            Assert.Equal(feeling + 10, GData.PlayerParams.m_Heros[ServerHero(1001).lUniqueID].nFeeling);
+            Assert.Equal((feeling + 10).ToString(), game.Label("HeroDetailWnd/m_GiftFeelPreNum"));
+        }
+
+        [Fact]
+        public void WeaponChangeAndSwapFromTheDetail()
+        {
+            long[] worn = (long[])ServerHero(1001).lEquipUIDs.Clone();
+            OpenHero("m_HeroWndBtn", 1001);
+            game.Touch("click HeroDetailWnd/m_MarkObjs2");
+            game.Touch("click HeroDetailWnd/m_ChangeWeaponBtn");
+            UICamera.Click(FindUnit<EquipUnit>(u => u.m_DBEquipData != null && u.m_DBEquipData.lUniqueID == spareEquip).gameObject);
+            Engine.Frame();
+
+            Confirm(() => ServerHero(1001).lEquipUIDs[0] == spareEquip);
+
+            Assert.Equal(worn[1], ServerHero(1001).lEquipUIDs[1]);
+            Assert.Equal(spareEquip, GData.PlayerParams.m_Heros[ServerHero(1001).lUniqueID].lEquipUIDs[0]);
+            Assert.Equal("Equip 5 LV.1", game.Label("HeroDetailWnd/m_WeaponName"));
+
+            game.Touch("click HeroDetailWnd/m_ExchangeWeaponsBtn");
+            game.Wait(() => ServerHero(1001).lEquipUIDs[1] == spareEquip);
+            Engine.Run(0.5f);
+            Assert.Equal(worn[1], ServerHero(1001).lEquipUIDs[0]);
+            Assert.Equal(spareEquip, GData.PlayerParams.m_Heros[ServerHero(1001).lUniqueID].lEquipUIDs[1]);
+            Assert.Equal("Equip 2 LV.1", game.Label("HeroDetailWnd/m_WeaponName"));
         }
     }
 }

@@ -73,6 +73,10 @@ namespace GameServer
                 addExp += (long)own.ItemData.uParam1.FirstOrDefault() * food.Num;
                 money += (long)own.ItemData.uParam2.FirstOrDefault() * food.Num;
             }
+            // The town's exp event raises the whole total by its percent, as the window counts it.
+            DB_TOWN_DATA town = TownData(p);
+            if (town.CheckEventType(_TOWN_EVENT_DATA_.Type.HeroLeveUpExp))
+                addExp = (long)Math.Floor(addExp * (1 + _GAMEDATA_<uint, _TOWN_EVENT_DATA_>.GetData(town.unEventXID).nValue / 100f));
             List<DB_ITEM_DATA> changed = new List<DB_ITEM_DATA>();
             if (foods.Count > 0 && p.Resources.money >= money && !hero.IsReachLevelLimit)
             {
