@@ -248,5 +248,34 @@ namespace TELRELIN.Client.Tests
             Assert.Equal(spareEquip, GData.PlayerParams.m_Heros[ServerHero(1001).lUniqueID].lEquipUIDs[1]);
             Assert.Equal("Equip 2 LV.1", game.Label("HeroDetailWnd/m_WeaponName"));
         }
+
+        [Fact]
+        public void TeamEditFromTheHeroListAndTeamChangeFromTheMainScreen()
+        {
+            game.Touch("click m_HeroBtnVer3");
+            game.Touch("click m_HeroEditTeamBtn");
+            game.Wait(() => TeamWnd.g_Instance != null && TeamWnd.g_Instance.m_cuiTeamHeroList.Count == 4);
+            game.Touch("click TeamWnd/m_RightPage");
+            game.Wait(() => player.LastUseParty == 2);
+            UICamera.Click(TeamWnd.g_Instance.m_cuiTeamHeroList[0].gameObject);
+            Engine.Frame();
+            UICamera.Click(FindHeroUnit(1002).gameObject);
+            game.Wait(() => ServerHero(1002).acParty[1] == 1);
+            Engine.Run(0.5f);
+
+            Assert.Equal(1, GData.PlayerParams.m_Heros[ServerHero(1002).lUniqueID].acParty[1]);
+            Assert.Equal(new uint[] { 1002 }, MainScreenControll.g_Instance.m_MainHeroSDs.Select(sd => sd.m_DBhero.heroID));
+            Assert.Equal(0, ServerHero(1001).acParty[1]);
+
+            game.Touch("click MainScreen/m_DisAbleObj6");
+            game.Wait(() => TeamWnd.g_Instance == null);
+            game.Touch("click MainScreen/m_TeamButton");
+            game.Wait(() => TeamWnd.g_Instance != null);
+            game.Touch("click TeamWnd/m_LeftPage");
+            Assert.Equal("This team is empty. Go to another team?", game.Label("PopupWnd/m_MessageLabel"));
+            Confirm(() => player.LastUseParty == 1);
+
+            Assert.Equal(player.Heroes.Count(h => h.acParty[0] != 0), MainScreenControll.g_Instance.m_MainHeroSDs.Count);
+        }
     }
 }
