@@ -216,6 +216,12 @@ public class Hostel : BaseWnd
         }
     }
 
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        g_Instance = null;
+    }
+
     /// <summary>
     /// A press held on a gift item for more than one second opens the item's info instead of the
     /// gift dialog; clearing m_DragItem keeps it from firing twice.

@@ -277,5 +277,32 @@ namespace TELRELIN.Client.Tests
 
             Assert.Equal(player.Heroes.Count(h => h.acParty[0] != 0), MainScreenControll.g_Instance.m_MainHeroSDs.Count);
         }
+
+        [Fact]
+        public void DailyTouchAndGiftInTheHostelFromTheItemBag()
+        {
+            game.Touch("click m_ItemButton");
+            game.Wait(() => ItemWnd.g_Instance != null && ItemWnd.g_Instance.gameObject.activeInHierarchy);
+            UICamera.Click(ItemWnd.g_Instance.GetComponentsInChildren<ItemUnit>().First(u => u.m_DBItem != null && u.m_DBItem.ItemID == 15101 && u.gameObject.activeInHierarchy).gameObject);
+            Engine.Frame();
+            game.Touch("click ItemWnd/m_UseItemBtn");
+            game.Wait(() => Hostel.g_Instance != null);
+            Engine.Run(2f);
+            int feeling = ServerHero(1001).nFeeling, flowers = ServerItems(15101);
+            game.Touch("click Hostel/m_AddAllFeelButton");
+            game.Wait(() => player.Heroes.All(h => h.feeling_time.Date == DateTime.Now.Date));
+            Assert.Equal(feeling + 1, ServerHero(1001).nFeeling);
+
+            game.Touch("click Hostel/m_GiftBtn");
+            UICamera.Click(FindUnit<ItemUnit>(u => u.m_DBItem != null && u.m_DBItem.ItemID == 15101 && u.transform.parent.name == "m_GiftGrid").gameObject);
+            Engine.Frame();
+            Confirm(() => ServerHero(1001).nFeeling == feeling + 6);
+
+            Assert.Equal(flowers - 1, ServerItems(15101));
+            Assert.Equal(feeling + 6, GData.PlayerParams.m_Heros[ServerHero(1001).lUniqueID].nFeeling);
+            Assert.Equal((feeling + 6) + "/100", game.Label("Hostel/m_FeelNumLabel"));
+            game.Touch("click MainScreen/m_DisAbleObj6");
+            game.Wait(() => Hostel.g_Instance == null);
+        }
     }
 }

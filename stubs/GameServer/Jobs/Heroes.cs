@@ -210,6 +210,26 @@ namespace GameServer
             Send(c, reply);
         }
 
+        [Handles(ProtocolID.C2M_HeroAddFeel)]
+        void HeroAddFeel(Connection c, ProtocolBase request)
+        {
+            DB_HERO_DATA hero = FindHero(c.Player, ((C2M_HeroAddFeel)request).lHeroUID);
+            if (hero == null)
+                return;
+            // The hostel's rule: one touch a day while feeling is below game value HeroFeelLimitId;
+            // the hostel shows it as +1.
+            _GAMEVAL_ limit = _GAMEVAL_.GetData(_GAMEVAL_.HeroFeelLimitId);
+            M2C_HeroAddFeel reply = new M2C_HeroAddFeel();
+            if (limit != null && hero.feeling_time.Date != DateTime.Now.Date && hero.nFeeling < limit.Val1)
+            {
+                hero.nFeeling++;
+                hero.feeling_time = DateTime.Now;
+                reply.nAddFeel = 1;
+            }
+            reply.dbHeroData = hero;
+            Send(c, reply);
+        }
+
         [Handles(ProtocolID.C2M_HeroEquip)]
         void HeroEquip(Connection c, ProtocolBase request)
         {
