@@ -73,6 +73,10 @@ namespace GameServer
                 addExp += (long)own.ItemData.uParam1.FirstOrDefault() * food.Num;
                 money += (long)own.ItemData.uParam2.FirstOrDefault() * food.Num;
             }
+            // The town's exp event raises the whole total by its percent, as the window counts it.
+            DB_TOWN_DATA town = TownData(p);
+            if (town.CheckEventType(_TOWN_EVENT_DATA_.Type.HeroLeveUpExp))
+                addExp = (long)Math.Floor(addExp * (1 + _GAMEDATA_<uint, _TOWN_EVENT_DATA_>.GetData(town.unEventXID).nValue / 100f));
             List<DB_ITEM_DATA> changed = new List<DB_ITEM_DATA>();
             if (foods.Count > 0 && p.Resources.money >= money && !hero.IsReachLevelLimit)
             {
@@ -203,6 +207,26 @@ namespace GameServer
             reply.dbItemData = item;
             reply.dbHeroData = hero;
             p.Items.RemoveAll(i => i.Num <= 0);
+            Send(c, reply);
+        }
+
+        [Handles(ProtocolID.C2M_HeroAddFeel)]
+        void HeroAddFeel(Connection c, ProtocolBase request)
+        {
+            DB_HERO_DATA hero = FindHero(c.Player, ((C2M_HeroAddFeel)request).lHeroUID);
+            if (hero == null)
+                return;
+            // The hostel's rule: one touch a day while feeling is below game value HeroFeelLimitId;
+            // the hostel shows it as +1.
+            _GAMEVAL_ limit = _GAMEVAL_.GetData(_GAMEVAL_.HeroFeelLimitId);
+            M2C_HeroAddFeel reply = new M2C_HeroAddFeel();
+            if (limit != null && hero.feeling_time.Date != DateTime.Now.Date && hero.nFeeling < limit.Val1)
+            {
+                hero.nFeeling++;
+                hero.feeling_time = DateTime.Now;
+                reply.nAddFeel = 1;
+            }
+            reply.dbHeroData = hero;
             Send(c, reply);
         }
 
