@@ -262,7 +262,7 @@ public partial class TeamWnd : BaseWnd
     {
         // Start on the team used last.
         _teamIndex = GData.PlayerParams.GetLastUseTeamIndex();//得到默认队伍索引值
-        if (m_OpenType == OpenType.BattleEdit || m_OpenType == OpenType.FeelEdit || m_OpenType == OpenType.MineralWarEdit)
+        if (m_OpenType == OpenType.BattleEdit || m_OpenType == OpenType.FeelEdit || m_OpenType == OpenType.MineralWarEdit || m_OpenType == OpenType.TowerBoss)
         {
             m_MapData = _GAMEDATA_<uint, _MAPDATA_>.GetData(m_DBMapData.uMapXID);
             if (MainMapWnd.g_Instance != null)
@@ -306,6 +306,7 @@ public partial class TeamWnd : BaseWnd
                 _apCost.text = _STRINGDATA_.GetString(1702);
                 GetTeamHeroObj();
                 m_Btn.SetActive(true);
+                UIEventListener.Get(m_Btn).onClick = x => OnClick_GoBattle();
                 SetInformation();
                 break;
             case OpenType.MineralWarGarrisonEdit:
@@ -331,6 +332,7 @@ public partial class TeamWnd : BaseWnd
                 break;
             case OpenType.BattleEdit:
             case OpenType.FeelEdit:
+            case OpenType.TowerBoss:
                 UIEventDispatcher.Get(m_ToEditOrAuto).onTap = OnClick_GoTeamEdit;
                 if (MainMapWnd.g_Instance != null)
                 {

@@ -195,6 +195,57 @@ namespace TELRELIN.Client.Tests
             Assert.Equal("Pia", wnd.m_NameLabel.text);
         }
 
+        /// <summary>Fills the team window's slots with the player's heroes and starts the battle.</summary>
+        void FightWithAllHeroes()
+        {
+            TeamWnd team = TeamWnd.g_Instance;
+            DB_HERO_DATA[] heroes = GData.PlayerParams.m_Heros.Values.Take(4).ToArray();
+            for (int i = 0; i < heroes.Length; i++)
+                team.m_cuiTeamHeroList[i].Init(heroes[i], null, false);
+            Click(team.m_Btn, () => BattleMain._instance != null);
+            Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance != null, 240f, false), "no win report");
+            Engine.Run(3f);
+        }
+
+        [Fact]
+        public void TheTowerBossIsFoughtAndItsDamageIsRecordedOnTheFloor()
+        {
+            // The player's entry on floor 1, whose boss has 10 health left.
+            System.Collections.Generic.List<DB_TOWER_PLAYER_DATA> entries = Me.Rows<DB_TOWER_PLAYER_DATA>("tower");
+            DB_TOWER_PLAYER_DATA entry = entries.FirstOrDefault(e => e.unMapXID == 501);
+            bool made = entry == null;
+            if (made)
+            {
+                entry = new DB_TOWER_PLAYER_DATA { unActivityUID = DB_ACTIVITY_DATA.TOWER_BOSS * 100 + 1, unMapXID = 501, lAccountID = Me.LoginId, dbSupportedHeroData = Me.Heroes[0] };
+                entries.Add(entry);
+            }
+            entry.nAttackDamage = 390;
+            entry.nSkillDamage = entry.nChallengeTimes = 0;
+            Enter(_TOWN_DATA_.ObjectType.Tower, () => TowerWnd.g_Instance != null && TowerWnd.g_Instance.m_BossHealthLabel.text == "10/400");
+            Click(TowerWnd.g_Instance.m_EnterButton, () => TeamWnd.g_Instance != null);
+            FightWithAllHeroes();
+
+            BattleReportWin report = BattleReportWin.g_Instance;
+            Assert.Equal("0 / 400", report.m_HPValue.text);
+            Assert.Equal("Pia", report.m_MVPLabel.text);
+            Assert.Equal(400, entry.nAttackDamage + entry.nSkillDamage);
+            Assert.Equal(1, entry.nChallengeTimes);
+            // Back in the tower, the boss stands on the next floor.
+            for (int i = 0; i < 5 && TowerWnd.g_Instance == null; i++)
+            {
+                UICamera.Click(report.m_BottomTip);
+                Engine.Run(1f);
+            }
+            Game.Wait(() => TowerWnd.g_Instance != null && TowerWnd.g_Instance.m_FloorLabel.text != "");
+            Assert.Equal("Tower floor 2", TowerWnd.g_Instance.m_FloorLabel.text);
+            Assert.Equal("400/400", TowerWnd.g_Instance.m_BossHealthLabel.text);
+            // The other tests start from floor 1 with no entry.
+            if (made)
+                entries.Remove(entry);
+            else
+                entry.nAttackDamage = entry.nSkillDamage = entry.nChallengeTimes = 0;
+        }
+
         /// <summary>From the town's mine building into the camp, joining Wodu with the first hero first if needed.</summary>
         MineralWarWnd OpenCamp()
         {
@@ -268,6 +319,34 @@ namespace TELRELIN.Client.Tests
             Game.Touch("click PopupWnd/m_ConfirmButton");
             Game.Wait(() => GData.PlayerParams.m_lMoney == money - 500);
             Assert.Equal(money - 500, Me.Resources.money);
+        }
+
+        [Fact]
+        public void ARaidBeatsARivalAndTakesPartOfItsMineral()
+        {
+            MineralWarWnd wnd = OpenCamp();
+            // Kai of Wodu guards 200 mineral with one hero.
+            DB_MINERAL_WAR_DATA rivalRow = Game.Server.State.Players.First(p => p.Name == "Kai").Rows<DB_MINERAL_WAR_DATA>("mineralWar").Single();
+            WineralWarHeroInfo[] party = rivalRow.mineralWarPartyHeroList;
+            rivalRow.mineralWarPartyHeroList = party.Take(1).ToArray();
+            rivalRow.nMineral = 200;
+            DB_MINERAL_WAR_DATA row = Me.Rows<DB_MINERAL_WAR_DATA>("mineralWar").Single();
+            int mineral = row.nMineral;
+            Click(wnd.m_GoBattle, () => wnd.m_MineralCityLabel[0].text == "Wodu");
+            Click(wnd.m_MineralCityBtn[0], () => wnd.m_SelectOtherGrid.GetComponentsInChildren<OtherPlayerObj>().Any(o => o.DBMineralWar != null));
+            Click(wnd.m_SelectOtherGrid.GetComponentsInChildren<OtherPlayerObj>().First(o => o.DBMineralWar != null && o.DBMineralWar.stPlayerName == "Kai").gameObject, () => TeamWnd.g_Instance != null);
+            FightWithAllHeroes();
+
+            Assert.Equal("20", BattleReportWin.g_Instance.m_GetMineral.text);
+            Assert.Equal(mineral + 20, row.nMineral);
+            Assert.Equal(180, rivalRow.nMineral);
+            // Back to Wodu's rivals: Kai is beaten.
+            Click(BattleReportWin.g_Instance.m_MineralWar, () => MineralWarWnd.g_Instance != null && MineralWarWnd.g_Instance.m_SelectOtherGrid.GetComponentsInChildren<OtherPlayerObj>().Any(o => o.DBMineralWar != null));
+            Assert.True(MineralWarWnd.g_Instance.m_SelectOtherGrid.GetComponentsInChildren<OtherPlayerObj>().First(o => o.DBMineralWar != null && o.DBMineralWar.stPlayerName == "Kai").m_Mask.activeSelf);
+            // The other tests start with no mineral.
+            row.nMineral = mineral;
+            row.nPlunder = rivalRow.nMineral = 0;
+            rivalRow.mineralWarPartyHeroList = party;
         }
     }
 }

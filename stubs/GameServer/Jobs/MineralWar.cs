@@ -111,9 +111,14 @@ namespace GameServer
         void MineralRivals(Player player, M2C_GetMineralWarData reply, List<DB_MINERAL_WAR_DATA> all)
         {
             reply.dbMineralWarDatas = all.Where(r => r.bCityType == reply.bCityType && r.lAccountID != player.LoginId && r.lHeroUniqueIDs.Any(uid => uid != 0)).ToArray();
-            reply.nBattleWins = new int[reply.dbMineralWarDatas.Length];
             if (player.Value("mineralWar.rivalTime") < DateTime.Now.Ticks)
+            {
+                // New rivals: none of them beaten yet.
+                foreach (string key in player.Values.Keys.Where(k => k.StartsWith("mineralWar.beaten.")).ToList())
+                    player.Values.Remove(key);
                 player.Values["mineralWar.rivalTime"] = DateTime.Now.AddMinutes(MineralRivalMinutes).Ticks;
+            }
+            reply.nBattleWins = reply.dbMineralWarDatas.Select(r => (int)player.Value("mineralWar.beaten." + r.lAccountID)).ToArray();
             reply.upBattleRivalTime = player.Value("mineralWar.rivalTime");
         }
 

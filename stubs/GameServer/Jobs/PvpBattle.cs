@@ -30,6 +30,8 @@ namespace GameServer
         /// <summary>The battles of these modes; false leaves the request to the stage battle.</summary>
         bool CreateModeBattle(Connection c, C2M_CreateBattle req)
         {
+            if (CreateRaidOrTowerBattle(c, req))
+                return true;
             if (!IsPvpBattle(req.cBattleType))
                 return false;
             Player player = c.Player;
@@ -94,6 +96,8 @@ namespace GameServer
         /// <summary>The end of these modes' battles; false leaves it to the stage battle.</summary>
         bool EndModeBattle(Connection c, C2M_BattleEnd req)
         {
+            if (EndRaidOrTowerBattle(c, req))
+                return true;
             Player player = c.Player;
             if (!IsPvpBattle(req.cBattleType) || player.Value("pvp.seed") != req.iRandSeed)
                 return false;
