@@ -11,7 +11,7 @@ public enum STR : uint
 /// </summary>
 public enum _STRING_INDEX : uint
 {
-    STRING_POPUP_TITLE,
+    STRING_POPUP_TITLE = 13201,
     STRING_Order_CM003,
     STRING_POPUP_LACK_PCASH,
     STRING_POPUP_LACK_MONEY,

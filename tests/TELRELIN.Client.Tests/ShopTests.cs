@@ -220,5 +220,73 @@ namespace TELRELIN.Client.Tests
             Buy("Large chest");
             Assert.Equal("This would pass your monthly spending limit.", m_Game.Label("PopupWnd/m_MessageLabel"));
         }
+
+        /// <summary>The shop's cell that sells that article, then its info window.</summary>
+        void SelectCommodity(string name)
+        {
+            Func<CommodityUnit> cell = () => CocWnd.g_Instance == null ? null : CocWnd.g_Instance.GetComponentsInChildren<CommodityUnit>().FirstOrDefault(u => u.GetComponentsInChildren<ItemUnit>().Any(i => i.m_ItemXml != null && i.m_ItemXml.pName == name));
+            m_Game.Wait(() => cell() != null);
+            UICamera.Click(cell().gameObject);
+            m_Game.Wait(() => CommodityInfoWnd.g_Instance != null);
+        }
+
+        [Fact]
+        public void TheTownShopSellsForGoldAndTooLittleFameGetsTheMessage()
+        {
+            m_Game.Touch("click m_TownBtnVer3");
+            m_Game.Wait(() => TownMain.g_Instance != null && TownMain.g_Instance.gameObject.activeInHierarchy);
+            UICamera.Click(TownMain.g_Instance.m_BuildingsTransform.GetComponentsInChildren<BuildingUnit>().First(b => b.m_ObjectType == TELRELIN.GameData._TOWN_DATA_.ObjectType.Coc).gameObject);
+            m_Game.Wait(() => SelectCocWnd.g_Instance != null);
+            m_Game.Touch("wait 0.2");
+            m_Game.Touch("click SelectCocWnd/m_CocWndBtn");
+            SelectCommodity("Hero Snack");
+            Assert.Equal("Shop", m_Game.Label("CocWnd/m_Title"));
+            Assert.Equal("Restock 5/5", m_Game.Label("CocWnd/m_RefreshBtnLabel"));
+            Assert.Equal("Hero Snack", m_Game.Label("CommodityInfoWnd/m_CommodityName"));
+            long money = GData.PlayerParams.m_lMoney;
+            int snacks = Owned(13001);
+            m_Game.Touch("click CommodityInfoWnd/m_ConfirmButton");
+            Assert.Equal("Buy Hero Snack for 300 Gold?", m_Game.Label("PopupWnd/m_MessageLabel"));
+            m_Game.Touch("click PopupWnd/m_ConfirmButton");
+            m_Game.Wait(() => Owned(13001) == snacks + 5);
+
+            Assert.Equal(money - 300, GData.PlayerParams.m_lMoney);
+            Assert.Equal(money - 300, m_Fixture.Player.Resources.money);
+            Assert.True(m_Fixture.Player.Rows<DB_COMMODITY_DATA>("commodities").Single(g => g.xID == 1).purchased);
+            m_Game.Wait(() => CocWnd.g_Instance.GetComponentsInChildren<ItemUnit>().Any(i => i.m_ItemXml != null && i.m_ItemXml.id == 13001 && i.m_SelectLabel.text == "Sold"));
+
+            SelectCommodity("Flower");
+            m_Game.Touch("click CommodityInfoWnd/m_ConfirmButton");
+            Assert.Equal("Not enough fame.", m_Game.Label("PopupWnd/m_MessageLabel"));
+            m_Game.Touch("click PopupWnd/m_ConfirmButton");
+            m_Game.Touch("click CommodityInfoWnd/m_CancelButton");
+        }
+
+        [Fact]
+        public void TheGuildStoreSellsForGuildCoins()
+        {
+            m_Game.Touch("click m_TownBtnVer3");
+            m_Game.Wait(() => TownMain.g_Instance != null && TownMain.g_Instance.gameObject.activeInHierarchy);
+            UICamera.Click(TownMain.g_Instance.m_BuildingsTransform.GetComponentsInChildren<BuildingUnit>().First(b => b.m_ObjectType == TELRELIN.GameData._TOWN_DATA_.ObjectType.Guild).gameObject);
+            m_Game.Wait(() => GuildJoinWnd.g_Instance != null && GuildJoinWnd.g_Instance.m_RankingGuildJoinUnitsGrid.transform.childCount > 0);
+            UICamera.Click(GuildJoinWnd.g_Instance.m_RankingGuildJoinUnitsGrid.GetComponentsInChildren<GuildJoinUnit>().First(u => u.m_GuildName.text == "Silver Hawks").gameObject);
+            m_Game.Touch("click PopupWnd/m_ConfirmButton");
+            m_Game.Wait(() => GuildJoinWnd.g_Instance == null && GuildMain.g_Instance != null);
+            DB_GUILD_MEMBER_DATA member = m_Fixture.Player.Rows<DB_GUILD_MEMBER_DATA>("guildMember").Single();
+            member.currency = 100;
+
+            m_Game.Touch("wait 0.5");
+            m_Game.Touch("click GuildMain/m_Buttons8");
+            SelectCommodity("Rank Stone 1");
+            Assert.Equal("Guild store", m_Game.Label("CocWnd/m_Title"));
+            int stones = Owned(12001);
+            m_Game.Touch("click CommodityInfoWnd/m_ConfirmButton");
+            Assert.Equal("Buy Rank Stone 1 for 30 Guild coins?", m_Game.Label("PopupWnd/m_MessageLabel"));
+            m_Game.Touch("click PopupWnd/m_ConfirmButton");
+            m_Game.Wait(() => Owned(12001) == stones + 1);
+
+            Assert.Equal(70, member.currency);
+            m_Game.Wait(() => m_Game.Label("CocWnd/m_GuildCurrencyValue") == "70");
+        }
     }
 }

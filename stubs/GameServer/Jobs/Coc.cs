@@ -1,0 +1,165 @@
+// Stand-in for the game's server: the shops (town, PVP and guild store) and the exchanges (issue 13).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using TELRELIN.GameData;
+using TELRELIN.Network;
+using TELRELIN.Network.Protocols.GameClient.GameServer;
+
+namespace GameServer
+{
+    public partial class GameServerStandIn
+    {
+        #region shops
+
+        static readonly _COMMODITY_DATA_.CocType[] CocTypes = { _COMMODITY_DATA_.CocType.Town, _COMMODITY_DATA_.CocType.PVP, _COMMODITY_DATA_.CocType.Guild };
+
+        /// <summary>
+        /// The player's shops, one per type: made on first use, restocked when their time has come,
+        /// their paid restocks counted again each day.
+        /// </summary>
+        List<DB_COC_DATA> Cocs(Player p)
+        {
+            List<DB_COC_DATA> cocs = p.Rows<DB_COC_DATA>("coc");
+            foreach (_COMMODITY_DATA_.CocType type in CocTypes)
+            {
+                DB_COC_DATA coc = cocs.FirstOrDefault(x => x.typeValue == (byte)type);
+                if (coc == null)
+                {
+                    coc = new DB_COC_DATA { uniqueID = p.LoginId * 10 + (long)type, accountID = p.LoginId, typeValue = (byte)type };
+                    cocs.Add(coc);
+                }
+                if (coc.updateRefreshCountTime <= DateTime.Now)
+                {
+                    coc.refreshCount = 0;
+                    coc.updateRefreshCountTime = DateTime.Today.AddDays(1);
+                }
+                if (coc.autoRefreshTime <= DateTime.Now)
+                    Restock(p, coc);
+            }
+            return cocs;
+        }
+
+        /// <summary>
+        /// New goods: GetCocCommodityNumber rows of the shop's type (those CheckCocCoin allows),
+        /// picked by their rate without repeats; the next restock is at midnight.
+        /// </summary>
+        static void Restock(Player p, DB_COC_DATA coc)
+        {
+            List<DB_COMMODITY_DATA> goods = p.Rows<DB_COMMODITY_DATA>("commodities");
+            goods.RemoveAll(g => g.cocID == coc.uniqueID);
+            List<_COMMODITY_DATA_> pool = _GAMEDATA_<_COMMODITY_DATA_>.GetDataList().Where(d => d.cocTypeValue == coc.typeValue && d.CheckCocCoin()).ToList();
+            for (int n = _GAMEVAL_.GetCocCommodityNumber(coc.typeValue); n > 0 && pool.Count > 0; n--)
+            {
+                int i = ShopGoods.Pick(pool.Select(d => Math.Max(d.rate, 1)).ToList());
+                goods.Add(new DB_COMMODITY_DATA { cocID = coc.uniqueID, accountID = p.LoginId, xID = pool[i].id });
+                pool.RemoveAt(i);
+            }
+            coc.autoRefreshTime = DateTime.Today.AddDays(1);
+        }
+
+        void SendCocData(Connection c, Player p)
+        {
+            M2C_SetCocData reply = new M2C_SetCocData();
+            reply.dbCocDatas = Cocs(p).ToArray();
+            reply.dbCommodityDatas = p.Rows<DB_COMMODITY_DATA>("commodities").ToArray();
+            Send(c, reply);
+        }
+
+        [Handles(ProtocolID.C2M_GetCocData)]
+        void GetCocData(Connection c, ProtocolBase request)
+        {
+            SendCocData(c, c.Player);
+        }
+
+        /// <summary>
+        /// A shop whose restock time has come restocks free; otherwise a paid restock, at
+        /// GetCocRefreshCost of the restocks used today, up to GetCocRefreshCountLimit a day.
+        /// </summary>
+        [Handles(ProtocolID.C2M_RefreshCommodities)]
+        void RefreshCommodities(Connection c, ProtocolBase request)
+        {
+            C2M_RefreshCommodities req = (C2M_RefreshCommodities)request;
+            Player p = c.Player;
+            DB_COC_DATA coc = Cocs(p).FirstOrDefault(x => x.typeValue == req.cocTypeValue);
+            if (coc == null)
+                return;
+            if (coc.autoRefreshTime > DateTime.Now)
+            {
+                int cost = _GAMEVAL_.GetCocRefreshCost(coc.refreshCount);
+                if (coc.refreshCount >= _GAMEVAL_.GetCocRefreshCountLimit(coc.typeValue) || !ShopPay(p, _DRAWACTIVITY_.CoinType.FreePoint, cost))
+                {
+                    Log("C2M_RefreshCommodities: refused");
+                    return;
+                }
+                coc.refreshCount++;
+                SendShopPurse(c, p);
+            }
+            Restock(p, coc);
+            SendCocData(c, p);
+        }
+
+        /// <summary>
+        /// Buys one unbought good of the player's shops at its price (less the town's shop
+        /// discount), paid in its coin; the article lands in the bag and the good is marked bought.
+        /// </summary>
+        [Handles(ProtocolID.C2M_BuyCommodity)]
+        void BuyCommodity(Connection c, ProtocolBase request)
+        {
+            C2M_BuyCommodity req = (C2M_BuyCommodity)request;
+            Player p = c.Player;
+            List<DB_COC_DATA> cocs = Cocs(p);
+            DB_COMMODITY_DATA good = p.Rows<DB_COMMODITY_DATA>("commodities").FirstOrDefault(g => g.xID == req.xID && !g.purchased && cocs.Any(x => x.uniqueID == g.cocID));
+            _COMMODITY_DATA_ data = _GAMEDATA_<_COMMODITY_DATA_>.GetData(req.xID);
+            if (good == null || data == null || !data.CheckCocCoin())
+            {
+                Log("C2M_BuyCommodity: no good " + req.xID);
+                return;
+            }
+            int price = data.price;
+            DB_TOWN_DATA town = TownData(p);
+            if (town.CheckEventType(_TOWN_EVENT_DATA_.Type.CocDiscount))
+                price = (int)Math.Ceiling(price * (1 - (decimal)_GAMEDATA_<_TOWN_EVENT_DATA_>.GetData(town.unEventXID).nValue / 100));
+            bool paid = false;
+            switch ((_COMMODITY_DATA_.CoinType)data.coinTypeValue)
+            {
+                case _COMMODITY_DATA_.CoinType.Point:
+                    paid = ShopPay(p, _DRAWACTIVITY_.CoinType.FreePoint, price);
+                    break;
+                case _COMMODITY_DATA_.CoinType.Money:
+                    paid = ShopPay(p, _DRAWACTIVITY_.CoinType.Money, price);
+                    break;
+                case _COMMODITY_DATA_.CoinType.Reputation:
+                    paid = p.Resources.iFriendPoint >= price;
+                    if (paid) p.Resources.iFriendPoint -= price;
+                    break;
+                case _COMMODITY_DATA_.CoinType.PVPCurrency:
+                    paid = p.Resources.lPVPCoin >= price;
+                    if (paid) p.Resources.lPVPCoin -= price;
+                    break;
+                case _COMMODITY_DATA_.CoinType.GuildCurrency:
+                    paid = DeductGuildCurrency(c, p, price);
+                    break;
+            }
+            if (!paid)
+            {
+                Log("C2M_BuyCommodity: " + price + " not there");
+                return;
+            }
+            if (data.coinTypeValue != (byte)_COMMODITY_DATA_.CoinType.GuildCurrency)
+                SendShopPurse(c, p);
+            if (data.articleTypeValue == (byte)_COMMODITY_DATA_.ArticleType.Equip)
+            {
+                DB_EQUIP_DATA equip = ShopGoods.AddEquip(p, data.articleXID, _GAMEDATA_<uint, _EQUIPDATA_>.GetData(data.articleXID).cInitRank);
+                Send(c, new M2C_Equips { equips = new[] { equip } });
+            }
+            else
+                Send(c, new M2C_Items { items = new[] { ShopGoods.AddItem(p, data.articleXID, data.number) } });
+            good.purchased = true;
+            Log("C2M_BuyCommodity: " + data.id + " for " + price);
+            SendCocData(c, p);
+        }
+
+        #endregion
+    }
+}
