@@ -16,7 +16,7 @@ namespace TELRELIN.Client.Tests
         {
             Game.Login("Shopper");
             Player p = Game.Player;
-            foreach (uint id in new uint[] { 14501, 19001, 22001 })
+            foreach (uint id in new uint[] { 14501, 19001, 22001, 16002 })
                 ShopGoods.AddItem(p, id, 6);
             p.FreePoints = 1000;
             p.Points = 1000;
@@ -233,11 +233,7 @@ namespace TELRELIN.Client.Tests
         [Fact]
         public void TheTownShopSellsForGoldAndTooLittleFameGetsTheMessage()
         {
-            m_Game.Touch("click m_TownBtnVer3");
-            m_Game.Wait(() => TownMain.g_Instance != null && TownMain.g_Instance.gameObject.activeInHierarchy);
-            UICamera.Click(TownMain.g_Instance.m_BuildingsTransform.GetComponentsInChildren<BuildingUnit>().First(b => b.m_ObjectType == TELRELIN.GameData._TOWN_DATA_.ObjectType.Coc).gameObject);
-            m_Game.Wait(() => SelectCocWnd.g_Instance != null);
-            m_Game.Touch("wait 0.2");
+            OpenShopMenu();
             m_Game.Touch("click SelectCocWnd/m_CocWndBtn");
             SelectCommodity("Hero Snack");
             Assert.Equal("Shop", m_Game.Label("CocWnd/m_Title"));
@@ -287,6 +283,42 @@ namespace TELRELIN.Client.Tests
 
             Assert.Equal(70, member.currency);
             m_Game.Wait(() => m_Game.Label("CocWnd/m_GuildCurrencyValue") == "70");
+        }
+
+        /// <summary>From the town's shop building to the shop menu.</summary>
+        void OpenShopMenu()
+        {
+            m_Game.Touch("click m_TownBtnVer3");
+            m_Game.Wait(() => TownMain.g_Instance != null && TownMain.g_Instance.gameObject.activeInHierarchy);
+            UICamera.Click(TownMain.g_Instance.m_BuildingsTransform.GetComponentsInChildren<BuildingUnit>().First(b => b.m_ObjectType == TELRELIN.GameData._TOWN_DATA_.ObjectType.Coc).gameObject);
+            m_Game.Wait(() => SelectCocWnd.g_Instance != null);
+            m_Game.Touch("wait 0.2");
+        }
+
+        [Fact]
+        public void AnExchangeTradesItemsAndMissingOnesGetTheMessage()
+        {
+            OpenShopMenu();
+            m_Game.Touch("click SelectCocWnd/m_SwitchCommodityBtn");
+            m_Game.Wait(() => SwitchCommodityWnd.g_Instance != null && SwitchCommodityWnd.g_Instance.GetComponentsInChildren<SwitchUnit>().Any(u => u.SwitchData != null));
+            Assert.Equal("What would you like to trade?", m_Game.Label("SwitchCommodityWnd/m_DialogLabel"));
+            SwitchUnit offer = SwitchCommodityWnd.g_Instance.GetComponentsInChildren<SwitchUnit>().First(u => u.SwitchData != null && u.SwitchData.uGroupID == 1);
+            Assert.Equal("3 left today", offer.m_Number.text);
+            UICamera.Click(offer.gameObject);
+            Func<uint, SwitchFeedUnit> recipe = id => SwitchCommodityWnd.g_Instance.GetComponentsInChildren<SwitchFeedUnit>().First(u => u.SwitchXml.id == id);
+            int cores = Owned(16002), stones = Owned(12002);
+            UICamera.Click(recipe(1).m_SwitchBtn);
+            Assert.Equal("Trade for Rank Stone 2x1?", m_Game.Label("PopupWnd/m_MessageLabel"));
+            m_Game.Touch("click PopupWnd/m_ConfirmButton");
+            m_Game.Wait(() => Owned(12002) == stones + 1);
+
+            Assert.Equal(cores - 2, Owned(16002));
+            Assert.Equal(cores - 2, m_Fixture.Player.Items.Single(i => i.ItemID == 16002).Num);
+            Assert.Equal(2, m_Fixture.Player.Rows<DB_SWITCH_COMMODITY_DATA>("switchCommodity").Single(r => r.uGroupID == 1).nNum);
+            m_Game.Touch("click PopupWnd/m_ConfirmButton");
+            UICamera.Click(recipe(2).m_SwitchBtn);
+            Assert.Equal("You lack the items for this trade.", m_Game.Label("PopupWnd/m_MessageLabel"));
+            m_Game.Touch("click PopupWnd/m_ConfirmButton");
         }
     }
 }

@@ -161,5 +161,86 @@ namespace GameServer
         }
 
         #endregion
+
+        #region exchange
+
+        /// <summary>Trades a day per exchange group: game value 30101 (val1).</summary>
+        static int SwitchTradesPerDay()
+        {
+            _GAMEVAL_ val = _GAMEDATA_<_GAMEVAL_>.GetData(30101);
+            return val == null ? 0 : val.Val1;
+        }
+
+        /// <summary>One record per _SWITCH_COMMODITY_ group with its trades left today, counted anew each day.</summary>
+        List<DB_SWITCH_COMMODITY_DATA> SwitchCommodities(Player p)
+        {
+            List<DB_SWITCH_COMMODITY_DATA> rows = p.Rows<DB_SWITCH_COMMODITY_DATA>("switchCommodity");
+            foreach (uint group in _GAMEDATA_<_SWITCH_COMMODITY_>.GetDataList().Select(x => x.uGroup).Distinct())
+            {
+                DB_SWITCH_COMMODITY_DATA row = rows.FirstOrDefault(r => r.uGroupID == group);
+                if (row == null)
+                    rows.Add(row = new DB_SWITCH_COMMODITY_DATA { uniqueID = p.LoginId * 1000 + group, uGroupID = group });
+                if (row.StartDayTime != DateTime.Today)
+                {
+                    row.StartDayTime = DateTime.Today;
+                    row.nNum = SwitchTradesPerDay();
+                }
+            }
+            return rows;
+        }
+
+        [Handles(ProtocolID.C2M_GetSwitchCommodityDatas)]
+        void GetSwitchCommodityDatas(Connection c, ProtocolBase request)
+        {
+            M2C_GetSwitchCommodityDatas reply = new M2C_GetSwitchCommodityDatas();
+            reply.SwitchCommoditys = SwitchCommodities(c.Player).ToArray();
+            Send(c, reply);
+        }
+
+        /// <summary>
+        /// One trade by a _SWITCH_COMMODITY_ row: its exchange items are taken, its commodity (an
+        /// item, equipment at the row's rank within the equipment's, or a hero) is given, and the
+        /// group has one trade less today.
+        /// </summary>
+        [Handles(ProtocolID.C2M_SwitchCommodity)]
+        void SwitchCommodity(Connection c, ProtocolBase request)
+        {
+            C2M_SwitchCommodity req = (C2M_SwitchCommodity)request;
+            Player p = c.Player;
+            _SWITCH_COMMODITY_ xml = _GAMEDATA_<uint, _SWITCH_COMMODITY_>.GetData(req.XmlID);
+            DB_SWITCH_COMMODITY_DATA group = xml == null ? null : SwitchCommodities(p).FirstOrDefault(r => r.uGroupID == xml.uGroup);
+            List<int> feeds = xml == null ? new List<int>() : Enumerable.Range(0, xml.uExchangeIDs.Length).Where(i => _GAMEDATA_<uint, _ITEMDATA_>.GetData(xml.uExchangeIDs[i]) != null).ToList();
+            if (group == null || group.nNum <= 0 || feeds.Any(i => p.Items.Where(it => it.ItemID == xml.uExchangeIDs[i]).Sum(it => it.Num) < xml.nExchangeNums[i]))
+            {
+                Log("C2M_SwitchCommodity: refused " + req.XmlID);
+                return;
+            }
+            M2C_SwitchCommodity reply = new M2C_SwitchCommodity();
+            reply.XmlID = xml.id;
+            reply.FeedItemData = feeds.Select(i => ShopGoods.AddItem(p, xml.uExchangeIDs[i], -xml.nExchangeNums[i])).ToArray();
+            List<DB_ITEM_DATA> items = reply.FeedItemData.ToList();
+            switch (xml.eCommodityType)
+            {
+                case _SWITCH_COMMODITY_.CommodityType.Item:
+                    items.Add(ShopGoods.AddItem(p, xml.uCommodityID, xml.nCommodityNum));
+                    break;
+                case _SWITCH_COMMODITY_.CommodityType.Equip:
+                    _EQUIPDATA_ equip = _GAMEDATA_<uint, _EQUIPDATA_>.GetData(xml.uCommodityID);
+                    byte rank = Math.Min(Math.Max(xml.cCommodityRank, equip.cInitRank), equip.cMaxRank);
+                    reply.EquipData = Enumerable.Range(0, Math.Max(xml.nCommodityNum, 1)).Select(i => ShopGoods.AddEquip(p, xml.uCommodityID, rank)).ToArray();
+                    break;
+                case _SWITCH_COMMODITY_.CommodityType.Hero:
+                    _HERODATA_ hero = _GAMEDATA_<uint, _HERODATA_>.GetData(xml.uCommodityID);
+                    reply.HeroData = new[] { ShopGoods.AddHero(p, xml.uCommodityID, Math.Min(Math.Max(xml.cCommodityRank, hero.cInitRank), hero.cMaxRank)) };
+                    break;
+            }
+            reply.ItemData = items.ToArray();
+            group.nNum--;
+            reply.SwitchCommoditys = SwitchCommodities(p).ToArray();
+            Log("C2M_SwitchCommodity: " + xml.id + ", " + group.nNum + " left");
+            Send(c, reply);
+        }
+
+        #endregion
     }
 }
