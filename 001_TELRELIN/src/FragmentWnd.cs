@@ -16,6 +16,7 @@ public class FragmentWnd : BaseWnd {
     /// <summary>
     /// 選擇英雄控制項
     /// </summary>
+    [System.NonSerialized]
     public SelectHero m_SelectHero;
 
     /// <summary>

@@ -16,7 +16,7 @@ namespace TELRELIN.Client.Tests
         {
             Game.Login("Shopper");
             Player p = Game.Player;
-            foreach (uint id in new uint[] { 14501, 19001, 22001, 16002 })
+            foreach (uint id in new uint[] { 14501, 19001, 22001, 16002, 14901 })
                 ShopGoods.AddItem(p, id, 6);
             p.FreePoints = 1000;
             p.Points = 1000;
@@ -318,6 +318,30 @@ namespace TELRELIN.Client.Tests
             m_Game.Touch("click PopupWnd/m_ConfirmButton");
             UICamera.Click(recipe(2).m_SwitchBtn);
             Assert.Equal("You lack the items for this trade.", m_Game.Label("PopupWnd/m_MessageLabel"));
+            m_Game.Touch("click PopupWnd/m_ConfirmButton");
+        }
+
+        [Fact]
+        public void SoulStonesBecomeAHerosSealsAndNoneChosenGetsTheMessage()
+        {
+            OpenShopMenu();
+            m_Game.Touch("click SelectCocWnd/m_SwitchFragmentBtn");
+            m_Game.Wait(() => FragmentWnd.g_Instance != null && FragmentWnd.g_Instance.GetComponentsInChildren<HeroUnit>().Any(u => u.m_DBHeroData != null && u.m_DBHeroData.heroID == 1001));
+            UICamera.Click(FragmentWnd.g_Instance.GetComponentsInChildren<HeroUnit>().First(u => u.m_DBHeroData != null && u.m_DBHeroData.heroID == 1001).gameObject);
+            m_Game.Touch("wait 0.2");
+            int stones = Owned(14901), seals = Owned(14001);
+            Assert.Equal("Held: " + stones, m_Game.Label("FragmentWnd/m_FragmentNumLabel"));
+            m_Game.Touch("click FragmentWnd/m_OkButton");
+            Assert.Equal("Choose how many to exchange.", m_Game.Label("PopupWnd/m_MessageLabel"));
+            m_Game.Touch("click PopupWnd/m_ConfirmButton");
+
+            m_Game.Touch("click FragmentWnd/m_CounterPlusButton");
+            m_Game.Touch("click FragmentWnd/m_CounterPlusButton");
+            m_Game.Touch("click FragmentWnd/m_OkButton");
+            m_Game.Wait(() => Owned(14001) == seals + 2);
+            Assert.Equal(stones - 2, Owned(14901));
+            Assert.Equal(stones - 2, m_Fixture.Player.Items.Single(i => i.ItemID == 14901).Num);
+            Assert.Equal("Held: " + (seals + 2), m_Game.Label("FragmentWnd/m_NowGetNumLabel"));
             m_Game.Touch("click PopupWnd/m_ConfirmButton");
         }
     }

@@ -242,5 +242,30 @@ namespace GameServer
         }
 
         #endregion
+
+        #region fragment exchange
+
+        /// <summary>SwitchNum universal hero fragments become as many of the hero fragment XmlID.</summary>
+        [Handles(ProtocolID.C2M_SwitchFragment)]
+        void SwitchFragment(Connection c, ProtocolBase request)
+        {
+            C2M_SwitchFragment req = (C2M_SwitchFragment)request;
+            Player p = c.Player;
+            _ITEMDATA_ target = _GAMEDATA_<uint, _ITEMDATA_>.GetData(req.XmlID);
+            _ITEMDATA_ universal = _GAMEDATA_<uint, _ITEMDATA_>.GetDataList().FirstOrDefault(i => i.cType == (byte)_ITEMDATA_.ITEMTYPE.UNIVERSAL_HERO_FRAGMENT);
+            if (target == null || target.cType != (byte)_ITEMDATA_.ITEMTYPE.HERO_FRAGMENT || universal == null || req.SwitchNum <= 0
+                || p.Items.Where(i => i.ItemID == universal.id).Sum(i => i.Num) < req.SwitchNum)
+            {
+                Log("C2M_SwitchFragment: refused " + req.XmlID + " x" + req.SwitchNum);
+                return;
+            }
+            M2C_SwitchFragment reply = new M2C_SwitchFragment();
+            reply.XmlID = target.id;
+            reply.SwitchNum = req.SwitchNum;
+            reply.ItemDatas = new[] { ShopGoods.AddItem(p, universal.id, -req.SwitchNum), ShopGoods.AddItem(p, target.id, req.SwitchNum) };
+            Send(c, reply);
+        }
+
+        #endregion
     }
 }
