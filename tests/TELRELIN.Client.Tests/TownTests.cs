@@ -259,7 +259,7 @@ namespace TELRELIN.Client.Tests
         {
             Game.Login("Bea");
             Player p = Game.Player;
-            foreach (uint id in new uint[] { 17001 })
+            foreach (uint id in new uint[] { 17001, 15101 })
             {
                 DB_ITEM_DATA item = DB_ITEM_DATA.CreateItem(id, 10, p.LoginId);
                 item.lUniqueID = p.NewUid(item.lUniqueID);
@@ -340,6 +340,37 @@ namespace TELRELIN.Client.Tests
             PullLever();
             Assert.Equal("Choose a hero first.", Game.Label("PopupWnd/m_MessageLabel"));
         }
+        [Fact]
+        public void AHeroIsTouchedAndGivenAGiftInTheHostel()
+        {
+            OpenBuilding("Hostel", () => Hostel.g_Instance != null && Hostel.g_Instance.m_SelectDBHero != null);
+            Game.Wait(() => Hostel.g_Instance.m_HostelHeroSDs[0].m_DBhero != null);
+            HostelHeroSD sd = Hostel.g_Instance.m_HostelHeroSDs[0];
+            long touched = sd.m_DBhero.lUniqueID;
+            int feeling = sd.m_DBhero.nFeeling;
+            UICamera.Click(sd.gameObject);
+            Game.Wait(() => GData.PlayerParams.m_Heros[touched].nFeeling == feeling + 1);
+            Engine.Frame();
+            Assert.Equal(DateTime.Now.Date, Me.Heroes.First(h => h.lUniqueID == touched).feeling_time.Date);
+            Assert.False(sd.m_HeroStatusPic.gameObject.activeSelf);
+
+            DB_HERO_DATA hero = Hostel.g_Instance.m_SelectDBHero;
+            int before = Me.Heroes.First(h => h.lUniqueID == hero.lUniqueID).nFeeling;
+            Game.Touch("click Hostel/m_GiftBtn");
+            Assert.True(Hostel.g_Instance.m_GiftObj.activeSelf);
+            ItemUnit flower = Hostel.g_Instance.m_GiftGrid.GetComponentsInChildren<ItemUnit>().First(u => u.m_DBItem.ItemID == 15101);
+            UICamera.Click(flower.gameObject);
+            Engine.Frame();
+            Game.Touch("click PopupWnd/m_ConfirmButton");
+            int each = hero.heroID == 1001 ? 5 : 1;
+            Game.Wait(() => Me.Items.Where(i => i.ItemID == 15101).Sum(i => i.Num) == 9);
+            Game.Wait(() => Hostel.g_Instance.m_SelectDBHero.nFeeling == before + each);
+            Engine.Frame();
+            Assert.Equal(before + each, Me.Heroes.First(h => h.lUniqueID == hero.lUniqueID).nFeeling);
+            Assert.Equal((before + each) + "/100", Game.Label("Hostel/m_FeelNumLabel"));
+            Assert.Equal(9, GData.PlayerParams.m_Items.Values.Where(i => i.ItemID == 15101).Sum(i => i.Num));
+        }
+
         [Fact]
         public void AnExpeditionStartsIsSpedUpAndSettles()
         {
