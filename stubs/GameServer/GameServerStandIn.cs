@@ -437,6 +437,7 @@ namespace GameServer
             Send(c, town);
 
             Send(c, new M2C_UpdateExploreData { ExploreDataS = player.Rows<DB_EXPLORE_DATA>("explores").ToArray() });
+            Send(c, new M2C_UpdateEventBook { EventBookData = player.Rows<DB_EVENTBOOK_DATA>("eventBook").ToArray() });
 
             Send(c, MakeTechData(player));
 

@@ -117,7 +117,7 @@ namespace TELRELIN.Client.Tests
             // A friend's buildings don't open.
             UICamera.Click(TownMain.g_Instance.m_BuildingsTransform.GetComponentsInChildren<BuildingUnit>().First(b => b.m_NameLabel.text == "Hostel").gameObject);
             Engine.Run(1f);
-            Assert.Null(Hostel.g_Instance);
+            Assert.True(Hostel.g_Instance == null);
             Game.Touch("click m_DisAbleObj7");
             Engine.Run(0.5f);
             Assert.True(TownMain.g_Instance == null);
@@ -344,8 +344,9 @@ namespace TELRELIN.Client.Tests
         public void AHeroIsTouchedAndGivenAGiftInTheHostel()
         {
             OpenBuilding("Hostel", () => Hostel.g_Instance != null && Hostel.g_Instance.m_SelectDBHero != null);
-            Game.Wait(() => Hostel.g_Instance.m_HostelHeroSDs[0].m_DBhero != null);
-            HostelHeroSD sd = Hostel.g_Instance.m_HostelHeroSDs[0];
+            // A hero with the speech bubble can be touched today.
+            Game.Wait(() => Hostel.g_Instance.m_HostelHeroSDs.Any(h => h.m_DBhero != null && h.m_HeroStatusPic.gameObject.activeSelf));
+            HostelHeroSD sd = Hostel.g_Instance.m_HostelHeroSDs.First(h => h.m_DBhero != null && h.m_HeroStatusPic.gameObject.activeSelf);
             long touched = sd.m_DBhero.lUniqueID;
             int feeling = sd.m_DBhero.nFeeling;
             UICamera.Click(sd.gameObject);
@@ -369,6 +370,44 @@ namespace TELRELIN.Client.Tests
             Assert.Equal(before + each, Me.Heroes.First(h => h.lUniqueID == hero.lUniqueID).nFeeling);
             Assert.Equal((before + each) + "/100", Game.Label("Hostel/m_FeelNumLabel"));
             Assert.Equal(9, GData.PlayerParams.m_Items.Values.Where(i => i.ItemID == 15101).Sum(i => i.Num));
+        }
+
+        [Fact]
+        public void AHostelStageWantsMoreAffection()
+        {
+            OpenBuilding("Hostel", () => Hostel.g_Instance != null && Hostel.g_Instance.m_SelectDBHero != null);
+            Game.Wait(() => Hostel.g_Instance.m_HostelHeroSDs.Any(sd => sd.m_DBhero != null && sd.m_DBhero.heroID == 1001));
+            UICamera.Click(Hostel.g_Instance.m_HostelHeroSDs.First(sd => sd.m_DBhero != null && sd.m_DBhero.heroID == 1001).gameObject);
+            Engine.Frame();
+            Game.Touch("click Hostel/m_StageBtn");
+            MapPointObj stage = Hostel.g_Instance.m_StageGrid.GetComponentsInChildren<MapPointObj>().Single();
+            Assert.True(stage.m_Lock.gameObject.activeSelf);
+            UICamera.Click(stage.gameObject);
+            Engine.Frame();
+            Assert.Equal("Hero 1 needs 50 affection for this stage.", Game.Label("PopupWnd/m_MessageLabel"));
+            Game.Touch("click PopupWnd/m_ConfirmButton");
+        }
+
+        [Fact]
+        public void TheLibraryShowsTheCollectionsAndKeepsAndReplaysAStory()
+        {
+            OpenBuilding("Library", () => LibraryWnd.g_Instance != null);
+            Game.Touch("click LibraryWnd/m_WeaponBtn");
+            int owned = Me.Equips.Select(e => e.uEquipID).Distinct().Count();
+            Assert.Equal("Collected " + owned + "/" + _EQUIPDATA_.GetDataList().Count(e => e.id > 100), Game.Label("LibraryWnd/m_Num"));
+
+            Game.Touch("click LibraryWnd/m_StoryBtn");
+            LibraryStoryUnit story = LibraryWnd.g_Instance.GetComponentsInChildren<LibraryStoryUnit>().First(u => u.m_StoryName.text == "The Road North");
+            Assert.Equal("Unlock", story.m_BtnName.text);
+            UICamera.Click(story.m_ReadBtn);
+            Game.Wait(() => GData.PlayerParams.m_EventBookDataS.Values.Any(b => b.uXID == 1));
+            Engine.Frame();
+            Assert.Equal("Read", story.m_BtnName.text);
+            Assert.Equal(1u, Me.Rows<DB_EVENTBOOK_DATA>("eventBook").Single().uXID);
+
+            UICamera.Click(story.m_ReadBtn);
+            Game.Wait(() => DialogWnd.g_Instance != null && DialogWnd.g_Instance.m_TalkText.text == "The road north is open at last.");
+            Assert.Equal("Main 2", Game.Label("DialogWnd/m_TitleLabel"));
         }
 
         [Fact]
