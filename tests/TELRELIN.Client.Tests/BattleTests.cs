@@ -71,6 +71,48 @@ namespace TELRELIN.Client.Tests
             }
         }
 
+        /// <summary>From the first chapter's first stage to its team window, with the helpers listed.</summary>
+        static TeamWnd OpenTeam(Game game)
+        {
+            OpenFirstChapter(game);
+            game.Touch("click MapPointObj");
+            game.Wait(() => TeamWnd.g_Instance != null && TeamWnd.g_Instance.m_HeroHelperData.Count > 0);
+            return TeamWnd.g_Instance;
+        }
+
+        [Fact]
+        public void ThePartyIsChosenWithAHelperFromTheFriendListAndGoesToBattle()
+        {
+            using (Game game = new Game())
+            {
+                game.Login();
+                TeamWnd team = OpenTeam(game);
+                // The second team is empty: its first slot gets a hero picked from the hero list.
+                game.Touch("click TeamWnd/m_PageBtns1");
+                UICamera.Click(team.m_cuiTeamHeroList[0].gameObject);
+                game.Wait(() => team.m_SelectHero != null && team.m_SelectHero.GetComponentsInChildren<HeroUnit>().Any(u => u.m_DBHeroData != null));
+                HeroUnit pick = team.m_SelectHero.GetComponentsInChildren<HeroUnit>().First(u => u.m_DBHeroData != null);
+                long uid = pick.m_DBHeroData.lUniqueID;
+                UICamera.Click(pick.gameObject);
+                game.Wait(() => game.Player.Heroes.Single(h => h.lUniqueID == uid).acParty[1] == 1);
+
+                // The helper slot opens the friend list; the first helper joins.
+                UICamera.Click(team.m_TeamHerosGrid.transform.GetChild(4).gameObject);
+                game.Wait(() => team.m_SelectFriend != null && team.m_SelectFriend.m_HeroHelperList.Count > 0);
+                CUIHeroHelper helper = team.m_SelectFriend.m_HeroHelperList[0];
+                UICamera.Click(helper.gameObject);
+                Assert.Equal(pick.m_DBHeroData.HeroData.pName, team.m_cuiTeamHeroList[0]._labelHeroName.text);
+                Assert.Equal(1, team.m_cuiTeamHeroList.Count(h => h.m_dbHeroData != null));
+
+                game.Touch("click TeamWnd/m_Btn");
+                game.Wait(() => BattleMain._instance != null && BattleMain._instance._allPlayerUnitList.Count == 2);
+                Assert.Equal(2, game.Player.LastUseParty);
+                Assert.Equal(uid, GData.PlayerParams.GetHerosByParty(2).Values.Single().lUniqueID);
+                DB_HERO_DATA mate = helper._dbHeroData;
+                Assert.Contains(BattleMain._instance._allPlayerUnitList, u => u._unitData._dbHeroData.lUniqueID == mate.lUniqueID && u._unitData._dbHeroData.heroID == mate.heroID);
+            }
+        }
+
         [Fact]
         public void AStageThatCostsMoreStaminaThanThePlayerHasIsRefused()
         {

@@ -267,31 +267,23 @@ namespace GameServer
         {
             C2M_AtouTeamHero req = (C2M_AtouTeamHero)request;
             Player player = c.Player;
-            // Teamtype 0 (auto) names the party 1-based and takes the strongest heroes, one of a kind;
-            // Teamtype 1 names it 0-based with the heroes chosen, slot by slot.
-            int party = req.Teamtype == 0 ? req.TeamIndex : req.TeamIndex + 1;
+            // acParty[team] is the hero's 1-based slot in that team (0: not in it), as the team window reads it.
+            // Teamtype 0 (auto) names the team 1-based and takes the strongest heroes, one of a kind;
+            // Teamtype 1 names it 0-based with the heroes chosen, slot by slot (0 for an empty slot).
+            int team = req.Teamtype == 0 ? req.TeamIndex - 1 : req.TeamIndex;
             List<long> chosen;
             if (req.Teamtype == 0)
                 chosen = player.Heroes.OrderByDescending(h => h.nAttack + h.nDefense + h.nHP).GroupBy(h => h.heroID)
-                    .Select(g => g.First().lUniqueID).Take(5).ToList();
+                    .Select(g => g.First().lUniqueID).Take(4).ToList();
             else
                 chosen = req.lHeroUniqueIDs.ToList();
             List<DB_HERO_DATA> changed = new List<DB_HERO_DATA>();
             foreach (DB_HERO_DATA hero in player.Heroes)
             {
-                int slot = Array.IndexOf(hero.acParty, party);
-                bool member = chosen.Contains(hero.lUniqueID);
-                if (member == (slot >= 0))
+                int slot = chosen.IndexOf(hero.lUniqueID) + 1;
+                if (team < 0 || team >= hero.acParty.Length || hero.acParty[team] == slot)
                     continue;
-                if (member)
-                {
-                    int free = Array.IndexOf(hero.acParty, 0);
-                    if (free < 0)
-                        continue;
-                    hero.acParty[free] = party;
-                }
-                else
-                    hero.acParty[slot] = 0;
+                hero.acParty[team] = slot;
                 changed.Add(hero);
             }
             M2C_AtouTeamHero reply = new M2C_AtouTeamHero();
@@ -308,10 +300,11 @@ namespace GameServer
             Send(c, new M2C_UpdateLastUseParty());
         }
 
-        /// <summary>The helpers on offer: every other player's first hero, with its worn equipment.</summary>
+        /// <summary>The helpers on offer (the stand-in's own players among them): every other player's first hero, with its worn equipment.</summary>
         [Handles(ProtocolID.C2M_RequestMate)]
         void RequestMate(Connection c, ProtocolBase request)
         {
+            OtherPlayers();
             List<Player> mates = m_State.Players.Where(p => p != c.Player && p.Heroes.Count > 0).ToList();
             M2C_RequestMate reply = new M2C_RequestMate();
             reply.pName = mates.Select(p => p.Name).ToArray();

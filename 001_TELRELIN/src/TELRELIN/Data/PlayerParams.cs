@@ -1522,7 +1522,7 @@ namespace TELRELIN.Data
             int key = 0;
             foreach (DB_HERO_DATA tHero in m_Heros.Values)
             {
-                if (tHero.acParty.Contains(nParty) && (result.Values.ToList().FirstOrDefault(h => { return h.heroID == tHero.heroID; })==null))
+                if (tHero.acParty.ElementAtOrDefault(nParty - 1) != 0 && (result.Values.ToList().FirstOrDefault(h => { return h.heroID == tHero.heroID; })==null))
                 {
                     result.Add(key, tHero);
                     ++key;
@@ -1540,7 +1540,7 @@ namespace TELRELIN.Data
 			List<DB_HERO_DATA> herosList = new List<DB_HERO_DATA> ();
 			foreach (DB_HERO_DATA tHero in m_Heros.Values)
 			{
-				if (tHero.acParty.Contains(nParty))
+				if (tHero.acParty.ElementAtOrDefault(nParty - 1) != 0)
 				{
 					herosList.Add(tHero);
 				}
