@@ -304,10 +304,11 @@ namespace GameServer
             Send(c, new M2C_UpdateLastUseParty());
         }
 
-        /// <summary>The helpers on offer: every other player's first hero, with its worn equipment.</summary>
+        /// <summary>The helpers on offer (the stand-in's own players among them): every other player's first hero, with its worn equipment.</summary>
         [Handles(ProtocolID.C2M_RequestMate)]
         void RequestMate(Connection c, ProtocolBase request)
         {
+            OtherPlayers();
             List<Player> mates = m_State.Players.Where(p => p != c.Player && p.Heroes.Count > 0).ToList();
             M2C_RequestMate reply = new M2C_RequestMate();
             reply.pName = mates.Select(p => p.Name).ToArray();
