@@ -410,6 +410,7 @@ namespace GameServer
             self.ItemLimit = _GAMEDATA_<_GAMEVAL_>.GetData(_GAMEVAL_.ItemLimitId) == null ? 0 : _GAMEDATA_<_GAMEVAL_>.GetData(_GAMEVAL_.ItemLimitId).Val1;
             self.lLoginTime = DateTime.Now.Ticks;
             self.lTutorFlag = player.TutorFlag;
+            self.iReleaseActivityChapter = ReleaseChapter(player);
             return self;
         }
 

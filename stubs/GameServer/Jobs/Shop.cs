@@ -217,6 +217,7 @@ namespace GameServer
                 a.param2 = heroes ? 0 : 50;
                 list.Add(a);
             }
+            list.Add(ShopActivity((uint)list.Count, DB_ACTIVITY_DATA.RELEASE_CHAPTER, ReleaseChapterAwardId));
             return list.ToArray();
         }
 
