@@ -417,6 +417,7 @@ namespace GameServer
         void SendLoginData(Connection c, Player player)
         {
             Send(c, MakeGovernment(player));
+            SendActivityPurchases(c, player);
 
             M2C_UpdateHeros heroes = new M2C_UpdateHeros();
             heroes.dbHeroDatas = player.Heroes.ToArray();

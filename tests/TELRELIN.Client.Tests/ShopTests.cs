@@ -371,5 +371,30 @@ namespace TELRELIN.Client.Tests
             Assert.Equal(stones + 3, m_Fixture.Player.Items.Single(i => i.ItemID == 12001).Num);
             m_Game.Touch("click PopupWnd/m_ConfirmButton");
         }
+
+        [Fact]
+        public void ALimitedPackIsBoughtOnceForPoints()
+        {
+            m_Game.Touch("click m_ActivityPurchaseBtn");
+            m_Game.Wait(() => ActivityPurchaseWnd.g_Instance != null && ActivityPurchaseWnd.g_Instance.GetComponentsInChildren<ActivityPurchaseUnit>().Length == 3);
+            Assert.Equal(new[] { "Limited packs", "Rank Stone 2", "Hero Snack" },
+                ActivityPurchaseWnd.g_Instance.GetComponentsInChildren<ActivityPurchaseUnit>().Select(u => u.m_TitleName.text));
+            ActivityPurchaseUnit pack = ActivityPurchaseWnd.g_Instance.GetComponentsInChildren<ActivityPurchaseUnit>()[1];
+            long points = m_Fixture.Player.Points;
+            int stones = Owned(12002);
+            UICamera.Click(pack.m_PurchaseBtn);
+            m_Game.Wait(() => CommodityInfoWnd.g_Instance != null);
+            m_Game.Touch("click CommodityInfoWnd/m_ConfirmButton");
+            Assert.Equal("Buy Rank Stone 2 for 50 points?", m_Game.Label("PopupWnd/m_MessageLabel"));
+            m_Game.Touch("click PopupWnd/m_ConfirmButton");
+            m_Game.Wait(() => Owned(12002) == stones + 2);
+            m_Game.Touch("wait 0.2");
+            Assert.Single(PopupWnd.g_Instance.m_UnitsGrid.GetComponentsInChildren<ItemUnit>());
+            m_Game.Touch("click PopupWnd/m_ConfirmButton");
+            Assert.True(pack.m_BuyMask.activeSelf);
+            Assert.Equal(points - 50, m_Fixture.Player.Points);
+            Assert.Equal(points - 50, GData.PlayerParams.GetPoint());
+            Assert.Single(m_Fixture.Player.Rows<DB_ACTIVITY_PURCHASE_DATA>("activityPurchases"));
+        }
     }
 }

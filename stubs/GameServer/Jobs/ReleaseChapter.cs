@@ -47,5 +47,50 @@ namespace GameServer
             }
             Send(c, reply);
         }
+
+        /// <summary>The limited packs: item, count and price in paid points, two slots (params 0-2, 3-5).</summary>
+        static DB_ACTIVITY_DATA PurchaseActivity(DB_ACTIVITY_DATA a)
+        {
+            a.param0 = 12002; a.param1 = 2; a.param2 = 50;
+            a.param3 = 13001; a.param4 = 5; a.param5 = 30;
+            return a;
+        }
+
+        void SendActivityPurchases(Connection c, Player p)
+        {
+            M2C_UpdateActivityPurchase update = new M2C_UpdateActivityPurchase();
+            update.dbActivityPurchaseDatas = p.Rows<DB_ACTIVITY_PURCHASE_DATA>("activityPurchases").ToArray();
+            Send(c, update);
+        }
+
+        /// <summary>C2M_PurchaseActivityItems: buys the slot's pack once per activity, paid in points.</summary>
+        [Handles(ProtocolID.C2M_PurchaseActivityItems)]
+        void PurchaseActivityItems(Connection c, ProtocolBase request)
+        {
+            C2M_PurchaseActivityItems req = (C2M_PurchaseActivityItems)request;
+            Player p = c.Player;
+            DB_ACTIVITY_DATA a = ShopActivities().First(x => x.type == DB_ACTIVITY_DATA.ACTIVITY_PURCHASE);
+            uint itemId = (uint)(req.ItemIndex == 0 ? a.param0 : a.param3);
+            int num = req.ItemIndex == 0 ? a.param1 : a.param4;
+            int cost = req.ItemIndex == 0 ? a.param2 : a.param5;
+            List<DB_ACTIVITY_PURCHASE_DATA> bought = p.Rows<DB_ACTIVITY_PURCHASE_DATA>("activityPurchases");
+            if (bought.Any(b => b.ItemID == itemId && b.ActivityID == a.id) || !ShopPay(p, _DRAWACTIVITY_.CoinType.PayPoint, cost))
+            {
+                Log("C2M_PurchaseActivityItems: slot " + req.ItemIndex + " bought or unpaid");
+                return;
+            }
+            bought.RemoveAll(b => b.ItemID == itemId);
+            DB_ACTIVITY_PURCHASE_DATA record = new DB_ACTIVITY_PURCHASE_DATA();
+            record.AccountID = p.LoginId;
+            record.ActivityID = a.id;
+            record.ItemID = itemId;
+            bought.Add(record);
+            M2C_PurchaseActivityItems reply = new M2C_PurchaseActivityItems();
+            reply.UpdatePoint = (int)p.Points;
+            reply.UpdateItems = new[] { ShopGoods.AddItem(p, itemId, num) };
+            reply.UpdateActivityPurchase = record;
+            reply.GetItem = DB_ITEM_DATA.CreateItem(itemId, num, p.LoginId);
+            Send(c, reply);
+        }
     }
 }

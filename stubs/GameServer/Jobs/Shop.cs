@@ -218,6 +218,7 @@ namespace GameServer
                 list.Add(a);
             }
             list.Add(ShopActivity((uint)list.Count, DB_ACTIVITY_DATA.RELEASE_CHAPTER, ReleaseChapterAwardId));
+            list.Add(PurchaseActivity(ShopActivity((uint)list.Count, DB_ACTIVITY_DATA.ACTIVITY_PURCHASE, 0)));
             return list.ToArray();
         }
 
