@@ -410,12 +410,14 @@ namespace GameServer
             self.ItemLimit = _GAMEDATA_<_GAMEVAL_>.GetData(_GAMEVAL_.ItemLimitId) == null ? 0 : _GAMEDATA_<_GAMEVAL_>.GetData(_GAMEVAL_.ItemLimitId).Val1;
             self.lLoginTime = DateTime.Now.Ticks;
             self.lTutorFlag = player.TutorFlag;
+            self.iReleaseActivityChapter = ReleaseChapter(player);
             return self;
         }
 
         void SendLoginData(Connection c, Player player)
         {
             Send(c, MakeGovernment(player));
+            SendActivityPurchases(c, player);
 
             M2C_UpdateHeros heroes = new M2C_UpdateHeros();
             heroes.dbHeroDatas = player.Heroes.ToArray();

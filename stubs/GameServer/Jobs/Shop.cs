@@ -217,6 +217,8 @@ namespace GameServer
                 a.param2 = heroes ? 0 : 50;
                 list.Add(a);
             }
+            list.Add(ShopActivity((uint)list.Count, DB_ACTIVITY_DATA.RELEASE_CHAPTER, ReleaseChapterAwardId));
+            list.Add(PurchaseActivity(ShopActivity((uint)list.Count, DB_ACTIVITY_DATA.ACTIVITY_PURCHASE, 0)));
             return list.ToArray();
         }
 
