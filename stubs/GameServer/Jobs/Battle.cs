@@ -224,14 +224,7 @@ namespace GameServer
                 List<DB_ITEM_DATA> saved = new List<DB_ITEM_DATA>();
                 foreach (IGrouping<uint, uint> drop in drops.GroupBy(d => d))
                 {
-                    DB_ITEM_DATA item = player.Items.FirstOrDefault(x => x.ItemID == drop.Key);
-                    if (item == null)
-                    {
-                        item = DB_ITEM_DATA.CreateItem(drop.Key, 0, player.LoginId);
-                        item.lUniqueID = player.NewUid(item.lUniqueID);
-                        player.Items.Add(item);
-                    }
-                    item.Num += drop.Count();
+                    DB_ITEM_DATA item = ShopGoods.AddItem(player, drop.Key, drop.Count());
                     saved.Add(item);
                     got.Add(DB_ITEM_DATA.CreateItem(drop.Key, drop.Count(), player.LoginId));
                 }

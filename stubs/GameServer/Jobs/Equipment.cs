@@ -298,7 +298,7 @@ namespace GameServer
                 if (_GAMEDATA_<uint, _ITEMDATA_>.GetData(itemId) == null)
                     continue;
                 got[i] = s_EquipRandom.Next(row.nValues[i * 3 + 1], Math.Max(row.nValues[i * 3 + 1], row.nValues[i * 3 + 2]) + 1);
-                changed.Add(EquipGiveItem(player, itemId, got[i]));
+                changed.Add(ShopGoods.AddItem(player, itemId, got[i]));
             }
             Log("C2M_EquipDisintegration: " + equip.uEquipID + " -> " + string.Join(",", got));
             EquipSendItems(c, changed);
@@ -348,19 +348,6 @@ namespace GameServer
                 stacks[i].Num -= need[stacks[i].ItemID];
             EquipSendItems(c, stacks);
             return true;
-        }
-
-        DB_ITEM_DATA EquipGiveItem(Player player, uint itemId, int num)
-        {
-            DB_ITEM_DATA stack = player.Items.FirstOrDefault(x => x.ItemID == itemId);
-            if (stack == null)
-            {
-                stack = DB_ITEM_DATA.CreateItem(itemId, 0, player.LoginId);
-                stack.lUniqueID = player.NewUid(stack.lUniqueID);
-                player.Items.Add(stack);
-            }
-            stack.Num += num;
-            return stack;
         }
 
         void EquipSendItems(Connection c, IEnumerable<DB_ITEM_DATA> items)

@@ -341,14 +341,7 @@ namespace GameServer
                 }
                 return;
             }
-            DB_ITEM_DATA stack = player.Items.FirstOrDefault(x => x.ItemID == itemId);
-            if (stack == null)
-            {
-                stack = DB_ITEM_DATA.CreateItem(itemId, 0, player.LoginId);
-                stack.lUniqueID = player.NewUid(stack.lUniqueID);
-                player.Items.Add(stack);
-            }
-            stack.Num += num;
+            DB_ITEM_DATA stack = ShopGoods.AddItem(player, itemId, num);
             if (!gain.Item.Contains(stack))
                 gain.Item = gain.Item.Concat(new[] { stack }).ToArray();
             DB_ITEM_DATA got = DB_ITEM_DATA.CreateItem(itemId, num, player.LoginId);

@@ -131,15 +131,7 @@ namespace GameServer
         /// <summary>Adds to the player's stack of that item (or a new one) and tells the client.</summary>
         void GiveItem(Connection c, Player player, uint itemId, int amount)
         {
-            DB_ITEM_DATA item = player.Items.FirstOrDefault(i => i.ItemID == itemId);
-            if (item == null)
-            {
-                item = DB_ITEM_DATA.CreateItem(itemId, amount, player.LoginId);
-                item.lUniqueID = player.NewUid(item.lUniqueID);
-                player.Items.Add(item);
-            }
-            else
-                item.Num += amount;
+            DB_ITEM_DATA item = ShopGoods.AddItem(player, itemId, amount);
             M2C_Items items = new M2C_Items();
             items.items = new[] { item };
             Send(c, items);
