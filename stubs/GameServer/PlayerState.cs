@@ -63,7 +63,7 @@ namespace GameServer
 
         /// <summary>
         /// A new character: the servant hero (C2A_CreateCharacter.SERVANT_HERO1/2) and the first other
-        /// heroes of the hero table, each with its init_equip and init_equip2 worn, all in party 1;
+        /// heroes of the hero table above 1000 (101-1000 are the ones LibraryWnd counts as collected), each with its init_equip and init_equip2 worn, all in party 1;
         /// the first items of the item table that are no currency; level 1 with full AP from the exp table.
         /// </summary>
         public static Player Create(string account, long loginId, string name, byte servant)
@@ -91,7 +91,7 @@ namespace GameServer
             {
                 if (heroIds.Count >= StartOtherHeroes + 1)
                     break;
-                if (h.id != C2A_CreateCharacter.SERVANT_HERO1 && h.id != C2A_CreateCharacter.SERVANT_HERO2)
+                if (h.id > 1000 && h.id != C2A_CreateCharacter.SERVANT_HERO1 && h.id != C2A_CreateCharacter.SERVANT_HERO2)
                     heroIds.Add(h.id);
             }
             foreach (uint heroId in heroIds)

@@ -250,7 +250,7 @@ namespace TELRELIN.Client.Tests
         }
     }
 
-    /// <summary>One account with the buildings' items; each test logs in again and goes to a building from the main screen.</summary>
+    /// <summary>One account with the buildings' items and a hero of the library's collection; each test logs in again and goes to a building from the main screen.</summary>
     public sealed class BuildingFixture : IDisposable
     {
         public readonly Game Game = new Game();
@@ -266,6 +266,7 @@ namespace TELRELIN.Client.Tests
                 p.Items.Add(item);
             }
             p.Points = 100;
+            ShopGoods.AddHero(p, 101, 1);
         }
 
         public void Dispose() { Game.Dispose(); }
@@ -392,6 +393,10 @@ namespace TELRELIN.Client.Tests
         public void TheLibraryShowsTheCollectionsAndKeepsAndReplaysAStory()
         {
             OpenBuilding("Library", () => LibraryWnd.g_Instance != null);
+            // The hero collection counts the heroes 101-1000: the fixture's hero 101 is shown as owned.
+            Assert.Equal("Collected 1/1", Game.Label("LibraryWnd/m_Num"));
+            Assert.Equal(Me.Heroes.Single(h => h.heroID == 101).lUniqueID, LibraryWnd.g_Instance.m_HeroS[0].m_DBHeroData.lUniqueID);
+            Assert.True(LibraryWnd.g_Instance.m_HeroS[0].m_Rank.activeSelf);
             Game.Touch("click LibraryWnd/m_WeaponBtn");
             int owned = Me.Equips.Select(e => e.uEquipID).Distinct().Count();
             Assert.Equal("Collected " + owned + "/" + _EQUIPDATA_.GetDataList().Count(e => e.id > 100), Game.Label("LibraryWnd/m_Num"));
@@ -410,11 +415,9 @@ namespace TELRELIN.Client.Tests
             Assert.Equal("Main 2", Game.Label("DialogWnd/m_TitleLabel"));
         }
 
-        [Fact]
-        public void AnExpeditionStartsIsSpedUpAndSettles()
+        /// <summary>From the expedition gate, sends hero 1001 to the Ice Field (map 101).</summary>
+        void StartIceExpedition()
         {
-            long money = GData.PlayerParams.m_lMoney, points = Me.Points + Me.FreePoints;
-            int snacks = Me.Items.Where(i => i.ItemID == 13001).Sum(i => i.Num);
             OpenBuilding("Expedition gate", () => ExploreWnd.g_Instance != null);
             Game.Touch("click m_LocalIce");
             Game.Wait(() => ExploreWnd.g_Instance.m_StageName.text != "");
@@ -428,8 +431,16 @@ namespace TELRELIN.Client.Tests
             Game.Touch("click PopupWnd/m_ConfirmButton");
             Game.Touch("click SelectHero/m_OKBtn");
             Game.Touch("click ExploreWnd/m_Explore");
-            Game.Wait(() => GData.PlayerParams.m_ExploreDataS.ContainsKey(101));
+            Game.Wait(() => GData.PlayerParams.m_ExploreDataS.ContainsKey(101) && GData.PlayerParams.m_ExploreDataS[101].EndTime != new DateTime(0));
             Engine.Run(0.5f);
+        }
+
+        [Fact]
+        public void AnExpeditionStartsIsSpedUpAndSettles()
+        {
+            long money = GData.PlayerParams.m_lMoney, points = Me.Points + Me.FreePoints;
+            int snacks = Me.Items.Where(i => i.ItemID == 13001).Sum(i => i.Num);
+            StartIceExpedition();
             DB_EXPLORE_DATA running = Me.Rows<DB_EXPLORE_DATA>("explores").Single();
             Assert.Equal(Me.Heroes.First(h => h.heroID == 1001).lUniqueID, running.lHero1);
             Assert.True(running.EndTime > DateTime.Now.AddMinutes(29));
@@ -448,6 +459,22 @@ namespace TELRELIN.Client.Tests
             Assert.Equal(money + 200, GData.PlayerParams.m_lMoney);
             Assert.Equal(snacks + 1, Me.Items.Where(i => i.ItemID == 13001).Sum(i => i.Num));
             Assert.Single(ExploreWnd.g_Instance.m_ResultGrid.GetComponentsInChildren<MapShowObj>());
+        }
+
+        [Fact]
+        public void AnExpeditionIsCalledBack()
+        {
+            StartIceExpedition();
+            Game.Touch("click m_LocalIce");
+            Game.Wait(() => ExploreWnd.g_Instance.m_InfoBtnsObj.activeSelf);
+            Game.Touch("click m_ExploerQuitBtn");
+            Assert.Equal("Call the expedition back?", Game.Label("PopupWnd/m_MessageLabel"));
+            Game.Touch("click PopupWnd/m_ConfirmButton");
+            Game.Wait(() => GData.PlayerParams.m_ExploreDataS[101].EndTime == new DateTime(0));
+            Engine.Run(0.5f);
+            Assert.False(ExploreWnd.g_Instance.m_InfoBtnsObj.activeSelf);
+            Assert.False(ExploreWnd.g_Instance.m_CountTime[0].gameObject.activeSelf);
+            Assert.Equal(new DateTime(0), Me.Rows<DB_EXPLORE_DATA>("explores").Single(e => e.ExploreID == 101).EndTime);
         }
     }
 }
