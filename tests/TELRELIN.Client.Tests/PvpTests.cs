@@ -108,6 +108,9 @@ namespace TELRELIN.Client.Tests
             Click(rival.gameObject, () => BattleMain._instance != null);
             Assert.Null(PVPWnd.g_Instance);
             Assert.Equal(challenges + 1, MyPvp(36).nChallengeNum);
+            // The activity's title group (param0) gives hero 1001 its title's 100 HP, and no other hero.
+            Game.Wait(() => BattleMain._instance._allUnitList.Any(u => u._battleHero.m_DBHeroData.heroID == 1001 && u._battleHero.m_iMaxHP == u._battleHero.m_DBHeroData.nHP + 100));
+            Assert.All(BattleMain._instance._allUnitList.Where(u => u._battleHero.m_DBHeroData.heroID != 1001), u => Assert.Equal(u._battleHero.m_DBHeroData.nHP, u._battleHero.m_iMaxHP));
 
             Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance != null, 240f, false), "no win report");
             Engine.Run(3f);

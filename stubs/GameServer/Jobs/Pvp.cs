@@ -24,6 +24,9 @@ namespace GameServer
         /// <summary>The activities that these modes run on: the arena (1v1, 3v3), the mineral war and the tower.</summary>
         static readonly int[] ModeActivityTypes = { DB_ACTIVITY_DATA.PVP_1V1, DB_ACTIVITY_DATA.PVP_3V3, DB_ACTIVITY_DATA.MINERAL_WAR, DB_ACTIVITY_DATA.TOWER_BOSS };
 
+        /// <summary>The arena activities' param0: the _PVPDESIGNATION_ group whose titles PVPAutomaticSkill gives in their fights.</summary>
+        public const int PvpDesignationGroup = 1;
+
         /// <summary>The mode activities: each runs all of this week (id = type * 100 + 1).</summary>
         static DB_ACTIVITY_DATA[] ModeActivities()
         {
@@ -37,6 +40,8 @@ namespace GameServer
                 a.date_end = week.AddDays(7);
                 a.time_start = 0;
                 a.time_end = 700;
+                if (type == DB_ACTIVITY_DATA.PVP_1V1 || type == DB_ACTIVITY_DATA.PVP_3V3)
+                    a.param0 = PvpDesignationGroup;
                 return a;
             }).ToArray();
         }
