@@ -82,6 +82,22 @@ namespace TELRELIN.Client.Tests
                 .FirstOrDefault(u => u.m_DBHeroData != null && u.m_DBHeroData.heroID == heroId);
         }
 
+        /// <summary>The heroes of the open list in the order the player sees them, row by row.</summary>
+        static uint[] ShownHeroes()
+        {
+            return Engine.SceneObjects().Where(go => go.activeInHierarchy).SelectMany(go => GameObject.HeldComponents<HeroRowList>(go))
+                .OrderByDescending(r => r.transform.localPosition.y).SelectMany(r => r.selectObjS)
+                .Where(u => u.gameObject.activeInHierarchy && u.m_DBHeroData != null).Select(u => u.m_DBHeroData.heroID).ToArray();
+        }
+
+        /// <summary>Opens the list's sort bar and touches its n-th option.</summary>
+        void Sort(int option)
+        {
+            game.Touch("click OrderObject/m_Button");
+            UICamera.Click(TouchScreen.Find("OrderObject/m_OrderButtonsGrid").transform.GetChild(option).gameObject);
+            Engine.Frame();
+        }
+
         void Confirm(Func<bool> done)
         {
             game.Touch("click PopupWnd/m_ConfirmButton");
@@ -106,6 +122,48 @@ namespace TELRELIN.Client.Tests
             Assert.Equal(hero.nDefense.ToString(), game.Label("HeroDetailWnd/m_HeroDEF"));
             Assert.Equal("Skill 1", game.Label("HeroDetailWnd/m_SkillName0"));
             Assert.Equal("Passive 1", game.Label("HeroDetailWnd/m_SkillName2"));
+        }
+
+        [Fact]
+        public void SortBarOrdersTheListByTheChosenKeyAndDirection()
+        {
+            uint[] byTime = player.Heroes.OrderBy(h => h.lUniqueID).Select(h => h.heroID).ToArray();
+            OpenList("m_HeroWndBtn", 1001);
+            Sort(2);
+            Assert.Equal(byTime, ShownHeroes());
+            game.Touch("click OrderObject/m_SequenceSwitch");
+            Assert.Equal(byTime.Reverse(), ShownHeroes());
+
+            Sort(1);
+            Assert.Equal(1001u, ShownHeroes().Last());
+            Assert.Equal("LV." + ServerHero(1001).level, FindHeroUnit(1001).m_OrderLabel.text);
+            Assert.Equal(1, PlayerPrefs.GetInt("HeroOrder"));
+            Assert.Equal(1, PlayerPrefs.GetInt("HeroOrderInverse"));
+        }
+
+        [Fact]
+        public void PagingInTheDetailShowsTheNextHeroAndPlaysItsVoice()
+        {
+            PlayerPrefs.SetInt("HeroOrder", 0);
+            PlayerPrefs.SetInt("HeroOrderInverse", 0);
+            OpenList("m_HeroWndBtn", 1001);
+            Assert.Equal(new uint[] { 1001, 1002, 1018 }, ShownHeroes());
+            UICamera.Click(FindHeroUnit(1001).gameObject);
+            game.Wait(() => MainScreenControll.g_Instance.m_RightHorizontalBtn.activeInHierarchy);
+            game.Touch("click MainScreen/m_RightHorizontalBtn");
+            game.Wait(() => MainScreenControll.g_Instance.HorizontalIndex == 1);
+
+            HeroDetailWnd page = (HeroDetailWnd)MainScreenControll.g_Instance.m_NowWnd;
+            Assert.Equal("Hero 2", page.m_MainHeroInfo.m_HeroName.text);
+            Assert.Equal(0f, page.transform.localPosition.x);
+            Assert.Equal("Hero2Intro", GData.gameMainObject.m_VoiceAudioSource.clip.name);
+
+            UICamera.Click(page.m_MarkObjs[1]);
+            UICamera.Click(page.m_VoiceBtnGrid.GetComponentsInChildren<HeroDetailVoiceBtn>()[1].m_Pic.gameObject);
+            Engine.Run(0.1f);
+            Assert.Equal("Hello.", page.m_VoiceDetail.text);
+            AudioSource voice = GData.gameMainObject.m_VoiceAudioSource;
+            Assert.True(voice.isPlaying && voice.clip.name == "Hero2Intro");
         }
 
         [Fact]
