@@ -445,7 +445,7 @@ namespace GameServer
 
             M2C_GetActivity activity = new M2C_GetActivity();
             activity.now = DateTime.Now.Ticks;
-            activity.activityData = ModeActivities().Concat(ShopActivities()).ToArray();
+            activity.activityData = ModeActivities().Concat(ShopActivities()).Concat(BossEventActivities()).ToArray();
             Send(c, activity);
 
             Send(c, MakeGuildData(player));

@@ -235,6 +235,7 @@ namespace GameServer
                 update.map = record;
                 Send(c, update);
             }
+            reply.iSetPoint = GainSetPoints(c, player, req);
             Log("C2M_BattleEnd: map " + map.id + (req.isLeftWin ? " won, exp " + reply.iExp + ", " + reply.GetAward.ItemDatas.Length + " drops" : " lost"));
             SendResources(c, player);
             Send(c, reply);

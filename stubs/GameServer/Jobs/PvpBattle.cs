@@ -32,6 +32,8 @@ namespace GameServer
         {
             if (CreateRaidOrTowerBattle(c, req))
                 return true;
+            if (CreateFightBossBattle(c, req))
+                return true;
             if (!IsPvpBattle(req.cBattleType))
                 return false;
             Player player = c.Player;
@@ -97,6 +99,8 @@ namespace GameServer
         bool EndModeBattle(Connection c, C2M_BattleEnd req)
         {
             if (EndRaidOrTowerBattle(c, req))
+                return true;
+            if (EndFightBossBattle(c, req))
                 return true;
             Player player = c.Player;
             if (!IsPvpBattle(req.cBattleType) || player.Value("pvp.seed") != req.iRandSeed)
