@@ -82,7 +82,7 @@ namespace GameServer
                 return;
             }
             int cost = map.aMapWaveData[req.cMapDifficulty].m_CostAP;
-            if (req.cBattleType != (byte)C2M_CreateBattle.BattleType.ACTIVITY_FIGHT_BOSS && player.Resources.ap + player.Resources.nBonusap < cost)
+            if (player.Resources.ap + player.Resources.nBonusap < cost)
             {
                 Log("C2M_CreateBattle: map " + req.uMapID + " costs " + cost + " AP, the player has " + player.Resources.ap);
                 reply.cResult = BattleNoAP;
@@ -108,13 +108,11 @@ namespace GameServer
                 return;
             }
 
-            if (req.cBattleType != (byte)C2M_CreateBattle.BattleType.ACTIVITY_FIGHT_BOSS)
-                player.Resources.ap -= cost;
+            player.Resources.ap -= cost;
             reply.iRandSeed = new System.Random().Next();
             reply.sBattleUID = Guid.NewGuid().ToString("N");
             reply.aBSHero = heroes.ToArray();
             reply.cResult = BattleStarted;
-            StartBattle(player, req, reply);
             player.Values["battle.map"] = req.uMapID;
             player.Values["battle.difficulty"] = req.cMapDifficulty;
             player.Values["battle.type"] = req.cBattleType;
@@ -124,9 +122,6 @@ namespace GameServer
             SendResources(c, player);
             Send(c, reply);
         }
-
-        /// <summary>Other jobs' battle kinds fill their part of the reply here (the boss's HP...).</summary>
-        partial void StartBattle(Player player, C2M_CreateBattle req, M2C_CreateBattle reply);
 
         /// <summary>The helper from the friend list (M2C_RequestMate) that the player picked, if any.</summary>
         BattleSendHero HelperSendHero(Player player, string inviteId, int location)
