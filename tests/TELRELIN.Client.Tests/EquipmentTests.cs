@@ -10,7 +10,7 @@ namespace TELRELIN.Client.Tests
 {
     /// <summary>
     /// One login; then the server gives the player spare equipment (2005 and the exceedable 2006,
-    /// nobody wears them) and materials, and the player logs in again to receive them.
+    /// nobody wears them), materials, equipment oil and fragments, and the player logs in again to receive them.
     /// </summary>
     public sealed class EquipmentFixture : IDisposable
     {
@@ -21,8 +21,8 @@ namespace TELRELIN.Client.Tests
         public EquipmentFixture()
         {
             Game.Login();
-            Player p = Game.Server.State.Players[0];
-            string[] jobs = { "Detail", "MergeEater", "MergeFood", "RankUp", "Sell", "Disintegrate", "Element", "Exceed", "ExceedMaterial" };
+            Player p = Game.Player;
+            string[] jobs = { "Detail", "MergeEater", "MergeFood", "ItemEater", "RankUp", "Sell", "Disintegrate", "Element", "Exceed", "ExceedMaterial" };
             foreach (string job in jobs)
             {
                 DB_EQUIP_DATA e = TELRELIN.CommonFunction.WholeHero.CreateEquip(job.StartsWith("Exceed") ? 2006u : 2005u, 1, p.LoginId);
@@ -39,6 +39,8 @@ namespace TELRELIN.Client.Tests
                 item.lUniqueID = p.NewUid(item.lUniqueID);
                 p.Items.Add(item);
             }
+            ShopGoods.AddItem(p, 18201, 5);
+            ShopGoods.AddItem(p, 18202, 3);
             Game.Server.State.Save(Path.Combine(Game.Folder, "server.bin"));
             Game.Login();
         }
@@ -56,7 +58,7 @@ namespace TELRELIN.Client.Tests
         {
             m_Fixture = fixture;
             m_Game = fixture.Game;
-            m_Player = m_Game.Server.State.Players[0];
+            m_Player = m_Game.Player;
         }
 
         /// <summary>From the main screen's equipment button to the tool window behind the given button.</summary>
@@ -114,6 +116,38 @@ namespace TELRELIN.Client.Tests
             m_Game.Touch("click EquipDetailWnd/m_LockBtn");
             m_Game.Wait(() => (GData.PlayerParams.m_Equips[equip.lUniqueID].flag & 0x80000000u) == 0);
             Assert.Equal(0u, equip.flag & 0x80000000u);
+        }
+
+        [Fact]
+        public void ListSortsAndShowsFragmentsByTheBar()
+        {
+            SelectEquip list = Open<EquipDetailWnd>("m_EquipWndBtn").m_SelectEquip;
+            OrderObject bar = list.GetComponentInChildren<OrderObject>();
+            UICamera.Click(bar.m_Button.gameObject);
+            Assert.True(bar.m_Menu.activeInHierarchy);
+            // The fifth option sorts by attack, highest first; the switch turns the order round.
+            UICamera.Click(bar.m_OrderButtonsGrid.GetComponentsInChildren<OrderButton>()[4].gameObject);
+            Assert.False(bar.m_Menu.activeInHierarchy);
+            Assert.Equal(m_Player.Equips.Select(e => e.nAttack).OrderByDescending(a => a), Shown(list).Select(u => u.m_DBEquipData.nAttack));
+            Assert.Equal(Shown(list)[0].m_DBEquipData.nAttack.ToString(), Shown(list)[0].m_MarkLabel.text);
+            UICamera.Click(bar.m_SequenceSwitch);
+            Assert.Equal(m_Player.Equips.Select(e => e.nAttack).OrderBy(a => a), Shown(list).Select(u => u.m_DBEquipData.nAttack));
+
+            // The sixth option shows the equipment fragments instead of the equipment.
+            UICamera.Click(bar.m_OrderButtonsGrid.GetComponentsInChildren<OrderButton>()[5].gameObject);
+            Assert.Empty(Shown(list));
+            Assert.Equal(18202u, list.m_FragmentsGrid.GetComponentsInChildren<ItemUnit>().Single().m_DBItem.ItemID);
+            Assert.Equal("1", m_Game.Label("EquipDetailWnd/SelectEquip/m_EquipNum"));
+            Assert.Equal(5, PlayerPrefs.GetInt("EquipOrder"));
+            // Back to the level order: every picker of the other tests reads the saved choice.
+            UICamera.Click(bar.m_Button.gameObject);
+            UICamera.Click(bar.m_OrderButtonsGrid.GetComponentsInChildren<OrderButton>()[1].gameObject);
+        }
+
+        /// <summary>The list's units that show equipment, as they stand on the screen.</summary>
+        static System.Collections.Generic.List<EquipUnit> Shown(SelectEquip list)
+        {
+            return list.m_EquipUnitList.Where(u => u.gameObject.activeInHierarchy && u.m_DBEquipData != null).ToList();
         }
 
         [Fact]
