@@ -158,6 +158,8 @@ namespace TELRELIN.Client.Tests
             long money = m_Player.Resources.money;
             ClickEquip(wnd.m_SelectEquip, eater);
             Assert.Equal("Equip 5", m_Game.Label("EquipMergeWnd/m_EquipName"));
+            // The window keeps the mode it was left in.
+            m_Game.Touch("click EquipMergeWnd/m_EquipMergeBtn");
 
             m_Game.Touch("click EquipMergeWnd/m_MergeEquipObj");
             SelectEquip feed = Picker();
@@ -178,6 +180,38 @@ namespace TELRELIN.Client.Tests
             Assert.Equal(money - 100, GData.PlayerParams.m_lMoney);
         }
 
+
+        [Fact]
+        public void MergeFeedsItemsIntoOne()
+        {
+            EquipMergeWnd wnd = Open<EquipMergeWnd>("m_EquipMergeBtn");
+            DB_EQUIP_DATA eater = Spare("ItemEater");
+            DB_ITEM_DATA oil = m_Player.Items.First(i => i.ItemID == 18201);
+            long money = m_Player.Resources.money;
+            ClickEquip(wnd.m_SelectEquip, eater);
+            m_Game.Touch("click EquipMergeWnd/m_ItemMergeBtn");
+            UICamera.Click(wnd.m_MergeItemsGrid.GetComponentInChildren<MergeItem>().gameObject);
+            Engine.Frame();
+            UICamera.Click(SelectItem.g_Instance.GetComponentsInChildren<ItemUnit>().First(u => u.m_DBItem != null && u.m_DBItem.ItemID == 18201).gameObject);
+            Engine.Frame();
+            for (int i = 0; i < 3; i++)
+                m_Game.Touch("click PopupWnd/m_CounterPlusButton");
+            m_Game.Touch("click PopupWnd/m_ConfirmButton");
+            m_Game.Touch("click SelectItem/m_OKBtn");
+            // Three oils of 50 exp: level 3 of the equip curve (120), for 3 * 10 money.
+            Assert.Equal("150", m_Game.Label("EquipMergeWnd/m_AddExp"));
+            Assert.Equal("3", m_Game.Label("EquipMergeWnd/m_NextEquipLevel"));
+
+            m_Game.Touch("click EquipMergeWnd/m_MergeOKBtn");
+            Confirm(() => GData.PlayerParams.m_Equips[eater.lUniqueID].lExp == 150);
+
+            Assert.Equal("3", m_Game.Label("EquipMergeWnd/m_NextLevelInfo"));
+            Assert.Equal(3, eater.cLevel);
+            Assert.Equal(2, oil.Num);
+            Assert.Equal(2, GData.PlayerParams.m_Items[oil.lUniqueID].Num);
+            Assert.Equal(money - 30, m_Player.Resources.money);
+            Assert.Equal(money - 30, GData.PlayerParams.m_lMoney);
+        }
 
         [Fact]
         public void ElementUpdateGivesTheChosenElement()
