@@ -22,7 +22,7 @@ namespace TELRELIN.Client.Tests
         {
             Game.Login();
             Player p = Game.Player;
-            string[] jobs = { "Detail", "MergeEater", "MergeFood", "ItemEater", "RankUp", "Sell", "Disintegrate", "Element", "Exceed", "ExceedMaterial" };
+            string[] jobs = { "Detail", "MergeEater", "MergeFood", "ItemEater", "RankUp", "RankFive", "Sell", "Disintegrate", "Element", "Exceed", "ExceedMaterial" };
             foreach (string job in jobs)
             {
                 DB_EQUIP_DATA e = TELRELIN.CommonFunction.WholeHero.CreateEquip(job.StartsWith("Exceed") ? 2006u : 2005u, 1, p.LoginId);
@@ -33,6 +33,11 @@ namespace TELRELIN.Client.Tests
             // The rank-up piece is at its rank's level limit.
             p.Equips.Last(e => e.lUniqueID == Uid["RankUp"]).cLevel = 10;
             p.Equips.Last(e => e.lUniqueID == Uid["RankUp"]).lExp = 1800;
+            // The rank-five piece is a rank 4 at that rank's level limit.
+            DB_EQUIP_DATA five = p.Equips.Last(e => e.lUniqueID == Uid["RankFive"]);
+            five.cRank = 4;
+            five.cLevel = 25;
+            five.lExp = TELRELIN.GameData._EXPDATA_.g_GeneralEquipExp.GetExp(25);
             foreach (uint id in new uint[] { 15001, 16001, 16002 })
             {
                 DB_ITEM_DATA item = DB_ITEM_DATA.CreateItem(id, 10, p.LoginId);
@@ -235,6 +240,7 @@ namespace TELRELIN.Client.Tests
             EquipRankUpWnd wnd = Open<EquipRankUpWnd>("m_EquipRankUpBtn");
             DB_EQUIP_DATA equip = Spare("RankUp");
             long money = m_Player.Resources.money;
+            int shards = m_Player.Items.First(i => i.ItemID == 16001).Num;
             ClickEquip(wnd.m_SelectEquip, equip);
             Assert.Equal("500", m_Game.Label("EquipRankUpWnd/m_NeedCost"));
             m_Game.Touch("click EquipRankUpWnd/m_RankUpOKBtn");
@@ -243,7 +249,26 @@ namespace TELRELIN.Client.Tests
             Assert.True(wnd.m_RankUpSuccess.activeInHierarchy);
             Assert.Equal(2, equip.cRank);
             Assert.Equal(money - 500, GData.PlayerParams.m_lMoney);
-            Assert.Equal(7, m_Player.Items.First(i => i.ItemID == 16001).Num);
+            Assert.Equal(shards - 3, m_Player.Items.First(i => i.ItemID == 16001).Num);
+        }
+
+        [Fact]
+        public void RankUpToFivePlaysTheAnimation()
+        {
+            EquipRankUpWnd wnd = Open<EquipRankUpWnd>("m_EquipRankUpBtn");
+            DB_EQUIP_DATA equip = Spare("RankFive");
+            ClickEquip(wnd.m_SelectEquip, equip);
+            m_Game.Touch("click EquipRankUpWnd/m_RankUpOKBtn");
+            Confirm(() => EquipVaryAnimation.g_Instance != null);
+            Engine.Run(7f);
+            // The tap after the last step closes the animation and shows the result.
+            UICamera.Click(EquipVaryAnimation.g_Instance.gameObject);
+            Engine.Run(2f);
+
+            Assert.True(EquipVaryAnimation.g_Instance == null);
+            Assert.True(wnd.m_RankUpSuccess.activeInHierarchy);
+            Assert.Equal(5, equip.cRank);
+            Assert.Equal(5, GData.PlayerParams.m_Equips[equip.lUniqueID].cRank);
         }
 
         [Fact]
