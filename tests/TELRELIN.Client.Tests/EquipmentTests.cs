@@ -10,7 +10,7 @@ namespace TELRELIN.Client.Tests
 {
     /// <summary>
     /// One login; then the server gives the player spare equipment (2005 and the exceedable 2006,
-    /// nobody wears them) and materials, and the player logs in again to receive them.
+    /// nobody wears them), materials, equipment oil and fragments, and the player logs in again to receive them.
     /// </summary>
     public sealed class EquipmentFixture : IDisposable
     {
@@ -21,8 +21,8 @@ namespace TELRELIN.Client.Tests
         public EquipmentFixture()
         {
             Game.Login();
-            Player p = Game.Server.State.Players[0];
-            string[] jobs = { "Detail", "MergeEater", "MergeFood", "RankUp", "Sell", "Disintegrate", "Element", "Exceed", "ExceedMaterial" };
+            Player p = Game.Player;
+            string[] jobs = { "Detail", "MergeEater", "MergeFood", "ItemEater", "RankUp", "RankFive", "Sell", "Disintegrate", "Element", "Exceed", "ExceedMaterial" };
             foreach (string job in jobs)
             {
                 DB_EQUIP_DATA e = TELRELIN.CommonFunction.WholeHero.CreateEquip(job.StartsWith("Exceed") ? 2006u : 2005u, 1, p.LoginId);
@@ -33,12 +33,19 @@ namespace TELRELIN.Client.Tests
             // The rank-up piece is at its rank's level limit.
             p.Equips.Last(e => e.lUniqueID == Uid["RankUp"]).cLevel = 10;
             p.Equips.Last(e => e.lUniqueID == Uid["RankUp"]).lExp = 1800;
+            // The rank-five piece is a rank 4 at that rank's level limit.
+            DB_EQUIP_DATA five = p.Equips.Last(e => e.lUniqueID == Uid["RankFive"]);
+            five.cRank = 4;
+            five.cLevel = 25;
+            five.lExp = TELRELIN.GameData._EXPDATA_.g_GeneralEquipExp.GetExp(25);
             foreach (uint id in new uint[] { 15001, 16001, 16002 })
             {
                 DB_ITEM_DATA item = DB_ITEM_DATA.CreateItem(id, 10, p.LoginId);
                 item.lUniqueID = p.NewUid(item.lUniqueID);
                 p.Items.Add(item);
             }
+            ShopGoods.AddItem(p, 18201, 5);
+            ShopGoods.AddItem(p, 18202, 3);
             Game.Server.State.Save(Path.Combine(Game.Folder, "server.bin"));
             Game.Login();
         }
@@ -56,7 +63,7 @@ namespace TELRELIN.Client.Tests
         {
             m_Fixture = fixture;
             m_Game = fixture.Game;
-            m_Player = m_Game.Server.State.Players[0];
+            m_Player = m_Game.Player;
         }
 
         /// <summary>From the main screen's equipment button to the tool window behind the given button.</summary>
@@ -117,6 +124,38 @@ namespace TELRELIN.Client.Tests
         }
 
         [Fact]
+        public void ListSortsAndShowsFragmentsByTheBar()
+        {
+            SelectEquip list = Open<EquipDetailWnd>("m_EquipWndBtn").m_SelectEquip;
+            OrderObject bar = list.GetComponentInChildren<OrderObject>();
+            UICamera.Click(bar.m_Button.gameObject);
+            Assert.True(bar.m_Menu.activeInHierarchy);
+            // The fifth option sorts by attack, highest first; the switch turns the order round.
+            UICamera.Click(bar.m_OrderButtonsGrid.GetComponentsInChildren<OrderButton>()[4].gameObject);
+            Assert.False(bar.m_Menu.activeInHierarchy);
+            Assert.Equal(m_Player.Equips.Select(e => e.nAttack).OrderByDescending(a => a), Shown(list).Select(u => u.m_DBEquipData.nAttack));
+            Assert.Equal(Shown(list)[0].m_DBEquipData.nAttack.ToString(), Shown(list)[0].m_MarkLabel.text);
+            UICamera.Click(bar.m_SequenceSwitch);
+            Assert.Equal(m_Player.Equips.Select(e => e.nAttack).OrderBy(a => a), Shown(list).Select(u => u.m_DBEquipData.nAttack));
+
+            // The sixth option shows the equipment fragments instead of the equipment.
+            UICamera.Click(bar.m_OrderButtonsGrid.GetComponentsInChildren<OrderButton>()[5].gameObject);
+            Assert.Empty(Shown(list));
+            Assert.Equal(18202u, list.m_FragmentsGrid.GetComponentsInChildren<ItemUnit>().Single().m_DBItem.ItemID);
+            Assert.Equal("1", m_Game.Label("EquipDetailWnd/SelectEquip/m_EquipNum"));
+            Assert.Equal(5, PlayerPrefs.GetInt("EquipOrder"));
+            // Back to the level order: every picker of the other tests reads the saved choice.
+            UICamera.Click(bar.m_Button.gameObject);
+            UICamera.Click(bar.m_OrderButtonsGrid.GetComponentsInChildren<OrderButton>()[1].gameObject);
+        }
+
+        /// <summary>The list's units that show equipment, as they stand on the screen.</summary>
+        static System.Collections.Generic.List<EquipUnit> Shown(SelectEquip list)
+        {
+            return list.m_EquipUnitList.Where(u => u.gameObject.activeInHierarchy && u.m_DBEquipData != null).ToList();
+        }
+
+        [Fact]
         public void MergeFeedsEquipmentIntoOne()
         {
             EquipMergeWnd wnd = Open<EquipMergeWnd>("m_EquipMergeBtn");
@@ -124,6 +163,8 @@ namespace TELRELIN.Client.Tests
             long money = m_Player.Resources.money;
             ClickEquip(wnd.m_SelectEquip, eater);
             Assert.Equal("Equip 5", m_Game.Label("EquipMergeWnd/m_EquipName"));
+            // The window keeps the mode it was left in.
+            m_Game.Touch("click EquipMergeWnd/m_EquipMergeBtn");
 
             m_Game.Touch("click EquipMergeWnd/m_MergeEquipObj");
             SelectEquip feed = Picker();
@@ -144,6 +185,38 @@ namespace TELRELIN.Client.Tests
             Assert.Equal(money - 100, GData.PlayerParams.m_lMoney);
         }
 
+
+        [Fact]
+        public void MergeFeedsItemsIntoOne()
+        {
+            EquipMergeWnd wnd = Open<EquipMergeWnd>("m_EquipMergeBtn");
+            DB_EQUIP_DATA eater = Spare("ItemEater");
+            DB_ITEM_DATA oil = m_Player.Items.First(i => i.ItemID == 18201);
+            long money = m_Player.Resources.money;
+            ClickEquip(wnd.m_SelectEquip, eater);
+            m_Game.Touch("click EquipMergeWnd/m_ItemMergeBtn");
+            UICamera.Click(wnd.m_MergeItemsGrid.GetComponentInChildren<MergeItem>().gameObject);
+            Engine.Frame();
+            UICamera.Click(SelectItem.g_Instance.GetComponentsInChildren<ItemUnit>().First(u => u.m_DBItem != null && u.m_DBItem.ItemID == 18201).gameObject);
+            Engine.Frame();
+            for (int i = 0; i < 3; i++)
+                m_Game.Touch("click PopupWnd/m_CounterPlusButton");
+            m_Game.Touch("click PopupWnd/m_ConfirmButton");
+            m_Game.Touch("click SelectItem/m_OKBtn");
+            // Three oils of 50 exp: level 3 of the equip curve (120), for 3 * 10 money.
+            Assert.Equal("150", m_Game.Label("EquipMergeWnd/m_AddExp"));
+            Assert.Equal("3", m_Game.Label("EquipMergeWnd/m_NextEquipLevel"));
+
+            m_Game.Touch("click EquipMergeWnd/m_MergeOKBtn");
+            Confirm(() => GData.PlayerParams.m_Equips[eater.lUniqueID].lExp == 150);
+
+            Assert.Equal("3", m_Game.Label("EquipMergeWnd/m_NextLevelInfo"));
+            Assert.Equal(3, eater.cLevel);
+            Assert.Equal(2, oil.Num);
+            Assert.Equal(2, GData.PlayerParams.m_Items[oil.lUniqueID].Num);
+            Assert.Equal(money - 30, m_Player.Resources.money);
+            Assert.Equal(money - 30, GData.PlayerParams.m_lMoney);
+        }
 
         [Fact]
         public void ElementUpdateGivesTheChosenElement()
@@ -167,6 +240,7 @@ namespace TELRELIN.Client.Tests
             EquipRankUpWnd wnd = Open<EquipRankUpWnd>("m_EquipRankUpBtn");
             DB_EQUIP_DATA equip = Spare("RankUp");
             long money = m_Player.Resources.money;
+            int shards = m_Player.Items.First(i => i.ItemID == 16001).Num;
             ClickEquip(wnd.m_SelectEquip, equip);
             Assert.Equal("500", m_Game.Label("EquipRankUpWnd/m_NeedCost"));
             m_Game.Touch("click EquipRankUpWnd/m_RankUpOKBtn");
@@ -175,7 +249,26 @@ namespace TELRELIN.Client.Tests
             Assert.True(wnd.m_RankUpSuccess.activeInHierarchy);
             Assert.Equal(2, equip.cRank);
             Assert.Equal(money - 500, GData.PlayerParams.m_lMoney);
-            Assert.Equal(7, m_Player.Items.First(i => i.ItemID == 16001).Num);
+            Assert.Equal(shards - 3, m_Player.Items.First(i => i.ItemID == 16001).Num);
+        }
+
+        [Fact]
+        public void RankUpToFivePlaysTheAnimation()
+        {
+            EquipRankUpWnd wnd = Open<EquipRankUpWnd>("m_EquipRankUpBtn");
+            DB_EQUIP_DATA equip = Spare("RankFive");
+            ClickEquip(wnd.m_SelectEquip, equip);
+            m_Game.Touch("click EquipRankUpWnd/m_RankUpOKBtn");
+            Confirm(() => EquipVaryAnimation.g_Instance != null);
+            Engine.Run(7f);
+            // The tap after the last step closes the animation and shows the result.
+            UICamera.Click(EquipVaryAnimation.g_Instance.gameObject);
+            Engine.Run(2f);
+
+            Assert.True(EquipVaryAnimation.g_Instance == null);
+            Assert.True(wnd.m_RankUpSuccess.activeInHierarchy);
+            Assert.Equal(5, equip.cRank);
+            Assert.Equal(5, GData.PlayerParams.m_Equips[equip.lUniqueID].cRank);
         }
 
         [Fact]
