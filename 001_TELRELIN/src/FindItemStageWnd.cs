@@ -521,7 +521,7 @@ public class FindItemStageWnd : BaseWnd
 	private void HeroWalk(TeamWnd.ActionMode actionMode, DB_MAP_DATA dbMapData, MapPointObj aMapPointObj)
 	{
 		System.Action loadActionSet = (()=>{
-			TeamWnd.Create(TeamWnd.OpenType.Normal,actionMode,dbMapData,StageDetailApBtnDelegate);
+			TeamWnd.Create(TeamWnd.OpenType.BattleEdit,actionMode,dbMapData,StageDetailApBtnDelegate);
 			g_Instance.m_MainScreenControll.m_BackEvent.Push(g_Instance.OnBackBtn);
 			gameObject.SetActive(false);
 		});
