@@ -24,8 +24,39 @@ namespace TELRELIN.Client.Tests
             game.Wait(() => FindItemStageWnd.g_Instance != null && FindItemStageWnd.g_Instance.gameObject.activeInHierarchy);
         }
 
+        /// <summary>The messages of the popups open on the main screen.</summary>
+        static string[] Popups()
+        {
+            return GData.m_MainPanel.GetComponentsInChildren<PopupWnd>().Select(p => p.m_MessageLabel.text).ToArray();
+        }
+
+        static void Clear(Game game, uint mapId)
+        {
+            game.Player.Rows<DB_MAP_DATA>("maps").Add(new DB_MAP_DATA { lUID = mapId, lPlayerID = game.Player.LoginId, uMapXID = mapId });
+            game.Login();
+        }
+
         [Fact]
-        public void AnItemsFindButtonListsTheStagesThatDropItAndASupportBattleThereBringsIt()
+        public void TheSupportAndFightTogetherStagesAreAnnouncedOnceWhenTheirStageBeforeIsCleared()
+        {
+            using (Game game = new Game())
+            {
+                game.Login();
+                Assert.Empty(Popups());
+                Clear(game, 101);
+                Assert.Equal(new[] { "Support stages are open." }, Popups());
+                Assert.Equal("done", PlayerPrefs.GetString("UnlockMessage-Support"));
+                Assert.True(GData.PlayerParams.IsCanSupport());
+                Assert.False(GData.PlayerParams.IsCanFightTogether());
+
+                Clear(game, 102);
+                Assert.Equal(new[] { "Fight-together stages are open." }, Popups());
+                Assert.Equal("done", PlayerPrefs.GetString("UnlockMessage-FightTogether"));
+            }
+        }
+
+        [Fact]
+        public void AnItemsFindButtonListsTheStagesThatDropItAndASupportBattleThereBringsItWhileTheSupportStagesStayLocked()
         {
             using (Game game = new Game())
             {
@@ -52,6 +83,29 @@ namespace TELRELIN.Client.Tests
                 Assert.Equal(210u, player.Rows<DB_MAP_DATA>("maps").Single().uMapXID);
                 Assert.Equal(2, player.Items.Single(i => i.ItemID == MossShard).Num);
                 Assert.Equal(2, GData.PlayerParams.m_Items.Values.Single(i => i.ItemID == MossShard).Num);
+
+                // Leaving the report heads for the support stages, still locked before Main 1 stage 1 is cleared.
+                BattleReportWin report = BattleReportWin.g_Instance;
+                for (int i = 0; i < 5 && TouchScreen.Find("PopupWnd/m_MessageLabel") == null; i++)
+                {
+                    UICamera.Click(report.m_BottomTip);
+                    Engine.Run(1f);
+                }
+                Assert.Equal("Clear Main 1 stage 1 first.", game.Label("PopupWnd/m_MessageLabel"));
+            }
+        }
+
+        [Fact]
+        public void AStageThatDropsAnItemHeldInAFullStackAsksFirst()
+        {
+            using (Game game = new Game())
+            {
+                FindMossShard(game, 99);
+                game.Touch("click MapPointObjA000210");
+
+                Assert.Equal("You already hold a full stack of these items. Enter anyway?", game.Label("PopupWnd/m_MessageLabel"));
+                Assert.True(TeamWnd.g_Instance == null, "a team window opened");
+                Assert.Equal(99, game.Player.Items.Single(i => i.ItemID == MossShard).Num);
             }
         }
     }
