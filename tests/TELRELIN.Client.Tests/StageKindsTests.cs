@@ -1,0 +1,112 @@
+using System.Linq;
+using GameServer;
+using TELRELIN.Network.Protocols.GameClient.GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace TELRELIN.Client.Tests
+{
+    /// <summary>The support and fight-together stages' unlock notices, and the item-farming stages from an item's find button.</summary>
+    public class StageKindsTests
+    {
+        const uint MossShard = 18100;
+
+        /// <summary>Logs in with the moss shards in the bag, opens the bag on them and touches find.</summary>
+        static void FindMossShard(Game game, int count)
+        {
+            game.Login();
+            ShopGoods.AddItem(game.Player, MossShard, count);
+            game.Login();
+            game.Touch("click m_ItemButton");
+            game.Wait(() => ItemWnd.g_Instance != null && ItemWnd.g_Instance.gameObject.activeInHierarchy);
+            UICamera.Click(ItemWnd.g_Instance.GetComponentsInChildren<ItemUnit>().First(u => u.m_DBItem != null && u.m_DBItem.ItemID == MossShard && u.gameObject.activeInHierarchy).gameObject);
+            game.Touch("click ItemWnd/m_FindItemBtn");
+            game.Wait(() => FindItemStageWnd.g_Instance != null && FindItemStageWnd.g_Instance.gameObject.activeInHierarchy);
+        }
+
+        /// <summary>The messages of the popups open on the main screen.</summary>
+        static string[] Popups()
+        {
+            return GData.m_MainPanel.GetComponentsInChildren<PopupWnd>().Select(p => p.m_MessageLabel.text).ToArray();
+        }
+
+        static void Clear(Game game, uint mapId)
+        {
+            game.Player.Rows<DB_MAP_DATA>("maps").Add(new DB_MAP_DATA { lUID = mapId, lPlayerID = game.Player.LoginId, uMapXID = mapId });
+            game.Login();
+        }
+
+        [Fact]
+        public void TheSupportAndFightTogetherStagesAreAnnouncedOnceWhenTheirStageBeforeIsCleared()
+        {
+            using (Game game = new Game())
+            {
+                game.Login();
+                Assert.Empty(Popups());
+                Clear(game, 101);
+                Assert.Equal(new[] { "Support stages are open." }, Popups());
+                Assert.Equal("done", PlayerPrefs.GetString("UnlockMessage-Support"));
+                Assert.True(GData.PlayerParams.IsCanSupport());
+                Assert.False(GData.PlayerParams.IsCanFightTogether());
+
+                Clear(game, 102);
+                Assert.Equal(new[] { "Fight-together stages are open." }, Popups());
+                Assert.Equal("done", PlayerPrefs.GetString("UnlockMessage-FightTogether"));
+            }
+        }
+
+        [Fact]
+        public void AnItemsFindButtonListsTheStagesThatDropItAndASupportBattleThereBringsItWhileTheSupportStagesStayLocked()
+        {
+            using (Game game = new Game())
+            {
+                FindMossShard(game, 1);
+                Assert.Equal("Moss Shard", game.Label("FindItemStageWnd/m_ItemNameLabel"));
+                Assert.Equal(new[] { "MapPointObjA000210", "MapPointObjA000211", "MapPointObjB" },
+                    FindItemStageWnd.g_Instance.m_MapPointObjs.Select(o => o.name));
+                Assert.Equal("Mossy ruins", game.Label("MapPointObjA000210/m_Title"));
+                Assert.Equal("AP 4", game.Label("MapPointObjA000210/m_AP"));
+                Assert.Equal("Moss hollow", game.Label("MapPointObjA000211/m_Title"));
+
+                game.Touch("click MapPointObjA000210");
+                game.Wait(() => TeamWnd.g_Instance != null);
+                Assert.Equal("Stamina 4", game.Label("TeamWnd/_apCost"));
+                game.Touch("click TeamWnd/m_Btn");
+                game.Wait(() => BattleMain._instance != null && BattleMain._instance._allMonsterUnitList.Count > 0);
+                Assert.Equal((long)C2M_CreateBattle.BattleType.SUPPORT_BATTLE, game.Player.Value("battle.type"));
+                Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance != null, 180f, false), "no win report");
+                game.Wait(() => TouchScreen.Find("BattleReportWin/m_GetExp") != null);
+                Engine.Run(5f);
+                Assert.Equal("+40", game.Label("BattleReportWin/m_GetExp"));
+
+                Player player = game.Player;
+                Assert.Equal(210u, player.Rows<DB_MAP_DATA>("maps").Single().uMapXID);
+                Assert.Equal(2, player.Items.Single(i => i.ItemID == MossShard).Num);
+                Assert.Equal(2, GData.PlayerParams.m_Items.Values.Single(i => i.ItemID == MossShard).Num);
+
+                // Leaving the report heads for the support stages, still locked before Main 1 stage 1 is cleared.
+                BattleReportWin report = BattleReportWin.g_Instance;
+                for (int i = 0; i < 5 && TouchScreen.Find("PopupWnd/m_MessageLabel") == null; i++)
+                {
+                    UICamera.Click(report.m_BottomTip);
+                    Engine.Run(1f);
+                }
+                Assert.Equal("Clear Main 1 stage 1 first.", game.Label("PopupWnd/m_MessageLabel"));
+            }
+        }
+
+        [Fact]
+        public void AStageThatDropsAnItemHeldInAFullStackAsksFirst()
+        {
+            using (Game game = new Game())
+            {
+                FindMossShard(game, 99);
+                game.Touch("click MapPointObjA000210");
+
+                Assert.Equal("You already hold a full stack of these items. Enter anyway?", game.Label("PopupWnd/m_MessageLabel"));
+                Assert.True(TeamWnd.g_Instance == null, "a team window opened");
+                Assert.Equal(99, game.Player.Items.Single(i => i.ItemID == MossShard).Num);
+            }
+        }
+    }
+}
