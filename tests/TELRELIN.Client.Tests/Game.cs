@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using GameServer;
 using TELRELIN.GameData;
+using TELRELIN.Network.Protocols.GameClient.GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -59,9 +60,14 @@ namespace TELRELIN.Client.Tests
         {
             Wait(() => { Touch("click TutorialWnd"); return TouchScreen.Find("PopupWnd/m_CancelButton") != null; });
             Touch("click PopupWnd/m_CancelButton");
+            // The server holds the later lessons as finished, so its answer to the skip carries them and none starts.
+            Player.TutorFlag |= Lessons;
             Touch("click PopupWnd/m_ConfirmButton");
             Wait(() => TutorialWnd.g_Instance == null && (GData.PlayerParams.m_lTutorFlag & 3) == 3);
         }
+
+        /// <summary>The lessons that follow the first login (TutorialTests walks them).</summary>
+        public const long Lessons = (long)C2M_SendTutorFlag.TUTOR_FLAG.TEACH_DRAW_HERO;
 
         /// <summary>The server's state of the player who is logged in (the server keeps others too).</summary>
         public Player Player { get { return Server.State.FindByAccount(GData.g_pAccount); } }

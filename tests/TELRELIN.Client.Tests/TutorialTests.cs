@@ -1,3 +1,4 @@
+using System;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using UnityEngine;
 using Xunit;
@@ -9,8 +10,20 @@ namespace TELRELIN.Client.Tests
     {
         const long FirstLoginAndBattle = (long)(C2M_SendTutorFlag.TUTOR_FLAG.FIRST_LOGIN | C2M_SendTutorFlag.TUTOR_FLAG.FIRST_BATTLE);
 
+        /// <summary>Taps the lesson's overlay (a tap first ends its fade) until cond holds.</summary>
+        static void Tap(Game game, Func<bool> cond)
+        {
+            game.Wait(() => { game.Touch("click TutorialWnd"); return cond(); });
+        }
+
+        static bool Shows(string text)
+        {
+            GameObject label = TouchScreen.Find("TutorialWnd/m_Text");
+            return label != null && GameObject.HeldComponents<UILabel>(label)[0].text == text;
+        }
+
         [Fact]
-        public void TheFirstLoginLessonPointsTheWayAndItsSkipEndsTheTutorial()
+        public void TheFirstLoginLessonsSkipEndsTheBattleAndTheFirstDrawFollows()
         {
             using (Game game = new Game())
             {
@@ -20,15 +33,28 @@ namespace TELRELIN.Client.Tests
                 Assert.NotNull(TouchScreen.Find("TutorialWnd/m_Arrow"));
                 Assert.NotNull(TouchScreen.Find("TutorialWnd/m_Slt"));
 
-                game.Wait(() => { game.Touch("click TutorialWnd"); return TouchScreen.Find("PopupWnd/m_CancelButton") != null; });
+                Tap(game, () => TouchScreen.Find("PopupWnd/m_CancelButton") != null);
                 Assert.Equal("Your first battle is ready. Fight it now?", game.Label("PopupWnd/m_MessageLabel"));
                 game.Touch("click PopupWnd/m_CancelButton");
                 Assert.Equal("Skip the tutorial?", game.Label("PopupWnd/m_MessageLabel"));
                 game.Touch("click PopupWnd/m_ConfirmButton");
 
-                game.Wait(() => TutorialWnd.g_Instance == null && game.Player.TutorFlag == FirstLoginAndBattle);
+                // The first draw has no skip: its lesson points at the draw button.
+                game.Wait(() => game.Player.TutorFlag == FirstLoginAndBattle && Shows("Heroes answer a call. Tap Draw."));
                 Assert.Equal(FirstLoginAndBattle, GData.PlayerParams.m_lTutorFlag & FirstLoginAndBattle);
-                Assert.True(MainScreenControll.g_Instance.gameObject.activeInHierarchy);
+                Assert.NotNull(TouchScreen.Find("TutorialWnd/m_Arrow"));
+                Assert.Null(TouchScreen.Find("TutorialWnd/m_SkipBtn"));
+
+                Tap(game, () => Shows("Your first call is free. Tap to call a hero."));
+                Assert.True(ShopWnd.g_Instance.gameObject.activeInHierarchy);
+                int heroes = GData.PlayerParams.m_Heros.Count;
+                // The lesson's free call: the server draws one hero and holds the lesson's draw as taken.
+                Tap(game, () => MakeHeroWnd.g_Instance != null);
+                game.Wait(() => MakeHeroWnd.g_Instance.gameObject.activeInHierarchy);
+                Assert.Equal(heroes + 1, GData.PlayerParams.m_Heros.Count);
+                Assert.Equal(heroes + 1, game.Player.Heroes.Count);
+                Assert.Equal(FirstLoginAndBattle | (long)C2M_SendTutorFlag.TUTOR_FLAG.TEACH_DRAW_HERO, game.Player.TutorFlag);
+                Assert.NotEqual(0L, GData.PlayerParams.m_lTutorFlag & (long)C2M_SendTutorFlag.TUTOR_FLAG.TEACH_DRAW_HERO);
             }
         }
     }

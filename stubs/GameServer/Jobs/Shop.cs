@@ -248,6 +248,8 @@ namespace GameServer
         void DrawCard(Connection c, ProtocolBase request)
         {
             C2M_DrawCard req = (C2M_DrawCard)request;
+            if (TutorDraw(c, req))
+                return;
             Player p = c.Player;
             DB_ACTIVITY_DATA activity = ShopActivities().FirstOrDefault(a => a.type == DB_ACTIVITY_DATA.DRAW && a.target == req.uTarget);
             _DRAWACTIVITY_ xml = _GAMEDATA_<uint, _DRAWACTIVITY_>.GetData(req.uTarget);
