@@ -48,6 +48,7 @@ namespace TELRELIN.Client.Tests
             ShopGoods.AddItem(p, 18202, 3);
             Game.Server.State.Save(Path.Combine(Game.Folder, "server.bin"));
             Game.Login();
+            Game.CloseCalendar();
         }
 
         public void Dispose() { Game.Dispose(); }

@@ -66,6 +66,21 @@ namespace TELRELIN.Client.Tests
             Wait(() => TutorialWnd.g_Instance == null && (GData.PlayerParams.m_lTutorFlag & 3) == 3);
         }
 
+        /// <summary>A player past the lessons meets the calendar at the day's first login again (then maybe the
+        /// keep-login window): closes them and their reward popups.</summary>
+        public void CloseCalendar()
+        {
+            Wait(() => MonthLoginControl.g_Instance != null);
+            Wait(() =>
+            {
+                if (PopupWnd.g_Instance != null) Touch("click PopupWnd/m_ConfirmButton");
+                else if (MonthLoginControl.g_Instance != null) Touch("click MonthLogin/m_CloseBtn");
+                else if (ContinueLogin.g_Instance != null) Touch("click ContinueLogin/m_CloseBtn");
+                else { Engine.Run(1f); return PopupWnd.g_Instance == null && ContinueLogin.g_Instance == null; }
+                return false;
+            });
+        }
+
         /// <summary>The lessons that follow the first login (TutorialTests walks them).</summary>
         public const long Lessons = (long)C2M_SendTutorFlag.TUTOR_FLAG.TEACH_DRAW_HERO;
 

@@ -17,6 +17,7 @@ namespace TELRELIN.Client.Tests
             game.Login();
             ShopGoods.AddItem(game.Player, MossShard, count);
             game.Login();
+            game.CloseCalendar();
             game.Touch("click m_ItemButton");
             game.Wait(() => ItemWnd.g_Instance != null && ItemWnd.g_Instance.gameObject.activeInHierarchy);
             UICamera.Click(ItemWnd.g_Instance.GetComponentsInChildren<ItemUnit>().First(u => u.m_DBItem != null && u.m_DBItem.ItemID == MossShard && u.gameObject.activeInHierarchy).gameObject);
