@@ -28,6 +28,8 @@ public static class Host
 		main.m_isUseAppsFlyerSDK = main.m_isUseGameBossSDK = false;
 		main.m_bFramePerSecond = main.m_bShowEffectEditer = main.m_isDeveloperTools = false;
 		main.m_LoadingNoticeList = new List<string>();
+		main.m_DefaultWidth = 1136;
+		main.m_DefaultHeight = 640;
 
 		GameObject uiRoot = new GameObject("UI Root");
 		main.m_MainPanel = new GameObject("MainPanel").AddComponent<UIPanel>();

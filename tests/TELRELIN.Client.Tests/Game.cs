@@ -67,7 +67,7 @@ namespace TELRELIN.Client.Tests
         }
 
         /// <summary>The lessons that follow the first login (TutorialTests walks them).</summary>
-        public const long Lessons = (long)C2M_SendTutorFlag.TUTOR_FLAG.TEACH_DRAW_HERO;
+        public const long Lessons = (long)C2M_SendTutorFlag.TUTOR_FLAG.TEACH_DRAW_HERO | (long)C2M_SendTutorFlag.TUTOR_FLAG.TownWnd;
 
         /// <summary>The server's state of the player who is logged in (the server keeps others too).</summary>
         public Player Player { get { return Server.State.FindByAccount(GData.g_pAccount); } }
