@@ -78,7 +78,7 @@ namespace TELRELIN.Client.Tests
             {
                 FightUntilThePartyFalls(game, 20);
                 Assert.True(Engine.RunUntil(() => TouchScreen.Find("PopupWnd") != null, 10f), "no revive offer");
-                Assert.StartsWith("Revive the party for 5 ", game.Label("PopupWnd/m_MessageLabel"));
+                Assert.Equal("Revive the party for 5 points?", game.Label("PopupWnd/m_MessageLabel"));
                 Assert.Equal("5", game.Label("PopupWnd/m_CostNumberLabel"));
                 Assert.Equal(0f, Time.timeScale);
 

@@ -57,6 +57,9 @@ namespace TELRELIN.GameData
         /// </summary>
         public static uint[] g_uItemTypeXID = new uint[(int)ITEMTYPE.Num];
 
+        /// <summary>The cost popup reads POINT's name here; the other currencies' names have fixed ids in the client.</summary>
+        static _ITEMDATA_() { g_uItemTypeXID[(int)ITEMTYPE.POINT] = 13700; }
+
         public string pName = GetString("name");
         public string pAtlas = GetString("atlas");
         public string pSprite = GetString("sprite");
