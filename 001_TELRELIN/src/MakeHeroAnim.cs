@@ -559,7 +559,8 @@ public class MakeHeroAnim : MonoBehaviour
             // Clearing this ends the MachineTremor loop, which then resets the machine and removes
             // its effects.
             m_IsOpenMachine = false;
-            StartCoroutine(m_MakeHeroWnd.ShowInfoCards());
+            // run by the main screen, which holds the window: the window hides itself while the dialogs show
+            MainScreenControll.g_Instance.StartCoroutine(m_MakeHeroWnd.ShowInfoCards());
         }
     }
 
@@ -838,7 +839,8 @@ public class MakeHeroAnim : MonoBehaviour
         m_HeroAni.loop = true;
         m_HeroAni.AnimationName = "fp";
         m_IsOpenMachine = false;
-        StartCoroutine(m_MakeHeroWnd.ShowInfoCards());
+        // run by the main screen, which holds the window: the window hides itself while the dialogs show
+        MainScreenControll.g_Instance.StartCoroutine(m_MakeHeroWnd.ShowInfoCards());
     }
 
     /// <summary>

@@ -527,6 +527,7 @@ public class MakeHeroWnd : BaseWnd {
         }
         m_LeftCradBtn.SetActive(false);
         m_CradBtnMask.SetActive(true);
+        ShowDrawResult();
     }
 
     // 放置英雄卡片們的父物件

@@ -257,7 +257,7 @@ namespace UnityEngine
                 return l;
             }
             if (typeof(GameObject) == ft || typeof(Component).IsAssignableFrom(ft))
-                return depth < MaxFillDepth && !IsSingleton(ft) ? PlaceholderChild(ft, fieldName, owner, depth) : null;
+                return IsSingleton(ft) ? Enclosing(ft, owner) : depth < MaxFillDepth ? PlaceholderChild(ft, fieldName, owner, depth) : null;
             if (typeof(Object).IsAssignableFrom(ft)) return null;
             if (!ft.IsValueType && ft.IsDefined(typeof(SerializableAttribute), false) && depth < MaxFillDepth)
             {
@@ -276,6 +276,16 @@ namespace UnityEngine
             foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                 if (f.FieldType == t && f.Name.IndexOf("nstance", StringComparison.Ordinal) >= 0) return true;
             return false;
+        }
+
+        // ...but a part of a window's prefab points back at the window it sits in: the nearest such
+        // component already on an object above (none is made for it)
+        static Component Enclosing(Type t, Component owner)
+        {
+            for (Transform p = owner.transform.m_Parent; p != null; p = p.m_Parent)
+                foreach (Component c in p.m_GameObject.m_Components)
+                    if (t.IsInstanceOfType(c) && !c.m_Destroyed) return c;
+            return null;
         }
 
         static List<object> FillList(Type et, string fieldName, Component owner, int depth)

@@ -418,7 +418,7 @@ namespace UnityEngine
                 if (mb.m_Awoken) CallLifecycle(mb, "OnDestroy");
                 s_BehavioursDirty = true;
             }
-            c.m_GameObject.m_Components.Remove(c);
+            if (c.m_GameObject != null) c.m_GameObject.m_Components.Remove(c);   // one made with new sits on none
             c.m_Destroyed = true;
         }
 

@@ -121,6 +121,13 @@ namespace UnityEngine
         {
             if (!m_Placeholder || m_Destroyed) return null;
             if (type.IsAbstract || type.IsInterface || !typeof(Component).IsAssignableFrom(type) || type.ContainsGenericParameters) return null;
+            // an effect's prefab is a particle system with another under it
+            if (type == typeof(ParticleSystem))
+            {
+                GameObject sub = CreatePlaceholder(name + "1");
+                sub.transform.SetParent(m_Transform, false);
+                sub.AddComponentInternal(type, 0);
+            }
             return AddComponentInternal(type, 0);
         }
 

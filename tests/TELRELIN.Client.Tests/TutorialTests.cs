@@ -1,4 +1,5 @@
 using System;
+using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using UnityEngine;
 using Xunit;
@@ -55,6 +56,20 @@ namespace TELRELIN.Client.Tests
                 Assert.Equal(heroes + 1, game.Player.Heroes.Count);
                 Assert.Equal(FirstLoginAndBattle | (long)C2M_SendTutorFlag.TUTOR_FLAG.TEACH_DRAW_HERO, game.Player.TutorFlag);
                 Assert.NotEqual(0L, GData.PlayerParams.m_lTutorFlag & (long)C2M_SendTutorFlag.TUTOR_FLAG.TEACH_DRAW_HERO);
+
+                game.Wait(() => Shows("Drag the seal to call the hero."));
+                UICamera.Drag(TouchScreen.Find("MakeHeroWnd/m_Target"), new Vector2(0f, 100f));
+                game.Touch("click MakeHeroWnd/m_ToPlaytCardAnimBtn");
+                game.Wait(() => Shows("A hero has joined you."));
+
+                // The map scene tells of the world; its end closes the lesson and records it.
+                Tap(game, () => MapTutoria.g_Instance != null);
+                // (the scene's fades run frame by frame: frames without waiting out the clock)
+                Assert.True(Engine.RunUntil(() => TouchScreen.Find("MapTutoria/m_IntroLabel") != null && game.Label("MapTutoria/m_IntroLabel") == _STRINGDATA_.GetString(7107), 60f));
+                Assert.True(Engine.RunUntil(() => TutorialWnd.g_Instance == null, 60f));
+                game.Wait(() => MapTutoria.g_Instance == null && (GData.PlayerParams.m_lTutorFlag & (long)C2M_SendTutorFlag.TUTOR_FLAG.TEACH_DRAW_HERO) != 0);
+                Assert.Equal(FirstLoginAndBattle | (long)C2M_SendTutorFlag.TUTOR_FLAG.TEACH_DRAW_HERO, game.Player.TutorFlag);
+                Assert.True(MainScreenControll.g_Instance.gameObject.activeInHierarchy);
             }
         }
     }
