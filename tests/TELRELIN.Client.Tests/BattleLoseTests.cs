@@ -24,9 +24,8 @@ namespace TELRELIN.Client.Tests
                 player.Rows<DB_MAP_DATA>("maps").Add(new DB_MAP_DATA { lUID = mapId, lPlayerID = player.LoginId, uMapXID = mapId });
             player.FreePoints = freePoints;
             game.Login();
-            // The support and fight-together unlock notices come first.
-            for (int i = 0; i < 5 && TouchScreen.Find("PopupWnd") != null; i++)
-                game.Touch("click PopupWnd/m_ConfirmButton");
+            // The support and fight-together unlock notices and the calendar come first.
+            game.CloseCalendar();
             // Main 2 is open too: the chapters are listed newest first, so Main 1 is the second.
             game.Touch("click m_AdventureBtn");
             game.Wait(() => MainMapWnd.g_Instance != null && TouchScreen.Find("m_ChapterObjGrid/002") != null);

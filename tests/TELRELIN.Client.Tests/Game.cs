@@ -73,10 +73,10 @@ namespace TELRELIN.Client.Tests
             Wait(() => MonthLoginControl.g_Instance != null);
             Wait(() =>
             {
-                if (PopupWnd.g_Instance != null) Touch("click PopupWnd/m_ConfirmButton");
+                if (TouchScreen.Find("PopupWnd") != null) Touch("click PopupWnd/m_ConfirmButton");
                 else if (MonthLoginControl.g_Instance != null) Touch("click MonthLogin/m_CloseBtn");
                 else if (ContinueLogin.g_Instance != null) Touch("click ContinueLogin/m_CloseBtn");
-                else { Engine.Run(1f); return PopupWnd.g_Instance == null && ContinueLogin.g_Instance == null; }
+                else return !Engine.RunUntil(() => TouchScreen.Find("PopupWnd") != null || ContinueLogin.g_Instance != null, 1f, true);
                 return false;
             });
         }
