@@ -393,8 +393,8 @@ namespace TELRELIN.Client.Tests
         public void TheLibraryShowsTheCollectionsAndKeepsAndReplaysAStory()
         {
             OpenBuilding("Library", () => LibraryWnd.g_Instance != null);
-            // The hero collection counts the heroes 101-1000: the fixture's hero 101 is shown as owned.
-            Assert.Equal("Collected 1/1", Game.Label("LibraryWnd/m_Num"));
+            // The hero collection counts the heroes 101-1000 (101 and the first battle's 103): the fixture's hero 101 is shown as owned.
+            Assert.Equal("Collected 1/2", Game.Label("LibraryWnd/m_Num"));
             Assert.Equal(Me.Heroes.Single(h => h.heroID == 101).lUniqueID, LibraryWnd.g_Instance.m_HeroS[0].m_DBHeroData.lUniqueID);
             Assert.True(LibraryWnd.g_Instance.m_HeroS[0].m_Rank.activeSelf);
             Game.Touch("click LibraryWnd/m_WeaponBtn");
