@@ -82,7 +82,7 @@ namespace TELRELIN.Client.Tests
         }
 
         /// <summary>The lessons that follow the first login (TutorialTests walks them).</summary>
-        public const long Lessons = (long)C2M_SendTutorFlag.TUTOR_FLAG.TEACH_DRAW_HERO | (long)C2M_SendTutorFlag.TUTOR_FLAG.TownWnd;
+        public const long Lessons = (long)(C2M_SendTutorFlag.TUTOR_FLAG.TEACH_DRAW_HERO | C2M_SendTutorFlag.TUTOR_FLAG.TEACH_DRAW_EQUIP | C2M_SendTutorFlag.TUTOR_FLAG.TEACH_CHANGE_EQUIP) | (long)C2M_SendTutorFlag.TUTOR_FLAG.TownWnd;
 
         /// <summary>The server's state of the player who is logged in (the server keeps others too).</summary>
         public Player Player { get { return Server.State.FindByAccount(GData.g_pAccount); } }

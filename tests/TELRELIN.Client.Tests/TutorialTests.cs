@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using UnityEngine;
@@ -24,7 +25,7 @@ namespace TELRELIN.Client.Tests
         }
 
         [Fact]
-        public void TheFirstLoginLessonsSkipEndsTheBattleAndTheFirstDrawFollows()
+        public void TheFirstLoginLessonsSkipEndsTheBattleAndTheDrawsAndTheChangeOfEquipmentFollow()
         {
             using (Game game = new Game())
             {
@@ -62,13 +63,45 @@ namespace TELRELIN.Client.Tests
                 game.Touch("click MakeHeroWnd/m_ToPlaytCardAnimBtn");
                 game.Wait(() => Shows("A hero has joined you."));
 
+                // The hero's reveal closes on the draw page: the gear page, its free call (group 4's bit) and its card.
+                Tap(game, () => Shows("Heroes are not all: gear answers a call too."));
+                game.Wait(() => Shows("Open the gear page."));
+                Assert.Equal(FirstLoginAndBattle | (long)(C2M_SendTutorFlag.TUTOR_FLAG.TEACH_DRAW_HERO | C2M_SendTutorFlag.TUTOR_FLAG.FIRST_DRAW_HERO), game.Player.TutorFlag);
+                Assert.True(ShopWnd.g_Instance.gameObject.activeInHierarchy);
+                Tap(game, () => Shows("Your first gear call is free. Tap to call gear."));
+                Assert.Equal("Gear draw", game.Label("ShopWnd/m_ActivityTitle"));
+                Tap(game, () => MakeItemWnd.g_Instance != null);
+                Assert.Contains(game.Player.Equips, e => e.uEquipID == 1101);
+                Assert.NotEqual(0L, game.Player.TutorFlag & (long)C2M_SendTutorFlag.TUTOR_FLAG.TEACH_DRAW_EQUIP);
+                // The player opens the pond's water (once the doors stand open); the reveal runs frame by frame.
+                Assert.True(Engine.RunUntil(() => { UICamera.Click(MakeItemWnd.g_Instance.m_SDTrans.gameObject); return Shows("New gear has joined you."); }, 120f));
+                Tap(game, () => Shows("Your calls are answered."));
+
                 // The map scene tells of the world; its end closes the lesson and records it.
                 Tap(game, () => MapTutoria.g_Instance != null);
                 // (the scene's fades run frame by frame: frames without waiting out the clock)
                 Assert.True(Engine.RunUntil(() => TouchScreen.Find("MapTutoria/m_IntroLabel") != null && game.Label("MapTutoria/m_IntroLabel") == _STRINGDATA_.GetString(7107), 60f));
-                Assert.True(Engine.RunUntil(() => TutorialWnd.g_Instance == null, 60f));
-                game.Wait(() => MapTutoria.g_Instance == null && (GData.PlayerParams.m_lTutorFlag & (long)C2M_SendTutorFlag.TUTOR_FLAG.TEACH_DRAW_HERO) != 0);
-                Assert.Equal(FirstLoginAndBattle | (long)C2M_SendTutorFlag.TUTOR_FLAG.TEACH_DRAW_HERO, game.Player.TutorFlag);
+                Assert.True(Engine.RunUntil(() => MapTutoria.g_Instance == null, 60f));
+
+                // The recorded draw starts the change of equipment: the drawn hero 101 takes on the drawn gear 1101.
+                game.Wait(() => Shows("Heroes wear gear. Open your heroes."));
+                Assert.NotNull(TouchScreen.Find("TutorialWnd/m_Arrow"));
+                Tap(game, () => Shows("Look at your heroes one by one."));
+                Tap(game, () => Shows("This is the hero who answered your call."));
+                Tap(game, () => Shows("Open the hero's gear."));
+                Tap(game, () => Shows("Tap the first weapon."));
+                Tap(game, () => Shows("Pick the gear you called."));
+                Assert.Contains(HeroDetailWnd.g_Instance.m_SelectEquip.m_EquipUnitList, u => u.m_DBEquipData.uEquipID == 1101);
+                Tap(game, () => Shows("Confirm the change."));
+                // The confirm sends the change; the server's answer moves the lesson on.
+                Tap(game, () => PopupWnd.g_Instance == null);
+                game.Wait(() => Shows("Your hero wears the new gear."));
+                DB_HERO_DATA hero = game.Player.Heroes.Single(h => h.heroID == 101);
+                Assert.Equal(game.Player.Equips.Single(e => e.uEquipID == 1101).lUniqueID, hero.lEquipUIDs[0]);
+                Tap(game, () => TutorialWnd.g_Instance == null);
+                const long Draws = (long)(C2M_SendTutorFlag.TUTOR_FLAG.TEACH_DRAW_HERO | C2M_SendTutorFlag.TUTOR_FLAG.FIRST_DRAW_HERO
+                    | C2M_SendTutorFlag.TUTOR_FLAG.TEACH_DRAW_EQUIP | C2M_SendTutorFlag.TUTOR_FLAG.TEACH_CHANGE_EQUIP);
+                game.Wait(() => game.Player.TutorFlag == (FirstLoginAndBattle | Draws) && GData.PlayerParams.m_lTutorFlag == game.Player.TutorFlag);
                 Assert.True(MainScreenControll.g_Instance.gameObject.activeInHierarchy);
             }
         }

@@ -44,6 +44,19 @@ namespace GameServer
                 int h = ShopGoods.Pick(_GAMEDATA_<uint, _DRAWCARDDATA_>.GetData(req.DrawType).nProbs);
                 DB_HERO_DATA drawn = h < 0 ? null : ShopGoods.AddHero(p, (uint)_DRAWCARDDATA_.g_Hero.nProbs[h], (byte)_DRAWCARDDATA_.g_Rank.nProbs[h]);
                 reply.heros = drawn == null ? new DB_HERO_DATA[0] : new[] { drawn };
+                // The lesson's hero comes wearing its init_equip and init_equip2, as a new player's heroes do
+                // (the change-equipment lesson swaps the first of them).
+                if (drawn != null)
+                {
+                    uint[] initEquips = { drawn.HeroData.uInitEquip, drawn.HeroData.uInitEquip2 };
+                    reply.DBEquips = initEquips.Select((id, i) =>
+                    {
+                        DB_EQUIP_DATA equip = ShopGoods.AddEquip(p, id, 1);
+                        if (equip != null)
+                            drawn.lEquipUIDs[i] = equip.lUniqueID;
+                        return equip;
+                    }).Where(e => e != null).ToArray();
+                }
             }
             else
             {
