@@ -425,6 +425,11 @@ public class MainScreenControll : MonoBehaviour
         {
             TutorialWnd.RunTutorial(GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.TEACH_CHANGE_EQUIP));
         }
+        else if ((GData.PlayerParams.m_lTutorFlag & (long)C2M_SendTutorFlag.TUTOR_FLAG.TEACH_CHANGE_EQUIP) != 0 &&
+            GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.FIRST_BATTLE) != 0)
+        {
+            TutorialWnd.RunTutorial(GData.PlayerParams.CheckTutorFlag(C2M_SendTutorFlag.TUTOR_FLAG.FIRST_BATTLE));
+        }
     }
 
     // 新手任務用的

@@ -626,6 +626,7 @@ public partial class TeamWnd : BaseWnd
                 break;
 
             m_SelectedHeroIcon = m_HeroIconList.FirstOrDefault(x => x._dbHeroData.lUniqueID == herosdata[_nIndex].lUniqueID);
+            m_cuiTeamHeroList[_nIndex].Init(herosdata[_nIndex], null, false);
         }
     }
 

@@ -15,7 +15,7 @@ namespace TELRELIN.Client.Tests
         /// <summary>Taps the lesson's overlay (a tap first ends its fade) until cond holds.</summary>
         static void Tap(Game game, Func<bool> cond)
         {
-            game.Wait(() => { game.Touch("click TutorialWnd"); return cond(); });
+            game.Wait(() => cond() || (TutorialWnd.g_Instance != null && game.Touch("click TutorialWnd") != null && cond()));
         }
 
         static bool Shows(string text)
@@ -25,7 +25,7 @@ namespace TELRELIN.Client.Tests
         }
 
         [Fact]
-        public void TheFirstLoginLessonsSkipEndsTheBattleAndTheDrawsAndTheChangeOfEquipmentFollow()
+        public void TheFirstLoginLessonsSkipEndsTheBattleAndTheDrawsTheChangeOfEquipmentAndThePartyFollow()
         {
             using (Game game = new Game())
             {
@@ -98,9 +98,41 @@ namespace TELRELIN.Client.Tests
                 game.Wait(() => Shows("Your hero wears the new gear."));
                 DB_HERO_DATA hero = game.Player.Heroes.Single(h => h.heroID == 101);
                 Assert.Equal(game.Player.Equips.Single(e => e.uEquipID == 1101).lUniqueID, hero.lEquipUIDs[0]);
-                Tap(game, () => TutorialWnd.g_Instance == null);
-                const long Draws = (long)(C2M_SendTutorFlag.TUTOR_FLAG.TEACH_DRAW_HERO | C2M_SendTutorFlag.TUTOR_FLAG.FIRST_DRAW_HERO
+                // (as for a player who fought the first battle, not skipped it: no FIRST_BATTLE bit)
+                game.Player.TutorFlag &= ~(long)C2M_SendTutorFlag.TUTOR_FLAG.FIRST_BATTLE;
+                GData.PlayerParams.m_lTutorFlag &= ~(long)C2M_SendTutorFlag.TUTOR_FLAG.FIRST_BATTLE;
+                Tap(game, () => TutorialWnd.g_Instance.TutorialXML.uGroupID == 6);
+                const long Draws = (long)(C2M_SendTutorFlag.TUTOR_FLAG.FIRST_LOGIN | C2M_SendTutorFlag.TUTOR_FLAG.TEACH_DRAW_HERO | C2M_SendTutorFlag.TUTOR_FLAG.FIRST_DRAW_HERO
                     | C2M_SendTutorFlag.TUTOR_FLAG.TEACH_DRAW_EQUIP | C2M_SendTutorFlag.TUTOR_FLAG.TEACH_CHANGE_EQUIP);
+
+                // The recorded change of equipment starts the first battle's lesson: the stage map, the first stage's team.
+                game.Wait(() => game.Player.TutorFlag == Draws);
+                Engine.Run(1f); // (the frames in which the server's answer comes)
+                game.Wait(() => Shows("Heroes fight as a party. Open the stage map."));
+                Assert.Equal(Draws, GData.PlayerParams.m_lTutorFlag);
+                Tap(game, () => Shows("Open the first chapter."));
+                Tap(game, () => Shows("Open the first stage."));
+                Tap(game, () => Shows("Tap Auto: your strongest heroes form the party."));
+                Assert.NotNull(TouchScreen.Find("TutorialWnd/m_Arrow"));
+                Assert.True(TeamWnd.g_Instance.gameObject.activeInHierarchy);
+                // The auto team's answer fills team 1 and marks the party lesson on the client only.
+                Tap(game, () => Shows("Your party is ready. Start the battle."));
+                Assert.StartsWith(hero.HeroData.pName, TeamWnd.g_Instance.m_cuiTeamHeroList.First(h => h.m_dbHeroData != null && h.m_dbHeroData.heroID == 101)._labelHeroName.text);
+                Assert.Contains(game.Player.Heroes, h => h.heroID == 101 && h.acParty[0] != 0);
+                Assert.Equal(Draws | (long)C2M_SendTutorFlag.TUTOR_FLAG.TEACH_SET_PARTY, GData.PlayerParams.m_lTutorFlag);
+                Assert.Equal(Draws, game.Player.TutorFlag);
+
+                // The battle of stage 101, won; its report moves the lesson on, and closing it records the lesson.
+                Tap(game, () => !TutorialWnd.g_Instance.gameObject.activeSelf);
+                game.Wait(() => BattleMain._instance != null && BattleMain._instance._allMonsterUnitList.Count > 0);
+                TouchScreen.Find("_SpeedUpBtn").GetComponent<BattleSpeedUpBtn>();
+                game.Touch("click _AutoBtn");
+                game.Touch("click _SpeedUpBtn");
+                Assert.True(Engine.RunUntil(() => Shows("You won your first stage."), 180f, false), "no win");
+                Assert.NotNull(BattleReportWin.g_Instance);
+                Tap(game, () => TutorialWnd.g_Instance == null);
+                Assert.Null(TouchScreen.Find("BattleReportWin"));
+                Assert.Contains(game.Player.Rows<DB_MAP_DATA>("maps"), m => m.uMapXID == 101);
                 game.Wait(() => game.Player.TutorFlag == (FirstLoginAndBattle | Draws) && GData.PlayerParams.m_lTutorFlag == game.Player.TutorFlag);
                 Assert.True(MainScreenControll.g_Instance.gameObject.activeInHierarchy);
             }
