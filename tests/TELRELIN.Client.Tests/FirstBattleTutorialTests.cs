@@ -1,4 +1,3 @@
-using System;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using UnityEngine;
 using Xunit;
@@ -8,42 +7,30 @@ namespace TELRELIN.Client.Tests
     /// <summary>The first-login lesson's fight path: the first battle.</summary>
     public class FirstBattleTutorialTests
     {
-        /// <summary>Taps the lesson's overlay (a tap first ends its fade) until cond holds.</summary>
-        static void Tap(Game game, Func<bool> cond)
-        {
-            game.Wait(() => cond() || (TutorialWnd.g_Instance != null && game.Touch("click TutorialWnd") != null && cond()));
-        }
-
-        static bool Shows(string text)
-        {
-            GameObject label = TouchScreen.Find("TutorialWnd/m_Text");
-            return label != null && GameObject.HeldComponents<UILabel>(label)[0].text == text;
-        }
-
         [Fact]
         public void ANewPlayerFightsTheFirstBattleAndTheFirstLoginLessonEnds()
         {
             using (Game game = new Game())
             {
                 game.Login("Bob", false);
-                Tap(game, () => TouchScreen.Find("PopupWnd/m_ConfirmButton") != null);
+                TutorialTests.Tap(game, () => TouchScreen.Find("PopupWnd/m_ConfirmButton") != null);
                 game.Touch("click PopupWnd/m_ConfirmButton");
 
                 const string speedUp = "Your heroes fight on their own. Tap to speed the battle up.";
-                game.Wait(() => BattleMain._instance != null && Shows(speedUp));
+                game.Wait(() => BattleMain._instance != null && TutorialTests.Shows(speedUp));
                 Assert.NotNull(TouchScreen.Find("TutorialWnd/m_Arrow"));
                 Assert.Equal(2, BattleMain._instance._allPlayerUnitList.Count);
                 // The speed-up button carries its component, as on the battle window.
                 TouchScreen.Find("_SpeedUpBtn").GetComponent<BattleSpeedUpBtn>();
                 // The tap speeds the battle up and starts the heroes and the monsters.
-                Tap(game, () => TutorialWnd.g_Instance.bSetEvent);
+                TutorialTests.Tap(game, () => TutorialWnd.g_Instance.bSetEvent);
                 Assert.Equal(1.5f, Time.timeScale);
 
                 // The monsters fall, the win fades to white and back to the main screen, which sends the lesson's bit.
                 Assert.True(Engine.RunUntil(() => BattleMain._instance == null && (game.Player.TutorFlag & 1) != 0, 180f, true), "no win");
                 Assert.Equal((long)C2M_SendTutorFlag.TUTOR_FLAG.FIRST_LOGIN, game.Player.TutorFlag);
                 // The first draw's lesson follows.
-                game.Wait(() => Shows("Heroes answer a call. Tap Draw."));
+                game.Wait(() => TutorialTests.Shows("Heroes answer a call. Tap Draw."));
                 Assert.Equal(1L, GData.PlayerParams.m_lTutorFlag);
             }
         }

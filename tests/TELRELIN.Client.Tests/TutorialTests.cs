@@ -13,12 +13,13 @@ namespace TELRELIN.Client.Tests
         const long FirstLoginAndBattle = (long)(C2M_SendTutorFlag.TUTOR_FLAG.FIRST_LOGIN | C2M_SendTutorFlag.TUTOR_FLAG.FIRST_BATTLE);
 
         /// <summary>Taps the lesson's overlay (a tap first ends its fade) until cond holds.</summary>
-        static void Tap(Game game, Func<bool> cond)
+        internal static void Tap(Game game, Func<bool> cond)
         {
             game.Wait(() => cond() || (TutorialWnd.g_Instance != null && game.Touch("click TutorialWnd") != null && cond()));
         }
 
-        static bool Shows(string text)
+        /// <summary>Whether the lesson's text reads text.</summary>
+        internal static bool Shows(string text)
         {
             GameObject label = TouchScreen.Find("TutorialWnd/m_Text");
             return label != null && GameObject.HeldComponents<UILabel>(label)[0].text == text;
