@@ -51,6 +51,17 @@ namespace GameServer
             return Values.TryGetValue(name, out value) ? value : 0;
         }
 
+        /// <summary>Takes cost points, free points first; false, with nothing taken, when there are too few.</summary>
+        public bool SpendPoints(long cost)
+        {
+            if (Points + FreePoints < cost)
+                return false;
+            long free = Math.Min(FreePoints, cost);
+            FreePoints -= free;
+            Points -= cost - free;
+            return true;
+        }
+
         public string InviteId { get { return LoginId.ToString(); } }
 
         // Starting values of a new character; the tables give none.

@@ -31,7 +31,7 @@ namespace GameServer
             Send(c, player.Resources);
         }
 
-        M2C_UpdatePoint MakePoints(Player player)
+        static M2C_UpdatePoint MakePoints(Player player)
         {
             M2C_UpdatePoint points = new M2C_UpdatePoint();
             points.iPoint = (int)player.Points;
@@ -90,14 +90,7 @@ namespace GameServer
                 return;
             }
 
-            List<BattleSendHero> heroes = new List<BattleSendHero>();
-            foreach (long uid in req.aHeroUIDs)
-            {
-                DB_HERO_DATA hero = player.Heroes.FirstOrDefault(h => h.lUniqueID == uid);
-                BattleSendHero send = hero == null ? null : SendHero(player, hero, WornEquips(player, hero), heroes.Count + 1);
-                if (send != null)
-                    heroes.Add(send);
-            }
+            List<BattleSendHero> heroes = PartySendHeroes(player, req.aHeroUIDs);
             BattleSendHero helper = HelperSendHero(player, req.sSupportInviteID, req.nFriendLocation);
             if (helper != null)
                 heroes.Add(helper);
@@ -121,6 +114,20 @@ namespace GameServer
             Log("C2M_CreateBattle: map " + req.uMapID + ", " + heroes.Count + " heroes, seed " + reply.iRandSeed);
             SendResources(c, player);
             Send(c, reply);
+        }
+
+        /// <summary>The player's heroes that the request names, as the battle sends them, numbered from 1.</summary>
+        List<BattleSendHero> PartySendHeroes(Player player, long[] uids)
+        {
+            List<BattleSendHero> heroes = new List<BattleSendHero>();
+            foreach (long uid in uids)
+            {
+                DB_HERO_DATA hero = player.Heroes.FirstOrDefault(h => h.lUniqueID == uid);
+                BattleSendHero send = hero == null ? null : SendHero(player, hero, WornEquips(player, hero), heroes.Count + 1);
+                if (send != null)
+                    heroes.Add(send);
+            }
+            return heroes;
         }
 
         /// <summary>The helper from the friend list (M2C_RequestMate) that the player picked, if any.</summary>
@@ -242,13 +249,9 @@ namespace GameServer
             Player player = c.Player;
             int price = _GAMEVAL_.GetReviveCost();
             M2C_CheckBattleRebirth reply = new M2C_CheckBattleRebirth();
-            reply.bSuccess = player.Value("battle.seed") != 0 && player.Points + player.FreePoints >= price;
+            reply.bSuccess = player.Value("battle.seed") != 0 && player.SpendPoints(price);
             if (reply.bSuccess)
             {
-                // Free points go first, then bought points.
-                long fromFree = Math.Min(player.FreePoints, price);
-                player.FreePoints -= fromFree;
-                player.Points -= price - fromFree;
                 player.Values["battle.revives"] = player.Value("battle.revives") + 1;
             }
             reply.points = MakePoints(player);

@@ -93,14 +93,11 @@ namespace GameServer
                 return;
             }
             long cost = (long)req.nItemNum * key.uParam1[0];
-            if (player.Points + player.FreePoints < cost)
+            if (!player.SpendPoints(cost))
             {
                 Send(c, new M2C_Note() { stringXID = NotEnoughPointsNote });
                 return;
             }
-            long fromFree = Math.Min(player.FreePoints, cost);
-            player.FreePoints -= fromFree;
-            player.Points -= cost - fromFree;
             Send(c, MakePoints(player));
             M2C_BuyItemBossKey reply = new M2C_BuyItemBossKey();
             reply.DBItems = new[] { ShopGoods.AddItem(player, key.id, req.nItemNum) };
@@ -134,14 +131,7 @@ namespace GameServer
                 Send(c, reply);
                 return true;
             }
-            List<BattleSendHero> heroes = new List<BattleSendHero>();
-            foreach (long uid in req.aHeroUIDs)
-            {
-                DB_HERO_DATA hero = player.Heroes.FirstOrDefault(h => h.lUniqueID == uid);
-                BattleSendHero send = hero == null ? null : SendHero(player, hero, WornEquips(player, hero), heroes.Count + 1);
-                if (send != null)
-                    heroes.Add(send);
-            }
+            List<BattleSendHero> heroes = PartySendHeroes(player, req.aHeroUIDs);
             BattleSendHero helper = HelperSendHero(player, req.sSupportInviteID, req.nFriendLocation);
             if (helper != null)
                 heroes.Add(helper);

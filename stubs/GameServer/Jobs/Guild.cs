@@ -305,17 +305,9 @@ namespace GameServer
         /// <summary>Takes the points, free points first; false when there are too few.</summary>
         bool SpendGuildPoints(Connection c, Player p, long cost)
         {
-            if (p.Points + p.FreePoints < cost)
+            if (!p.SpendPoints(cost))
                 return false;
-            long free = Math.Min(p.FreePoints, cost);
-            p.FreePoints -= free;
-            p.Points -= cost - free;
-            M2C_UpdatePoint points = new M2C_UpdatePoint();
-            points.iPoint = (int)p.Points;
-            points.iTotalPoint = (int)p.TotalPoints;
-            points.iFreePoint = (int)p.FreePoints;
-            points.iTotalFreePoint = (int)p.TotalFreePoints;
-            Send(c, points);
+            Send(c, MakePoints(p));
             return true;
         }
 

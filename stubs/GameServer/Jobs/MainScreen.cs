@@ -107,16 +107,6 @@ namespace GameServer
             Send(c, records);
         }
 
-        static M2C_UpdatePoint AwardPoints(Player player)
-        {
-            M2C_UpdatePoint points = new M2C_UpdatePoint();
-            points.iPoint = (int)player.Points;
-            points.iTotalPoint = (int)player.TotalPoints;
-            points.iFreePoint = (int)player.FreePoints;
-            points.iTotalFreePoint = (int)player.TotalFreePoints;
-            return points;
-        }
-
         #region login calendar
 
         /// <summary>
@@ -154,7 +144,7 @@ namespace GameServer
             M2C_MonthLogin reply = new M2C_MonthLogin();
             reply.AwardRecord = record;
             reply.Resources = player.Resources;
-            reply.points = AwardPoints(player);
+            reply.points = MakePoints(player);
             Send(c, reply);
         }
 
@@ -438,7 +428,7 @@ namespace GameServer
             reply.getDbItemDatas = gain.getItems;
             reply.equips = gain.Equip;
             reply.Resources = player.Resources;
-            reply.Points = AwardPoints(player);
+            reply.Points = MakePoints(player);
             Send(c, reply);
         }
 
@@ -467,7 +457,7 @@ namespace GameServer
             reply.getDbItemDatas = gain.getItems;
             reply.equips = gain.Equip;
             reply.Resources = player.Resources;
-            reply.Points = AwardPoints(player);
+            reply.Points = MakePoints(player);
             Send(c, reply);
         }
 
@@ -559,7 +549,7 @@ namespace GameServer
             Log("C2M_EnergyResume: stamina " + limit + " for " + price + " points");
             M2C_EnergyResume reply = new M2C_EnergyResume();
             reply.resources = player.Resources;
-            reply.points = AwardPoints(player);
+            reply.points = MakePoints(player);
             Send(c, reply);
         }
 

@@ -157,9 +157,7 @@ namespace GameServer
                 if (player.Resources.money < price.Val1 || player.Points + player.FreePoints < price.Val2 || player.Resources.iFriendPoint < price.Val3)
                     return;
                 player.Resources.money -= price.Val1;
-                long fromFree = Math.Min(player.FreePoints, price.Val2);
-                player.FreePoints -= fromFree;
-                player.Points -= price.Val2 - fromFree;
+                player.SpendPoints(price.Val2);
                 player.Resources.iFriendPoint -= price.Val3;
                 SendResources(c, player);
                 Send(c, MakePoints(player));

@@ -113,11 +113,8 @@ namespace GameServer
                 SendResources(c, player);
                 return true;
             }
-            if ((_MININGEVENT_.ProductType)e.Val3 == _MININGEVENT_.ProductType.Point && player.Points + player.FreePoints >= e.Val4)
+            if ((_MININGEVENT_.ProductType)e.Val3 == _MININGEVENT_.ProductType.Point && player.SpendPoints(e.Val4))
             {
-                long fromFree = Math.Min(player.FreePoints, e.Val4);
-                player.FreePoints -= fromFree;
-                player.Points -= e.Val4 - fromFree;
                 Send(c, MakePoints(player));
                 return true;
             }

@@ -33,14 +33,7 @@ namespace GameServer
             reply.cMapDifficulty = req.cMapDifficulty;
             reply.lOtherPlayerID = req.lOtherPlayerID;
             reply.iNowWave = 1;
-            List<BattleSendHero> heroes = new List<BattleSendHero>();
-            foreach (long uid in req.aHeroUIDs)
-            {
-                DB_HERO_DATA hero = player.Heroes.FirstOrDefault(h => h.lUniqueID == uid);
-                BattleSendHero send = hero == null ? null : SendHero(player, hero, WornEquips(player, hero), heroes.Count + 1);
-                if (send != null)
-                    heroes.Add(send);
-            }
+            List<BattleSendHero> heroes = PartySendHeroes(player, req.aHeroUIDs);
             DB_MINERAL_WAR_DATA mine = MineralRow(player);
             DB_MINERAL_WAR_DATA rival = raid ? MineralRows().FirstOrDefault(r => r.lAccountID == req.lOtherPlayerID && r != mine) : null;
             DB_TOWER_BOSS_DATA boss = raid ? null : TowerBoss();

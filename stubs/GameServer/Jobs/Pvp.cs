@@ -221,11 +221,8 @@ namespace GameServer
             Player player = c.Player;
             DB_PVP_DATA row = PvpRow(player, type);
             _GAMEVAL_ val = _GAMEDATA_<uint, _GAMEVAL_>.GetData(PvpChallengeValId);
-            if (row == null || val == null || player.Points + player.FreePoints < val.Val2)
+            if (row == null || val == null || !player.SpendPoints(val.Val2))
                 return;
-            long fromFree = Math.Min(player.FreePoints, val.Val2);
-            player.FreePoints -= fromFree;
-            player.Points -= val.Val2 - fromFree;
             row.nAddChallenge += val.Val3;
             Send(c, MakePoints(player));
             M2C_PayAddChallengeNum reply = new M2C_PayAddChallengeNum();

@@ -331,11 +331,7 @@ namespace GameServer
                     p.Points -= cost;
                     return true;
                 case _DRAWACTIVITY_.CoinType.FreePoint:
-                    if (p.Points + p.FreePoints < cost) return false;
-                    long free = Math.Min(p.FreePoints, cost);
-                    p.FreePoints -= free;
-                    p.Points -= cost - free;
-                    return true;
+                    return p.SpendPoints(cost);
                 case _DRAWACTIVITY_.CoinType.Money:
                     if (p.Resources.money < cost) return false;
                     p.Resources.money -= cost;
@@ -351,12 +347,7 @@ namespace GameServer
         /// <summary>The player's points and resources as they now stand.</summary>
         void SendShopPurse(Connection c, Player p)
         {
-            M2C_UpdatePoint points = new M2C_UpdatePoint();
-            points.iPoint = (int)p.Points;
-            points.iTotalPoint = (int)p.TotalPoints;
-            points.iFreePoint = (int)p.FreePoints;
-            points.iTotalFreePoint = (int)p.TotalFreePoints;
-            Send(c, points);
+            Send(c, MakePoints(p));
             Send(c, p.Resources);
         }
 
