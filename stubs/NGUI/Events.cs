@@ -189,7 +189,7 @@ public class UIEventTrigger : MonoBehaviour
 }
 
 /// <summary>
-/// The UI camera and the input delivery. A touch layer calls Press / Click / Drag / EndDrag (or
+/// The UI camera and the input delivery. A touch layer calls Press / Release / Click / Drag / EndDrag (or
 /// Notify directly) with the object that was hit; the messages go to every MonoBehaviour of that
 /// object whose method has that name (OnClick(), OnPress(bool), OnDrag(Vector2), ...), as a
 /// SendMessage would, and so to its UIEventListener delegates.
@@ -270,6 +270,12 @@ public class UICamera : MonoBehaviour
 	public static void Click(GameObject go)
 	{
 		Press(go, true);
+		Release(go);
+	}
+
+	/// <summary>The release of a press on the object, then the click (a release that ends no drag clicks).</summary>
+	public static void Release(GameObject go)
+	{
 		Press(go, false);
 		currentTouch.pressed = go;
 		Notify(go, "OnClick", null);

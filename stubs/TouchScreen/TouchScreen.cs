@@ -1,12 +1,16 @@
 // Stand-in for the phone's screen and touch: one text line a touch, delivered through NGUI's UICamera.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 
 /// <summary>
-/// click &lt;object name or path&gt; | type &lt;object name or path&gt; &lt;text&gt; | show | wait &lt;seconds&gt;
+/// click &lt;object&gt; | type &lt;object&gt; &lt;text&gt; | drag &lt;object&gt; &lt;dx&gt; &lt;dy&gt; | press &lt;object&gt; |
+/// release &lt;object&gt; | show | wait &lt;seconds&gt;. An object is given by its name or path (or the end of its path), as
+/// show prints it: where several active objects share a path, each gets its ordinal among its siblings (BuildingUnit#3).
 /// </summary>
 public static class TouchScreen
 {
@@ -20,8 +24,31 @@ public static class TouchScreen
 		switch (words[0])
 		{
 		case "click":
+		case "press":
+		case "release":
 			if (go == null) return "no active object " + (words.Length > 1 ? words[1] : "");
-			UICamera.Click(go);
+			if (words[0] == "release")
+			{
+				UICamera.Release(go);
+				return "";
+			}
+			PutFinger(go);
+			if (words[0] == "press")
+				UICamera.Press(go, true);
+			else
+				UICamera.Click(go);
+			return "";
+		case "drag":
+			string[] d = words.Length > 2 ? words[2].Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries) : new string[0];
+			if (go == null || d.Length < 2) return "no active object " + (words.Length > 1 ? words[1] : "");
+			// The finger goes down on the object, moves that many pixels, and lifts: no click follows a drag.
+			Vector2 delta = new Vector2(float.Parse(d[0], CultureInfo.InvariantCulture), float.Parse(d[1], CultureInfo.InvariantCulture));
+			PutFinger(go);
+			UICamera.Press(go, true);
+			Input.SetMousePosition(Input.mousePosition + (Vector3)delta);
+			UICamera.Drag(go, delta);
+			UICamera.EndDrag(go);
+			UICamera.Press(go, false);
 			return "";
 		case "type":
 			List<UIInput> inputs = go != null ? GameObject.HeldComponents<UIInput>(go) : new List<UIInput>();
@@ -34,19 +61,23 @@ public static class TouchScreen
 			Engine.RunRealtime(float.Parse(words[1], CultureInfo.InvariantCulture));
 			return "";
 		}
-		return "click <object> | type <object> <text> | show | wait <seconds>";
+		return "click <object> | type <object> <text> | drag <object> <dx> <dy> | press <object> | release <object> | show | wait <seconds>";
 	}
 
-	/// <summary>The active object whose path is the given one, or ends with it, or whose name it is.</summary>
+	/// <summary>
+	/// The active object whose path (as show prints it, or without ordinals) is the given one, or ends with it, or
+	/// whose name it is; of several, the first.
+	/// </summary>
 	public static GameObject Find(string nameOrPath)
 	{
+		Paths paths = new Paths();
 		GameObject byName = null;
 		foreach (GameObject go in Engine.SceneObjects())
 		{
 			if (!go.activeInHierarchy)
 				continue;
-			string path = PathOf(go);
-			if (path == nameOrPath || path.EndsWith("/" + nameOrPath))
+			string shown = paths.Of(go), path = PathOf(go);
+			if (shown == nameOrPath || shown.EndsWith("/" + nameOrPath) || path == nameOrPath || path.EndsWith("/" + nameOrPath))
 				return go;
 			if (byName == null && go.name == nameOrPath)
 				byName = go;
@@ -54,9 +85,13 @@ public static class TouchScreen
 		return byName;
 	}
 
-	/// <summary>Each active object that has labels or takes a click: its path, its labels' text, '*' when clickable.</summary>
+	/// <summary>
+	/// Each active object that has labels or takes a touch: a column of marks ('*' clickable, 'D' takes a drag,
+	/// 'P' takes a press), its path, its labels' text.
+	/// </summary>
 	public static string Show()
 	{
+		Paths paths = new Paths();
 		StringBuilder sb = new StringBuilder();
 		foreach (GameObject go in Engine.SceneObjects())
 		{
@@ -66,10 +101,20 @@ public static class TouchScreen
 			foreach (UILabel label in GameObject.HeldComponents<UILabel>(go))
 				labels.Append(" \"").Append(label.text).Append('"');
 			bool clickable = IsClickable(go);
-			if (clickable || labels.Length > 0)
-				sb.Append(clickable ? "* " : "  ").Append(PathOf(go)).Append(labels).Append('\n');
+			bool drag = Takes(go, new[] { "OnDrag", "OnDragStart", "OnDragEnd" }, new[] { "onDrag", "onDragStart", "onDragEnd" });
+			bool press = Takes(go, new[] { "OnPress" }, new[] { "onPress", "onPressed", "onRelease" });
+			if (clickable || drag || press || labels.Length > 0)
+				sb.Append(clickable ? '*' : ' ').Append(drag ? 'D' : ' ').Append(press ? 'P' : ' ').Append(' ').Append(paths.Of(go)).Append(labels).Append('\n');
 		}
 		return sb.ToString();
+	}
+
+	/// <summary>The finger goes down on the object: the pointer stands at the object's place on the screen.</summary>
+	static void PutFinger(GameObject go)
+	{
+		Camera cam = UICamera.mainCamera;
+		if (cam != null)
+			Input.SetMousePosition(cam.WorldToScreenPoint(go.transform.position));
 	}
 
 	static bool IsClickable(GameObject go)
@@ -83,11 +128,77 @@ public static class TouchScreen
 		return false;
 	}
 
+	/// <summary>
+	/// Whether a behaviour of the object has one of the messages' methods and, where it hands them on to delegate
+	/// fields of those names (UIEventListener.onDrag, UIEventDispatcher.onPressed, UIEventTrigger.onPress...), one is set.
+	/// </summary>
+	static bool Takes(GameObject go, string[] messages, string[] delegates)
+	{
+		const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+		foreach (MonoBehaviour mb in GameObject.HeldComponents<MonoBehaviour>(go))
+		{
+			Type type = mb.GetType();
+			if (Array.FindIndex(type.GetMethods(flags), m => Array.IndexOf(messages, m.Name) >= 0) < 0)
+				continue;
+			bool handsOn = false, set = false;
+			foreach (string name in delegates)
+			{
+				FieldInfo field = type.GetField(name, flags);
+				if (field == null)
+					continue;
+				handsOn = true;
+				object value = field.GetValue(mb);
+				set |= value != null && !(value is ICollection && ((ICollection)value).Count == 0);
+			}
+			if (!handsOn || set)
+				return true;
+		}
+		return false;
+	}
+
 	static string PathOf(GameObject go)
 	{
 		string path = go.name;
 		for (Transform t = go.transform.parent; t != null; t = t.parent)
 			path = t.name + "/" + path;
 		return path;
+	}
+
+	/// <summary>The paths as show prints them: a name shared by several active siblings (or scene roots) gets #k, 1-based.</summary>
+	class Paths
+	{
+		readonly Dictionary<GameObject, string> m_Paths = new Dictionary<GameObject, string>();
+
+		public string Of(GameObject go)
+		{
+			string path;
+			if (m_Paths.TryGetValue(go, out path))
+				return path;
+			Transform parent = go.transform.parent;
+			List<GameObject> siblings = new List<GameObject>();
+			if (parent == null)
+			{
+				foreach (GameObject root in Engine.SceneObjects())
+					if (root.transform.parent == null && root.activeInHierarchy)
+						siblings.Add(root);
+			}
+			else
+			{
+				for (int i = 0; i < parent.childCount; i++)
+					if (parent.GetChild(i).gameObject.activeInHierarchy)
+						siblings.Add(parent.GetChild(i).gameObject);
+			}
+			string prefix = parent == null ? "" : Of(parent.gameObject) + "/";
+			Dictionary<string, int> counts = new Dictionary<string, int>();
+			foreach (GameObject sibling in siblings)
+				counts[sibling.name] = counts.ContainsKey(sibling.name) ? counts[sibling.name] + 1 : 1;
+			Dictionary<string, int> seen = new Dictionary<string, int>();
+			foreach (GameObject sibling in siblings)
+			{
+				seen[sibling.name] = seen.ContainsKey(sibling.name) ? seen[sibling.name] + 1 : 1;
+				m_Paths[sibling] = prefix + sibling.name + (counts[sibling.name] > 1 ? "#" + seen[sibling.name] : "");
+			}
+			return m_Paths[go];
+		}
 	}
 }
