@@ -32,6 +32,8 @@ public static class Host
 		main.m_DefaultHeight = 640;
 
 		GameObject uiRoot = new GameObject("UI Root");
+		// The game's own Cameras sizes the UI camera to the design height, so a screen pixel maps onto the UI as in the game.
+		uiRoot.AddComponent<Cameras>();
 		main.m_MainPanel = new GameObject("MainPanel").AddComponent<UIPanel>();
 		main.m_MainPanel.transform.parent = uiRoot.transform;
 		GameObject uiCamera = new GameObject("UICamera");

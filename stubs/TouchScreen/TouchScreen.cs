@@ -14,35 +14,40 @@ using UnityEngine;
 /// </summary>
 public static class TouchScreen
 {
-	/// <summary>Runs one touch line; returns what it prints.</summary>
+	/// <summary>Runs one touch line; returns what it prints. An object's path may hold spaces (UI Root/...).</summary>
 	public static string Execute(string line)
 	{
-		string[] words = line.Trim().Split(new char[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
-		if (words.Length == 0)
+		line = line.Trim();
+		if (line.Length == 0)
 			return "";
-		GameObject go = words.Length > 1 ? Find(words[1]) : null;
-		switch (words[0])
+		int space = line.IndexOf(' ');
+		string verb = space < 0 ? line : line.Substring(0, space);
+		string rest = space < 0 ? "" : line.Substring(space + 1).Trim();
+		GameObject go;
+		switch (verb)
 		{
 		case "click":
 		case "press":
 		case "release":
-			if (go == null) return "no active object " + (words.Length > 1 ? words[1] : "");
-			if (words[0] == "release")
+			go = Find(rest);
+			if (go == null) return "no active object " + rest;
+			if (verb == "release")
 			{
 				UICamera.Release(go);
 				return "";
 			}
 			PutFinger(go);
-			if (words[0] == "press")
+			if (verb == "press")
 				UICamera.Press(go, true);
 			else
 				UICamera.Click(go);
 			return "";
 		case "drag":
-			string[] d = words.Length > 2 ? words[2].Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries) : new string[0];
-			if (go == null || d.Length < 2) return "no active object " + (words.Length > 1 ? words[1] : "");
+			string[] words = rest.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			go = words.Length > 2 ? Find(string.Join(" ", words, 0, words.Length - 2)) : null;
+			if (go == null) return "no active object " + rest;
 			// The finger goes down on the object, moves that many pixels, and lifts: no click follows a drag.
-			Vector2 delta = new Vector2(float.Parse(d[0], CultureInfo.InvariantCulture), float.Parse(d[1], CultureInfo.InvariantCulture));
+			Vector2 delta = new Vector2(float.Parse(words[words.Length - 2], CultureInfo.InvariantCulture), float.Parse(words[words.Length - 1], CultureInfo.InvariantCulture));
 			PutFinger(go);
 			UICamera.Press(go, true);
 			Input.SetMousePosition(Input.mousePosition + (Vector3)delta);
@@ -51,14 +56,22 @@ public static class TouchScreen
 			UICamera.Press(go, false);
 			return "";
 		case "type":
-			List<UIInput> inputs = go != null ? GameObject.HeldComponents<UIInput>(go) : new List<UIInput>();
-			if (inputs.Count == 0) return "no active input " + (words.Length > 1 ? words[1] : "");
-			inputs[0].value = words.Length > 2 ? words[2] : "";
-			return "";
+			// The object is the longest start of the rest that names an input; the text follows it.
+			for (int end = rest.Length; end > 0; end = rest.LastIndexOf(' ', end - 1))
+			{
+				go = Find(rest.Substring(0, end));
+				List<UIInput> inputs = go != null ? GameObject.HeldComponents<UIInput>(go) : new List<UIInput>();
+				if (inputs.Count > 0)
+				{
+					inputs[0].value = end < rest.Length ? rest.Substring(end + 1) : "";
+					return "";
+				}
+			}
+			return "no active input " + rest;
 		case "show":
 			return Show();
 		case "wait":
-			Engine.RunRealtime(float.Parse(words[1], CultureInfo.InvariantCulture));
+			Engine.RunRealtime(float.Parse(rest, CultureInfo.InvariantCulture));
 			return "";
 		}
 		return "click <object> | type <object> <text> | drag <object> <dx> <dy> | press <object> | release <object> | show | wait <seconds>";
@@ -129,7 +142,7 @@ public static class TouchScreen
 	}
 
 	/// <summary>
-	/// Whether a behaviour of the object has one of the messages' methods and, where it hands them on to delegate
+	/// Whether a behaviour of the object has one of the messages' methods (as SendMessage calls them) and, where it hands them on to delegate
 	/// fields of those names (UIEventListener.onDrag, UIEventDispatcher.onPressed, UIEventTrigger.onPress...), one is set.
 	/// </summary>
 	static bool Takes(GameObject go, string[] messages, string[] delegates)
@@ -138,7 +151,7 @@ public static class TouchScreen
 		foreach (MonoBehaviour mb in GameObject.HeldComponents<MonoBehaviour>(go))
 		{
 			Type type = mb.GetType();
-			if (Array.FindIndex(type.GetMethods(flags), m => Array.IndexOf(messages, m.Name) >= 0) < 0)
+			if (Array.FindIndex(type.GetMethods(flags), m => Array.IndexOf(messages, m.Name) >= 0 && m.GetParameters().Length <= 1) < 0)
 				continue;
 			bool handsOn = false, set = false;
 			foreach (string name in delegates)
