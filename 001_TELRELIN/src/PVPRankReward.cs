@@ -104,7 +104,7 @@ public class PVPRankReward : BaseWnd
 		// lHeroUID1s[0].
 		if (data.PlayerData.PVPHeroList1s.ElementAtOrDefault(0) == null || data.PlayerData.PVPHeroList1s[0].PVPHero.lUniqueID == 0L)
 		{
-			if (!GData.PlayerParams.m_Heros.TryGetValue(data.PlayerData.lHeroUID1s[0], out dB_HERO_DATA))
+			if (!GData.PlayerParams.m_Heros.TryGetValue(data.PlayerData.lHeroUID1s.ElementAtOrDefault(0), out dB_HERO_DATA))
 			{
 				UnityEngine.Object.Destroy(base.gameObject);
 				return;
