@@ -100,6 +100,25 @@ namespace TELRELIN.Client.Tests
             Assert.True(Engine.RunUntil(cond, seconds, true), "timed out");
         }
 
+        /// <summary>The path, as show prints it, of the object on which the player reads text (once it shows): the row or
+        /// button whose part is the (first) active label with that text, below an object of the name given.</summary>
+        public string Showing(string text, string under = "")
+        {
+            string path = null;
+            Wait(() =>
+            {
+                foreach (string line in TouchScreen.Show().Split('\n'))
+                    if (line.Contains(" \"" + text + "\"") && line.Contains(under + "/"))
+                    {
+                        path = line.Substring(4, line.IndexOf(" \"") - 4);
+                        path = path.Substring(0, path.LastIndexOf('/'));
+                        return true;
+                    }
+                return false;
+            });
+            return path;
+        }
+
         /// <summary>The text of the label on the active object with that name or path.</summary>
         public string Label(string nameOrPath)
         {

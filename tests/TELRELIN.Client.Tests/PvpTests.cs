@@ -34,21 +34,26 @@ namespace TELRELIN.Client.Tests
             Engine.Run(0.5f);
         }
 
-        /// <summary>From the main screen's town button to the building of that type.</summary>
-        void Enter(_TOWN_DATA_.ObjectType type, Func<bool> opened)
+        /// <summary>From the main screen's town button to the building of that name.</summary>
+        void Enter(string building, Func<bool> opened)
         {
             Game.Touch("click m_TownBtnVer3");
-            Game.Wait(() => TownMain.g_Instance != null && TownMain.g_Instance.m_BuildingsTransform.GetComponentsInChildren<BuildingUnit>().Any());
-            Click(TownMain.g_Instance.m_BuildingsTransform.GetComponentsInChildren<BuildingUnit>().First(b => b.m_ObjectType == type).gameObject, opened);
+            Click(Game.Showing(building), opened);
         }
 
         /// <summary>Touches an object and waits until the answer has shown.</summary>
-        void Click(GameObject button, Func<bool> until)
+        void Click(string obj, Func<bool> until)
         {
-            UICamera.Click(button);
-            Engine.Frame();
+            Game.Touch("click " + obj);
             Game.Wait(until);
             Engine.Run(0.5f);
+        }
+
+        /// <summary>Puts the hero of that name into the team window's slot k (the slot opens the hero list).</summary>
+        void PutInSlot(int k, DB_HERO_DATA hero)
+        {
+            Game.Touch("click TeamHero(Clone)#" + k);
+            Game.Touch("click " + Game.Showing(hero.HeroData.pName, "m_Grid"));
         }
 
         string Popup()
@@ -65,9 +70,9 @@ namespace TELRELIN.Client.Tests
 
         PVPWnd OpenArena1V1()
         {
-            Enter(_TOWN_DATA_.ObjectType.Arena, () => PVPWnd.g_Instance != null);
+            Enter("Arena", () => PVPWnd.g_Instance != null);
             PVPWnd wnd = PVPWnd.g_Instance;
-            Click(wnd.m_Go1V1Btn, () => wnd.m_InfoPage.activeSelf && wnd.MainPVPInfo.BattlePlayers.Length > 0);
+            Click("PVPWnd/m_Go1V1Btn", () => wnd.m_InfoPage.activeSelf && wnd.MainPVPInfo.BattlePlayers.Length > 0);
             return wnd;
         }
 
@@ -81,14 +86,13 @@ namespace TELRELIN.Client.Tests
 
             // No defence team (another test may have set one): a rival can't be challenged.
             MyPvp(36).lHeroUID1s = new long[0];
-            Click(wnd.m_ChangeRivalBtn, () => wnd.lHeroUID1s.Count == 0);
-            UICamera.Click(wnd.m_PlayerGrid.GetComponentsInChildren<PVPPlayerObj>()[0].gameObject);
-            Engine.Frame();
+            Click("PVPWnd/m_ChangeRivalBtn", () => wnd.lHeroUID1s.Count == 0);
+            Game.Touch("click PVPPlayerObj#1");
             Assert.Equal("The team needs at least one hero.", Popup());
 
-            Click(wnd.m_TeamBtn, () => TeamWnd.g_Instance != null);
-            TeamWnd.g_Instance.m_cuiTeamHeroList[0].Init(GData.PlayerParams.m_Heros.Values.First(), null, false);
-            Click(TeamWnd.g_Instance.m_Btn, () => wnd.lHeroUID1s.Count == 1);
+            Click("PVPWnd/m_TeamBtn", () => TeamWnd.g_Instance != null);
+            PutInSlot(1, GData.PlayerParams.m_Heros.Values.First());
+            Click("TeamWnd/m_Btn", () => wnd.lHeroUID1s.Count == 1);
             Assert.True(TeamWnd.g_Instance == null && wnd.gameObject.activeSelf);
             Assert.Equal(new[] { GData.PlayerParams.m_Heros.Values.First().lUniqueID }, MyPvp(36).lHeroUID1s);
         }
@@ -100,12 +104,12 @@ namespace TELRELIN.Client.Tests
             DB_PVP_DATA row = MyPvp(36);
             // The player's whole team against one hero of the rival's.
             row.lHeroUID1s = Me.Heroes.Select(h => h.lUniqueID).ToArray();
-            Click(wnd.m_ChangeRivalBtn, () => wnd.lHeroUID1s.Count == Me.Heroes.Count);
+            Click("PVPWnd/m_ChangeRivalBtn", () => wnd.lHeroUID1s.Count == Me.Heroes.Count);
             int score = row.nScore, wins = row.nWin, challenges = row.nChallengeNum;
-            PVPPlayerObj rival = wnd.m_PlayerGrid.GetComponentsInChildren<PVPPlayerObj>()[0];
+            PVPPlayerObj rival = TouchScreen.Find("PVPPlayerObj#1").GetComponent<PVPPlayerObj>();
             DB_PVP_DATA rivalRow = Game.Server.State.Players.First(p => p.LoginId == rival.DBPVPData.lAID).Rows<DB_PVP_DATA>("pvp").First(r => r.uActivityID == row.uActivityID);
             rivalRow.lHeroUID1s = rivalRow.lHeroUID1s.Take(1).ToArray();
-            Click(rival.gameObject, () => BattleMain._instance != null);
+            Click("PVPPlayerObj#1", () => BattleMain._instance != null);
             Assert.Null(PVPWnd.g_Instance);
             Assert.Equal(challenges + 1, MyPvp(36).nChallengeNum);
             // The activity's title group (param0) gives hero 1001 its title's 100 HP, and no other hero.
@@ -119,7 +123,7 @@ namespace TELRELIN.Client.Tests
             Assert.Equal(wins + 1, MyPvp(36).nWin);
 
             // Back from the report, the arena shows the new score.
-            Click(BattleReportWin.g_Instance.m_PVP, () => PVPWnd.g_Instance != null);
+            Click("BattleReportWin/m_PVP", () => PVPWnd.g_Instance != null);
             Assert.Equal(score + DB_PVP_DATA.PVP_WIN, GData.PlayerParams.m_MainPVPInfo.PlayerPVP.nScore);
             // The other tests start from no fights.
             row.nScore = row.nMaxScore = row.nWin = row.nContinuousWinNum = row.nTreasure = 0;
@@ -131,7 +135,7 @@ namespace TELRELIN.Client.Tests
         {
             PVPWnd wnd = OpenArena1V1();
             MyPvp(36).lHeroUID1s = new[] { Me.Heroes[0].lUniqueID };
-            Click(wnd.m_RankBtn, () => PVPRankReward.g_Instance != null);
+            Click("PVPWnd/m_RankBtn", () => PVPRankReward.g_Instance != null);
             PVPPlayerRank[] rows = PVPRankReward.g_Instance.m_RankGrid.GetComponentsInChildren<PVPPlayerRank>();
             // Everyone is at 0 points: all share the first place.
             Assert.Equal(GameServerStandIn.PvpRivalCount + 2, rows.Length);
@@ -144,7 +148,7 @@ namespace TELRELIN.Client.Tests
         {
             PVPWnd wnd = OpenArena1V1();
             long points = Me.FreePoints + Me.Points;
-            Click(wnd.m_AddChallengeBtn, () => PopupWnd.g_Instance != null);
+            Click("PVPWnd/m_AddChallengeBtn", () => PopupWnd.g_Instance != null);
             Assert.Equal("Buy more challenges for 10 points?", Game.Label("PopupWnd/m_MessageLabel"));
             Game.Touch("click PopupWnd/m_ConfirmButton");
             Game.Wait(() => wnd.m_ChallengeLabel.text == "Challenges: 10/10");
@@ -156,14 +160,14 @@ namespace TELRELIN.Client.Tests
         public void TheTreasureChestOpensWithEnoughTreasure()
         {
             PVPWnd wnd = OpenArena1V1();
-            Click(wnd.m_TreasureBtn, () => PopupWnd.g_Instance != null);
+            Click("PVPWnd/m_TreasureBtn", () => PopupWnd.g_Instance != null);
             Assert.Equal("Not enough treasure for a chest.", Popup());
 
             // Three won fights' treasure; new rivals bring the player's row anew.
             MyPvp(36).nTreasure = 3;
-            Click(wnd.m_ChangeRivalBtn, () => wnd.MainPVPInfo.PlayerPVP.nTreasure == 3);
+            Click("PVPWnd/m_ChangeRivalBtn", () => wnd.MainPVPInfo.PlayerPVP.nTreasure == 3);
             int snacks = GData.PlayerParams.m_Items.Values.Where(i => i.ItemID == 13001).Sum(i => i.Num);
-            Click(wnd.m_TreasureBtn, () => PopupWnd.g_Instance != null);
+            Click("PVPWnd/m_TreasureBtn", () => PopupWnd.g_Instance != null);
             Assert.Equal("You opened a treasure chest.", Popup());
             Assert.Equal("Treasure: 0", wnd.m_TreasureLabel.text);
             Assert.Equal(0, MyPvp(36).nTreasure);
@@ -173,7 +177,7 @@ namespace TELRELIN.Client.Tests
         [Fact]
         public void TheTowerShowsItsBossAndTakesTheSupportedHeroAndShowsTheRanking()
         {
-            Enter(_TOWN_DATA_.ObjectType.Tower, () => TowerWnd.g_Instance != null && TowerWnd.g_Instance.m_FloorLabel.text != "");
+            Enter("Tower", () => TowerWnd.g_Instance != null && TowerWnd.g_Instance.m_FloorLabel.text != "");
             TowerWnd wnd = TowerWnd.g_Instance;
             Assert.Equal("Tower floor 1", Game.Label("TowerWnd/m_FloorLabel"));
             Assert.Equal("Slime King", wnd.m_BossNameLabel.text);
@@ -183,29 +187,28 @@ namespace TELRELIN.Client.Tests
             Assert.Equal("100", wnd.m_CostButtons[1].GetComponentInChildren<UILabel>().text);
 
             DB_HERO_DATA hero = GData.PlayerParams.m_Heros.Values.First();
-            Click(wnd.m_SetSupportedHeroUnitTransform.GetComponentInChildren<HeroUnit>().gameObject, () => wnd.GetComponentInChildren<SelectHero>() != null);
-            Click(wnd.GetComponentInChildren<SelectHero>().GetComponentsInChildren<HeroUnit>().First(u => u.m_DBHeroData != null && u.m_DBHeroData.lUniqueID == hero.lUniqueID).gameObject, () => wnd.m_ATKLabel.text != "");
+            Click("m_SetSupportedHeroUnitTransform/HeroUnit", () => wnd.GetComponentInChildren<SelectHero>() != null);
+            Click(Game.Showing(hero.HeroData.pName, "m_Grid"), () => wnd.m_ATKLabel.text != "");
             Assert.Equal(hero.nAttack.ToString(), wnd.m_ATKLabel.text);
-            UICamera.Click(wnd.m_CostButtons[1]);
-            Click(wnd.m_SetSupportedHeroConfirmButton, () => Me.Rows<DB_TOWER_PLAYER_DATA>("tower").Count == 1);
+            Game.Touch("click TowerWnd/m_CostButtons1");
+            Click("TowerWnd/m_SetSupportedHeroConfirmButton", () => Me.Rows<DB_TOWER_PLAYER_DATA>("tower").Count == 1);
             DB_TOWER_PLAYER_DATA entry = Me.Rows<DB_TOWER_PLAYER_DATA>("tower")[0];
             Assert.Equal(hero.lUniqueID, entry.dbSupportedHeroData.lUniqueID);
             Assert.Equal(100, entry.nSupportCost);
             Assert.False(wnd.m_SetSupportedHeroWindow.activeSelf);
 
             // The entry stands on the ranking with no damage yet: no rank.
-            Click(wnd.m_RankingButton, () => wnd.m_Leaderboard.activeSelf);
+            Click("TowerWnd/m_RankingButton", () => wnd.m_Leaderboard.activeSelf);
             Assert.Equal("Pia", wnd.m_NameLabel.text);
         }
 
         /// <summary>Fills the team window's slots with the player's heroes and starts the battle.</summary>
         void FightWithAllHeroes()
         {
-            TeamWnd team = TeamWnd.g_Instance;
             DB_HERO_DATA[] heroes = GData.PlayerParams.m_Heros.Values.Take(4).ToArray();
             for (int i = 0; i < heroes.Length; i++)
-                team.m_cuiTeamHeroList[i].Init(heroes[i], null, false);
-            Click(team.m_Btn, () => BattleMain._instance != null);
+                PutInSlot(i + 1, heroes[i]);
+            Click("TeamWnd/m_Btn", () => BattleMain._instance != null);
             Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance != null, 240f, false), "no win report");
             Engine.Run(3f);
         }
@@ -224,8 +227,8 @@ namespace TELRELIN.Client.Tests
             }
             entry.nAttackDamage = 390;
             entry.nSkillDamage = entry.nChallengeTimes = 0;
-            Enter(_TOWN_DATA_.ObjectType.Tower, () => TowerWnd.g_Instance != null && TowerWnd.g_Instance.m_BossHealthLabel.text == "10/400");
-            Click(TowerWnd.g_Instance.m_EnterButton, () => TeamWnd.g_Instance != null);
+            Enter("Tower", () => TowerWnd.g_Instance != null && TowerWnd.g_Instance.m_BossHealthLabel.text == "10/400");
+            Click("TowerWnd/m_EnterButton", () => TeamWnd.g_Instance != null);
             FightWithAllHeroes();
 
             BattleReportWin report = BattleReportWin.g_Instance;
@@ -236,7 +239,7 @@ namespace TELRELIN.Client.Tests
             // Back in the tower, the boss stands on the next floor.
             for (int i = 0; i < 5 && TowerWnd.g_Instance == null; i++)
             {
-                UICamera.Click(report.m_BottomTip);
+                Game.Touch("click BattleReportWin/m_BottomTip");
                 Engine.Run(1f);
             }
             Game.Wait(() => TowerWnd.g_Instance != null && TowerWnd.g_Instance.m_FloorLabel.text != "");
@@ -252,17 +255,17 @@ namespace TELRELIN.Client.Tests
         /// <summary>From the town's mine building into the camp, joining Wodu with the first hero first if needed.</summary>
         MineralWarWnd OpenCamp()
         {
-            Enter(_TOWN_DATA_.ObjectType.Institute, () => MineralWarWnd.g_Instance != null);
+            Enter("Mine", () => MineralWarWnd.g_Instance != null);
             MineralWarWnd wnd = MineralWarWnd.g_Instance;
             if (Me.Rows<DB_MINERAL_WAR_DATA>("mineralWar").Count == 0)
             {
                 Assert.True(wnd.m_DialogLogObj.activeSelf);
-                Click(wnd.m_NextBtn, () => wnd.m_SelectCity.activeSelf);
-                Click(wnd.m_CityGrid.GetComponentsInChildren<CityUnit>().First(u => u.m_CityType == DB_MINERAL_WAR_DATA.CityType.Wodu).gameObject, () => wnd.m_CheckCity.activeSelf);
-                Click(wnd.m_CheckCityOkBtn, () => TeamWnd.g_Instance != null);
+                Click("MineralWarWnd/m_NextBtn", () => wnd.m_SelectCity.activeSelf);
+                Click(Game.Showing("Wodu", "m_CityGrid"), () => wnd.m_CheckCity.activeSelf);
+                Click("MineralWarWnd/m_CheckCityOkBtn", () => TeamWnd.g_Instance != null);
                 Assert.Equal("Choose the heroes who guard your mine.", Popup());
-                TeamWnd.g_Instance.m_cuiTeamHeroList[0].Init(GData.PlayerParams.m_Heros.Values.First(), null, false);
-                Click(TeamWnd.g_Instance.m_Btn, () => PopupWnd.g_Instance != null);
+                PutInSlot(1, GData.PlayerParams.m_Heros.Values.First());
+                Click("TeamWnd/m_Btn", () => PopupWnd.g_Instance != null);
                 Assert.Equal("Join the mineral war with this party?", Game.Label("PopupWnd/m_MessageLabel"));
                 Game.Touch("click PopupWnd/m_ConfirmButton");
             }
@@ -282,7 +285,7 @@ namespace TELRELIN.Client.Tests
             Assert.Equal("0", wnd.m_PlayerMineral.text);
 
             // The city's mines: its people (the player and the stand-in's player of Wodu).
-            Click(wnd.m_CityRank.m_RankAwardBtn, () => wnd.m_CampReward.m_CampPeople.text != "");
+            Click("m_CityRank/m_RankAwardBtn", () => wnd.m_CampReward.m_CampPeople.text != "");
             Assert.Equal("People: 3", wnd.m_CampReward.m_CampPeople.text);
         }
 
@@ -290,8 +293,8 @@ namespace TELRELIN.Client.Tests
         public void TheMiningBoardIsDealtAndADestinyGivesItsOre()
         {
             MineralWarWnd wnd = OpenCamp();
-            Click(wnd.m_GoBattle, () => wnd.m_MineralPit.activeSelf);
-            Click(wnd.m_BigBtn, () => PopupWnd.g_Instance != null);
+            Click("MineralWarWnd/m_GoBattle", () => wnd.m_MineralPit.activeSelf);
+            Click("MineralWarWnd/m_BigBtn", () => PopupWnd.g_Instance != null);
             Assert.Equal("New veins were found.", Popup());
             DB_MINERAL_WAR_DATA row = Me.Rows<DB_MINERAL_WAR_DATA>("mineralWar").Single();
             Assert.Equal(16, row.uMiningEventIDs.Length);
@@ -299,9 +302,9 @@ namespace TELRELIN.Client.Tests
             // A cell with a Destiny event: take the ore.
             int cell = Array.FindIndex(row.uMiningEventIDs, id => id == 1);
             int mineral = row.nMineral;
-            Click(wnd.m_Mining.m_BingoBtns[cell], () => wnd.m_Mining.m_Destiny.activeSelf);
+            Click("m_Mining/m_BingoBtns" + cell, () => wnd.m_Mining.m_Destiny.activeSelf);
             Assert.Equal("Take the ore, or try your luck?", wnd.m_Mining.m_MiningContent.text);
-            Click(wnd.m_Mining.m_DestinyBtn, () => PopupWnd.g_Instance != null);
+            Click("m_Mining/m_DestinyBtn", () => PopupWnd.g_Instance != null);
             Assert.Equal("You got 100 ore.", Popup());
             Assert.Equal(mineral + 100, row.nMineral);
             Assert.Equal(1, row.MiningEventFills[cell]);
@@ -312,12 +315,12 @@ namespace TELRELIN.Client.Tests
         public void RivalsOfAnotherCityAreShownAndChangedForMoney()
         {
             MineralWarWnd wnd = OpenCamp();
-            Click(wnd.m_GoBattle, () => wnd.m_MineralCityLabel[0].text == "Wodu");
-            Click(wnd.m_MineralCityBtn[0], () => wnd.m_SelectOtherGrid.GetComponentsInChildren<OtherPlayerObj>().Any(o => o.DBMineralWar != null));
+            Click("MineralWarWnd/m_GoBattle", () => wnd.m_MineralCityLabel[0].text == "Wodu");
+            Click("MineralWarWnd/m_MineralCityBtn0", () => wnd.m_SelectOtherGrid.GetComponentsInChildren<OtherPlayerObj>().Any(o => o.DBMineralWar != null));
             Assert.Equal(new[] { "Kai" }, wnd.m_SelectOtherGrid.GetComponentsInChildren<OtherPlayerObj>().Where(o => o.DBMineralWar != null).Select(o => o.m_PlayerName.text));
 
             long money = Me.Resources.money;
-            Click(wnd.m_ChangeRivalBtn, () => PopupWnd.g_Instance != null);
+            Click("MineralWarWnd/m_ChangeRivalBtn", () => PopupWnd.g_Instance != null);
             Assert.Equal("Change the rivals for 500 money ?", Game.Label("PopupWnd/m_MessageLabel"));
             Game.Touch("click PopupWnd/m_ConfirmButton");
             Game.Wait(() => GData.PlayerParams.m_lMoney == money - 500);
@@ -335,16 +338,16 @@ namespace TELRELIN.Client.Tests
             rivalRow.nMineral = 200;
             DB_MINERAL_WAR_DATA row = Me.Rows<DB_MINERAL_WAR_DATA>("mineralWar").Single();
             int mineral = row.nMineral;
-            Click(wnd.m_GoBattle, () => wnd.m_MineralCityLabel[0].text == "Wodu");
-            Click(wnd.m_MineralCityBtn[0], () => wnd.m_SelectOtherGrid.GetComponentsInChildren<OtherPlayerObj>().Any(o => o.DBMineralWar != null));
-            Click(wnd.m_SelectOtherGrid.GetComponentsInChildren<OtherPlayerObj>().First(o => o.DBMineralWar != null && o.DBMineralWar.stPlayerName == "Kai").gameObject, () => TeamWnd.g_Instance != null);
+            Click("MineralWarWnd/m_GoBattle", () => wnd.m_MineralCityLabel[0].text == "Wodu");
+            Click("MineralWarWnd/m_MineralCityBtn0", () => wnd.m_SelectOtherGrid.GetComponentsInChildren<OtherPlayerObj>().Any(o => o.DBMineralWar != null));
+            Click(Game.Showing("Kai", "m_SelectOtherGrid"), () => TeamWnd.g_Instance != null);
             FightWithAllHeroes();
 
             Assert.Equal("20", BattleReportWin.g_Instance.m_GetMineral.text);
             Assert.Equal(mineral + 20, row.nMineral);
             Assert.Equal(180, rivalRow.nMineral);
             // Back to Wodu's rivals: Kai is beaten.
-            Click(BattleReportWin.g_Instance.m_MineralWar, () => MineralWarWnd.g_Instance != null && MineralWarWnd.g_Instance.m_SelectOtherGrid.GetComponentsInChildren<OtherPlayerObj>().Any(o => o.DBMineralWar != null));
+            Click("BattleReportWin/m_MineralWar", () => MineralWarWnd.g_Instance != null && MineralWarWnd.g_Instance.m_SelectOtherGrid.GetComponentsInChildren<OtherPlayerObj>().Any(o => o.DBMineralWar != null));
             Assert.True(MineralWarWnd.g_Instance.m_SelectOtherGrid.GetComponentsInChildren<OtherPlayerObj>().First(o => o.DBMineralWar != null && o.DBMineralWar.stPlayerName == "Kai").m_Mask.activeSelf);
             // The other tests start with no mineral.
             row.nMineral = mineral;

@@ -32,11 +32,10 @@ namespace TELRELIN.Client.Tests
             return FriendWnd.g_Instance.m_FriendGrid.GetComponentsInChildren<FriendUnit>().FirstOrDefault(u => u.m_FriendName.text == name);
         }
 
-        /// <summary>Touches a button of an object and lets the server answer.</summary>
-        public void Click(GameObject button, Func<bool> until)
+        /// <summary>Touches an object and lets the server answer.</summary>
+        public void Click(string obj, Func<bool> until)
         {
-            UICamera.Click(button);
-            Engine.Frame();
+            Game.Touch("click " + obj);
             Game.Wait(until);
             Engine.Frame();
         }
@@ -61,19 +60,18 @@ namespace TELRELIN.Client.Tests
             string kai = m_In.Other("Kai").InviteId, rin = m_In.Other("Rin").InviteId;
             m_In.OpenFriends();
             Game.Touch("click m_OtherInvite");
-            m_In.Click(m_In.Row("Kai").m_YesBtn, () => GData.PlayerParams.m_Friends.ContainsKey(kai));
-            m_In.Click(m_In.Row("Rin").m_NoBtn, () => !GData.PlayerParams.m_CheckFriendList.ContainsKey(rin));
+            m_In.Click(Game.Showing("Kai") + "/m_YesBtn", () => GData.PlayerParams.m_Friends.ContainsKey(kai));
+            m_In.Click(Game.Showing("Rin") + "/m_NoBtn", () => !GData.PlayerParams.m_CheckFriendList.ContainsKey(rin));
             Assert.Null(m_In.Row("Rin"));
             Assert.Contains(m_In.Me.Rows<TELRELIN.Network.Protocols.GameClient.GameServer.DB_FRIEND_DATA>("friends"), f => f.pFriendID == kai);
 
             Game.Touch("click m_FriendList");
             Assert.Equal("Friends: " + GData.PlayerParams.m_Friends.Count + "/20", Game.Label("FriendWnd/m_FriendNum"));
             Assert.Equal("3", m_In.Row("Kai").m_FriendLevel.text);
-            m_In.Click(m_In.Row("Kai").m_GiftBtn, () => GData.PlayerParams.m_Friends[kai].lUserSendTime.Date == DateTime.Today);
+            m_In.Click(Game.Showing("Kai") + "/m_GiftBtn", () => GData.PlayerParams.m_Friends[kai].lUserSendTime.Date == DateTime.Today);
             Assert.Equal(GameServerStandIn.GiftFriendPoints, m_In.Other("Kai").Resources.iFriendPoint);
 
-            UICamera.Click(m_In.Row("Kai").m_DelBtn);
-            Engine.Frame();
+            Game.Touch("click " + Game.Showing("Kai") + "/m_DelBtn");
             Assert.Equal("Remove Kai from your friends?", Game.Label("PopupWnd/m_MessageLabel"));
             Game.Touch("click PopupWnd/m_ConfirmButton");
             Game.Wait(() => !GData.PlayerParams.m_Friends.ContainsKey(kai));
@@ -94,8 +92,7 @@ namespace TELRELIN.Client.Tests
             Assert.Single(m_In.Other("Mio").Rows<TELRELIN.Network.Protocols.GameClient.GameServer.M2C_DB_CHECKFRIEND_DATA>("friendRequests"));
 
             Game.Touch("click m_AddFriend");
-            UICamera.Click(m_In.Row("Mio").m_DelAddFriendBtn);
-            Engine.Frame();
+            Game.Touch("click " + Game.Showing("Mio") + "/m_DelAddFriendBtn");
             Game.Touch("click PopupWnd/m_ConfirmButton");
             Game.Wait(() => !GData.PlayerParams.m_CheckAddFriendList.ContainsKey(mio));
             Assert.Null(m_In.Row("Mio"));
@@ -108,14 +105,14 @@ namespace TELRELIN.Client.Tests
             m_In.OpenFriends();
             Game.Touch("click m_OtherInvite");
             string ana = m_In.Other("Ana").InviteId;
-            m_In.Click(m_In.Row("Ana").m_YesBtn, () => GData.PlayerParams.m_Friends.ContainsKey(ana));
+            m_In.Click(Game.Showing("Ana") + "/m_YesBtn", () => GData.PlayerParams.m_Friends.ContainsKey(ana));
             Game.Touch("click m_FriendList");
-            m_In.Click(m_In.Row("Ana").m_VisitBtn, () => TownMain.g_Instance != null);
+            m_In.Click(Game.Showing("Ana") + "/m_VisitBtn", () => TownMain.g_Instance != null);
             Engine.Run(0.5f);
             Assert.Equal("Ana's town", Game.Label("TownMain/m_FriendNameLabel"));
             Assert.False(FriendWnd.g_Instance.gameObject.activeSelf);
             // A friend's buildings don't open.
-            UICamera.Click(TownMain.g_Instance.m_BuildingsTransform.GetComponentsInChildren<BuildingUnit>().First(b => b.m_NameLabel.text == "Hostel").gameObject);
+            Game.Touch("click " + Game.Showing("Hostel"));
             Engine.Run(1f);
             Assert.True(Hostel.g_Instance == null);
             Game.Touch("click m_DisAbleObj7");
@@ -162,22 +159,32 @@ namespace TELRELIN.Client.Tests
             Engine.Run(0.5f);
         }
 
-        /// <summary>The town's building that carries that name.</summary>
-        static BuildingUnit Building(string name)
-        {
-            return TownMain.g_Instance.m_BuildingsTransform.GetComponentsInChildren<BuildingUnit>().FirstOrDefault(b => b.m_NameLabel.text == name);
-        }
-
         [Fact]
-        public void TheTownShowsItsBuildingsAndABuildingOpensItsWindow()
+        public void TheTownShowsItsBuildingsAndEachOpensItsWindowByItsOrdinal()
         {
             OpenTown();
-            Assert.Equal(new[] { "Guild", "Hostel", "Mine", "Laboratory", "Tech workshop", "Library", "Tower", "Tournament", "Arena", "Expedition gate" },
-                TownMain.g_Instance.m_BuildingsTransform.GetComponentsInChildren<BuildingUnit>().Select(b => b.m_NameLabel.text));
-            UICamera.Click(Building("Tech workshop").gameObject);
-            Game.Wait(() => GoldChainWnd.g_Instance != null);
-            Engine.Run(0.5f);
-            Assert.True(TownMain.g_Instance == null);
+            string[] names = { "Guild", "Hostel", "Mine", "Laboratory", "Tech workshop", "Library", "Tower", "Tournament", "Arena", "Expedition gate" };
+            for (int k = 1; k <= names.Length; k++)
+                Assert.Equal(names[k - 1], Game.Label("m_BuildingsTransform/BuildingUnit#" + k + "/m_NameLabel"));
+            Func<bool>[] opened = { () => GuildMain.g_Instance != null, () => Hostel.g_Instance != null, () => MineralWarWnd.g_Instance != null,
+                () => LaboratoryWnd.g_Instance != null, () => GoldChainWnd.g_Instance != null, () => LibraryWnd.g_Instance != null, () => TowerWnd.g_Instance != null,
+                () => SelectCocWnd.g_Instance != null, () => PVPWnd.g_Instance != null, () => ExploreWnd.g_Instance != null };
+            for (int k = 1; k <= names.Length; k++)
+            {
+                if (TownMain.g_Instance == null)
+                    OpenTown();
+                Game.Touch("click BuildingUnit#" + k);
+                Game.Wait(opened[k - 1]);
+                Engine.Run(0.5f);
+                // The tournament's window opens over the town; the others take its place until the back button.
+                Assert.Equal(k == 8, TownMain.g_Instance != null);
+                for (int back = 0; back < 3 && !(TownMain.g_Instance != null && TownMain.g_Instance.gameObject.activeInHierarchy); back++)
+                {
+                    Game.Touch("click m_DisAbleObj7");
+                    Engine.Run(0.5f);
+                }
+            }
+            Assert.Empty(Engine.Exceptions);
         }
 
         [Fact]
@@ -189,10 +196,11 @@ namespace TELRELIN.Client.Tests
             long uid = monster.m_DBTownTreasureData.lUID;
             int items = GData.PlayerParams.m_Items.Values.Where(i => i.ItemID == 13001).Sum(i => i.Num);
             // 20 health and 2 defense against taps of 10: 8 a tap.
-            m_In.Click(monster.gameObject, () => monster.m_HealthValue.text == "12");
-            m_In.Click(monster.gameObject, () => monster.m_HealthValue.text == "4");
+            Assert.Equal(monster.gameObject, TouchScreen.Find("TownMonster#1"));
+            m_In.Click("TownMonster#1", () => monster.m_HealthValue.text == "12");
+            m_In.Click("TownMonster#1", () => monster.m_HealthValue.text == "4");
             // At no health the monster asks once more and falls, leaving its treasure.
-            m_In.Click(monster.gameObject, () => GData.PlayerParams.m_Items.Values.Where(i => i.ItemID == 13001).Sum(i => i.Num) == items + 2);
+            m_In.Click("TownMonster#1", () => GData.PlayerParams.m_Items.Values.Where(i => i.ItemID == 13001).Sum(i => i.Num) == items + 2);
             Assert.Equal(items + 2, m_In.Me.Items.Where(i => i.ItemID == 13001).Sum(i => i.Num));
             Assert.True(m_In.Me.Rows<TELRELIN.Network.Protocols.GameClient.GameServer.DB_TOWN_TREASURE_DATA>("townMonsters").First(m => m.lUID == uid).dtCreateMonster > DateTime.Now);
         }
@@ -209,7 +217,7 @@ namespace TELRELIN.Client.Tests
             Game.Touch("click m_TownBtnVer3");
             Game.Wait(() => TownMain.g_Instance != null && TownMain.g_Instance.gameObject.activeInHierarchy);
             Engine.Run(0.5f);
-            UICamera.Click(TownMain.g_Instance.m_BuildingsTransform.GetComponentsInChildren<BuildingUnit>().First(b => b.m_NameLabel.text == "Tech workshop").gameObject);
+            Game.Touch("click " + Game.Showing("Tech workshop"));
             Game.Wait(() => GoldChainWnd.g_Instance != null);
             Engine.Run(0.5f);
         }
@@ -267,6 +275,9 @@ namespace TELRELIN.Client.Tests
             }
             p.Points = 100;
             ShopGoods.AddHero(p, 101, 1);
+            // The day's second login brings the calendar.
+            Game.Login();
+            Game.CloseCalendar();
         }
 
         public void Dispose() { Game.Dispose(); }
@@ -289,26 +300,15 @@ namespace TELRELIN.Client.Tests
             Game.Touch("click m_TownBtnVer3");
             Game.Wait(() => TownMain.g_Instance != null && TownMain.g_Instance.gameObject.activeInHierarchy);
             Engine.Run(0.5f);
-            UICamera.Click(TownMain.g_Instance.m_BuildingsTransform.GetComponentsInChildren<BuildingUnit>().First(b => b.m_NameLabel.text == name).gameObject);
+            Game.Touch("click " + Game.Showing(name));
             Game.Wait(open);
             Engine.Run(0.5f);
         }
 
-        static HeroUnit HeroInList(uint heroId)
-        {
-            return Engine.SceneObjects().Where(go => go.activeInHierarchy && go.transform.parent != null && go.transform.parent.name == "m_Grid")
-                .SelectMany(go => GameObject.HeldComponents<HeroUnit>(go))
-                .FirstOrDefault(u => u.m_DBHeroData != null && u.m_DBHeroData.heroID == heroId);
-        }
-
         /// <summary>Pulls the laboratory's lever down to its stop and lets go.</summary>
-        static void PullLever()
+        void PullLever()
         {
-            GameObject bar = LaboratoryWnd.g_Instance.m_Bar;
-            UICamera.Press(bar, true);
-            UICamera.Drag(bar, new Vector2(0f, -200f));
-            UICamera.Press(bar, false);
-            Engine.Frame();
+            Game.Touch("drag LaboratoryWnd/m_Bar 0 -200");
         }
 
         [Fact]
@@ -316,9 +316,7 @@ namespace TELRELIN.Client.Tests
         {
             OpenBuilding("Laboratory", () => LaboratoryWnd.g_Instance != null);
             Game.Touch("click m_PlusImg");
-            Game.Wait(() => HeroInList(1001) != null);
-            UICamera.Click(HeroInList(1001).gameObject);
-            Engine.Frame();
+            Game.Touch("click " + Game.Showing("Hero 1", "m_Grid"));
             DB_HERO_DATA hero = GData.PlayerParams.m_Heros.Values.First(h => h.heroID == 1001);
             PullLever();
             Assert.Equal("Use 1 Lab Reagent to research " + hero.HeroData.pName + "?", Game.Label("PopupWnd/m_MessageLabel"));
@@ -345,12 +343,12 @@ namespace TELRELIN.Client.Tests
         public void AHeroIsTouchedAndGivenAGiftInTheHostel()
         {
             OpenBuilding("Hostel", () => Hostel.g_Instance != null && Hostel.g_Instance.m_SelectDBHero != null);
-            // A hero with the speech bubble can be touched today.
-            Game.Wait(() => Hostel.g_Instance.m_HostelHeroSDs.Any(h => h.m_DBhero != null && h.m_HeroStatusPic.gameObject.activeSelf));
-            HostelHeroSD sd = Hostel.g_Instance.m_HostelHeroSDs.First(h => h.m_DBhero != null && h.m_HeroStatusPic.gameObject.activeSelf);
+            // The first hero shows the speech bubble: it can be touched today.
+            HostelHeroSD sd = Hostel.g_Instance.m_HostelHeroSDs[0];
+            Game.Wait(() => sd.m_DBhero != null && sd.m_HeroStatusPic.gameObject.activeSelf);
             long touched = sd.m_DBhero.lUniqueID;
             int feeling = sd.m_DBhero.nFeeling;
-            UICamera.Click(sd.gameObject);
+            Game.Touch("click Hostel/m_HostelHeroSDs0");
             Game.Wait(() => GData.PlayerParams.m_Heros[touched].nFeeling == feeling + 1);
             Engine.Frame();
             Assert.Equal(DateTime.Now.Date, Me.Heroes.First(h => h.lUniqueID == touched).feeling_time.Date);
@@ -360,9 +358,9 @@ namespace TELRELIN.Client.Tests
             int before = Me.Heroes.First(h => h.lUniqueID == hero.lUniqueID).nFeeling;
             Game.Touch("click Hostel/m_GiftBtn");
             Assert.True(Hostel.g_Instance.m_GiftObj.activeSelf);
-            ItemUnit flower = Hostel.g_Instance.m_GiftGrid.GetComponentsInChildren<ItemUnit>().First(u => u.m_DBItem.ItemID == 15101);
-            UICamera.Click(flower.gameObject);
-            Engine.Frame();
+            // The flowers are the only gift.
+            Assert.Equal(15101u, Hostel.g_Instance.m_GiftGrid.GetComponentsInChildren<ItemUnit>().Single().m_DBItem.ItemID);
+            Game.Touch("click m_GiftGrid/ItemUnit(Clone)");
             Game.Touch("click PopupWnd/m_ConfirmButton");
             int each = hero.heroID == 1001 ? 5 : 1;
             Game.Wait(() => Me.Items.Where(i => i.ItemID == 15101).Sum(i => i.Num) == 9);
@@ -377,14 +375,13 @@ namespace TELRELIN.Client.Tests
         public void AHostelStageWantsMoreAffection()
         {
             OpenBuilding("Hostel", () => Hostel.g_Instance != null && Hostel.g_Instance.m_SelectDBHero != null);
-            Game.Wait(() => Hostel.g_Instance.m_HostelHeroSDs.Any(sd => sd.m_DBhero != null && sd.m_DBhero.heroID == 1001));
-            UICamera.Click(Hostel.g_Instance.m_HostelHeroSDs.First(sd => sd.m_DBhero != null && sd.m_DBhero.heroID == 1001).gameObject);
-            Engine.Frame();
+            // Hero 1001 stands second.
+            Game.Wait(() => Hostel.g_Instance.m_HostelHeroSDs[1].m_DBhero != null && Hostel.g_Instance.m_HostelHeroSDs[1].m_DBhero.heroID == 1001);
+            Game.Touch("click Hostel/m_HostelHeroSDs1");
             Game.Touch("click Hostel/m_StageBtn");
             MapPointObj stage = Hostel.g_Instance.m_StageGrid.GetComponentsInChildren<MapPointObj>().Single();
             Assert.True(stage.m_Lock.gameObject.activeSelf);
-            UICamera.Click(stage.gameObject);
-            Engine.Frame();
+            Game.Touch("click m_StageGrid/MapPointObj");
             Assert.Equal("Hero 1 needs 50 affection for this stage.", Game.Label("PopupWnd/m_MessageLabel"));
             Game.Touch("click PopupWnd/m_ConfirmButton");
         }
@@ -404,13 +401,13 @@ namespace TELRELIN.Client.Tests
             Game.Touch("click LibraryWnd/m_StoryBtn");
             LibraryStoryUnit story = LibraryWnd.g_Instance.GetComponentsInChildren<LibraryStoryUnit>().First(u => u.m_StoryName.text == "The Road North");
             Assert.Equal("Unlock", story.m_BtnName.text);
-            UICamera.Click(story.m_ReadBtn);
+            Game.Touch("click " + Game.Showing("The Road North") + "/m_ReadBtn");
             Game.Wait(() => GData.PlayerParams.m_EventBookDataS.Values.Any(b => b.uXID == 1));
             Engine.Frame();
             Assert.Equal("Read", story.m_BtnName.text);
             Assert.Equal(1u, Me.Rows<DB_EVENTBOOK_DATA>("eventBook").Single().uXID);
 
-            UICamera.Click(story.m_ReadBtn);
+            Game.Touch("click " + Game.Showing("The Road North") + "/m_ReadBtn");
             Game.Wait(() => DialogWnd.g_Instance != null && DialogWnd.g_Instance.m_TalkText.text == "The road north is open at last.");
             Assert.Equal("Main 2", Game.Label("DialogWnd/m_TitleLabel"));
         }
@@ -424,9 +421,7 @@ namespace TELRELIN.Client.Tests
             Assert.Equal("Ice Field", Game.Label("ExploreWnd/m_StageName"));
             Assert.Equal("00 30 00", Game.Label("ExploreWnd/m_CostTime"));
             Game.Touch("click ExploreWnd/m_ExploreNoHeros0");
-            Game.Wait(() => HeroInList(1001) != null);
-            UICamera.Click(HeroInList(1001).gameObject);
-            Engine.Frame();
+            Game.Touch("click " + Game.Showing("Hero 1", "m_Grid"));
             Assert.Equal("This hero is in a party. Send it anyway?", Game.Label("PopupWnd/m_MessageLabel"));
             Game.Touch("click PopupWnd/m_ConfirmButton");
             Game.Touch("click SelectHero/m_OKBtn");

@@ -60,7 +60,7 @@ namespace TELRELIN.Client.Tests
                 Assert.NotEqual(0L, GData.PlayerParams.m_lTutorFlag & (long)C2M_SendTutorFlag.TUTOR_FLAG.TEACH_DRAW_HERO);
 
                 game.Wait(() => Shows("Drag the seal to call the hero."));
-                UICamera.Drag(TouchScreen.Find("MakeHeroWnd/m_Target"), new Vector2(0f, 100f));
+                game.Touch("drag MakeHeroWnd/m_Target 0 100");
                 game.Touch("click MakeHeroWnd/m_ToPlaytCardAnimBtn");
                 game.Wait(() => Shows("A hero has joined you."));
 
@@ -75,7 +75,7 @@ namespace TELRELIN.Client.Tests
                 Assert.Contains(game.Player.Equips, e => e.uEquipID == 1101);
                 Assert.NotEqual(0L, game.Player.TutorFlag & (long)C2M_SendTutorFlag.TUTOR_FLAG.TEACH_DRAW_EQUIP);
                 // The player opens the pond's water (once the doors stand open); the reveal runs frame by frame.
-                Assert.True(Engine.RunUntil(() => { UICamera.Click(MakeItemWnd.g_Instance.m_SDTrans.gameObject); return Shows("New gear has joined you."); }, 120f));
+                Assert.True(Engine.RunUntil(() => game.Touch("click MakeItemWnd/m_SDTrans") != null && Shows("New gear has joined you."), 120f));
                 Tap(game, () => Shows("Your calls are answered."));
 
                 // The map scene tells of the world; its end closes the lesson and records it.
