@@ -257,7 +257,8 @@ namespace UnityEngine
                 return l;
             }
             if (typeof(GameObject) == ft || typeof(Component).IsAssignableFrom(ft))
-                return IsSingleton(ft) ? Enclosing(ft, owner) : depth < MaxFillDepth ? PlaceholderChild(ft, fieldName, owner, depth) : null;
+                return IsSingleton(ft) ? Enclosing(ft, owner) : KeepsOwnerUnserialized(ft, owner) ? Beside(ft, owner, depth)
+                    : depth < MaxFillDepth ? PlaceholderChild(ft, fieldName, owner, depth) : null;
             if (typeof(Object).IsAssignableFrom(ft)) return null;
             if (!ft.IsValueType && ft.IsDefined(typeof(SerializableAttribute), false) && depth < MaxFillDepth)
             {
@@ -286,6 +287,28 @@ namespace UnityEngine
                 foreach (Component c in p.m_GameObject.m_Components)
                     if (t.IsInstanceOfType(c) && !c.m_Destroyed) return c;
             return null;
+        }
+
+        // A part that keeps its owner only in a field no prefab fills (not serialized) takes the owner with
+        // GetComponent: the prefab holds the two on one object
+        static bool KeepsOwnerUnserialized(Type t, Component owner)
+        {
+            bool keeps = false;
+            for (Type bt = t; bt != null && bt != typeof(MonoBehaviour); bt = bt.BaseType)
+                foreach (FieldInfo f in bt.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (f.FieldType == owner.GetType())
+                    {
+                        if (IsSerialized(f)) return false;
+                        keeps = true;
+                    }
+            return keeps;
+        }
+
+        static Component Beside(Type t, Component owner, int depth)
+        {
+            foreach (Component c in owner.gameObject.m_Components)
+                if (t.IsInstanceOfType(c) && !c.m_Destroyed) return c;
+            return owner.gameObject.AddComponentInternal(t, depth);
         }
 
         static List<object> FillList(Type et, string fieldName, Component owner, int depth)
@@ -318,6 +341,10 @@ namespace UnityEngine
             GameObject go = new GameObject(childName, false);
             go.m_Placeholder = true;
             go.transform.SetParent(owner.transform, false);
+            // a window that is a part of another's prefab (a class named ...Wnd that no class derives from: a base of
+            // windows stands for any window the code puts there) is kept inactive there until the code opens it
+            if (type.Name.EndsWith("Wnd", StringComparison.Ordinal) && !Array.Exists(type.Assembly.GetTypes(), t => t.BaseType == type))
+                go.SetActiveQuiet(false);
             if (type == typeof(GameObject)) return go;
             if (type == typeof(Transform)) return go.transform;
             return go.AddComponentInternal(type, depth + 1);
