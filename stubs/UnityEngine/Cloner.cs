@@ -229,7 +229,45 @@ namespace UnityEngine
                     if (cur is Object ? Object.IsAlive((Object)cur) : cur != null) continue;
                     object v = FillValue(f.FieldType, f.Name, c, depth);
                     if (v != null) f.SetValue(c, v);
+                    // a part whose parent the code takes (part.transform.parent) hangs in the prefab from a holder of
+                    // its own, not from the owner, which the code would else move or scale in the holder's stead
+                    Transform vt = v is GameObject ? ((GameObject)v).transform : v is Component ? ((Component)v).transform : null;
+                    if (vt != null && vt.m_Parent == c.transform && ParentTaken(f))
+                        vt.SetParent(c.transform.AddPlaceholderChild(f.Name), false);
                 }
+        }
+
+        static readonly Dictionary<Module, HashSet<int>> s_ParentTaken = new Dictionary<Module, HashSet<int>>();
+
+        // The fields that some method of their module loads and then takes .transform.parent of
+        static bool ParentTaken(FieldInfo f)
+        {
+            HashSet<int> set;
+            if (!s_ParentTaken.TryGetValue(f.Module, out set))
+            {
+                s_ParentTaken[f.Module] = set = new HashSet<int>();
+                foreach (Type t in f.Module.GetTypes())
+                    foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        MethodBody body = m.GetMethodBody();
+                        byte[] il = body != null ? body.GetILAsByteArray() : null;
+                        for (int i = 0; il != null && i + 15 <= il.Length; i++)
+                            if (il[i] == 0x7B && Calls(m, il, i + 5, "get_transform") && Calls(m, il, i + 10, "get_parent"))
+                                set.Add(BitConverter.ToInt32(il, i + 1));   // ldfld's operand: the field's token
+                    }
+            }
+            return set.Contains(f.MetadataToken);
+        }
+
+        static bool Calls(MethodInfo m, byte[] il, int at, string name)
+        {
+            if (il[at] != 0x28 && il[at] != 0x6F) return false;   // call, callvirt
+            try
+            {
+                MethodBase callee = m.Module.ResolveMethod(BitConverter.ToInt32(il, at + 1));
+                return callee.Name == name && callee.DeclaringType.Assembly == typeof(Object).Assembly;
+            }
+            catch (Exception) { return false; }
         }
 
         static bool HoldsObjects(Type t)
