@@ -38,7 +38,7 @@ namespace TELRELIN.Client.Tests
         }
 
         /// <summary>Runs frames in real time until cond holds: the revive offer stops the game's clock.</summary>
-        static void WaitRealtime(Func<bool> cond)
+        internal static void WaitRealtime(Func<bool> cond)
         {
             Stopwatch watch = Stopwatch.StartNew();
             while (!cond())

@@ -45,8 +45,20 @@ namespace TELRELIN.Client.Tests
                 game.Touch("click MapPointObj");
                 game.Wait(() => TeamWnd.g_Instance != null);
                 Assert.Equal("Stamina 5", game.Label("TeamWnd/_apCost"));
+                int errors = UnityEngine.Debug.ErrorCount;
                 game.Touch("click TeamWnd/m_Btn");
                 game.Wait(() => BattleMain._instance != null && BattleMain._instance._allMonsterUnitList.Count > 0);
+                Assert.Equal(3, BattleMain._instance._allPlayerUnitList.Count);
+
+                // The options window opens only from its button and holds the battle until continue closes it.
+                Assert.Null(TouchScreen.Find("_battleOptWnd"));
+                game.Touch("click _battleOptBtn");
+                Assert.NotNull(TouchScreen.Find("_battleOptWnd"));
+                Assert.Equal(0f, Time.timeScale);
+                game.Touch("click btnContinue");
+                Assert.Null(TouchScreen.Find("_battleOptWnd"));
+                Assert.Equal(1f, Time.timeScale);
+                Assert.Equal(errors, UnityEngine.Debug.ErrorCount);
 
                 // The auto and speed-up buttons carry their components, as on the battle window.
                 TouchScreen.Find("_AutoBtn").GetComponent<BattleAutoBtn>();
@@ -56,7 +68,8 @@ namespace TELRELIN.Client.Tests
                 Assert.Equal(1, PlayerPrefs.GetInt("BattleAuto"));
                 Assert.Equal(1.3f, Time.timeScale);
 
-                Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance != null, 180f, false), "no win report");
+                // The auto battle runs through its two waves without standing still.
+                Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance != null, 40f, false), "no win report");
                 game.Wait(() => BattleReportWin.g_Instance != null && TouchScreen.Find("BattleReportWin/m_GetExp") != null);
                 Engine.Run(5f);
                 Assert.Equal("+50", game.Label("BattleReportWin/m_GetExp"));
@@ -68,6 +81,28 @@ namespace TELRELIN.Client.Tests
                 Assert.Equal(Player.StartMoney + 100, player.Resources.money);
                 Assert.Contains(GData.PlayerParams.m_Maps.Values, m => m.uMapXID == 101);
                 Assert.Equal(Player.StartMoney + 100, GData.PlayerParams.m_lMoney);
+            }
+        }
+
+        [Fact]
+        public void ABattleGivenUpThroughTheOptionsWindowEndsInTheLoseReport()
+        {
+            using (Game game = new Game())
+            {
+                game.Login();
+                OpenFirstChapter(game);
+                game.Touch("click MapPointObj");
+                game.Wait(() => TeamWnd.g_Instance != null);
+                game.Touch("click TeamWnd/m_Btn");
+                game.Wait(() => BattleMain._instance != null && BattleMain._instance._allMonsterUnitList.Count > 0);
+
+                game.Touch("click _battleOptBtn");
+                game.Touch("click btnSurrender");
+                Assert.Equal("Give up this battle?", game.Label("PopupWnd/m_MessageLabel"));
+                game.Touch("click PopupWnd/m_ConfirmButton");
+                BattleLoseTests.WaitRealtime(() => BattleReportLose.g_Instance != null);
+                Assert.Null(TouchScreen.Find("_battleOptWnd"));
+                Assert.DoesNotContain(game.Player.Rows<DB_MAP_DATA>("maps"), m => m.uMapXID == 101);
             }
         }
 
