@@ -267,7 +267,7 @@ namespace GameServer
                         long loginId = m_State.NextLoginId++;
                         Player player = Player.Create(Guid.NewGuid().ToString("N"), loginId, name, req.cServant);
                         m_State.Players.Add(player);
-                        Save();
+                        SendWelcomeMail(player);
                         Log("C2A_CreateCharacter: " + player.Account + " (" + name + "), " + player.Heroes.Count + " heroes, "
                             + player.Equips.Count + " equips, " + player.Items.Count + " items");
                         reply.pAccount = player.Account;
@@ -392,6 +392,7 @@ namespace GameServer
         /// <summary>M2C_SelfData from the player's state.</summary>
         M2C_SelfData MakeSelfData(Player player)
         {
+            ApSettle(player, (int)_EXPDATA_.g_EnergyLimit.GetExp(player.Resources.level), DateTime.Now);
             M2C_SelfData self = new M2C_SelfData();
             self.login_id = player.LoginId;
             self.lPoints = player.Points;

@@ -71,6 +71,10 @@ namespace GameServer
         public const int StartItemNum = 5;
         public const int StartOtherHeroes = 2;
         public const int StartItemKinds = 3;
+        // The welcome mail's gift (GameServerStandIn.SendWelcomeMail).
+        public const uint WelcomeItem = 13001;
+        public const int WelcomeItemNum = 5;
+        public const int WelcomeMoney = 1000;
 
         /// <summary>
         /// A new character: the servant hero (C2A_CreateCharacter.SERVANT_HERO1/2) and the first other

@@ -82,6 +82,8 @@ namespace GameServer
                 return;
             }
             int cost = map.aMapWaveData[req.cMapDifficulty].m_CostAP;
+            int limit = (int)_EXPDATA_.g_EnergyLimit.GetExp(player.Resources.level);
+            ApSettle(player, limit, DateTime.Now);
             if (player.Resources.ap + player.Resources.nBonusap < cost)
             {
                 Log("C2M_CreateBattle: map " + req.uMapID + " costs " + cost + " AP, the player has " + player.Resources.ap);
@@ -101,6 +103,9 @@ namespace GameServer
                 return;
             }
 
+            // Stamina spent from the cap starts its recovery clock now.
+            if (player.Resources.ap >= limit)
+                player.Resources.lastaptime = DateTime.Now.Ticks;
             player.Resources.ap -= cost;
             reply.iRandSeed = new System.Random().Next();
             reply.sBattleUID = Guid.NewGuid().ToString("N");
@@ -287,6 +292,8 @@ namespace GameServer
             reply.Teamtype = req.Teamtype;
             reply.TeamHeros = req.Teamtype == 0 ? player.Heroes.ToArray() : changed.ToArray();
             Send(c, reply);
+            if (changed.Count > 0)
+                AwardCount(c, player, _AWARDDATA_.AwardFinType.NEWCOMER_EDITPARTY);
         }
 
         [Handles(ProtocolID.C2M_UpdateLastUseParty)]

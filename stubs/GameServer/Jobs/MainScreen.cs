@@ -92,6 +92,18 @@ namespace GameServer
             return record;
         }
 
+        /// <summary>Counts one more for each award of that fintype (its record by award id) and sends the records.</summary>
+        void AwardCount(Connection c, Player player, _AWARDDATA_.AwardFinType type)
+        {
+            foreach (_AWARDDATA_ award in _AWARDDATA_.GetDataList().Where(a => a.FinType == type))
+            {
+                DB_AWARD_RECORD record = AwardRecord(player, (byte)type, award.id);
+                record.Count++;
+                record.UpdateTime = DateTime.Now.Ticks;
+            }
+            SendAwardRecords(c, player);
+        }
+
         /// <summary>The quest window asks again when the award day turns (05:00): the records as they stand now.</summary>
         [Handles(ProtocolID.C2M_UpAwardRecords)]
         void UpAwardRecords(Connection c, ProtocolBase request)
@@ -376,6 +388,19 @@ namespace GameServer
             }
         }
 
+        /// <summary>A new character's welcome mail from the system, with Player.WelcomeItem and Player.WelcomeMoney.</summary>
+        void SendWelcomeMail(Player player)
+        {
+            M2C_DB_MAIL_DATA mail = new M2C_DB_MAIL_DATA();
+            mail.Sender = "System";
+            mail.Title = "Welcome";
+            mail.Content = "Welcome, " + player.Name + "! Here is a gift for the road.";
+            mail.get1 = new[] { (int)M2C_DB_MAIL_DATA.GET_TYPE.ITEM, (int)Player.WelcomeItem, Player.WelcomeItemNum };
+            mail.get2 = new[] { (int)M2C_DB_MAIL_DATA.GET_TYPE.MONEY, Player.WelcomeMoney, 0 };
+            mail.SetSystemMail();
+            SendMail(player, mail);
+        }
+
         void SendMailList(Connection c, Player player)
         {
             M2C_PlayerMail mails = new M2C_PlayerMail();
@@ -553,15 +578,37 @@ namespace GameServer
             Send(c, reply);
         }
 
-        /// <summary>The stamina that came back since lastaptime, whole intervals only, up to the cap.</summary>
+        /// <summary>
+        /// PlayerParams.CheckAccAP on the server's side: one point for each whole interval since
+        /// lastaptime (none set counts as one) while below the cap, and the clock moves on by whole
+        /// intervals; stamina over the cap falls to it, and bonus stamina tops up the gap to it, both
+        /// restarting the clock now.
+        /// </summary>
         static void ApSettle(Player player, int limit, DateTime now)
         {
             M2C_Resources res = player.Resources;
-            if (res.ap >= limit || res.lastaptime <= 0 || now.Ticks <= res.lastaptime)
+            long intervals = res.lastaptime <= 0 ? 1 : now.Ticks <= res.lastaptime ? 0 : (now.Ticks - res.lastaptime) / ApInterval.Ticks;
+            long time = res.lastaptime <= 0 ? now.Ticks : res.lastaptime + intervals * ApInterval.Ticks;
+            if (intervals > 0)
+            {
+                if (res.ap < limit)
+                    res.ap = (int)Math.Max(0, res.ap + intervals);
+                if (res.ap > limit)
+                {
+                    res.ap = limit;
+                    time = now.Ticks;
+                }
+            }
+            if (res.ap < limit && res.nBonusap > 0)
+            {
+                int moved = Math.Min(limit - res.ap, res.nBonusap);
+                res.nBonusap -= moved;
+                res.ap += moved;
+                time = now.Ticks;
+            }
+            else if (intervals == 0)
                 return;
-            long intervals = (now.Ticks - res.lastaptime) / ApInterval.Ticks;
-            res.ap = (int)Math.Min(limit, res.ap + intervals);
-            res.lastaptime = res.ap >= limit ? now.Ticks : res.lastaptime + intervals * ApInterval.Ticks;
+            res.lastaptime = time;
         }
 
         #endregion
