@@ -319,24 +319,24 @@ public class ContinueLogin : MonoBehaviour
     private void ShowKeepEffect(M2C_SaveAward recvparam)
     {
         string itemStr = string.Empty;
-        if (recvparam.Item.Length > 0)
+        if (recvparam.getItems.Length > 0)
         {
             string tmpStr = string.Empty;
-            for (int i = 0; i < recvparam.Item.Length; i++)
+            for (int i = 0; i < recvparam.getItems.Length; i++)
             {
                 // A zero quantity is shown as x1, matching the count shown for today's reward.
-                int tmpNum = (recvparam.Item[i].Num == 0) ? 1 : recvparam.Item[i].Num;
-                if (i != recvparam.Item.Length - 1)
+                int tmpNum = (recvparam.getItems[i].Num == 0) ? 1 : recvparam.getItems[i].Num;
+                if (i != recvparam.getItems.Length - 1)
                 {
-                    tmpStr += recvparam.Item[i].ItemData.pName + "x" + tmpNum + ", ";
+                    tmpStr += recvparam.getItems[i].ItemData.pName + "x" + tmpNum + ", ";
                 }
                 else
                 {
-                    tmpStr += recvparam.Item[i].ItemData.pName + "x" + tmpNum;
+                    tmpStr += recvparam.getItems[i].ItemData.pName + "x" + tmpNum;
                 }
             }
 
-            PopupWnd.Create(4802, PopupWnd.MainType.Alert, PopupWnd.MinorType.RewardsMessage).SetRewardsMessageData(recvparam.Item, string.Format(_STRINGDATA_.GetString(4809), tmpStr));
+            PopupWnd.Create(4802, PopupWnd.MainType.Alert, PopupWnd.MinorType.RewardsMessage).SetRewardsMessageData(recvparam.getItems, string.Format(_STRINGDATA_.GetString(4809), tmpStr));
             if (PopupWnd.g_Instance != null)
             {
                 // Clearing the mask click means the reward popup cannot be dismissed by tapping
