@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Threading;
 using TELRELIN;
 using UnityEngine;
@@ -58,9 +59,12 @@ public static class Host
 				lines.Enqueue(line);
 		}) { IsBackground = true }.Start();
 
+		// Time runs with the wall clock, as in Unity: each frame takes the time since the last one,
+		// and one after a touch's wait makes up what the wait's own frames fell behind.
+		Stopwatch clock = Stopwatch.StartNew();
 		while (true)
 		{
-			Engine.Frame();
+			Engine.Frame((float)clock.Elapsed.TotalSeconds - Time.realtimeSinceStartup);
 			string touch;
 			while (lines.TryDequeue(out touch))
 				Console.Write(TouchScreen.Execute(touch));
