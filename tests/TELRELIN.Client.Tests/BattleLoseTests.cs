@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics;
-using System.Linq;
 using System.Threading;
-using GameServer;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using UnityEngine;
 using Xunit;
@@ -13,24 +11,21 @@ namespace TELRELIN.Client.Tests
     public class BattleLoseTests
     {
         /// <summary>
-        /// A player who has cleared Main 1's first two stages and holds these free points goes into the third
+        /// A player who holds these free points clears Main 1's first two stages, then goes into the third
         /// stage's battle (a monster that beats a new party) and runs it until the party falls.
         /// </summary>
         static void FightUntilThePartyFalls(Game game, long freePoints)
         {
             game.Login();
-            Player player = game.Player;
-            foreach (uint mapId in new uint[] { 101, 102 })
-                player.Rows<DB_MAP_DATA>("maps").Add(new DB_MAP_DATA { lUID = mapId, lPlayerID = player.LoginId, uMapXID = mapId });
-            player.FreePoints = freePoints;
+            game.Player.FreePoints = freePoints;
             game.Login();
-            // The support and fight-together unlock notices and the calendar come first.
             game.CloseCalendar();
+            BattleTests.WinNextStage(game);
+            BattleTests.WinNextStage(game);
             // Main 2 is open too: the chapters are listed newest first, so Main 1 is the second.
-            game.Touch("click m_AdventureBtn");
-            game.Wait(() => MainMapWnd.g_Instance != null && TouchScreen.Find("m_ChapterObjGrid/002") != null);
+            game.Wait(() => TouchScreen.Find("m_ChapterObjGrid/002") != null);
             game.Touch("click m_ChapterObjGrid/002");
-            UICamera.Click(MainMapWnd.g_Instance.m_MapPointObjs.Single(p => p.m_MapData.id == 103).gameObject);
+            game.Touch("click MapPointObj");
             game.Wait(() => TeamWnd.g_Instance != null);
             game.Touch("click TeamWnd/m_Btn");
             game.Wait(() => BattleMain._instance != null && BattleMain._instance._allMonsterUnitList.Count > 0);
@@ -66,7 +61,7 @@ namespace TELRELIN.Client.Tests
                 // No clear is recorded and the stamina paid at the start stays paid.
                 Assert.DoesNotContain(game.Player.Rows<DB_MAP_DATA>("maps"), m => m.uMapXID == 103);
                 Assert.DoesNotContain(GData.PlayerParams.m_Maps.Values, m => m.uMapXID == 103);
-                Assert.Equal(21 - 5, game.Player.Resources.ap);
+                Assert.Equal(22 - 5, game.Player.Resources.ap);
             }
         }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using GameServer;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
@@ -11,10 +12,11 @@ namespace TELRELIN.Client.Tests
     {
         static Player Saved(Game game) { return game.Player; }
 
-        /// <summary>From the main screen to the first chapter's stage list.</summary>
+        /// <summary>From the main screen or the stage map to the first chapter's stage list.</summary>
         static void OpenFirstChapter(Game game)
         {
-            game.Touch("click m_AdventureBtn");
+            if (MainMapWnd.g_Instance == null)
+                game.Touch("click m_AdventureBtn");
             game.Wait(() => MainMapWnd.g_Instance != null && TouchScreen.Find("m_ChapterObjGrid/001") != null);
             game.Touch("click m_ChapterObjGrid/001");
         }
@@ -35,12 +37,28 @@ namespace TELRELIN.Client.Tests
             }
         }
 
+        /// <summary>Plays the first chapter's newest open stage to its win and taps through the report to the stage map.</summary>
+        internal static void WinNextStage(Game game)
+        {
+            OpenFirstChapter(game);
+            game.Touch("click MapPointObj");
+            game.Wait(() => TeamWnd.g_Instance != null);
+            game.Touch("click TeamWnd/m_Btn");
+            game.Wait(() => BattleMain._instance != null && BattleMain._instance._allMonsterUnitList.Count > 0);
+            Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance != null, 180f, false), "no win report");
+            Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance == null || game.Touch(TouchScreen.Find("BattleReportWin/m_BottomTip") != null
+                ? "click BattleReportWin/m_BottomTip" : "click BattleReportWin/m_LevelUpWnd") == null, 60f), "the report stays");
+        }
+
         [Fact]
         public void AStageBattleIsFoughtToTheWinReportAndRecordsTheClear()
         {
             using (Game game = new Game())
             {
                 game.Login();
+                // Full stamina since an hour ago.
+                Saved(game).Resources.lastaptime = DateTime.Now.AddHours(-1).Ticks;
+                long start = DateTime.Now.Ticks;
                 OpenFirstChapter(game);
                 game.Touch("click MapPointObj");
                 game.Wait(() => TeamWnd.g_Instance != null);
@@ -68,6 +86,22 @@ namespace TELRELIN.Client.Tests
                 Assert.Equal(Player.StartMoney + 100, player.Resources.money);
                 Assert.Contains(GData.PlayerParams.m_Maps.Values, m => m.uMapXID == 101);
                 Assert.Equal(Player.StartMoney + 100, GData.PlayerParams.m_lMoney);
+
+                // The spend from the cap starts the recovery clock: a point comes back 3 minutes later, on the
+                // main screen and, after a new login, on the server too.
+                Assert.True(player.Resources.lastaptime >= start, "the recovery clock did not start");
+                Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance == null || game.Touch("click BattleReportWin/m_BottomTip") == null, 30f));
+                game.Touch("click MainScreen/m_DisAbleObj6");
+                game.Wait(() => MainMapWnd.g_Instance == null);
+                Assert.Equal("16/21", game.Label("MainScreen/m_MainAP"));
+                Engine.Frame(180f);
+                Engine.Run(1.5f);
+                Assert.Equal("17/21", game.Label("MainScreen/m_MainAP"));
+                player.Resources.lastaptime -= TimeSpan.FromMinutes(3).Ticks;
+                game.Login();
+                game.CloseCalendar();
+                Assert.Equal(17, Saved(game).Resources.ap);
+                Assert.Equal("17/21", game.Label("MainScreen/m_MainAP"));
             }
         }
 

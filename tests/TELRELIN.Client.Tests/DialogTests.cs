@@ -29,11 +29,8 @@ namespace TELRELIN.Client.Tests
             using (Game game = new Game())
             {
                 game.Login();
-                foreach (uint id in new uint[] { 101, 102 })
-                    game.Player.Rows<DB_MAP_DATA>("maps").Add(new DB_MAP_DATA { lUID = id, lPlayerID = game.Player.LoginId, uMapXID = id });
-                game.Login();
-                game.Touch("click m_AdventureBtn");
-                game.Wait(() => MainMapWnd.g_Instance != null && TouchScreen.Find("m_ChapterObjGrid/001") != null);
+                BattleTests.WinNextStage(game);
+                BattleTests.WinNextStage(game);
                 game.Touch("click m_ChapterObjGrid/001");
                 Assert.Equal("Main 2", game.Label("MainMapWnd/m_Chapter"));
                 game.Touch("click MapPointObj");

@@ -12,7 +12,8 @@ namespace TELRELIN.Client.Tests
 {
     /// <summary>
     /// One player past the tutorial, logged in again on a new day: stamina spent 9.5 minutes ago and
-    /// mail in the box. The tests run in the order of their names and go on from each other's state.
+    /// mail in the box besides the welcome mail. The tests run in the order of their names and go on
+    /// from each other's state.
     /// </summary>
     public sealed class MainScreenFixture : IDisposable
     {
@@ -28,7 +29,6 @@ namespace TELRELIN.Client.Tests
             Player.Resources.lastaptime = DateTime.Now.AddMinutes(-9.5).Ticks;
             Mail("Welcome", null);
             Mail("Read me", null);
-            Mail("Gold", new[] { (int)M2C_DB_MAIL_DATA.GET_TYPE.MONEY, 500, 0 });
             Mail("Stones", new[] { (int)M2C_DB_MAIL_DATA.GET_TYPE.ITEM, 12002, 4 });
             Game.Login();
         }
@@ -132,6 +132,9 @@ namespace TELRELIN.Client.Tests
             game.Touch("click MonthLogin/m_CloseBtn");
             game.Wait(() => ContinueLogin.g_Instance != null);
             Assert.Equal("Login 1 day", game.Label("ContinueLogin/m_KeepLoginTitle"));
+            // The reward popup names the one book given, not the bag's stack.
+            game.Wait(() => PopupWnd.g_Instance != null);
+            Assert.Equal("Reward: Skill Bookx1", game.Label("PopupWnd/m_MessageLabel"));
             Assert.Contains(player.Rows<DB_AWARD_DATA>("award"), a => a.uAwardID == 1);
             Assert.Equal(before + 1, BagCount(11008));
             Assert.Equal(before + 1, ClientBagCount(11008));
@@ -204,13 +207,27 @@ namespace TELRELIN.Client.Tests
             Assert.Equal("The target is not reached yet.", game.Label("PopupWnd/m_MessageLabel"));
             ClosePopup();
             Assert.DoesNotContain(player.Rows<DB_AWARD_DATA>("award"), a => a.uAwardID == 102);
+
+            // A change of the party counts the step, which is then claimed.
+            game.Touch("click MainScreen/m_TeamButton");
+            game.Wait(() => TeamWnd.g_Instance != null);
+            game.Touch("click TeamWnd/m_OrganizeButton");
+            game.Touch("click PopupWnd/m_ConfirmButton");
+            game.Wait(() => game.Label("MainScreen/m_NewComerNum") == "Progress 1/1");
+            game.Touch("click MainScreen/m_DisAbleObj6");
+            game.Wait(() => TeamWnd.g_Instance == null);
+            game.Touch("click MainScreen/m_NewComerGetBtn");
+            game.Wait(() => PopupWnd.g_Instance != null);
+            Assert.Contains(player.Rows<DB_AWARD_DATA>("award"), a => a.uAwardID == 102);
+            ClosePopup();
+            Assert.Equal("Newcomer: all done", game.Label("MainScreen/m_NewComerTitle"));
         }
 
         [Fact]
         public void Step7_MailIsListedReadDeletedAndTaken()
         {
             long money = player.Resources.money;
-            int stones = BagCount(12002);
+            int stones = BagCount(12002), snacks = BagCount(Player.WelcomeItem);
             game.Touch("click MainScreen/m_GiftBtnVer3");
             game.Wait(() => MailWnd.g_Instance != null);
             game.Touch("click MailWnd/m_MailBG");
@@ -233,12 +250,14 @@ namespace TELRELIN.Client.Tests
             Assert.Equal(stones + 4, BagCount(12002));
             Assert.Equal(stones + 4, ClientBagCount(12002));
             ClosePopup();
-            Assert.Equal("Gold", game.Label("MailWnd/m_MailGrid/MailUnit(Clone)/m_Context"));
+            // The new character's welcome mail: its item and gold.
+            Assert.Equal("Welcome, Alice! Here is a gift for the road.", game.Label("MailWnd/m_MailGrid/MailUnit(Clone)/m_Context"));
             game.Touch("click MailWnd/m_AwardBG");
             game.Touch("click MailWnd/m_ClickAllAward");
             game.Wait(() => PopupWnd.g_Instance != null);
-            Assert.Equal(money + 500, player.Resources.money);
-            Assert.Equal(money + 500, GData.PlayerParams.m_lMoney);
+            Assert.Equal(money + Player.WelcomeMoney, player.Resources.money);
+            Assert.Equal(money + Player.WelcomeMoney, GData.PlayerParams.m_lMoney);
+            Assert.Equal(snacks + Player.WelcomeItemNum, ClientBagCount(Player.WelcomeItem));
             Assert.Empty(player.Rows<M2C_DB_MAIL_DATA>("mail"));
             Assert.Empty(GData.PlayerParams.m_Mails);
             ClosePopup();

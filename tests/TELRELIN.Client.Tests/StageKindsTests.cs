@@ -31,10 +31,12 @@ namespace TELRELIN.Client.Tests
             return GData.m_MainPanel.GetComponentsInChildren<PopupWnd>().Select(p => p.m_MessageLabel.text).ToArray();
         }
 
-        static void Clear(Game game, uint mapId)
+        /// <summary>Wins the next stage of Main 1 and goes back to the main screen.</summary>
+        static void Clear(Game game)
         {
-            game.Player.Rows<DB_MAP_DATA>("maps").Add(new DB_MAP_DATA { lUID = mapId, lPlayerID = game.Player.LoginId, uMapXID = mapId });
-            game.Login();
+            BattleTests.WinNextStage(game);
+            game.Touch("click MainScreen/m_DisAbleObj6");
+            game.Wait(() => MainMapWnd.g_Instance == null);
         }
 
         [Fact]
@@ -44,13 +46,13 @@ namespace TELRELIN.Client.Tests
             {
                 game.Login();
                 Assert.Empty(Popups());
-                Clear(game, 101);
+                Clear(game);
                 Assert.Equal(new[] { "Support stages are open." }, Popups());
                 Assert.Equal("done", PlayerPrefs.GetString("UnlockMessage-Support"));
                 Assert.True(GData.PlayerParams.IsCanSupport());
                 Assert.False(GData.PlayerParams.IsCanFightTogether());
 
-                Clear(game, 102);
+                Clear(game);
                 Assert.Equal(new[] { "Fight-together stages are open." }, Popups());
                 Assert.Equal("done", PlayerPrefs.GetString("UnlockMessage-FightTogether"));
             }
