@@ -229,7 +229,45 @@ namespace UnityEngine
                     if (cur is Object ? Object.IsAlive((Object)cur) : cur != null) continue;
                     object v = FillValue(f.FieldType, f.Name, c, depth);
                     if (v != null) f.SetValue(c, v);
+                    // a part whose parent the code takes (part.transform.parent) hangs in the prefab from a holder of
+                    // its own, not from the owner, which the code would else move or scale in the holder's stead
+                    Transform vt = v is GameObject ? ((GameObject)v).transform : v is Component ? ((Component)v).transform : null;
+                    if (vt != null && vt.m_Parent == c.transform && ParentTaken(f))
+                        vt.SetParent(c.transform.AddPlaceholderChild(f.Name), false);
                 }
+        }
+
+        static readonly Dictionary<Module, HashSet<int>> s_ParentTaken = new Dictionary<Module, HashSet<int>>();
+
+        // The fields that some method of their module loads and then takes .transform.parent of
+        static bool ParentTaken(FieldInfo f)
+        {
+            HashSet<int> set;
+            if (!s_ParentTaken.TryGetValue(f.Module, out set))
+            {
+                s_ParentTaken[f.Module] = set = new HashSet<int>();
+                foreach (Type t in f.Module.GetTypes())
+                    foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        MethodBody body = m.GetMethodBody();
+                        byte[] il = body != null ? body.GetILAsByteArray() : null;
+                        for (int i = 0; il != null && i + 15 <= il.Length; i++)
+                            if (il[i] == 0x7B && Calls(m, il, i + 5, "get_transform") && Calls(m, il, i + 10, "get_parent"))
+                                set.Add(BitConverter.ToInt32(il, i + 1));   // ldfld's operand: the field's token
+                    }
+            }
+            return set.Contains(f.MetadataToken);
+        }
+
+        static bool Calls(MethodInfo m, byte[] il, int at, string name)
+        {
+            if (il[at] != 0x28 && il[at] != 0x6F) return false;   // call, callvirt
+            try
+            {
+                MethodBase callee = m.Module.ResolveMethod(BitConverter.ToInt32(il, at + 1));
+                return callee.Name == name && callee.DeclaringType.Assembly == typeof(Object).Assembly;
+            }
+            catch (Exception) { return false; }
         }
 
         static bool HoldsObjects(Type t)
@@ -257,7 +295,8 @@ namespace UnityEngine
                 return l;
             }
             if (typeof(GameObject) == ft || typeof(Component).IsAssignableFrom(ft))
-                return IsSingleton(ft) ? Enclosing(ft, owner) : depth < MaxFillDepth ? PlaceholderChild(ft, fieldName, owner, depth) : null;
+                return IsSingleton(ft) ? Enclosing(ft, owner) : KeepsOwnerUnserialized(ft, owner) ? Beside(ft, owner, depth)
+                    : depth < MaxFillDepth ? PlaceholderChild(ft, fieldName, owner, depth) : null;
             if (typeof(Object).IsAssignableFrom(ft)) return null;
             if (!ft.IsValueType && ft.IsDefined(typeof(SerializableAttribute), false) && depth < MaxFillDepth)
             {
@@ -286,6 +325,28 @@ namespace UnityEngine
                 foreach (Component c in p.m_GameObject.m_Components)
                     if (t.IsInstanceOfType(c) && !c.m_Destroyed) return c;
             return null;
+        }
+
+        // A part that keeps its owner only in a field no prefab fills (not serialized) takes the owner with
+        // GetComponent: the prefab holds the two on one object
+        static bool KeepsOwnerUnserialized(Type t, Component owner)
+        {
+            bool keeps = false;
+            for (Type bt = t; bt != null && bt != typeof(MonoBehaviour); bt = bt.BaseType)
+                foreach (FieldInfo f in bt.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (f.FieldType == owner.GetType())
+                    {
+                        if (IsSerialized(f)) return false;
+                        keeps = true;
+                    }
+            return keeps;
+        }
+
+        static Component Beside(Type t, Component owner, int depth)
+        {
+            foreach (Component c in owner.gameObject.m_Components)
+                if (t.IsInstanceOfType(c) && !c.m_Destroyed) return c;
+            return owner.gameObject.AddComponentInternal(t, depth);
         }
 
         static List<object> FillList(Type et, string fieldName, Component owner, int depth)
@@ -318,6 +379,10 @@ namespace UnityEngine
             GameObject go = new GameObject(childName, false);
             go.m_Placeholder = true;
             go.transform.SetParent(owner.transform, false);
+            // a window that is a part of another's prefab (a class named ...Wnd that no class derives from: a base of
+            // windows stands for any window the code puts there) is kept inactive there until the code opens it
+            if (type.Name.EndsWith("Wnd", StringComparison.Ordinal) && !Array.Exists(type.Assembly.GetTypes(), t => t.BaseType == type))
+                go.SetActiveQuiet(false);
             if (type == typeof(GameObject)) return go;
             if (type == typeof(Transform)) return go.transform;
             return go.AddComponentInternal(type, depth + 1);
