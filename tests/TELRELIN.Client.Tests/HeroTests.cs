@@ -59,8 +59,7 @@ namespace TELRELIN.Client.Tests
         void OpenHero(string task, uint heroId)
         {
             OpenList(task, heroId);
-            UICamera.Click(FindHeroUnit(heroId).gameObject);
-            Engine.Frame();
+            game.Touch("click " + game.Showing(ServerHero(heroId).HeroData.pName, "m_Grid"));
         }
 
         void OpenList(string task, uint heroId)
@@ -68,11 +67,6 @@ namespace TELRELIN.Client.Tests
             game.Touch("click m_HeroBtnVer3");
             game.Touch("click " + task);
             game.Wait(() => FindHeroUnit(heroId) != null);
-        }
-
-        static T FindUnit<T>(Func<T, bool> match) where T : Component
-        {
-            return Engine.SceneObjects().Where(go => go.activeInHierarchy).SelectMany(go => GameObject.HeldComponents<T>(go)).FirstOrDefault(match);
         }
 
         static HeroUnit FindHeroUnit(uint heroId)
@@ -94,8 +88,7 @@ namespace TELRELIN.Client.Tests
         void Sort(int option)
         {
             game.Touch("click OrderObject/m_Button");
-            UICamera.Click(TouchScreen.Find("OrderObject/m_OrderButtonsGrid").transform.GetChild(option).gameObject);
-            Engine.Frame();
+            game.Touch("click OrderObject/m_OrderButtonsGrid/OrderButton#" + (option + 1));
         }
 
         void Confirm(Func<bool> done)
@@ -108,19 +101,22 @@ namespace TELRELIN.Client.Tests
         [Fact]
         public void HeroListShowsTheHeroesAndTheDetailShowsTheStatsTheRowComputes()
         {
+            PlayerPrefs.SetInt("HeroOrder", 0);
+            PlayerPrefs.SetInt("HeroOrderInverse", 0);
             OpenList("m_HeroWndBtn", 1001);
             Assert.Equal("3", game.Label("SelectHero/m_HeroNum"));
             Assert.All(player.Heroes, h => Assert.NotNull(FindHeroUnit(h.heroID)));
-            UICamera.Click(FindHeroUnit(1001).gameObject);
-            Engine.Frame();
+            // The list's second hero.
+            Assert.Equal("Hero 2", game.Label("m_Grid/HeroUnit#2/m_pName"));
+            game.Touch("click m_Grid/HeroUnit#2");
 
-            DB_HERO_DATA hero = GData.PlayerParams.m_Heros[ServerHero(1001).lUniqueID];
-            Assert.Equal("Hero 1", game.Label("HeroDetailWnd/m_MainHeroInfo/m_HeroName"));
-            Assert.Equal("12/" + hero.GetLevelLimit(), game.Label("HeroDetailWnd/m_HeroLevel"));
+            DB_HERO_DATA hero = GData.PlayerParams.m_Heros[ServerHero(1002).lUniqueID];
+            Assert.Equal("Hero 2", game.Label("HeroDetailWnd/m_MainHeroInfo/m_HeroName"));
+            Assert.Equal(hero.level + "/" + hero.GetLevelLimit(), game.Label("HeroDetailWnd/m_HeroLevel"));
             Assert.Equal(hero.nHP.ToString(), game.Label("HeroDetailWnd/m_HeroHP"));
             Assert.Equal(hero.nAttack.ToString(), game.Label("HeroDetailWnd/m_HeroATK"));
             Assert.Equal(hero.nDefense.ToString(), game.Label("HeroDetailWnd/m_HeroDEF"));
-            Assert.Equal("Skill 1", game.Label("HeroDetailWnd/m_SkillName0"));
+            Assert.Equal("Skill 2", game.Label("HeroDetailWnd/m_SkillName0"));
             Assert.Equal("Passive 1", game.Label("HeroDetailWnd/m_SkillName2"));
         }
 
@@ -148,7 +144,7 @@ namespace TELRELIN.Client.Tests
             PlayerPrefs.SetInt("HeroOrderInverse", 0);
             OpenList("m_HeroWndBtn", 1001);
             Assert.Equal(new uint[] { 1001, 1002, 1018 }, ShownHeroes());
-            UICamera.Click(FindHeroUnit(1001).gameObject);
+            game.Touch("click " + game.Showing("Hero 1", "m_Grid"));
             game.Wait(() => MainScreenControll.g_Instance.m_RightHorizontalBtn.activeInHierarchy);
             game.Touch("click MainScreen/m_RightHorizontalBtn");
             game.Wait(() => MainScreenControll.g_Instance.HorizontalIndex == 1);
@@ -158,8 +154,10 @@ namespace TELRELIN.Client.Tests
             Assert.Equal(0f, page.transform.localPosition.x);
             Assert.Equal("Hero2Intro", GData.gameMainObject.m_VoiceAudioSource.clip.name);
 
-            UICamera.Click(page.m_MarkObjs[1]);
-            UICamera.Click(page.m_VoiceBtnGrid.GetComponentsInChildren<HeroDetailVoiceBtn>()[1].m_Pic.gameObject);
+            // The middle page is the second of the three the detail built.
+            Assert.Equal("Hero 2", game.Label("HeroDetailWnd#2/m_MainHeroInfo/m_HeroName"));
+            game.Touch("click HeroDetailWnd#2/m_MarkObjs1");
+            game.Touch("click HeroDetailWnd#2/m_VoiceBtnGrid/HeroDetailVoiceBtn#2/m_Pic");
             Engine.Run(0.1f);
             Assert.Equal("Hello.", page.m_VoiceDetail.text);
             AudioSource voice = GData.gameMainObject.m_VoiceAudioSource;
@@ -236,8 +234,8 @@ namespace TELRELIN.Client.Tests
             int cakes = ServerItems(13101);
             OpenHero("m_HeroLevelBtn", 1001);
             game.Touch("click HeroLevelUpWnd/m_ItemTrans0");
-            UICamera.Click(FindUnit<ItemUnit>(u => u.m_DBItem != null && u.m_DBItem.ItemID == 13101).gameObject);
-            Engine.Frame();
+            // The cakes are the only food.
+            game.Touch("click SelectItem/m_WrapContent/ItemRowList0/m_Grid/ItemUnit");
             game.Touch("click PopupWnd/m_CounterMaxButton");
             game.Touch("click PopupWnd/m_ConfirmButton");
             game.Touch("click HeroLevelUpWnd/m_ConfirmButton");
@@ -271,8 +269,8 @@ namespace TELRELIN.Client.Tests
             int flowers = ServerItems(15101), feeling = ServerHero(1001).nFeeling;
             OpenHero("m_HeroWndBtn", 1001);
             game.Touch("click HeroDetailWnd/m_FeelAddBtn");
-            UICamera.Click(FindUnit<ItemUnit>(u => u.m_DBItem != null && u.m_DBItem.ItemID == 15101 && u.transform.parent.name == "m_GiftGrid").gameObject);
-            Engine.Frame();
+            // The gifts: the seals, then the flowers.
+            game.Touch("click m_GiftGrid/ItemUnit(Clone)#2");
             game.Touch("click PopupWnd/m_CounterPlusButton");
             Assert.Equal("+10 affection", game.Label("PopupWnd/m_FeelLabel1"));
 
@@ -290,8 +288,8 @@ namespace TELRELIN.Client.Tests
             OpenHero("m_HeroWndBtn", 1001);
             game.Touch("click HeroDetailWnd/m_MarkObjs2");
             game.Touch("click HeroDetailWnd/m_ChangeWeaponBtn");
-            UICamera.Click(FindUnit<EquipUnit>(u => u.m_DBEquipData != null && u.m_DBEquipData.lUniqueID == spareEquip).gameObject);
-            Engine.Frame();
+            // The spare weapon is the only one to change to.
+            game.Touch("click SelectEquip/m_WrapContent/EquipRowList0/m_Grid/EquipUnit");
 
             Confirm(() => ServerHero(1001).lEquipUIDs[0] == spareEquip);
 
@@ -315,9 +313,8 @@ namespace TELRELIN.Client.Tests
             game.Wait(() => TeamWnd.g_Instance != null && TeamWnd.g_Instance.m_cuiTeamHeroList.Count == 4);
             game.Touch("click TeamWnd/m_RightPage");
             game.Wait(() => player.LastUseParty == 2);
-            UICamera.Click(TeamWnd.g_Instance.m_cuiTeamHeroList[0].gameObject);
-            Engine.Frame();
-            UICamera.Click(FindHeroUnit(1002).gameObject);
+            game.Touch("click TeamHero(Clone)#1");
+            game.Touch("click " + game.Showing("Hero 2", "m_Grid"));
             game.Wait(() => ServerHero(1002).acParty[1] == 1);
             Engine.Run(0.5f);
 
@@ -341,8 +338,8 @@ namespace TELRELIN.Client.Tests
         {
             game.Touch("click m_ItemButton");
             game.Wait(() => ItemWnd.g_Instance != null && ItemWnd.g_Instance.gameObject.activeInHierarchy);
-            UICamera.Click(ItemWnd.g_Instance.GetComponentsInChildren<ItemUnit>().First(u => u.m_DBItem != null && u.m_DBItem.ItemID == 15101 && u.gameObject.activeInHierarchy).gameObject);
-            Engine.Frame();
+            // The flowers open the bag's second row.
+            game.Touch("click ItemRowList1/m_Grid/ItemUnit#1");
             game.Touch("click ItemWnd/m_UseItemBtn");
             game.Wait(() => Hostel.g_Instance != null);
             Engine.Run(2f);
@@ -352,8 +349,7 @@ namespace TELRELIN.Client.Tests
             Assert.Equal(feeling + 1, ServerHero(1001).nFeeling);
 
             game.Touch("click Hostel/m_GiftBtn");
-            UICamera.Click(FindUnit<ItemUnit>(u => u.m_DBItem != null && u.m_DBItem.ItemID == 15101 && u.transform.parent.name == "m_GiftGrid").gameObject);
-            Engine.Frame();
+            game.Touch("click Hostel/m_GiftGrid/ItemUnit(Clone)#2");
             Confirm(() => ServerHero(1001).nFeeling == feeling + 6);
 
             Assert.Equal(flowers - 1, ServerItems(15101));
