@@ -9,11 +9,10 @@ namespace TELRELIN.Client.Tests
     public class DialogTests
     {
         /// <summary>Waits until the window takes taps again (the line's effects are done), then taps.</summary>
-        static void Tap(Game game, GameObject button)
+        static void Tap(Game game, string button)
         {
             game.Wait(() => UIEventListener.Get(DialogWnd.g_Instance.m_NextBtn).onClick != null);
-            UICamera.Click(button);
-            Engine.Frame();
+            game.Touch("click DialogWnd/" + button);
         }
 
         static void WaitForLine(Game game, string name, string talk)
@@ -45,24 +44,23 @@ namespace TELRELIN.Client.Tests
                 Assert.Equal(2u, game.Player.Rows<DB_DIALOG_DATA>("dialogs").Single().unXmlID);
 
                 DialogWnd wnd = DialogWnd.g_Instance;
-                Tap(game, wnd.m_AutoBtn);
+                Tap(game, "m_AutoBtn");
                 Assert.Equal("auto_p", wnd.m_AutoBtnBG.spriteName);
                 WaitForLine(game, "Hero 19", "Then we march before the enemy wakes.");
-                Tap(game, wnd.m_AutoBtn);
+                Tap(game, "m_AutoBtn");
                 Assert.Equal("auto_n", wnd.m_AutoBtnBG.spriteName);
-                Tap(game, wnd.m_NextBtn);
+                Tap(game, "m_NextBtn");
                 WaitForLine(game, "Alice", "Follow me, all of you.");
 
-                Tap(game, wnd.m_LogBtn);
+                Tap(game, "m_LogBtn");
                 Assert.True(wnd.m_DialogLogObj.activeSelf);
                 DialogLogUnit[] log = wnd.m_DialogLogGrid.GetComponentsInChildren<DialogLogUnit>();
                 Assert.Equal(new[] { "Hero 18", "Hero 19", "Alice" }, log.Select(u => u.m_Name.text));
                 Assert.Equal("Follow me, all of you.", log[2].m_Talk.text);
-                UICamera.Click(wnd.m_DialogMask);
-                Engine.Frame();
+                game.Touch("click DialogWnd/m_DialogMask");
                 Assert.False(wnd.m_DialogLogObj.activeSelf);
 
-                UICamera.Click(wnd.m_SkipBtn);
+                game.Touch("click DialogWnd/m_SkipBtn");
                 game.Wait(() => BattleMain._instance != null);
                 Assert.Null(DialogWnd.g_Instance);
             }

@@ -32,12 +32,10 @@ namespace TELRELIN.Client.Tests
             game.Wait(until ?? (() => true));
         }
 
-        /// <summary>Clicks the active object under parent with that component whose label reads text.</summary>
-        void ClickRow<T>(Component parent, Func<T, UILabel> label, string text) where T : Component
+        /// <summary>Clicks the menu's entry that reads text.</summary>
+        void ClickEntry(string text)
         {
-            T row = parent.GetComponentsInChildren<T>().First(r => label(r).text == text);
-            UICamera.Click(row.gameObject);
-            Engine.Frame();
+            Click(game.Showing(text, "m_SettingObjGrid"));
         }
 
         string Message { get { return game.Label("PopupWnd/m_MessageLabel"); } }
@@ -53,9 +51,7 @@ namespace TELRELIN.Client.Tests
             // The assistant: pick another hero in the selection window and confirm.
             DB_HERO_DATA other = Alice.Heroes.First(h => h.heroID != GData.PlayerParams.m_ChatPicXid);
             Click("MyDataDetail/m_SetAssisterBtn", () => MyDataDetail.g_Instance.GetComponentInChildren<SelectHero>() != null);
-            HeroUnit unit = MyDataDetail.g_Instance.GetComponentInChildren<SelectHero>().GetComponentsInChildren<HeroUnit>().First(u => u.m_DBHeroData != null && u.m_DBHeroData.lUniqueID == other.lUniqueID);
-            UICamera.Click(unit.gameObject);
-            Engine.Frame();
+            Click(game.Showing(other.HeroData.pName, "m_Grid"));
             Click("PopupWnd/m_ConfirmButton", () => GData.PlayerParams.m_ChatPicXid == other.heroID);
             Assert.Equal(other.heroID, Alice.Rows<PlayerDBData>("profile")[0].nChatPicXid);
 
@@ -105,18 +101,17 @@ namespace TELRELIN.Client.Tests
             Click("SettingWnd/m_GovernmentButton", () => GovenmentWnd.g_Instance != null);
             BannerLargeObj[] banners = GovenmentWnd.g_Instance.GetComponentsInChildren<BannerLargeObj>();
             Assert.Equal(2, banners.Length);
-            UICamera.Click(banners[0].gameObject);
-            Engine.Frame();
+            Click("m_BannerLargeObjGrid/BannerLargeObj#1");
             Assert.Equal("New heroes", banners[0].m_Title.text);
             Assert.Equal("New heroes have joined. See them in the hero list.", banners[0].m_Context.text);
 
             // An address opens in the browser; a window name opens that window. Both close the settings.
-            UICamera.Click(banners[1].m_GOBtn);
+            Click("BannerLargeObj#2/m_GOBtn");
             game.Wait(() => SettingWnd.g_Instance == null && GovenmentWnd.g_Instance == null);
             Assert.Equal("http://127.0.0.1/notes", Application.OpenedUrls.Last());
             Click("m_SettingButton", () => SettingWnd.g_Instance != null);
             Click("SettingWnd/m_GovernmentButton", () => GovenmentWnd.g_Instance != null);
-            UICamera.Click(GovenmentWnd.g_Instance.GetComponentsInChildren<BannerLargeObj>()[0].m_GOBtn);
+            Click("BannerLargeObj#1/m_GOBtn");
             game.Wait(() => SettingWnd.g_Instance == null && SelectHeroWnd.g_Instance != null);
         }
 
@@ -161,17 +156,16 @@ namespace TELRELIN.Client.Tests
         {
             Click("m_MenuPic", () => MenuWnd.g_Instance != null);
             MenuWnd menu = MenuWnd.g_Instance;
-            Func<SettingObj, UILabel> name = o => o.m_SettingNameLabel;
-            ClickRow(menu.m_SettingObjGrid, name, "Help");
+            ClickEntry("Help");
             Click("HelpWnd/m_MaskObject", () => HelpWnd.g_Instance == null);
-            ClickRow(menu.m_SettingObjGrid, name, "Continue code");
+            ClickEntry("Continue code");
             Assert.Equal(Alice.InviteId, game.Label("MenuWnd/m_ContinueCodeWndInviteCode"));
-            ClickRow(menu.m_SettingObjGrid, name, "Gift code");
+            ClickEntry("Gift code");
             Assert.True(menu.m_GetVitemWnd.activeSelf);
-            ClickRow(menu.m_SettingObjGrid, name, "Announcements");
+            ClickEntry("Announcements");
             game.Wait(() => GovenmentWnd.g_Instance != null);
             Click("GovenmentWnd/m_BannerLargeBackBtn", () => GovenmentWnd.g_Instance == null);
-            ClickRow(menu.m_SettingObjGrid, name, TELRELIN.GameData._STRINGDATA_.GetString(564));
+            ClickEntry(TELRELIN.GameData._STRINGDATA_.GetString(564));
             Assert.NotNull(SettingWnd.g_Instance);
             Click("SettingWnd/m_ConfirmButton", () => SettingWnd.g_Instance == null);
             Click("MenuWnd/m_BlackBtn", () => MenuWnd.g_Instance == null);
