@@ -158,18 +158,18 @@ namespace TELRELIN.Client.Tests
                 TeamWnd team = OpenTeam(game);
                 // The second team is empty: its first slot gets a hero picked from the hero list.
                 game.Touch("click TeamWnd/m_PageBtns1");
-                UICamera.Click(team.m_cuiTeamHeroList[0].gameObject);
+                game.Touch("click TeamHero(Clone)#1");
                 game.Wait(() => team.m_SelectHero != null && team.m_SelectHero.GetComponentsInChildren<HeroUnit>().Any(u => u.m_DBHeroData != null));
-                HeroUnit pick = team.m_SelectHero.GetComponentsInChildren<HeroUnit>().First(u => u.m_DBHeroData != null);
+                HeroUnit pick = TouchScreen.Find("SelectHero/m_WrapContent/HeroRowList0/m_Grid/HeroUnit#1").GetComponent<HeroUnit>();
                 long uid = pick.m_DBHeroData.lUniqueID;
-                UICamera.Click(pick.gameObject);
+                game.Touch("click SelectHero/m_WrapContent/HeroRowList0/m_Grid/HeroUnit#1");
                 game.Wait(() => game.Player.Heroes.Single(h => h.lUniqueID == uid).acParty[1] == 1);
 
                 // The helper slot opens the friend list; the first helper joins.
-                UICamera.Click(team.m_TeamHerosGrid.transform.GetChild(4).gameObject);
+                game.Touch("click TeamHero(Clone)#5");
                 game.Wait(() => team.m_SelectFriend != null && team.m_SelectFriend.m_HeroHelperList.Count > 0);
                 CUIHeroHelper helper = team.m_SelectFriend.m_HeroHelperList[0];
-                UICamera.Click(helper.gameObject);
+                game.Touch("click SelectFriend/m_ItemGrid/HeroHelper#1");
                 Assert.Equal(pick.m_DBHeroData.HeroData.pName, team.m_cuiTeamHeroList[0]._labelHeroName.text);
                 Assert.Equal(1, team.m_cuiTeamHeroList.Count(h => h.m_dbHeroData != null));
 

@@ -83,8 +83,7 @@ namespace TELRELIN.Client.Tests
         void ClickEquip(SelectEquip picker, DB_EQUIP_DATA equip)
         {
             EquipUnit unit = picker.m_EquipUnitList.First(u => u.gameObject.activeInHierarchy && u.m_DBEquipData != null && u.m_DBEquipData.lUniqueID == equip.lUniqueID);
-            UICamera.Click(unit.gameObject);
-            Engine.Frame();
+            m_Game.Touch("click " + m_Game.PathOf(unit.gameObject));
         }
 
         /// <summary>Confirms the popup and waits until the server's answer has run.</summary>
@@ -129,25 +128,25 @@ namespace TELRELIN.Client.Tests
         {
             SelectEquip list = Open<EquipDetailWnd>("m_EquipWndBtn").m_SelectEquip;
             OrderObject bar = list.GetComponentInChildren<OrderObject>();
-            UICamera.Click(bar.m_Button.gameObject);
+            m_Game.Touch("click EquipDetailWnd/SelectEquip/OrderObject/m_Button");
             Assert.True(bar.m_Menu.activeInHierarchy);
             // The fifth option sorts by attack, highest first; the switch turns the order round.
-            UICamera.Click(bar.m_OrderButtonsGrid.GetComponentsInChildren<OrderButton>()[4].gameObject);
+            m_Game.Touch("click EquipDetailWnd/SelectEquip/OrderObject/m_OrderButtonsGrid/OrderButton#5");
             Assert.False(bar.m_Menu.activeInHierarchy);
             Assert.Equal(m_Player.Equips.Select(e => e.nAttack).OrderByDescending(a => a), Shown(list).Select(u => u.m_DBEquipData.nAttack));
             Assert.Equal(Shown(list)[0].m_DBEquipData.nAttack.ToString(), Shown(list)[0].m_MarkLabel.text);
-            UICamera.Click(bar.m_SequenceSwitch);
+            m_Game.Touch("click EquipDetailWnd/SelectEquip/OrderObject/m_SequenceSwitch");
             Assert.Equal(m_Player.Equips.Select(e => e.nAttack).OrderBy(a => a), Shown(list).Select(u => u.m_DBEquipData.nAttack));
 
             // The sixth option shows the equipment fragments instead of the equipment.
-            UICamera.Click(bar.m_OrderButtonsGrid.GetComponentsInChildren<OrderButton>()[5].gameObject);
+            m_Game.Touch("click EquipDetailWnd/SelectEquip/OrderObject/m_OrderButtonsGrid/OrderButton#6");
             Assert.Empty(Shown(list));
             Assert.Equal(18202u, list.m_FragmentsGrid.GetComponentsInChildren<ItemUnit>().Single().m_DBItem.ItemID);
             Assert.Equal("1", m_Game.Label("EquipDetailWnd/SelectEquip/m_EquipNum"));
             Assert.Equal(5, PlayerPrefs.GetInt("EquipOrder"));
             // Back to the level order: every picker of the other tests reads the saved choice.
-            UICamera.Click(bar.m_Button.gameObject);
-            UICamera.Click(bar.m_OrderButtonsGrid.GetComponentsInChildren<OrderButton>()[1].gameObject);
+            m_Game.Touch("click EquipDetailWnd/SelectEquip/OrderObject/m_Button");
+            m_Game.Touch("click EquipDetailWnd/SelectEquip/OrderObject/m_OrderButtonsGrid/OrderButton#2");
         }
 
         /// <summary>The list's units that show equipment, as they stand on the screen.</summary>
@@ -196,10 +195,10 @@ namespace TELRELIN.Client.Tests
             long money = m_Player.Resources.money;
             ClickEquip(wnd.m_SelectEquip, eater);
             m_Game.Touch("click EquipMergeWnd/m_ItemMergeBtn");
-            UICamera.Click(wnd.m_MergeItemsGrid.GetComponentInChildren<MergeItem>().gameObject);
-            Engine.Frame();
-            UICamera.Click(SelectItem.g_Instance.GetComponentsInChildren<ItemUnit>().First(u => u.m_DBItem != null && u.m_DBItem.ItemID == 18201).gameObject);
-            Engine.Frame();
+            m_Game.Touch("click m_MergeItemsGrid/m_MergeItem(Clone)");
+            // The oils are the only food.
+            Assert.Equal(18201u, SelectItem.g_Instance.GetComponentsInChildren<ItemUnit>().Single(u => u.m_DBItem != null).m_DBItem.ItemID);
+            m_Game.Touch("click EquipMergeWnd/SelectItem/m_WrapContent/ItemRowList0/m_Grid/ItemUnit");
             for (int i = 0; i < 3; i++)
                 m_Game.Touch("click PopupWnd/m_CounterPlusButton");
             m_Game.Touch("click PopupWnd/m_ConfirmButton");
@@ -226,7 +225,7 @@ namespace TELRELIN.Client.Tests
             DB_EQUIP_DATA equip = Spare("Element");
             ClickEquip(wnd.m_SelectEquip, equip);
             // The first row is element 1, fire.
-            UICamera.Click(wnd.m_Grid.transform.GetChild(0).GetComponent<UpdateElementUnit>().m_GetElementBtn);
+            m_Game.Touch("click EquipUpdateElementWnd/m_Grid/UpdateElementUnit(Clone)#1/m_GetElementBtn");
             Confirm(() => GData.PlayerParams.m_Equips[equip.lUniqueID].cElement == 1);
 
             Assert.Equal("Fire", m_Game.Label("EquipUpdateElementWnd/m_AfterElementLabel"));
@@ -263,7 +262,7 @@ namespace TELRELIN.Client.Tests
             Confirm(() => EquipVaryAnimation.g_Instance != null);
             Engine.Run(7f);
             // The tap after the last step closes the animation and shows the result.
-            UICamera.Click(EquipVaryAnimation.g_Instance.gameObject);
+            m_Game.Touch("click EquipRankUpWnd/EquipVaryAnimation");
             Engine.Run(2f);
 
             Assert.True(EquipVaryAnimation.g_Instance == null);
@@ -308,7 +307,7 @@ namespace TELRELIN.Client.Tests
             long money = m_Player.Resources.money;
             SelectEquip picker = Picker();
             ClickEquip(picker, Spare("Sell"));
-            UICamera.Click(picker.m_OKBtn);
+            m_Game.Touch("click EquipSellWnd/m_SelectEquipWndTrans/SelectEquip/m_OKBtn");
             Assert.Equal("50", m_Game.Label("EquipSellWnd/m_Money"));
             m_Game.Touch("click EquipSellWnd/m_CheckOKBtn");
             Confirm(() => !GData.PlayerParams.m_Equips.ContainsKey(m_Fixture.Uid["Sell"]));

@@ -119,6 +119,19 @@ namespace TELRELIN.Client.Tests
             return path;
         }
 
+        /// <summary>The path show prints for an object that shows no text of its own (an item's cell: the player knows it by its icon).</summary>
+        public string PathOf(GameObject go)
+        {
+            foreach (string line in TouchScreen.Show().Split('\n'))
+            {
+                string path = line.Length > 4 ? line.Substring(4).Split(new[] { " \"" }, StringSplitOptions.None)[0] : "";
+                if (path != "" && TouchScreen.Find(path) == go)
+                    return path;
+            }
+            Assert.Fail("not shown: " + go.name);
+            return null;
+        }
+
         /// <summary>The text of the label on the active object with that name or path.</summary>
         public string Label(string nameOrPath)
         {

@@ -48,7 +48,7 @@ namespace TELRELIN.Client.Tests
             if (TownMain.g_Instance == null)
                 game.Touch("click m_TownBtnVer3");
             game.Wait(() => TownMain.g_Instance != null);
-            UICamera.Click(TownMain.g_Instance.m_BuildingsTransform.GetComponentsInChildren<BuildingUnit>().First(b => b.m_ObjectType == _TOWN_DATA_.ObjectType.Guild).gameObject);
+            game.Touch("click " + game.Showing("Guild", "m_BuildingsTransform"));
             game.Wait(() => GuildMain.g_Instance != null);
             Engine.RunRealtime(1f);
         }
@@ -68,8 +68,7 @@ namespace TELRELIN.Client.Tests
 
         void ClickJoinUnit(string guildName)
         {
-            game.Wait(() => GuildJoinWnd.g_Instance != null && GuildJoinWnd.g_Instance.m_RankingGuildJoinUnitsGrid.transform.childCount > 0);
-            UICamera.Click(GuildJoinWnd.g_Instance.m_RankingGuildJoinUnitsGrid.GetComponentsInChildren<GuildJoinUnit>().First(u => u.m_GuildName.text == guildName).gameObject);
+            game.Touch("click " + game.Showing(guildName, "m_RankingGuildJoinUnitsGrid"));
         }
 
         void OpenHall()
@@ -128,7 +127,7 @@ namespace TELRELIN.Client.Tests
             OpenHall();
             Assert.Equal("Silver Hawks Lv.3", game.Label("GuildHallWnd/m_GuildNameLevelLabel"));
             Assert.Equal("Members: 3/20", game.Label("GuildHallWnd/m_GuildMemberNumberLabel"));
-            UICamera.Click(Unit<GuildMemberUnit>(GuildHallWnd.g_Instance.m_GuildMemberUnitsGrid.transform, u => u.m_PlayerNameLabel.text == "Sora").gameObject);
+            game.Touch("click " + game.Showing("Sora", "m_GuildMemberUnitsGrid"));
             game.Wait(() => GuildMemberInfoWnd.g_Instance != null);
 
             Assert.Equal("Sora\u3000Lv.10", game.Label("GuildMemberInfoWnd/m_NameLevel"));
@@ -187,9 +186,9 @@ namespace TELRELIN.Client.Tests
             game.Touch("click GuildHallWnd/m_ApproveButton");
             Transform grid = GuildHallWnd.g_Instance.m_GuildApplyUnitsGrid.transform;
             Assert.Equal(new[] { "Hana", "Yuki" }, grid.GetComponentsInChildren<GuildApplyUnit>().Select(u => u.m_PlayerNameLabel.text).OrderBy(n => n));
-            UICamera.Click(Unit<GuildApplyUnit>(grid, u => u.m_PlayerNameLabel.text == "Yuki").m_ConfirmButton);
+            game.Touch("click " + game.Showing("Yuki", "m_GuildApplyUnitsGrid") + "/m_ConfirmButton");
             game.Wait(() => GData.PlayerParams.m_DbGuildApplyDataList.Count == 1);
-            UICamera.Click(Unit<GuildApplyUnit>(grid, u => u.m_PlayerNameLabel.text == "Hana").m_CancelButton);
+            game.Touch("click " + game.Showing("Hana", "m_GuildApplyUnitsGrid") + "/m_CancelButton");
             game.Wait(() => GData.PlayerParams.m_DbGuildApplyDataList.Count == 0);
             game.Touch("click GuildHallWnd/m_ApproveButton");
 
@@ -204,7 +203,7 @@ namespace TELRELIN.Client.Tests
         {
             OpenHall();
             game.Touch("click GuildHallWnd/m_ManagementButton");
-            UICamera.Click(Unit<GuildMemberUnit>(GuildHallWnd.g_Instance.m_GuildMemberUnitsGrid.transform, u => u.m_PlayerNameLabel.text == "Yuki").m_AppointButton);
+            game.Touch("click " + game.Showing("Yuki", "m_GuildMemberUnitsGrid") + "/m_AppointButton");
             Confirm();
             game.Wait(() => Membership(Other("Yuki")).postTypeValue == (byte)DB_GUILD_MEMBER_DATA.PostType.VicePresident);
             Engine.RunRealtime(0.5f);
@@ -228,9 +227,10 @@ namespace TELRELIN.Client.Tests
             OpenHall();
             game.Touch("click GuildHallWnd/m_EditButton");
             game.Touch("type GuildEditWnd/m_Bulletin Meet at noon");
-            UICamera.Click(GuildEditWnd.g_Instance.m_BadgeUnitTransform.GetComponentInChildren<GuildBadgeUnit>().gameObject);
-            GuildSelectBadgeWnd badges = GuildMain.g_Instance.GetComponentInChildren<GuildSelectBadgeWnd>();
-            UICamera.Click(badges.m_GuildBadgeUnitsGrid.GetComponentsInChildren<GuildBadgeUnit>().First(b => b.m_Badge.spriteName == "0002").gameObject);
+            game.Touch("click GuildEditWnd/m_BadgeUnitTransform/GuildBadgeUnit");
+            // The second badge of the list.
+            Assert.Equal("0002", TouchScreen.Find("m_GuildBadgeUnitsGrid/GuildBadgeUnit#2").GetComponent<GuildBadgeUnit>().m_Badge.spriteName);
+            game.Touch("click m_GuildBadgeUnitsGrid/GuildBadgeUnit#2");
             game.Touch("click GuildSelectBadgeWnd/m_ConfirmButton");
             game.Touch("click GuildEditWnd/m_ConfirmButton");
             Confirm();
@@ -247,7 +247,7 @@ namespace TELRELIN.Client.Tests
             OpenGuild();
             game.Touch("click GuildMain/m_Buttons1");
             game.Wait(() => GuildDonateWnd.g_Instance != null && GuildDonateWnd.g_Instance.m_GuildDonateUnitsGrid.transform.childCount > 0);
-            UICamera.Click(GuildDonateWnd.g_Instance.m_GuildDonateUnitsGrid.GetComponentsInChildren<GuildDonateUnit>()[0].m_DonateButton);
+            game.Touch("click m_GuildDonateUnitsGrid/GuildDonateUnit#1/m_DonateButton");
             game.Wait(() => GuildSelectDonateWnd.g_Instance != null);
         }
 
@@ -308,9 +308,8 @@ namespace TELRELIN.Client.Tests
         {
             OpenOwnGym();
             DB_HERO_DATA hero = Me.Heroes[1];
-            UICamera.Click(Machines().First(m => !m.m_Lock.activeSelf).m_Button);
-            game.Wait(() => GuildMain.g_Instance.GetComponentInChildren<SelectHero>() != null);
-            UICamera.Click(GuildMain.g_Instance.GetComponentInChildren<SelectHero>().GetComponentsInChildren<HeroUnit>().First(u => u.m_DBHeroData != null && u.m_DBHeroData.lUniqueID == hero.lUniqueID).gameObject);
+            game.Touch("click " + game.Showing("Set a hero", "m_GuildGymMachineUnitsGrid") + "/m_Button");
+            game.Touch("click " + game.Showing(hero.HeroData.pName, "m_Grid"));
             game.Wait(() => GData.PlayerParams.m_DbGuildGymMachineDataList.Any(m => m.heroID == hero.lUniqueID));
 
             Assert.True(GData.PlayerParams.m_Heros[hero.lUniqueID].IsPractice());
@@ -350,7 +349,7 @@ namespace TELRELIN.Client.Tests
         public void Step18_AGymMachineIsBought()
         {
             OpenOwnGym();
-            UICamera.Click(Machines().First(m => m.m_Lock.activeSelf && m.m_Button.activeSelf).m_Button);
+            game.Touch("click " + game.Showing("Buy", "m_GuildGymMachineUnitsGrid") + "/m_Button");
             Confirm();
             game.Wait(() => GData.PlayerParams.m_DbGuildGymData.purchasedMachineNumber == 1);
             Engine.RunRealtime(0.5f);
@@ -371,9 +370,9 @@ namespace TELRELIN.Client.Tests
         public void Step19_AMembersHeroIsFueled()
         {
             OpenGuildGym();
-            UICamera.Click(GuildGymWnd.g_Instance.m_GuildGymMemberUnitsGrid.GetComponentsInChildren<GuildGymMemberUnit>().First(u => u.m_PlayerName.text == "Yuki").m_FuelButton);
+            game.Touch("click " + game.Showing("Yuki", "m_GuildGymMemberUnitsGrid") + "/m_FuelButton");
             game.Wait(() => GuildGymWnd.g_Instance.m_FuelDailyCountObject.activeSelf && GuildGymWnd.g_Instance.m_GuildGymMachineUnitsGrid.transform.childCount > 0);
-            UICamera.Click(Machines().First(m => m.DbGuildGymMachineData.heroID != 0).m_Button);
+            game.Touch("click " + game.Showing("Fuel", "m_GuildGymMachineUnitsGrid") + "/m_Button");
             game.Wait(() => GData.PlayerParams.m_DbGuildGymData.fuelDailyCount == 1);
 
             Assert.Equal("Fuel left today: 4/5", game.Label("GuildGymWnd/m_FuelDailyCount_2"));
@@ -396,7 +395,7 @@ namespace TELRELIN.Client.Tests
         {
             OpenHall();
             game.Touch("click GuildHallWnd/m_ManagementButton");
-            UICamera.Click(Unit<GuildMemberUnit>(GuildHallWnd.g_Instance.m_GuildMemberUnitsGrid.transform, u => u.m_PlayerNameLabel.text == "Yuki").m_ExpelButton);
+            game.Touch("click " + game.Showing("Yuki", "m_GuildMemberUnitsGrid") + "/m_ExpelButton");
             Confirm();
             game.Wait(() => GData.PlayerParams.m_DbGuildMemberDataList.Count == 1);
             Engine.RunRealtime(0.5f);

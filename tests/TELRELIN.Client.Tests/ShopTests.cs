@@ -55,8 +55,7 @@ namespace TELRELIN.Client.Tests
                 m_Game.Wait(() => ItemWnd.g_Instance != null && ItemWnd.g_Instance.gameObject.activeInHierarchy);
             }
             ItemUnit cell = ItemWnd.g_Instance.GetComponentsInChildren<ItemUnit>().First(u => u.m_DBItem != null && u.m_DBItem.ItemID == itemId && u.gameObject.activeInHierarchy);
-            UICamera.Click(cell.gameObject);
-            Engine.Frame();
+            m_Game.Touch("click " + m_Game.PathOf(cell.gameObject));
         }
 
         int Owned(uint itemId)
@@ -145,7 +144,7 @@ namespace TELRELIN.Client.Tests
             Assert.Equal(700, GData.PlayerParams.GetPoint());
 
             OpenGacha();
-            UICamera.Click(ShopWnd.g_Instance.PageObjList[1].gameObject);
+            m_Game.Touch("click m_PageGrid/ShopPageObj(Clone)#2");
             Assert.Equal("Gear draw", m_Game.Label("ShopWnd/m_ActivityTitle"));
             long money = GData.PlayerParams.m_lMoney;
             int owned = GData.PlayerParams.m_Equips.Count + GData.PlayerParams.GetItemList().Sum(i => i.Num);
@@ -169,7 +168,7 @@ namespace TELRELIN.Client.Tests
 
             m_Game.Touch("click Probability/m_CloseBtn");
             Assert.Null(Probability.g_Instance);
-            UICamera.Click(ShopWnd.g_Instance.PageObjList[1].gameObject);
+            m_Game.Touch("click m_PageGrid/ShopPageObj(Clone)#2");
             m_Game.Touch("click ShopWnd/m_ProbabilityBtn");
             m_Game.Wait(() => Probability.g_Instance != null && Probability.g_Instance.gameObject.activeInHierarchy);
             Assert.Equal("35.00%", m_Game.Label("Probability/m_RankProbLabels0"));
@@ -191,8 +190,7 @@ namespace TELRELIN.Client.Tests
         /// <summary>The buy button of the product row with that name in the open top-up window.</summary>
         void Buy(string product)
         {
-            ChargeObj row = ChargeWnd.g_Instance.GetComponentsInChildren<ChargeObj>().First(o => o.m_nameLabel.text == product);
-            UICamera.Click(row.m_BuyBtn);
+            m_Game.Touch("click " + m_Game.Showing(product, "m_ChargeObjAreaGrid") + "/m_BuyBtn");
             m_Game.Touch("wait 0.2");
         }
 
@@ -226,7 +224,7 @@ namespace TELRELIN.Client.Tests
         {
             Func<CommodityUnit> cell = () => CocWnd.g_Instance == null ? null : CocWnd.g_Instance.GetComponentsInChildren<CommodityUnit>().FirstOrDefault(u => u.GetComponentsInChildren<ItemUnit>().Any(i => i.m_ItemXml != null && i.m_ItemXml.pName == name));
             m_Game.Wait(() => cell() != null);
-            UICamera.Click(cell().gameObject);
+            m_Game.Touch("click " + m_Game.PathOf(cell().gameObject));
             m_Game.Wait(() => CommodityInfoWnd.g_Instance != null);
         }
 
@@ -263,9 +261,9 @@ namespace TELRELIN.Client.Tests
         {
             m_Game.Touch("click m_TownBtnVer3");
             m_Game.Wait(() => TownMain.g_Instance != null && TownMain.g_Instance.gameObject.activeInHierarchy);
-            UICamera.Click(TownMain.g_Instance.m_BuildingsTransform.GetComponentsInChildren<BuildingUnit>().First(b => b.m_ObjectType == TELRELIN.GameData._TOWN_DATA_.ObjectType.Guild).gameObject);
+            m_Game.Touch("click " + m_Game.Showing("Guild", "m_BuildingsTransform"));
             m_Game.Wait(() => GuildJoinWnd.g_Instance != null && GuildJoinWnd.g_Instance.m_RankingGuildJoinUnitsGrid.transform.childCount > 0);
-            UICamera.Click(GuildJoinWnd.g_Instance.m_RankingGuildJoinUnitsGrid.GetComponentsInChildren<GuildJoinUnit>().First(u => u.m_GuildName.text == "Silver Hawks").gameObject);
+            m_Game.Touch("click " + m_Game.Showing("Silver Hawks", "m_RankingGuildJoinUnitsGrid"));
             m_Game.Touch("click PopupWnd/m_ConfirmButton");
             m_Game.Wait(() => GuildJoinWnd.g_Instance == null && GuildMain.g_Instance != null);
             DB_GUILD_MEMBER_DATA member = m_Fixture.Player.Rows<DB_GUILD_MEMBER_DATA>("guildMember").Single();
@@ -290,7 +288,7 @@ namespace TELRELIN.Client.Tests
         {
             m_Game.Touch("click m_TownBtnVer3");
             m_Game.Wait(() => TownMain.g_Instance != null && TownMain.g_Instance.gameObject.activeInHierarchy);
-            UICamera.Click(TownMain.g_Instance.m_BuildingsTransform.GetComponentsInChildren<BuildingUnit>().First(b => b.m_ObjectType == TELRELIN.GameData._TOWN_DATA_.ObjectType.Coc).gameObject);
+            m_Game.Touch("click " + m_Game.Showing("Tournament", "m_BuildingsTransform"));
             m_Game.Wait(() => SelectCocWnd.g_Instance != null);
             m_Game.Touch("wait 0.2");
         }
@@ -302,12 +300,13 @@ namespace TELRELIN.Client.Tests
             m_Game.Touch("click SelectCocWnd/m_SwitchCommodityBtn");
             m_Game.Wait(() => SwitchCommodityWnd.g_Instance != null && SwitchCommodityWnd.g_Instance.GetComponentsInChildren<SwitchUnit>().Any(u => u.SwitchData != null));
             Assert.Equal("What would you like to trade?", m_Game.Label("SwitchCommodityWnd/m_DialogLabel"));
-            SwitchUnit offer = SwitchCommodityWnd.g_Instance.GetComponentsInChildren<SwitchUnit>().First(u => u.SwitchData != null && u.SwitchData.uGroupID == 1);
+            // The first offer is group 1's; its recipes 1 and 2 stand in that order.
+            SwitchUnit offer = TouchScreen.Find("m_SwitchUnitTrans0/SwitchUnit").GetComponent<SwitchUnit>();
+            Assert.Equal(1u, offer.SwitchData.uGroupID);
             Assert.Equal("3 left today", offer.m_Number.text);
-            UICamera.Click(offer.gameObject);
-            Func<uint, SwitchFeedUnit> recipe = id => SwitchCommodityWnd.g_Instance.GetComponentsInChildren<SwitchFeedUnit>().First(u => u.SwitchXml.id == id);
+            m_Game.Touch("click m_SwitchUnitTrans0/SwitchUnit");
             int cores = Owned(16002), stones = Owned(12002);
-            UICamera.Click(recipe(1).m_SwitchBtn);
+            m_Game.Touch("click SwitchFeedUnit#1/m_SwitchBtn");
             Assert.Equal("Trade for Rank Stone 2x1?", m_Game.Label("PopupWnd/m_MessageLabel"));
             m_Game.Touch("click PopupWnd/m_ConfirmButton");
             m_Game.Wait(() => Owned(12002) == stones + 1);
@@ -316,7 +315,7 @@ namespace TELRELIN.Client.Tests
             Assert.Equal(cores - 2, m_Fixture.Player.Items.Single(i => i.ItemID == 16002).Num);
             Assert.Equal(2, m_Fixture.Player.Rows<DB_SWITCH_COMMODITY_DATA>("switchCommodity").Single(r => r.uGroupID == 1).nNum);
             m_Game.Touch("click PopupWnd/m_ConfirmButton");
-            UICamera.Click(recipe(2).m_SwitchBtn);
+            m_Game.Touch("click SwitchFeedUnit#2/m_SwitchBtn");
             Assert.Equal("You lack the items for this trade.", m_Game.Label("PopupWnd/m_MessageLabel"));
             m_Game.Touch("click PopupWnd/m_ConfirmButton");
         }
@@ -327,7 +326,7 @@ namespace TELRELIN.Client.Tests
             OpenShopMenu();
             m_Game.Touch("click SelectCocWnd/m_SwitchFragmentBtn");
             m_Game.Wait(() => FragmentWnd.g_Instance != null && FragmentWnd.g_Instance.GetComponentsInChildren<HeroUnit>().Any(u => u.m_DBHeroData != null && u.m_DBHeroData.heroID == 1001));
-            UICamera.Click(FragmentWnd.g_Instance.GetComponentsInChildren<HeroUnit>().First(u => u.m_DBHeroData != null && u.m_DBHeroData.heroID == 1001).gameObject);
+            m_Game.Touch("click " + m_Game.Showing("Hero 1", "m_Grid"));
             m_Game.Touch("wait 0.2");
             int stones = Owned(14901), seals = Owned(14001);
             Assert.Equal("Held: " + stones, m_Game.Label("FragmentWnd/m_FragmentNumLabel"));
@@ -379,10 +378,10 @@ namespace TELRELIN.Client.Tests
             m_Game.Wait(() => ActivityPurchaseWnd.g_Instance != null && ActivityPurchaseWnd.g_Instance.GetComponentsInChildren<ActivityPurchaseUnit>().Length == 3);
             Assert.Equal(new[] { "Limited packs", "Rank Stone 2", "Hero Snack" },
                 ActivityPurchaseWnd.g_Instance.GetComponentsInChildren<ActivityPurchaseUnit>().Select(u => u.m_TitleName.text));
-            ActivityPurchaseUnit pack = ActivityPurchaseWnd.g_Instance.GetComponentsInChildren<ActivityPurchaseUnit>()[1];
+            ActivityPurchaseUnit pack = TouchScreen.Find("ActivityPurchaseUnit#2").GetComponent<ActivityPurchaseUnit>();
             long points = m_Fixture.Player.Points;
             int stones = Owned(12002);
-            UICamera.Click(pack.m_PurchaseBtn);
+            m_Game.Touch("click ActivityPurchaseUnit#2/m_PurchaseBtn");
             m_Game.Wait(() => CommodityInfoWnd.g_Instance != null);
             m_Game.Touch("click CommodityInfoWnd/m_ConfirmButton");
             Assert.Equal("Buy Rank Stone 2 for 50 points?", m_Game.Label("PopupWnd/m_MessageLabel"));

@@ -20,7 +20,7 @@ namespace TELRELIN.Client.Tests
             game.CloseCalendar();
             game.Touch("click m_ItemButton");
             game.Wait(() => ItemWnd.g_Instance != null && ItemWnd.g_Instance.gameObject.activeInHierarchy);
-            UICamera.Click(ItemWnd.g_Instance.GetComponentsInChildren<ItemUnit>().First(u => u.m_DBItem != null && u.m_DBItem.ItemID == MossShard && u.gameObject.activeInHierarchy).gameObject);
+            game.Touch("click " + game.PathOf(ItemWnd.g_Instance.GetComponentsInChildren<ItemUnit>().First(u => u.m_DBItem != null && u.m_DBItem.ItemID == MossShard && u.gameObject.activeInHierarchy).gameObject));
             game.Touch("click ItemWnd/m_FindItemBtn");
             game.Wait(() => FindItemStageWnd.g_Instance != null && FindItemStageWnd.g_Instance.gameObject.activeInHierarchy);
         }
@@ -88,10 +88,9 @@ namespace TELRELIN.Client.Tests
                 Assert.Equal(2, GData.PlayerParams.m_Items.Values.Single(i => i.ItemID == MossShard).Num);
 
                 // Leaving the report heads for the support stages, still locked before Main 1 stage 1 is cleared.
-                BattleReportWin report = BattleReportWin.g_Instance;
                 for (int i = 0; i < 5 && TouchScreen.Find("PopupWnd/m_MessageLabel") == null; i++)
                 {
-                    UICamera.Click(report.m_BottomTip);
+                    game.Touch("click BattleReportWin/m_BottomTip");
                     Engine.Run(1f);
                 }
                 Assert.Equal("Clear Main 1 stage 1 first.", game.Label("PopupWnd/m_MessageLabel"));
