@@ -311,9 +311,14 @@ namespace TELRELIN.Client.Tests
             game.Touch("click m_HeroBtnVer3");
             game.Touch("click m_HeroEditTeamBtn");
             game.Wait(() => TeamWnd.g_Instance != null && TeamWnd.g_Instance.m_cuiTeamHeroList.Count == 4);
+            // Team 1: the first slot's hero, dragged one slot (280 of the 640 high UI on a 720 pixel screen) right, changes place with the second's.
+            long first = TeamWnd.g_Instance.m_cuiTeamHeroList[0].m_dbHeroData.lUniqueID, second = TeamWnd.g_Instance.m_cuiTeamHeroList[1].m_dbHeroData.lUniqueID;
+            game.Touch("drag TeamHero(Clone)#1 315 0");
+            game.Wait(() => player.Heroes.Single(h => h.lUniqueID == first).acParty[0] == 2 && player.Heroes.Single(h => h.lUniqueID == second).acParty[0] == 1);
             game.Touch("click TeamWnd/m_RightPage");
             game.Wait(() => player.LastUseParty == 2);
-            game.Touch("click TeamHero(Clone)#1");
+            // (the first place now holds the card that stood second)
+            game.Touch("click TeamHero(Clone)#2");
             game.Touch("click " + game.Showing("Hero 2", "m_Grid"));
             game.Wait(() => ServerHero(1002).acParty[1] == 1);
             Engine.Run(0.5f);
