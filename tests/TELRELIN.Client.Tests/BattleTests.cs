@@ -46,8 +46,9 @@ namespace TELRELIN.Client.Tests
             game.Touch("click TeamWnd/m_Btn");
             game.Wait(() => BattleMain._instance != null && BattleMain._instance._allMonsterUnitList.Count > 0);
             Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance != null, 180f, false), "no win report");
+            // (after a level up the back button opens the level-up window, whose close brings the bottom tip back)
             Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance == null || game.Touch(TouchScreen.Find("BattleReportWin/m_BottomTip") != null
-                ? "click BattleReportWin/m_BottomTip" : "click BattleReportWin/m_LevelUpWnd") == null, 60f), "the report stays");
+                ? "click BattleReportWin/m_BottomTip" : TouchScreen.Find("BattleReportWin/m_LevelUpWnd") != null ? "click BattleReportWin/m_LevelUpWnd" : "click BattleReportWin/m_BackToTown") == null, 60f), "the report stays");
         }
 
         [Fact]
