@@ -47,7 +47,8 @@ namespace TELRELIN.Client.Tests
             game.Wait(() => BattleMain._instance != null && BattleMain._instance._allMonsterUnitList.Count > 0);
             Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance != null, 180f, false), "no win report");
             Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance == null || game.Touch(TouchScreen.Find("BattleReportWin/m_BottomTip") != null
-                ? "click BattleReportWin/m_BottomTip" : "click BattleReportWin/m_LevelUpWnd") == null, 60f), "the report stays");
+                ? "click BattleReportWin/m_BottomTip" : TouchScreen.Find("BattleReportWin/m_LevelUpWnd") != null
+                ? "click BattleReportWin/m_LevelUpWnd" : "click BattleReportWin/m_BackToTown") == null, 60f), "the report stays");
         }
 
         [Fact]
