@@ -172,7 +172,7 @@ namespace TELRELIN.Client.Tests
         public void TheTownShowsItsBuildingsAndABuildingOpensItsWindow()
         {
             OpenTown();
-            Assert.Equal(new[] { "Guild", "Hostel", "Mine", "Laboratory", "Tech workshop", "Library", "Tower", "Tournament", "Arena", "Expedition gate" },
+            Assert.Equal(new[] { "Guild", "Hostel", "Mine", "Laboratory", "Tech workshop", "Library", "Tower", "Shop", "Arena", "Expedition gate" },
                 TownMain.g_Instance.m_BuildingsTransform.GetComponentsInChildren<BuildingUnit>().Select(b => b.m_NameLabel.text));
             UICamera.Click(Building("Tech workshop").gameObject);
             Game.Wait(() => GoldChainWnd.g_Instance != null);
