@@ -134,7 +134,10 @@ namespace GameServer
             Send(c, reply);
         }
 
-        /// <summary>A stamina item gives uParam1[0] AP each.</summary>
+        /// <summary>
+        /// A stamina item gives uParam1[0] AP each: up to the level's cap into the stamina, the rest
+        /// into the bonus stamina (PlayerParams.AddAP), which the library's rule tops the stamina up from.
+        /// </summary>
         [Handles(ProtocolID.C2M_UseAPItem)]
         void UseAPItem(Connection c, ProtocolBase request)
         {
@@ -147,7 +150,11 @@ namespace GameServer
                 return;
             }
             int ap = (int)row.ItemData.uParam1.FirstOrDefault() * req.nNum;
-            p.Resources.ap += ap;
+            int limit = (int)_EXPDATA_.g_EnergyLimit.GetExp(p.Resources.level);
+            ApSettle(p, limit, DateTime.Now);
+            int toCap = Math.Max(0, Math.Min(ap, limit - p.Resources.ap));
+            p.Resources.ap += toCap;
+            p.Resources.nBonusap += ap - toCap;
             M2C_UseAPItem reply = new M2C_UseAPItem();
             reply.item = ShopGoods.AddItem(p, row.ItemID, -req.nNum);
             reply.resources = p.Resources;
