@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using GameServer;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
@@ -11,10 +12,11 @@ namespace TELRELIN.Client.Tests
     {
         static Player Saved(Game game) { return game.Player; }
 
-        /// <summary>From the main screen to the first chapter's stage list.</summary>
+        /// <summary>From the main screen or the stage map to the first chapter's stage list.</summary>
         static void OpenFirstChapter(Game game)
         {
-            game.Touch("click m_AdventureBtn");
+            if (MainMapWnd.g_Instance == null)
+                game.Touch("click m_AdventureBtn");
             game.Wait(() => MainMapWnd.g_Instance != null && TouchScreen.Find("m_ChapterObjGrid/001") != null);
             game.Touch("click m_ChapterObjGrid/001");
         }
@@ -35,18 +37,46 @@ namespace TELRELIN.Client.Tests
             }
         }
 
+        /// <summary>Plays the first chapter's newest open stage to its win and taps through the report to the stage map.</summary>
+        internal static void WinNextStage(Game game)
+        {
+            OpenFirstChapter(game);
+            game.Touch("click MapPointObj");
+            game.Wait(() => TeamWnd.g_Instance != null);
+            game.Touch("click TeamWnd/m_Btn");
+            game.Wait(() => BattleMain._instance != null && BattleMain._instance._allMonsterUnitList.Count > 0);
+            Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance != null, 180f, false), "no win report");
+            Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance == null || game.Touch(TouchScreen.Find("BattleReportWin/m_BottomTip") != null
+                ? "click BattleReportWin/m_BottomTip" : "click BattleReportWin/m_LevelUpWnd") == null, 60f), "the report stays");
+        }
+
         [Fact]
         public void AStageBattleIsFoughtToTheWinReportAndRecordsTheClear()
         {
             using (Game game = new Game())
             {
                 game.Login();
+                // Full stamina since an hour ago.
+                Saved(game).Resources.lastaptime = DateTime.Now.AddHours(-1).Ticks;
+                long start = DateTime.Now.Ticks;
                 OpenFirstChapter(game);
                 game.Touch("click MapPointObj");
                 game.Wait(() => TeamWnd.g_Instance != null);
                 Assert.Equal("Stamina 5", game.Label("TeamWnd/_apCost"));
+                int errors = UnityEngine.Debug.ErrorCount;
                 game.Touch("click TeamWnd/m_Btn");
                 game.Wait(() => BattleMain._instance != null && BattleMain._instance._allMonsterUnitList.Count > 0);
+                Assert.Equal(3, BattleMain._instance._allPlayerUnitList.Count);
+
+                // The options window opens only from its button and holds the battle until continue closes it.
+                Assert.Null(TouchScreen.Find("_battleOptWnd"));
+                game.Touch("click _battleOptBtn");
+                Assert.NotNull(TouchScreen.Find("_battleOptWnd"));
+                Assert.Equal(0f, Time.timeScale);
+                game.Touch("click btnContinue");
+                Assert.Null(TouchScreen.Find("_battleOptWnd"));
+                Assert.Equal(1f, Time.timeScale);
+                Assert.Equal(errors, UnityEngine.Debug.ErrorCount);
 
                 // The auto and speed-up buttons carry their components, as on the battle window.
                 TouchScreen.Find("_AutoBtn").GetComponent<BattleAutoBtn>();
@@ -56,7 +86,8 @@ namespace TELRELIN.Client.Tests
                 Assert.Equal(1, PlayerPrefs.GetInt("BattleAuto"));
                 Assert.Equal(1.3f, Time.timeScale);
 
-                Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance != null, 180f, false), "no win report");
+                // The auto battle runs through its two waves without standing still.
+                Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance != null, 40f, false), "no win report");
                 game.Wait(() => BattleReportWin.g_Instance != null && TouchScreen.Find("BattleReportWin/m_GetExp") != null);
                 Engine.Run(5f);
                 Assert.Equal("+50", game.Label("BattleReportWin/m_GetExp"));
@@ -68,6 +99,44 @@ namespace TELRELIN.Client.Tests
                 Assert.Equal(Player.StartMoney + 100, player.Resources.money);
                 Assert.Contains(GData.PlayerParams.m_Maps.Values, m => m.uMapXID == 101);
                 Assert.Equal(Player.StartMoney + 100, GData.PlayerParams.m_lMoney);
+
+                // The spend from the cap starts the recovery clock: a point comes back 3 minutes later, on the
+                // main screen and, after a new login, on the server too.
+                Assert.True(player.Resources.lastaptime >= start, "the recovery clock did not start");
+                Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance == null || game.Touch("click BattleReportWin/m_BottomTip") == null, 30f));
+                game.Touch("click MainScreen/m_DisAbleObj6");
+                game.Wait(() => MainMapWnd.g_Instance == null);
+                Assert.Equal("16/21", game.Label("MainScreen/m_MainAP"));
+                Engine.Frame(180f);
+                Engine.Run(1.5f);
+                Assert.Equal("17/21", game.Label("MainScreen/m_MainAP"));
+                player.Resources.lastaptime -= TimeSpan.FromMinutes(3).Ticks;
+                game.Login();
+                game.CloseCalendar();
+                Assert.Equal(17, Saved(game).Resources.ap);
+                Assert.Equal("17/21", game.Label("MainScreen/m_MainAP"));
+            }
+        }
+
+        [Fact]
+        public void ABattleGivenUpThroughTheOptionsWindowEndsInTheLoseReport()
+        {
+            using (Game game = new Game())
+            {
+                game.Login();
+                OpenFirstChapter(game);
+                game.Touch("click MapPointObj");
+                game.Wait(() => TeamWnd.g_Instance != null);
+                game.Touch("click TeamWnd/m_Btn");
+                game.Wait(() => BattleMain._instance != null && BattleMain._instance._allMonsterUnitList.Count > 0);
+
+                game.Touch("click _battleOptBtn");
+                game.Touch("click btnSurrender");
+                Assert.Equal("Give up this battle?", game.Label("PopupWnd/m_MessageLabel"));
+                game.Touch("click PopupWnd/m_ConfirmButton");
+                BattleLoseTests.WaitRealtime(() => BattleReportLose.g_Instance != null);
+                Assert.Null(TouchScreen.Find("_battleOptWnd"));
+                Assert.DoesNotContain(game.Player.Rows<DB_MAP_DATA>("maps"), m => m.uMapXID == 101);
             }
         }
 
