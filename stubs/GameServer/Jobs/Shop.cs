@@ -247,7 +247,8 @@ namespace GameServer
 
         /// <summary>
         /// C2M_DrawCard: DrawType is the draw table's column (C2M_DrawCard.Colume); a ten draw is ten
-        /// from its column and one from the next (TEN_ADD). Each pick chooses heroes, equipment or
+        /// from its column and one from the next (TEN_ADD); an activity's first draw, when a single one, is
+        /// from the first-draw column (FIRSTDRAW). Each pick chooses heroes, equipment or
         /// items by the activity's weights, then one row of that table by the column's weights.
         /// Paid by the activity's coin, at its price or the _PRICEDATA_ row's.
         /// </summary>
@@ -286,10 +287,12 @@ namespace GameServer
             List<DB_EQUIP_DATA> equips = new List<DB_EQUIP_DATA>();
             List<DB_ITEM_DATA> items = new List<DB_ITEM_DATA>();
             List<DB_ITEM_DATA> drawnItems = new List<DB_ITEM_DATA>();
+            List<DB_DRAW_ACTIVITY_DATA> usage = p.Rows<DB_DRAW_ACTIVITY_DATA>("drawActivity");
+            DB_DRAW_ACTIVITY_DATA used = usage.FirstOrDefault(u => u.unActivityID == activity.id);
             int[] kinds = { activity.DrawHeroProb, activity.DrawEquipProb, activity.DrawItemProb };
             for (int n = 0; n < (ten ? 11 : 1); n++)
             {
-                int col = n < 10 ? column : column + 1;
+                int col = !ten && used == null ? (int)C2M_DrawCard.Colume.FIRSTDRAW : n < 10 ? column : column + 1;
                 switch (ShopGoods.Pick(kinds))
                 {
                     case 0:
@@ -317,8 +320,6 @@ namespace GameServer
             reply.Items = items.ToArray();
             reply.DrawItems = drawnItems.ToArray();
 
-            List<DB_DRAW_ACTIVITY_DATA> usage = p.Rows<DB_DRAW_ACTIVITY_DATA>("drawActivity");
-            DB_DRAW_ACTIVITY_DATA used = usage.FirstOrDefault(u => u.unActivityID == activity.id);
             if (used == null)
                 usage.Add(used = new DB_DRAW_ACTIVITY_DATA { lAccountID = p.LoginId, unActivityID = activity.id });
             used.nUsageCount++;
