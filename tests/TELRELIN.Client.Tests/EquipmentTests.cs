@@ -9,8 +9,9 @@ using Xunit;
 namespace TELRELIN.Client.Tests
 {
     /// <summary>
-    /// One login; then the server gives the player spare equipment (2005 and the exceedable 2006,
-    /// nobody wears them), materials, equipment oil and fragments, and the player logs in again to receive them.
+    /// One login, where the player takes the quests' rewards: two copies of the exceedable 2006, equipment oil
+    /// and element crystals; then the server gives spare copies of 2005 (nobody wears them), rank-up materials
+    /// and fragments, and the player logs in again to receive them.
     /// </summary>
     public sealed class EquipmentFixture : IDisposable
     {
@@ -21,11 +22,16 @@ namespace TELRELIN.Client.Tests
         public EquipmentFixture()
         {
             Game.Login();
+            Game.ClaimQuests();
             Player p = Game.Player;
-            string[] jobs = { "Detail", "MergeEater", "MergeFood", "ItemEater", "RankUp", "RankFive", "Sell", "Disintegrate", "Element", "Exceed", "ExceedMaterial" };
+            // The quest's first copy is oiled, given an element and exceeded with the second.
+            DB_EQUIP_DATA[] given = p.Equips.Where(e => e.uEquipID == 2006).ToArray();
+            Uid["ItemEater"] = Uid["Element"] = Uid["Exceed"] = given[0].lUniqueID;
+            Uid["ExceedMaterial"] = given[1].lUniqueID;
+            string[] jobs = { "Detail", "MergeEater", "MergeFood", "RankUp", "RankFive", "Sell", "Disintegrate" };
             foreach (string job in jobs)
             {
-                DB_EQUIP_DATA e = TELRELIN.CommonFunction.WholeHero.CreateEquip(job.StartsWith("Exceed") ? 2006u : 2005u, 1, p.LoginId);
+                DB_EQUIP_DATA e = TELRELIN.CommonFunction.WholeHero.CreateEquip(2005u, 1, p.LoginId);
                 e.lUniqueID = p.NewUid(e.lUniqueID);
                 p.Equips.Add(e);
                 Uid[job] = e.lUniqueID;
@@ -38,13 +44,12 @@ namespace TELRELIN.Client.Tests
             five.cRank = 4;
             five.cLevel = 25;
             five.lExp = TELRELIN.GameData._EXPDATA_.g_GeneralEquipExp.GetExp(25);
-            foreach (uint id in new uint[] { 15001, 16001, 16002 })
+            foreach (uint id in new uint[] { 16001, 16002 })
             {
                 DB_ITEM_DATA item = DB_ITEM_DATA.CreateItem(id, 10, p.LoginId);
                 item.lUniqueID = p.NewUid(item.lUniqueID);
                 p.Items.Add(item);
             }
-            ShopGoods.AddItem(p, 18201, 5);
             ShopGoods.AddItem(p, 18202, 3);
             Game.Server.State.Save(Path.Combine(Game.Folder, "server.bin"));
             Game.Login();
@@ -83,8 +88,7 @@ namespace TELRELIN.Client.Tests
         void ClickEquip(SelectEquip picker, DB_EQUIP_DATA equip)
         {
             EquipUnit unit = picker.m_EquipUnitList.First(u => u.gameObject.activeInHierarchy && u.m_DBEquipData != null && u.m_DBEquipData.lUniqueID == equip.lUniqueID);
-            UICamera.Click(unit.gameObject);
-            Engine.Frame();
+            m_Game.Touch("click " + Game.PathOf(unit));
         }
 
         /// <summary>Confirms the popup and waits until the server's answer has run.</summary>
@@ -196,10 +200,8 @@ namespace TELRELIN.Client.Tests
             long money = m_Player.Resources.money;
             ClickEquip(wnd.m_SelectEquip, eater);
             m_Game.Touch("click EquipMergeWnd/m_ItemMergeBtn");
-            UICamera.Click(wnd.m_MergeItemsGrid.GetComponentInChildren<MergeItem>().gameObject);
-            Engine.Frame();
-            UICamera.Click(SelectItem.g_Instance.GetComponentsInChildren<ItemUnit>().First(u => u.m_DBItem != null && u.m_DBItem.ItemID == 18201).gameObject);
-            Engine.Frame();
+            m_Game.Touch("click " + Game.PathOf(wnd.m_MergeItemsGrid.GetComponentInChildren<MergeItem>()));
+            m_Game.Touch("click " + Game.PathOf(SelectItem.g_Instance.GetComponentsInChildren<ItemUnit>().First(u => u.m_DBItem != null && u.m_DBItem.ItemID == 18201)));
             for (int i = 0; i < 3; i++)
                 m_Game.Touch("click PopupWnd/m_CounterPlusButton");
             m_Game.Touch("click PopupWnd/m_ConfirmButton");
@@ -226,13 +228,13 @@ namespace TELRELIN.Client.Tests
             DB_EQUIP_DATA equip = Spare("Element");
             ClickEquip(wnd.m_SelectEquip, equip);
             // The first row is element 1, fire.
-            UICamera.Click(wnd.m_Grid.transform.GetChild(0).GetComponent<UpdateElementUnit>().m_GetElementBtn);
+            m_Game.Touch("click " + Game.PathOf(wnd.m_Grid.transform.GetChild(0).GetComponent<UpdateElementUnit>().m_GetElementBtn.transform));
             Confirm(() => GData.PlayerParams.m_Equips[equip.lUniqueID].cElement == 1);
 
             Assert.Equal("Fire", m_Game.Label("EquipUpdateElementWnd/m_AfterElementLabel"));
             Assert.Equal(1, equip.cElement);
-            // Row 10001 asks two crystals of a rank 1 piece.
-            Assert.Equal(8, m_Player.Items.First(i => i.ItemID == 15001).Num);
+            // Row 10001 asks two crystals of a rank 1 piece: the quest's two.
+            Assert.Equal(0, m_Player.Items.First(i => i.ItemID == 15001).Num);
         }
 
         [Fact]

@@ -81,6 +81,21 @@ namespace TELRELIN.Client.Tests
             });
         }
 
+        /// <summary>A new player takes what the quest window holds (claim all), then the newcomer's first step.</summary>
+        public void ClaimQuests()
+        {
+            Touch("click MainScreen/m_QuestBtnVer3");
+            Touch("click QuestWnd/m_ClickAll");
+            Wait(() => TouchScreen.Find("PopupWnd/m_ConfirmButton") != null);
+            Assert.Equal("Confirm", Label("PopupWnd/m_ConfirmButton"));
+            Touch("click PopupWnd/m_ConfirmButton");
+            Touch("click QuestWnd/m_Close");
+            Touch("click MainScreen/m_NewComer");
+            Touch("click MainScreen/m_NewComerGetBtn");
+            Wait(() => TouchScreen.Find("PopupWnd/m_ConfirmButton") != null);
+            Touch("click PopupWnd/m_ConfirmButton");
+        }
+
         /// <summary>The lessons that follow the first login (TutorialTests walks them).</summary>
         public const long Lessons = (long)(C2M_SendTutorFlag.TUTOR_FLAG.TEACH_DRAW_HERO | C2M_SendTutorFlag.TUTOR_FLAG.TEACH_DRAW_EQUIP | C2M_SendTutorFlag.TUTOR_FLAG.TEACH_CHANGE_EQUIP) | (long)C2M_SendTutorFlag.TUTOR_FLAG.TownWnd;
 
@@ -98,6 +113,27 @@ namespace TELRELIN.Client.Tests
         public void Wait(Func<bool> cond, float seconds = 10f)
         {
             Assert.True(Engine.RunUntil(cond, seconds, true), "timed out");
+        }
+
+        /// <summary>
+        /// The object's path as show prints it (a row of a list with its ordinal), below the root "UI Root",
+        /// for a touch line.
+        /// </summary>
+        public static string PathOf(Component unit)
+        {
+            string plain = unit.name;
+            for (Transform t = unit.transform.parent; t != null; t = t.parent)
+                plain = t.name + "/" + plain;
+            foreach (string line in TouchScreen.Show().Split('\n'))
+            {
+                string path = line.Length > 4 ? line.Substring(4).Split(new[] { " \"" }, StringSplitOptions.None)[0] : "";
+                if (System.Text.RegularExpressions.Regex.Replace(path, "#[0-9]+", "") != plain)
+                    continue;
+                path = path.Substring(path.IndexOf('/') + 1);
+                if (TouchScreen.Find(path) == unit.gameObject)
+                    return path;
+            }
+            return null;
         }
 
         /// <summary>The text of the label on the active object with that name or path.</summary>

@@ -241,17 +241,17 @@ namespace TELRELIN.Client.Tests
             game.Touch("click PopupWnd/m_CounterMaxButton");
             game.Touch("click PopupWnd/m_ConfirmButton");
             game.Touch("click HeroLevelUpWnd/m_ConfirmButton");
-            Assert.Equal("1000", game.Label("HeroLevelUpWnd/m_AddExp"));
-            Assert.Equal("13", game.Label("HeroLevelUpWnd/m_NextHeroLevel"));
+            Assert.Equal("10000", game.Label("HeroLevelUpWnd/m_AddExp"));
+            Assert.Equal("22", game.Label("HeroLevelUpWnd/m_NextHeroLevel"));
             game.Touch("click HeroLevelUpWnd/m_MergeOKBtn");
-            Confirm(() => ServerHero(1001).level == 13);
-            Assert.Equal("13", game.Label("HeroLevelUpWnd/m_NextLevelInfo"));
+            Confirm(() => ServerHero(1001).level == 22);
+            Assert.Equal("22", game.Label("HeroLevelUpWnd/m_NextLevelInfo"));
             game.Wait(() => !HeroLevelUpWnd.g_Instance.m_EffectMask.activeSelf);
             game.Touch("click HeroLevelUpWnd/m_MergeSuccess");
 
-            Assert.Equal("LV.13", game.Label("HeroLevelUpWnd/m_HeroLevel"));
-            Assert.Equal(_EXPDATA_.g_HeroExp.GetExp(12) + 1000, ServerHero(1001).exp);
-            Assert.Equal(13, GData.PlayerParams.m_Heros[ServerHero(1001).lUniqueID].level);
+            Assert.Equal("LV.22", game.Label("HeroLevelUpWnd/m_HeroLevel"));
+            Assert.Equal(_EXPDATA_.g_HeroExp.GetExp(12) + 10000, ServerHero(1001).exp);
+            Assert.Equal(22, GData.PlayerParams.m_Heros[ServerHero(1001).lUniqueID].level);
             Assert.Equal(cakes - 20, ServerItems(13101));
             Assert.Equal(money - 2000, player.Resources.money);
         }
@@ -361,6 +361,99 @@ namespace TELRELIN.Client.Tests
             Assert.Equal((feeling + 6) + "/100", game.Label("Hostel/m_FeelNumLabel"));
             game.Touch("click MainScreen/m_DisAbleObj6");
             game.Wait(() => Hostel.g_Instance == null);
+        }
+    }
+
+    /// <summary>A new player past the lessons, with only what the game gives: the quests' materials and a drawn hero.</summary>
+    public class DrawnHeroTests
+    {
+        /// <summary>The hero's row in the open hero list (one row a hero id).</summary>
+        static string Row(uint heroId)
+        {
+            return Game.PathOf(UnityEngine.Object.FindObjectsOfType<HeroUnit>().First(u => u.gameObject.activeInHierarchy && u.transform.parent.name == "m_Grid" && u.m_DBHeroData != null && u.m_DBHeroData.heroID == heroId));
+        }
+
+        /// <summary>Waits until show prints that line: the object with its marks (what it takes now).</summary>
+        static void WaitShown(Game game, string line)
+        {
+            game.Wait(() => game.Touch("show").Contains(line + "\n"));
+        }
+
+        static void OpenHero(Game game, string task)
+        {
+            game.Touch("click m_HeroBtnVer3");
+            game.Touch("click " + task);
+            game.Wait(() => Row(1003) != null);
+            game.Touch("click " + Row(1003));
+        }
+
+        [Fact]
+        public void ADrawnHeroIsFedRankedUpAndItsSkillRaisedWithTheQuestsMaterials()
+        {
+            using (Game game = new Game())
+            {
+                game.Login();
+                game.ClaimQuests();
+
+                // The first hero draw, for free points, calls hero 3; the seal is dragged and the reveal left.
+                game.Touch("click m_DrawBtnVer3");
+                game.Touch("click ShopWnd/m_LotteryOne");
+                game.Touch("click PopupWnd/m_ConfirmButton");
+                WaitShown(game, " D  UI Root/MainPanel/MainScreen/MakeHeroWnd/m_Target");
+                game.Touch("drag MakeHeroWnd/m_Target 0 100");
+                game.Touch("click MakeHeroWnd/m_ToPlaytCardAnimBtn");
+                WaitShown(game, "*   UI Root/MainPanel/MainScreen/MakeHeroWnd/m_BackBtn");
+                game.Touch("click MakeHeroWnd/m_BackBtn");
+                game.Touch("click MainScreen/m_DisAbleObj6");
+                DB_HERO_DATA hero = game.Player.Heroes.Single(h => h.heroID == 1003);
+                Assert.Equal(70, game.Player.FreePoints);
+
+                // The quest's twelve cakes take the hero past level 12, which the rank up asks.
+                OpenHero(game, "m_HeroLevelBtn");
+                game.Touch("click HeroLevelUpWnd/m_ItemTrans0");
+                game.Touch("click " + Game.PathOf(SelectItem.g_Instance.GetComponentsInChildren<ItemUnit>().First(u => u.m_DBItem != null && u.m_DBItem.ItemID == 13101)));
+                game.Touch("click PopupWnd/m_CounterMaxButton");
+                game.Touch("click PopupWnd/m_ConfirmButton");
+                game.Touch("click HeroLevelUpWnd/m_ConfirmButton");
+                game.Touch("click HeroLevelUpWnd/m_MergeOKBtn");
+                game.Touch("click PopupWnd/m_ConfirmButton");
+                game.Wait(() => hero.level == 14);
+                game.Touch("click MainScreen/m_DisAbleObj6");
+
+                // Two soul stones become the hero's seals in the town shop's fragment exchange.
+                game.Touch("click m_TownBtnVer3");
+                game.Wait(() => TownMain.g_Instance != null && TownMain.g_Instance.gameObject.activeInHierarchy);
+                game.Touch("click " + Game.PathOf(TownMain.g_Instance.m_BuildingsTransform.GetComponentsInChildren<BuildingUnit>().First(b => b.m_NameLabel.text == "Shop")));
+                game.Touch("click SelectCocWnd/m_SwitchFragmentBtn");
+                game.Wait(() => FragmentWnd.g_Instance != null && Row(1003) != null);
+                game.Touch("click " + Row(1003));
+                game.Touch("click FragmentWnd/m_CounterPlusButton");
+                game.Touch("click FragmentWnd/m_CounterPlusButton");
+                game.Touch("click FragmentWnd/m_OkButton");
+                game.Wait(() => game.Player.Items.Any(i => i.ItemID == 14003 && i.Num == 2));
+                game.Touch("click PopupWnd/m_ConfirmButton");
+                game.Touch("click MainScreen/m_DisAbleObj6");
+
+                OpenHero(game, "m_HeroRankUpBtn");
+                game.Touch("click HeroRankUpWnd/m_RankUpBtn");
+                game.Touch("click PopupWnd/m_ConfirmButton");
+                game.Wait(() => hero.rank == 2);
+                game.Touch("click MainScreen/m_DisAbleObj6");
+
+                OpenHero(game, "m_HeroWndBtn");
+                DB_HERO_DATA shown = GData.PlayerParams.m_Heros[hero.lUniqueID];
+                Assert.True(shown.nHP > 0 && shown.nAttack > 0 && shown.nDefense > 0);
+                Assert.Equal(shown.nHP.ToString(), game.Label("HeroDetailWnd/m_HeroHP"));
+                Assert.Equal("5.10%", game.Label("HeroDetailWnd/m_HeroCrit"));
+                game.Touch("click m_Skill_1_UpgradeButton");
+                game.Touch("click PopupWnd/m_CounterPlusButton");
+                Assert.Equal("Lv.1 >> Lv.3", game.Label("PopupWnd/m_SkillUpgradeInterval"));
+                game.Touch("click PopupWnd/m_ConfirmButton");
+                game.Wait(() => hero.bSkill_1_Level == 3);
+
+                game.Touch("click HeroDetailWnd/m_MarkObjs1");
+                Assert.Equal("Login", game.Label("m_VoiceBtnGrid/HeroDetailVoiceBtn#1/m_pName"));
+            }
         }
     }
 }

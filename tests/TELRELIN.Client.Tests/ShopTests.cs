@@ -7,7 +7,7 @@ using Xunit;
 
 namespace TELRELIN.Client.Tests
 {
-    /// <summary>One player, given the goods the jobs need on the server, logged in once.</summary>
+    /// <summary>One player with what the quests give, and the cores and points the server gives it, logged in again.</summary>
     public sealed class ShopFixture : IDisposable
     {
         public readonly Game Game = new Game();
@@ -15,9 +15,9 @@ namespace TELRELIN.Client.Tests
         public ShopFixture()
         {
             Game.Login("Shopper");
+            Game.ClaimQuests();
             Player p = Game.Player;
-            foreach (uint id in new uint[] { 14501, 19001, 22001, 16002, 14901 })
-                ShopGoods.AddItem(p, id, 6);
+            ShopGoods.AddItem(p, 16002, 6);
             p.FreePoints = 1000;
             p.Points = 1000;
             Game.Login();
@@ -55,8 +55,7 @@ namespace TELRELIN.Client.Tests
                 m_Game.Wait(() => ItemWnd.g_Instance != null && ItemWnd.g_Instance.gameObject.activeInHierarchy);
             }
             ItemUnit cell = ItemWnd.g_Instance.GetComponentsInChildren<ItemUnit>().First(u => u.m_DBItem != null && u.m_DBItem.ItemID == itemId && u.gameObject.activeInHierarchy);
-            UICamera.Click(cell.gameObject);
-            Engine.Frame();
+            m_Game.Touch("click " + Game.PathOf(cell));
         }
 
         int Owned(uint itemId)
@@ -74,26 +73,37 @@ namespace TELRELIN.Client.Tests
             int snacks = Owned(13001);
             m_Game.Touch("click ItemWnd/m_UseItemBtn");
             m_Game.Touch("click PopupWnd/m_ConfirmButton");
-            m_Game.Wait(() => Owned(19001) == 5);
+            m_Game.Wait(() => Owned(19001) == 0);
 
             Assert.Equal("2", m_Game.Label("PopupWnd/m_UnitsGrid/ItemUnit/m_Num"));
             Assert.Equal(snacks + 2, Owned(13001));
             Assert.Equal(money + 100, GData.PlayerParams.m_lMoney);
-            Assert.Equal(5, m_Fixture.Player.Items.Single(i => i.ItemID == 19001).Num);
+            Assert.DoesNotContain(m_Fixture.Player.Items, i => i.ItemID == 19001);
         }
 
         [Fact]
-        public void AStaminaItemGivesEnergy()
+        public void AnEnergyDrinkFromTheTownShopFillsStaminaPastTheCap()
         {
+            OpenShopMenu();
+            m_Game.Touch("click SelectCocWnd/m_CocWndBtn");
+            SelectCommodity("Energy Drink");
+            m_Game.Touch("click CommodityInfoWnd/m_ConfirmButton");
+            m_Game.Touch("click PopupWnd/m_ConfirmButton");
+            m_Game.Wait(() => Owned(14501) == 2);
+            m_Game.Touch("click MainScreen/m_DisAbleObj6");
+
             SelectItem(14501);
-            int ap = GData.PlayerParams.m_AP;
             m_Game.Touch("click ItemWnd/m_UseItemBtn");
             m_Game.Touch("click PopupWnd/m_ConfirmButton");
-            m_Game.Wait(() => Owned(14501) == 5);
+            m_Game.Wait(() => Owned(14501) == 1);
 
+            // The drink's stamina over the cap is kept as bonus stamina, on the screen and after a new login.
             Assert.Equal("AP +20", m_Game.Label("PopupWnd/m_MessageLabel"));
-            Assert.Equal(ap + 20, GData.PlayerParams.m_AP);
-            Assert.Equal(ap + 20, m_Fixture.Player.Resources.ap);
+            m_Game.Wait(() => m_Game.Label("MainScreen/m_MainAP") == "41/21");
+            Assert.Equal(21, m_Fixture.Player.Resources.ap);
+            Assert.Equal(20, m_Fixture.Player.Resources.nBonusap);
+            m_Game.Login();
+            m_Game.Wait(() => m_Game.Label("MainScreen/m_MainAP") == "41/21");
         }
 
         [Fact]
@@ -117,7 +127,7 @@ namespace TELRELIN.Client.Tests
         [Fact]
         public void AnItemJumpsToWhereItIsFound()
         {
-            SelectItem(19001);
+            SelectItem(18100);
             m_Game.Touch("click ItemWnd/m_FindItemBtn");
             m_Game.Wait(() => FindItemStageWnd.g_Instance != null && FindItemStageWnd.g_Instance.gameObject.activeInHierarchy);
             Assert.False(ItemWnd.g_Instance.gameObject.activeSelf);
@@ -136,13 +146,14 @@ namespace TELRELIN.Client.Tests
             Assert.Equal("Hero draw", m_Game.Label("ShopWnd/m_ActivityTitle"));
             Assert.Equal("300", m_Game.Label("ShopWnd/m_CoinTenLabel"));
             int heroes = GData.PlayerParams.m_Heros.Count;
+            long free = GData.PlayerParams.GetFreePoint();
             m_Game.Touch("click ShopWnd/m_LotteryTen");
             m_Game.Touch("click PopupWnd/m_ConfirmButton");
             m_Game.Wait(() => MakeHeroWnd.g_Instance != null);
 
             Assert.Equal(heroes + 11, GData.PlayerParams.m_Heros.Count);
             Assert.Equal(heroes + 11, m_Fixture.Player.Heroes.Count);
-            Assert.Equal(700, GData.PlayerParams.GetPoint());
+            Assert.Equal(free - 300, GData.PlayerParams.GetFreePoint());
 
             OpenGacha();
             UICamera.Click(ShopWnd.g_Instance.PageObjList[1].gameObject);
@@ -226,7 +237,7 @@ namespace TELRELIN.Client.Tests
         {
             Func<CommodityUnit> cell = () => CocWnd.g_Instance == null ? null : CocWnd.g_Instance.GetComponentsInChildren<CommodityUnit>().FirstOrDefault(u => u.GetComponentsInChildren<ItemUnit>().Any(i => i.m_ItemXml != null && i.m_ItemXml.pName == name));
             m_Game.Wait(() => cell() != null);
-            UICamera.Click(cell().gameObject);
+            m_Game.Touch("click " + Game.PathOf(cell()));
             m_Game.Wait(() => CommodityInfoWnd.g_Instance != null);
         }
 
@@ -290,7 +301,7 @@ namespace TELRELIN.Client.Tests
         {
             m_Game.Touch("click m_TownBtnVer3");
             m_Game.Wait(() => TownMain.g_Instance != null && TownMain.g_Instance.gameObject.activeInHierarchy);
-            UICamera.Click(TownMain.g_Instance.m_BuildingsTransform.GetComponentsInChildren<BuildingUnit>().First(b => b.m_ObjectType == TELRELIN.GameData._TOWN_DATA_.ObjectType.Coc).gameObject);
+            m_Game.Touch("click " + Game.PathOf(TownMain.g_Instance.m_BuildingsTransform.GetComponentsInChildren<BuildingUnit>().First(b => b.m_NameLabel.text == "Shop")));
             m_Game.Wait(() => SelectCocWnd.g_Instance != null);
             m_Game.Touch("wait 0.2");
         }
