@@ -290,8 +290,8 @@ namespace TELRELIN.Client.Tests
             OpenHero("m_HeroWndBtn", 1001);
             game.Touch("click HeroDetailWnd/m_MarkObjs2");
             game.Touch("click HeroDetailWnd/m_ChangeWeaponBtn");
-            UICamera.Click(FindUnit<EquipUnit>(u => u.m_DBEquipData != null && u.m_DBEquipData.lUniqueID == spareEquip).gameObject);
-            Engine.Frame();
+            game.Touch("click " + Game.PathOf(FindUnit<EquipUnit>(u => u.m_DBEquipData != null && u.m_DBEquipData.lUniqueID == spareEquip)));
+            Assert.Equal("ATK 11 -> 22\nDEF 1 -> 6\nChange to this equipment?", game.Label("PopupWnd/m_MessageLabel"));
 
             Confirm(() => ServerHero(1001).lEquipUIDs[0] == spareEquip);
 
