@@ -171,7 +171,7 @@ namespace TELRELIN.Client.Tests
             ClickRow(menu.m_SettingObjGrid, name, "Announcements");
             game.Wait(() => GovenmentWnd.g_Instance != null);
             Click("GovenmentWnd/m_BannerLargeBackBtn", () => GovenmentWnd.g_Instance == null);
-            ClickRow(menu.m_SettingObjGrid, name, TELRELIN.GameData._STRINGDATA_.GetString(564));
+            ClickRow(menu.m_SettingObjGrid, name, "System");
             Assert.NotNull(SettingWnd.g_Instance);
             Click("SettingWnd/m_ConfirmButton", () => SettingWnd.g_Instance == null);
             Click("MenuWnd/m_BlackBtn", () => MenuWnd.g_Instance == null);
