@@ -165,7 +165,7 @@ namespace TELRELIN.Client.Tests
             ClickEntry("Announcements");
             game.Wait(() => GovenmentWnd.g_Instance != null);
             Click("GovenmentWnd/m_BannerLargeBackBtn", () => GovenmentWnd.g_Instance == null);
-            ClickEntry(TELRELIN.GameData._STRINGDATA_.GetString(564));
+            ClickEntry("System");
             Assert.NotNull(SettingWnd.g_Instance);
             Click("SettingWnd/m_ConfirmButton", () => SettingWnd.g_Instance == null);
             Click("MenuWnd/m_BlackBtn", () => MenuWnd.g_Instance == null);

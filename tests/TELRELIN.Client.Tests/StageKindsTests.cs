@@ -20,7 +20,7 @@ namespace TELRELIN.Client.Tests
             game.CloseCalendar();
             game.Touch("click m_ItemButton");
             game.Wait(() => ItemWnd.g_Instance != null && ItemWnd.g_Instance.gameObject.activeInHierarchy);
-            game.Touch("click " + game.PathOf(ItemWnd.g_Instance.GetComponentsInChildren<ItemUnit>().First(u => u.m_DBItem != null && u.m_DBItem.ItemID == MossShard && u.gameObject.activeInHierarchy).gameObject));
+            game.Touch("click " + Game.PathOf(ItemWnd.g_Instance.GetComponentsInChildren<ItemUnit>().First(u => u.m_DBItem != null && u.m_DBItem.ItemID == MossShard && u.gameObject.activeInHierarchy)));
             game.Touch("click ItemWnd/m_FindItemBtn");
             game.Wait(() => FindItemStageWnd.g_Instance != null && FindItemStageWnd.g_Instance.gameObject.activeInHierarchy);
         }

@@ -163,7 +163,7 @@ namespace TELRELIN.Client.Tests
         public void TheTownShowsItsBuildingsAndEachOpensItsWindowByItsOrdinal()
         {
             OpenTown();
-            string[] names = { "Guild", "Hostel", "Mine", "Laboratory", "Tech workshop", "Library", "Tower", "Tournament", "Arena", "Expedition gate" };
+            string[] names = { "Guild", "Hostel", "Mine", "Laboratory", "Tech workshop", "Library", "Tower", "Shop", "Arena", "Expedition gate" };
             for (int k = 1; k <= names.Length; k++)
                 Assert.Equal(names[k - 1], Game.Label("m_BuildingsTransform/BuildingUnit#" + k + "/m_NameLabel"));
             Func<bool>[] opened = { () => GuildMain.g_Instance != null, () => Hostel.g_Instance != null, () => MineralWarWnd.g_Instance != null,
@@ -176,7 +176,7 @@ namespace TELRELIN.Client.Tests
                 Game.Touch("click BuildingUnit#" + k);
                 Game.Wait(opened[k - 1]);
                 Engine.Run(0.5f);
-                // The tournament's window opens over the town; the others take its place until the back button.
+                // The shop's window opens over the town; the others take its place until the back button.
                 Assert.Equal(k == 8, TownMain.g_Instance != null);
                 for (int back = 0; back < 3 && !(TownMain.g_Instance != null && TownMain.g_Instance.gameObject.activeInHierarchy); back++)
                 {
