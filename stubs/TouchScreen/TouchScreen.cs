@@ -29,7 +29,7 @@ public static class TouchScreen
 		case "click":
 		case "press":
 		case "release":
-			go = Find(rest);
+			go = Reach(Find(rest));
 			if (go == null) return "no active object " + rest;
 			if (verb == "release")
 			{
@@ -44,7 +44,7 @@ public static class TouchScreen
 			return "";
 		case "drag":
 			string[] words = rest.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-			go = words.Length > 2 ? Find(string.Join(" ", words, 0, words.Length - 2)) : null;
+			go = words.Length > 2 ? Reach(Find(string.Join(" ", words, 0, words.Length - 2))) : null;
 			if (go == null) return "no active object " + rest;
 			// The finger goes down on the object, moves that many pixels, and lifts: no click follows a drag.
 			Vector2 delta = new Vector2(float.Parse(words[words.Length - 2], CultureInfo.InvariantCulture), float.Parse(words[words.Length - 1], CultureInfo.InvariantCulture));
@@ -120,6 +120,29 @@ public static class TouchScreen
 				sb.Append(clickable ? '*' : ' ').Append(drag ? 'D' : ' ').Append(press ? 'P' : ' ').Append(' ').Append(paths.Of(go)).Append(labels).Append('\n');
 		}
 		return sb.ToString();
+	}
+
+	/// <summary>
+	/// What a finger on the object touches: an open popup (PopupWnd) covers the screen with its mask, so a touch on
+	/// anything outside it lands on the mask, but for the lesson's window (TutorialWnd), which stands above it and
+	/// works its buttons.
+	/// </summary>
+	static GameObject Reach(GameObject go)
+	{
+		GameObject popup = null, mask = null;
+		foreach (GameObject wnd in Engine.SceneObjects())
+			foreach (MonoBehaviour mb in GameObject.HeldComponents<MonoBehaviour>(wnd))
+				if (mb.GetType().Name == "PopupWnd" && wnd.activeInHierarchy)
+				{
+					popup = wnd;
+					mask = mb.GetType().GetField("m_Mask").GetValue(mb) as GameObject;
+				}
+		if (go == null || mask == null || !mask.activeInHierarchy)
+			return go;
+		for (Transform t = go.transform; t != null; t = t.parent)
+			if (t.gameObject == popup || GameObject.HeldComponents<MonoBehaviour>(t.gameObject).Exists(mb => mb.GetType().Name == "TutorialWnd"))
+				return go;
+		return mask;
 	}
 
 	/// <summary>The finger goes down on the object: the pointer stands at the object's place on the screen.</summary>
