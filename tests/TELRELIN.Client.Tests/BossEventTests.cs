@@ -111,6 +111,7 @@ namespace TELRELIN.Client.Tests
                 Assert.Contains(GData.PlayerParams.m_AwardSetPoints, a => a.iSetPointXID == 1210);
 
                 game.Login();
+                game.Touch("click PopupWnd/m_ConfirmButton");
                 game.Touch("click MainScreen/m_SetPointBtn");
                 game.Wait(() => SetPointWnd.g_Instance != null && SetPointWnd.g_Instance.GetComponentsInChildren<AwardObj>().Length == 2);
                 Assert.Equal("Golem points", game.Label("SetPointWnd/m_ActivityName"));

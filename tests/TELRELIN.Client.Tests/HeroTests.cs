@@ -433,6 +433,7 @@ namespace TELRELIN.Client.Tests
                 game.Touch("click FragmentWnd/m_CounterPlusButton");
                 game.Touch("click FragmentWnd/m_OkButton");
                 game.Wait(() => game.Player.Items.Any(i => i.ItemID == 14003 && i.Num == 2));
+                game.Wait(() => TouchScreen.Find("PopupWnd/m_ConfirmButton") != null);
                 game.Touch("click PopupWnd/m_ConfirmButton");
                 game.Touch("click MainScreen/m_DisAbleObj6");
 

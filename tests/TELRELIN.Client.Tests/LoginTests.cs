@@ -18,6 +18,7 @@ namespace TELRELIN.Client.Tests
                 game.Touch("click CreateCharacterWnd/m_StartBtn");
                 Assert.Equal("The name contains words that are not allowed.", game.Label("PopupWnd/m_MessageLabel"));
                 Assert.Empty(game.Server.State.Players);
+                game.Touch("click PopupWnd/m_ConfirmButton");
 
                 game.Touch("type m_NameInput Alice");
                 game.Touch("click CreateCharacterWnd/m_StartBtn");

@@ -60,9 +60,11 @@ namespace TELRELIN.Client.Tests
             game.Touch("type MyDataDetail/m_EditIntro a badword here");
             Click("MyDataDetail/m_EditOK");
             Assert.Equal("The text contains words that are not allowed.", Message);
+            Click("PopupWnd/m_ConfirmButton");
             game.Touch("type MyDataDetail/m_EditIntro Hello there");
             Click("MyDataDetail/m_EditOK", () => GData.PlayerParams.m_pIntro == "Hello there");
             Assert.Equal("The introduction was saved.", Message);
+            Click("PopupWnd/m_ConfirmButton");
             Assert.Equal("Hello there", game.Label("MyDataDetail/m_Intro"));
             Assert.Equal("Hello there", Alice.Rows<PlayerDBData>("profile")[0].pIntro);
             Click("MyDataDetail/m_Close", () => MyDataDetail.g_Instance == null);
@@ -126,6 +128,7 @@ namespace TELRELIN.Client.Tests
             Assert.Equal("1000 money. 10 free points. ", Message);
             Assert.Equal((money + 1000).ToString(), game.Label("MainScreen/m_MainMoney"));
             Assert.Equal(money + 1000, Alice.Resources.money);
+            Click("PopupWnd/m_ConfirmButton");
 
             foreach (string code in new[] { "WELCOME1000", "NOSUCHCODE" })
             {
@@ -190,6 +193,7 @@ namespace TELRELIN.Client.Tests
             game.Touch("type m_ContinueCodePassWord abc-123");
             Click("m_ContinueCodeOKBtn");
             Assert.Equal("The continue code is wrong.", game.Label("APopupWnd/m_MessageLabel"));
+            Click("APopupWnd/m_ConfirmButton");
             game.Touch("type m_ContinueCodePassWord wrong1");
             Click("m_ContinueCodeOKBtn");
             Click("APopupWnd/m_ConfirmButton", () => NowLoading.g_Instance == null);

@@ -118,6 +118,7 @@ namespace TELRELIN.Client.Tests
             Assert.Equal("1", m_Game.Label("PopupWnd/m_UnitsGrid/ItemUnit/m_Num"));
             Assert.Equal(snacks + 1, Owned(13001));
             Assert.Equal(snacks + 1, m_Fixture.Player.Items.Single(i => i.ItemID == 13001).Num);
+            m_Game.Touch("click PopupWnd/m_ConfirmButton");
 
             SelectItem(22001);
             m_Game.Touch("click ItemWnd/m_UseItemBtn");

@@ -51,6 +51,7 @@ namespace TELRELIN.Client.Tests
                 Assert.Equal("done", PlayerPrefs.GetString("UnlockMessage-Support"));
                 Assert.True(GData.PlayerParams.IsCanSupport());
                 Assert.False(GData.PlayerParams.IsCanFightTogether());
+                game.Touch("click PopupWnd/m_ConfirmButton");
 
                 Clear(game);
                 Assert.Equal(new[] { "Fight-together stages are open." }, Popups());

@@ -127,6 +127,7 @@ namespace TELRELIN.Client.Tests
                 Tap(game, () => !TutorialWnd.g_Instance.gameObject.activeSelf);
                 game.Wait(() => BattleMain._instance != null && BattleMain._instance._allMonsterUnitList.Count > 0);
                 TouchScreen.Find("_SpeedUpBtn").GetComponent<BattleSpeedUpBtn>();
+                game.Touch("click PopupWnd/m_ConfirmButton");
                 game.Touch("click _AutoBtn");
                 game.Touch("click _SpeedUpBtn");
                 Assert.True(Engine.RunUntil(() => Shows("You won your first stage."), 180f, false), "no win");
