@@ -360,18 +360,19 @@ namespace TELRELIN.Client.Tests
         [Fact]
         public void AClearedReleaseChapterShowsItsRewardsAndTheClaimGivesThem()
         {
+            // Before the award's stage is cleared, the activity button shows the chapter's rewards.
+            m_Game.Touch("click m_ActivityBtnVer3");
+            m_Game.Wait(() => ReleaseChapterAwardWnd.g_Instance != null && ReleaseChapterAwardWnd.g_Instance.GetComponentsInChildren<ReleaseChapterAwardUnit>().Length == 3);
+            Assert.Equal(new[] { "Chapter 1 released", "Rank Stone 1", "Hero Snack" },
+                ReleaseChapterAwardWnd.g_Instance.GetComponentsInChildren<ReleaseChapterAwardUnit>().Select(u => u.m_TitleName.text));
+            m_Game.Touch("click ReleaseChapterAwardWnd/m_ExitBtn");
+
             // Stage 6, the award's stage, cleared: the next login carries chapter 1.
             m_Fixture.Player.Rows<DB_MAP_DATA>("maps").Add(new DB_MAP_DATA { lUID = 99, uMapXID = 6, lPlayerID = m_Fixture.Player.LoginId });
             m_Game.Login();
             m_Game.Wait(() => TouchScreen.Find("PopupWnd/m_MessageLabel") != null);
             Assert.Equal("A chapter reward is waiting.", m_Game.Label("PopupWnd/m_MessageLabel"));
             Assert.Equal(1, GData.PlayerParams.m_ReleaseActivityChapter);
-
-            m_Game.Touch("click m_ActivityBtnVer3");
-            m_Game.Wait(() => ReleaseChapterAwardWnd.g_Instance != null && ReleaseChapterAwardWnd.g_Instance.GetComponentsInChildren<ReleaseChapterAwardUnit>().Length == 3);
-            Assert.Equal(new[] { "Chapter 1 released", "Rank Stone 1", "Hero Snack" },
-                ReleaseChapterAwardWnd.g_Instance.GetComponentsInChildren<ReleaseChapterAwardUnit>().Select(u => u.m_TitleName.text));
-            m_Game.Touch("click ReleaseChapterAwardWnd/m_ExitBtn");
 
             int stones = Owned(12001);
             m_Game.Touch("click PopupWnd/m_ConfirmButton");

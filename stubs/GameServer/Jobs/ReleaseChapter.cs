@@ -15,14 +15,15 @@ namespace GameServer
 
         /// <summary>
         /// The chapter (the award's finval) whose reward waits: the award's stage (finterm) is cleared
-        /// while the activity runs and the reward is not yet taken; 0 otherwise.
+        /// while the activity runs and the reward is not yet taken; -1 before the stage is cleared (the main screen's
+        /// activity button shows the rewards, as for any chapter but 0); 0 once taken.
         /// </summary>
         static int ReleaseChapter(Player p)
         {
             _AWARDDATA_ award = _GAMEDATA_<uint, _AWARDDATA_>.GetData(ReleaseChapterAwardId);
             if (award == null || p.Value("ReleaseChapterTaken") != 0)
                 return 0;
-            return p.Rows<DB_MAP_DATA>("maps").Any(m => m.uMapXID == award.Finterm) ? award.Finval : 0;
+            return p.Rows<DB_MAP_DATA>("maps").Any(m => m.uMapXID == award.Finterm) ? award.Finval : -1;
         }
 
         /// <summary>C2M_GetReleaseActivityChapterReward: gives the award's items once.</summary>
