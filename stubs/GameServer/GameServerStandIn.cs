@@ -392,7 +392,7 @@ namespace GameServer
         /// <summary>M2C_SelfData from the player's state.</summary>
         M2C_SelfData MakeSelfData(Player player)
         {
-            ApSettle(player, (int)_EXPDATA_.g_EnergyLimit.GetExp(player.Resources.level), DateTime.Now);
+            ApSettle(player);
             M2C_SelfData self = new M2C_SelfData();
             self.login_id = player.LoginId;
             self.lPoints = player.Points;

@@ -82,8 +82,7 @@ namespace GameServer
                 return;
             }
             int cost = map.aMapWaveData[req.cMapDifficulty].m_CostAP;
-            int limit = (int)_EXPDATA_.g_EnergyLimit.GetExp(player.Resources.level);
-            ApSettle(player, limit, DateTime.Now);
+            int limit = ApSettle(player);
             if (player.Resources.ap + player.Resources.nBonusap < cost)
             {
                 Log("C2M_CreateBattle: map " + req.uMapID + " costs " + cost + " AP, the player has " + player.Resources.ap);

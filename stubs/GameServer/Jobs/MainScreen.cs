@@ -557,9 +557,8 @@ namespace GameServer
         void EnergyResume(Connection c, ProtocolBase request)
         {
             Player player = c.Player;
-            int limit = (int)_EXPDATA_.g_EnergyLimit.GetExp(player.Resources.level);
+            int limit = ApSettle(player);
             int price = _PRICEDATA_.GetEnergyResume();
-            ApSettle(player, limit, DateTime.Now);
             bool full = player.Resources.ap + player.Resources.nBonusap >= limit;
             if (full || player.Points + player.FreePoints < price)
             {
@@ -582,11 +581,13 @@ namespace GameServer
         /// PlayerParams.CheckAccAP on the server's side: one point for each whole interval since
         /// lastaptime (none set counts as one) while below the cap, and the clock moves on by whole
         /// intervals; stamina over the cap falls to it, and bonus stamina tops up the gap to it, both
-        /// restarting the clock now.
+        /// restarting the clock now. Returns the cap (_EXPDATA_.g_EnergyLimit at the player's level).
         /// </summary>
-        static void ApSettle(Player player, int limit, DateTime now)
+        static int ApSettle(Player player)
         {
             M2C_Resources res = player.Resources;
+            int limit = (int)_EXPDATA_.g_EnergyLimit.GetExp(res.level);
+            DateTime now = DateTime.Now;
             long intervals = res.lastaptime <= 0 ? 1 : now.Ticks <= res.lastaptime ? 0 : (now.Ticks - res.lastaptime) / ApInterval.Ticks;
             long time = res.lastaptime <= 0 ? now.Ticks : res.lastaptime + intervals * ApInterval.Ticks;
             if (intervals > 0)
@@ -607,8 +608,9 @@ namespace GameServer
                 time = now.Ticks;
             }
             else if (intervals == 0)
-                return;
+                return limit;
             res.lastaptime = time;
+            return limit;
         }
 
         #endregion

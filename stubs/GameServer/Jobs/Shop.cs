@@ -150,8 +150,7 @@ namespace GameServer
                 return;
             }
             int ap = (int)row.ItemData.uParam1.FirstOrDefault() * req.nNum;
-            int limit = (int)_EXPDATA_.g_EnergyLimit.GetExp(p.Resources.level);
-            ApSettle(p, limit, DateTime.Now);
+            int limit = ApSettle(p);
             int toCap = Math.Max(0, Math.Min(ap, limit - p.Resources.ap));
             p.Resources.ap += toCap;
             p.Resources.nBonusap += ap - toCap;
