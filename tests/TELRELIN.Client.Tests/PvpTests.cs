@@ -118,6 +118,8 @@ namespace TELRELIN.Client.Tests
 
             Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance != null, 240f, false), "no win report");
             Engine.Run(3f);
+            // The report's goal lines, one a star.
+            Assert.Equal(new[] { "Win the battle", "Lose two heroes at most", "Lose one hero at most" }, BattleReportWin.g_Instance.m_PVPAch.Take(3).Select(l => l.text));
             Assert.Equal((score + DB_PVP_DATA.PVP_WIN) + "(+" + DB_PVP_DATA.PVP_WIN + ")", BattleReportWin.g_Instance.m_GetPVPScore.text);
             Assert.Equal(score + DB_PVP_DATA.PVP_WIN, MyPvp(36).nScore);
             Assert.Equal(wins + 1, MyPvp(36).nWin);
@@ -200,6 +202,20 @@ namespace TELRELIN.Client.Tests
             // The entry stands on the ranking with no damage yet: no rank.
             Click("TowerWnd/m_RankingButton", () => wnd.m_Leaderboard.activeSelf);
             Assert.Equal("Pia", wnd.m_NameLabel.text);
+            Assert.Equal("Rank：---", wnd.m_RankingLabel.text);
+            // Each type tab lists the floor's awards for that type.
+            Assert.Equal("Damage：0", wnd.m_ValueLabel.text);
+            Assert.Equal(new[] { "Ranks 1-10 1000 gold for the top 10 in damage." }, Awards(wnd));
+            Click("TowerWnd/m_TypeTags4", () => wnd.m_ValueLabel.text == "Challenges：0");
+            Assert.Equal(new[] { "Ranks 1-10 1000 gold for the top 10 in challenges." }, Awards(wnd));
+            // The titles of the overall board and the floor's.
+            Click("TowerWnd/m_RightButton", () => wnd.m_TitleLabel.text == "Overall ranking");
+            Click("TowerWnd/m_LeftButton", () => wnd.m_TitleLabel.text == "Floor ranking");
+        }
+
+        static string[] Awards(TowerWnd wnd)
+        {
+            return wnd.m_TowerAwardUnitsGrid.GetComponentsInChildren<TowerAwardUnit>().Select(u => u.m_TitleLabel.text + " " + u.m_CommentLabel.text).ToArray();
         }
 
         /// <summary>Fills the team window's slots with the player's heroes and starts the battle.</summary>
@@ -328,24 +344,26 @@ namespace TELRELIN.Client.Tests
         }
 
         [Fact]
-        public void ARaidBeatsARivalAndTakesPartOfItsMineral()
+        public void ARaidOfARivalWithNoOreIsAskedAndBeatsIt()
         {
             MineralWarWnd wnd = OpenCamp();
-            // Kai of Wodu guards 200 mineral with one hero.
+            // Kai of Wodu guards no mineral with one hero.
             DB_MINERAL_WAR_DATA rivalRow = Game.Server.State.Players.First(p => p.Name == "Kai").Rows<DB_MINERAL_WAR_DATA>("mineralWar").Single();
             WineralWarHeroInfo[] party = rivalRow.mineralWarPartyHeroList;
             rivalRow.mineralWarPartyHeroList = party.Take(1).ToArray();
-            rivalRow.nMineral = 200;
             DB_MINERAL_WAR_DATA row = Me.Rows<DB_MINERAL_WAR_DATA>("mineralWar").Single();
             int mineral = row.nMineral;
             Click("MineralWarWnd/m_GoBattle", () => wnd.m_MineralCityLabel[0].text == "Wodu");
             Click("MineralWarWnd/m_MineralCityBtn0", () => wnd.m_SelectOtherGrid.GetComponentsInChildren<OtherPlayerObj>().Any(o => o.DBMineralWar != null));
-            Click(Game.Showing("Kai", "m_SelectOtherGrid"), () => TeamWnd.g_Instance != null);
+            // A rival with no ore: the raid asks first.
+            Click(Game.Showing("Kai", "m_SelectOtherGrid"), () => PopupWnd.g_Instance != null);
+            Assert.Equal("This rival has no ore. Raid anyway?", Game.Label("PopupWnd/m_MessageLabel"));
+            Click("PopupWnd/m_ConfirmButton", () => TeamWnd.g_Instance != null);
             FightWithAllHeroes();
 
-            Assert.Equal("20", BattleReportWin.g_Instance.m_GetMineral.text);
-            Assert.Equal(mineral + 20, row.nMineral);
-            Assert.Equal(180, rivalRow.nMineral);
+            Assert.Equal("0", BattleReportWin.g_Instance.m_GetMineral.text);
+            Assert.Equal(mineral, row.nMineral);
+            Assert.Equal(0, rivalRow.nMineral);
             // Back to Wodu's rivals: Kai is beaten.
             Click("BattleReportWin/m_MineralWar", () => MineralWarWnd.g_Instance != null && MineralWarWnd.g_Instance.m_SelectOtherGrid.GetComponentsInChildren<OtherPlayerObj>().Any(o => o.DBMineralWar != null));
             Assert.True(MineralWarWnd.g_Instance.m_SelectOtherGrid.GetComponentsInChildren<OtherPlayerObj>().First(o => o.DBMineralWar != null && o.DBMineralWar.stPlayerName == "Kai").m_Mask.activeSelf);
