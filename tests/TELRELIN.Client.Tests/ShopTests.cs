@@ -7,7 +7,7 @@ using Xunit;
 
 namespace TELRELIN.Client.Tests
 {
-    /// <summary>One player with what the quests give, and the cores and points the server gives it, logged in again.</summary>
+    /// <summary>One player with what the quests give, and the cores, shards and free points the server gives it, logged in again.</summary>
     public sealed class ShopFixture : IDisposable
     {
         public readonly Game Game = new Game();
@@ -18,8 +18,8 @@ namespace TELRELIN.Client.Tests
             Game.ClaimQuests();
             Player p = Game.Player;
             ShopGoods.AddItem(p, 16002, 6);
+            ShopGoods.AddItem(p, 16001, 5);
             p.FreePoints = 1000;
-            p.Points = 1000;
             Game.Login();
         }
 
@@ -58,7 +58,7 @@ namespace TELRELIN.Client.Tests
             m_Game.Touch("click " + Game.PathOf(cell));
         }
 
-        int Owned(uint itemId)
+        internal static int Owned(uint itemId)
         {
             return GData.PlayerParams.GetItemList().Where(i => i.ItemID == itemId).Sum(i => i.Num);
         }
@@ -235,7 +235,8 @@ namespace TELRELIN.Client.Tests
         /// <summary>The shop's cell that sells that article, then its info window.</summary>
         void SelectCommodity(string name)
         {
-            Func<CommodityUnit> cell = () => CocWnd.g_Instance == null ? null : CocWnd.g_Instance.GetComponentsInChildren<CommodityUnit>().FirstOrDefault(u => u.GetComponentsInChildren<ItemUnit>().Any(i => i.m_ItemXml != null && i.m_ItemXml.pName == name));
+            Func<CommodityUnit> cell = () => CocWnd.g_Instance == null ? null : CocWnd.g_Instance.GetComponentsInChildren<CommodityUnit>().FirstOrDefault(u => u.GetComponentsInChildren<ItemUnit>().Any(i => i.m_ItemXml != null && i.m_ItemXml.pName == name)
+                || u.GetComponentsInChildren<EquipUnit>().Any(e => e.m_DBEquipData != null && e.m_DBEquipData.EquipData.pName == name));
             m_Game.Wait(() => cell() != null);
             m_Game.Touch("click " + Game.PathOf(cell()));
             m_Game.Wait(() => CommodityInfoWnd.g_Instance != null);
@@ -266,6 +267,12 @@ namespace TELRELIN.Client.Tests
             m_Game.Touch("click CommodityInfoWnd/m_ConfirmButton");
             Assert.Equal("Not enough fame.", m_Game.Label("PopupWnd/m_MessageLabel"));
             m_Game.Touch("click PopupWnd/m_ConfirmButton");
+            m_Game.Touch("click CommodityInfoWnd/m_CancelButton");
+
+            // The equipment article shows its name and the profession it is for.
+            SelectCommodity("Equip 1");
+            Assert.Equal("Equip 1", m_Game.Label("CommodityInfoWnd/m_CommodityName"));
+            Assert.Equal("For Warrior only", m_Game.Label("CommodityInfoWnd/m_EquipComment"));
             m_Game.Touch("click CommodityInfoWnd/m_CancelButton");
         }
 
@@ -331,6 +338,25 @@ namespace TELRELIN.Client.Tests
             m_Game.Touch("click SwitchFeedUnit#2/m_SwitchBtn");
             Assert.Equal("You lack the items for this trade.", m_Game.Label("PopupWnd/m_MessageLabel"));
             m_Game.Touch("click PopupWnd/m_ConfirmButton");
+
+            // Back to the offers: group 2's equipment offer shows its name, profession and recipe, and trades.
+            m_Game.Touch("click MainScreen/m_DisAbleObj7");
+            m_Game.Touch("click m_SwitchUnitTrans1/SwitchUnit");
+            Assert.Equal("Equip 1", m_Game.Label("m_CommodityInformation/m_AwardName"));
+            Assert.Equal("For Warrior only", m_Game.Label("m_CommodityInformation/m_EquipComment"));
+            ItemUnit shards = TouchScreen.Find("SwitchFeedUnit/m_NeedItemGrid/ItemUnit").GetComponent<ItemUnit>();
+            Assert.Equal(16001u, shards.m_DBItem.ItemID);
+            Assert.Equal("[07F83B]5[-][000000]/5[-]", shards.m_Num.text);
+            int equips = m_Fixture.Player.Equips.Count(e => e.uEquipID == 2001 && e.cRank == 2);
+            m_Game.Touch("click SwitchFeedUnit/m_SwitchBtn");
+            Assert.Equal("Trade for Equip 1x1?", m_Game.Label("PopupWnd/m_MessageLabel"));
+            m_Game.Touch("click PopupWnd/m_ConfirmButton");
+            m_Game.Wait(() => Owned(16001) == 0);
+
+            Assert.Equal(equips + 1, m_Fixture.Player.Equips.Count(e => e.uEquipID == 2001 && e.cRank == 2));
+            Assert.Equal(equips + 1, GData.PlayerParams.m_Equips.Values.Count(e => e.uEquipID == 2001 && e.cRank == 2));
+            Assert.DoesNotContain(m_Fixture.Player.Items, i => i.ItemID == 16001);
+            m_Game.Touch("click PopupWnd/m_ConfirmButton");
         }
 
         [Fact]
@@ -357,41 +383,30 @@ namespace TELRELIN.Client.Tests
             m_Game.Touch("click PopupWnd/m_ConfirmButton");
         }
 
-        [Fact]
-        public void AClearedReleaseChapterShowsItsRewardsAndTheClaimGivesThem()
+        void OpenPacks()
         {
-            // Before the award's stage is cleared, the activity button shows the chapter's rewards.
-            m_Game.Touch("click m_ActivityBtnVer3");
-            m_Game.Wait(() => ReleaseChapterAwardWnd.g_Instance != null && ReleaseChapterAwardWnd.g_Instance.GetComponentsInChildren<ReleaseChapterAwardUnit>().Length == 3);
-            Assert.Equal(new[] { "Chapter 1 released", "Rank Stone 1", "Hero Snack" },
-                ReleaseChapterAwardWnd.g_Instance.GetComponentsInChildren<ReleaseChapterAwardUnit>().Select(u => u.m_TitleName.text));
-            m_Game.Touch("click ReleaseChapterAwardWnd/m_ExitBtn");
-
-            // Stage 6, the award's stage, cleared: the next login carries chapter 1.
-            m_Fixture.Player.Rows<DB_MAP_DATA>("maps").Add(new DB_MAP_DATA { lUID = 99, uMapXID = 6, lPlayerID = m_Fixture.Player.LoginId });
-            m_Game.Login();
-            m_Game.Wait(() => TouchScreen.Find("PopupWnd/m_MessageLabel") != null);
-            Assert.Equal("A chapter reward is waiting.", m_Game.Label("PopupWnd/m_MessageLabel"));
-            Assert.Equal(1, GData.PlayerParams.m_ReleaseActivityChapter);
-
-            int stones = Owned(12001);
-            m_Game.Touch("click PopupWnd/m_ConfirmButton");
-            m_Game.Wait(() => GData.PlayerParams.m_ReleaseActivityChapter == 0 && Owned(12001) == stones + 3);
-            m_Game.Touch("wait 0.2");
-            // The rewards popup shows both items of the award.
-            Assert.Equal(2, PopupWnd.g_Instance.m_UnitsGrid.GetComponentsInChildren<ItemUnit>().Length);
-            Assert.Equal(1, m_Fixture.Player.Value("ReleaseChapterTaken"));
-            Assert.Equal(stones + 3, m_Fixture.Player.Items.Single(i => i.ItemID == 12001).Num);
-            m_Game.Touch("click PopupWnd/m_ConfirmButton");
+            m_Game.Touch("click m_ActivityPurchaseBtn");
+            m_Game.Wait(() => ActivityPurchaseWnd.g_Instance != null && ActivityPurchaseWnd.g_Instance.GetComponentsInChildren<ActivityPurchaseUnit>().Length == 3);
         }
 
         [Fact]
         public void ALimitedPackIsBoughtOnceForPoints()
         {
-            m_Game.Touch("click m_ActivityPurchaseBtn");
-            m_Game.Wait(() => ActivityPurchaseWnd.g_Instance != null && ActivityPurchaseWnd.g_Instance.GetComponentsInChildren<ActivityPurchaseUnit>().Length == 3);
+            OpenPacks();
             Assert.Equal(new[] { "Limited packs", "Rank Stone 2", "Hero Snack" },
                 ActivityPurchaseWnd.g_Instance.GetComponentsInChildren<ActivityPurchaseUnit>().Select(u => u.m_TitleName.text));
+            // Without points (the store answers every top-up unpaid) the buy gets the message.
+            m_Game.Touch("click ActivityPurchaseUnit#2/m_PurchaseBtn");
+            m_Game.Wait(() => CommodityInfoWnd.g_Instance != null);
+            m_Game.Touch("click CommodityInfoWnd/m_ConfirmButton");
+            Assert.Equal("Not enough points for this pack.", m_Game.Label("PopupWnd/m_MessageLabel"));
+            m_Game.Touch("click PopupWnd/m_ConfirmButton");
+            Assert.Empty(m_Fixture.Player.Rows<DB_ACTIVITY_PURCHASE_DATA>("activityPurchases"));
+
+            // The points of a paid top-up, which the server gives, come with the next login.
+            m_Fixture.Player.Points = 1000;
+            m_Game.Login();
+            OpenPacks();
             ActivityPurchaseUnit pack = TouchScreen.Find("ActivityPurchaseUnit#2").GetComponent<ActivityPurchaseUnit>();
             long points = m_Fixture.Player.Points;
             int stones = Owned(12002);
@@ -408,6 +423,45 @@ namespace TELRELIN.Client.Tests
             Assert.Equal(points - 50, m_Fixture.Player.Points);
             Assert.Equal(points - 50, GData.PlayerParams.GetPoint());
             Assert.Single(m_Fixture.Player.Rows<DB_ACTIVITY_PURCHASE_DATA>("activityPurchases"));
+        }
+    }
+
+    /// <summary>The release chapter's award, on a player of its own: the battles to its stage spend the stamina and raise
+    /// the level that the shop's energy drink test counts on.</summary>
+    public class ReleaseChapterTests
+    {
+        [Fact]
+        public void AClearedReleaseChapterShowsItsRewardsAndTheClaimGivesThem()
+        {
+            using (Game game = new Game())
+            {
+                game.Login();
+                // Before the award's stage is cleared, the activity button shows the chapter's rewards and the stage to clear.
+                game.Touch("click m_ActivityBtnVer3");
+                game.Wait(() => ReleaseChapterAwardWnd.g_Instance != null && ReleaseChapterAwardWnd.g_Instance.GetComponentsInChildren<ReleaseChapterAwardUnit>().Length == 3);
+                Assert.Equal(new[] { "Chapter 1 released", "Rank Stone 1", "Hero Snack" },
+                    ReleaseChapterAwardWnd.g_Instance.GetComponentsInChildren<ReleaseChapterAwardUnit>().Select(u => u.m_TitleName.text));
+                Assert.Equal("Clear Main 1 stage 2 while the chapter event runs.", ReleaseChapterAwardWnd.g_Instance.GetComponentsInChildren<ReleaseChapterAwardUnit>()[0].m_Comment.text);
+                game.Touch("click ReleaseChapterAwardWnd/m_ExitBtn");
+
+                // Main 1 stage 2, the award's stage, won: the next login carries chapter 1.
+                BattleTests.WinNextStage(game);
+                BattleTests.WinNextStage(game);
+                Assert.Contains(game.Player.Rows<DB_MAP_DATA>("maps"), m => m.uMapXID == 102);
+                game.Login();
+                game.Wait(() => TouchScreen.Find("PopupWnd/m_MessageLabel") != null);
+                Assert.Equal("A chapter reward is waiting.", game.Label("PopupWnd/m_MessageLabel"));
+                Assert.Equal(1, GData.PlayerParams.m_ReleaseActivityChapter);
+
+                int stones = ShopTests.Owned(12001);
+                game.Touch("click PopupWnd/m_ConfirmButton");
+                game.Wait(() => GData.PlayerParams.m_ReleaseActivityChapter == 0 && ShopTests.Owned(12001) == stones + 3);
+                game.Touch("wait 0.2");
+                // The rewards popup shows both items of the award.
+                Assert.Equal(2, PopupWnd.g_Instance.m_UnitsGrid.GetComponentsInChildren<ItemUnit>().Length);
+                Assert.Equal(1, game.Player.Value("ReleaseChapterTaken"));
+                Assert.Equal(stones + 3, game.Player.Items.Single(i => i.ItemID == 12001).Num);
+            }
         }
     }
 }
