@@ -2549,6 +2549,14 @@ public class GameflowController : MonoBehaviour
             }
         }
 
+        foreach (DB_EQUIP_DATA equip in recvparam.Equip)
+        {
+            if (GData.PlayerParams.m_Equips.ContainsKey(equip.lUniqueID) == false)
+            {
+                GData.PlayerParams.m_Equips.Add(equip.lUniqueID, equip);
+            }
+        }
+
         foreach (uint tmp in recvparam.uNormalAward)
         {
             // Each normal award is marked finished at server time, the same way single claims are

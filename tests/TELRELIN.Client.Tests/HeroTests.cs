@@ -396,6 +396,11 @@ namespace TELRELIN.Client.Tests
             {
                 game.Login();
                 game.ClaimQuests();
+                // The quests' two copies of equipment 2006 are in the disintegration list at once.
+                game.Touch("click m_EquipBtnVer3");
+                game.Touch("click SelectEquipWnd/m_EquipBreakDownBtn");
+                game.Wait(() => UnityEngine.Object.FindObjectsOfType<EquipUnit>().Count(u => u.gameObject.activeInHierarchy && u.m_DBEquipData != null && u.m_DBEquipData.uEquipID == 2006) == 2);
+                game.Touch("click MainScreen/m_DisAbleObj6");
 
                 // The first hero draw, for free points, calls hero 3; the seal is dragged and the reveal left.
                 game.Touch("click m_DrawBtnVer3");
