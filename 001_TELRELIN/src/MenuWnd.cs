@@ -198,6 +198,7 @@ public class MenuWnd : MonoBehaviour
 				if(monthlogincontrol!= null)
 				{
 					monthlogincontrol.transform.parent = GData.m_MainPanel.transform;
+					monthlogincontrol.m_MainScreenControl = MainScreenControll.g_Instance;
 					monthlogincontrol.Open(null,false);
 				}
 				break;

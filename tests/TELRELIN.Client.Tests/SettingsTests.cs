@@ -11,7 +11,13 @@ namespace TELRELIN.Client.Tests
     public sealed class LoggedInGame : IDisposable
     {
         public readonly Game Game = new Game();
-        public LoggedInGame() { Game.Login("Alice"); }
+        public LoggedInGame()
+        {
+            Game.Login("Alice");
+            // The day's second login brings the calendar, which takes the day's login reward.
+            Game.Login();
+            Game.CloseCalendar();
+        }
         public void Dispose() { Game.Dispose(); }
     }
 
@@ -161,6 +167,9 @@ namespace TELRELIN.Client.Tests
             MenuWnd menu = MenuWnd.g_Instance;
             ClickEntry("Help");
             Click("HelpWnd/m_MaskObject", () => HelpWnd.g_Instance == null);
+            ClickEntry("Login board");
+            game.Wait(() => MonthLoginControl.g_Instance != null);
+            Click("MonthLogin/m_CloseBtn", () => MonthLoginControl.g_Instance == null);
             ClickEntry("Continue code");
             Assert.Equal(Alice.InviteId, game.Label("MenuWnd/m_ContinueCodeWndInviteCode"));
             ClickEntry("Gift code");
