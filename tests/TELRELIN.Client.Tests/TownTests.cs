@@ -107,9 +107,13 @@ namespace TELRELIN.Client.Tests
             string ana = m_In.Other("Ana").InviteId;
             m_In.Click(Game.Showing("Ana") + "/m_YesBtn", () => GData.PlayerParams.m_Friends.ContainsKey(ana));
             Game.Touch("click m_FriendList");
+            // The phone's clock may run behind the server's (the frames here ran ahead of it): real time passes unseen.
+            System.Threading.Thread.Sleep(Math.Max(0, (int)(GData.ServerTime - DateTime.Now).TotalMilliseconds) + 1000);
             m_In.Click(Game.Showing("Ana") + "/m_VisitBtn", () => TownMain.g_Instance != null);
             Engine.Run(0.5f);
             Assert.Equal("Ana's town", Game.Label("TownMain/m_FriendNameLabel"));
+            // Her monsters stand there already.
+            Game.Wait(() => TownMain.g_Instance.m_TownMonsterList.Count == GameServerStandIn.TownMonsterCount);
             Assert.False(FriendWnd.g_Instance.gameObject.activeSelf);
             // A friend's buildings don't open.
             Game.Touch("click " + Game.Showing("Hostel"));

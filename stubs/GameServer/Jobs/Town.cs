@@ -41,7 +41,8 @@ namespace GameServer
                 monster.unXID = data.id;
                 monster.nHP = data.nHP;
                 monster.nDefense = data.nDefense;
-                monster.dtCreateMonster = DateTime.Now;
+                // They stand in the town from before the visit, whatever the client's clock.
+                monster.dtCreateMonster = DateTime.Today;
                 all.Add(monster);
             }
             return all.Where(m => m.stFriendID == (friendId ?? "")).ToList();
