@@ -412,5 +412,21 @@ namespace TELRELIN.Client.Tests
             Assert.Equal("This is not open yet.", Message());
             CloseMessage();
         }
+
+        [Fact]
+        public void Step23_AGuildFoundedWithTooFewPointsIsRefused()
+        {
+            OpenHall();
+            game.Touch("click GuildHallWnd/m_QuitButton");
+            Confirm();
+            game.Wait(() => GuildMain.g_Instance == null);
+            TypeGuildName("Alice Two");
+            Confirm();
+            game.Wait(() => TouchScreen.Find("PopupWnd/m_MessageLabel") != null);
+            Assert.Equal("Not enough points.", Message());
+            CloseMessage();
+            Assert.Equal(20, Me.FreePoints);
+            Assert.Null(Membership(Me));
+        }
     }
 }

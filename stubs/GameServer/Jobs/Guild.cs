@@ -364,7 +364,7 @@ namespace GameServer
             else if (p.Resources.level < _GAMEVAL_.GetCreateGuildLevelLimit())
                 refused = 5844;
             else if (!SpendGuildPoints(c, p, _GAMEVAL_.GetCreateGuildCostPoint()))
-                refused = 566;
+                refused = 5824;
             if (refused != 0)
             {
                 Log("C2M_CreateGuild: '" + name + "' refused (" + refused + ")");
