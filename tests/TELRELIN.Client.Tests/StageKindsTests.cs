@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using GameServer;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
@@ -31,10 +32,22 @@ namespace TELRELIN.Client.Tests
             return GData.m_MainPanel.GetComponentsInChildren<PopupWnd>().Select(p => p.m_MessageLabel.text).ToArray();
         }
 
-        /// <summary>Wins the next stage of Main 1 and goes back to the main screen.</summary>
-        static void Clear(Game game)
+        /// <summary>Wins the next stage of Main 1, lets report (if given) look at its win report, and goes back to the main screen.</summary>
+        static void Clear(Game game, Action report = null)
         {
-            BattleTests.WinNextStage(game);
+            game.Touch("click m_AdventureBtn");
+            game.Wait(() => TouchScreen.Find("m_ChapterObjGrid/001") != null);
+            game.Touch("click m_ChapterObjGrid/001");
+            game.Touch("click MapPointObj");
+            game.Wait(() => TeamWnd.g_Instance != null);
+            game.Touch("click TeamWnd/m_Btn");
+            Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance != null, 180f, false), "no win report");
+            game.Wait(() => TouchScreen.Find("BattleReportWin/m_GetExp") != null);
+            if (report != null)
+                report();
+            Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance == null || game.Touch(TouchScreen.Find("BattleReportWin/m_BottomTip") != null
+                ? "click BattleReportWin/m_BottomTip" : TouchScreen.Find("BattleReportWin/m_LevelUpWnd") != null
+                ? "click BattleReportWin/m_LevelUpWnd" : "click BattleReportWin/m_BackToTown") == null, 60f), "the report stays");
             game.Touch("click MainScreen/m_DisAbleObj6");
             game.Wait(() => MainMapWnd.g_Instance == null);
         }
@@ -53,7 +66,10 @@ namespace TELRELIN.Client.Tests
                 Assert.False(GData.PlayerParams.IsCanFightTogether());
                 game.Touch("click PopupWnd/m_ConfirmButton");
 
-                Clear(game);
+                // Stage 2's first clear gives 2 Hero Snacks; its report shows them in its own box, not again among the drops.
+                int snacks = game.Player.Items.Where(i => i.ItemID == 13001).Sum(i => i.Num);
+                Clear(game, () => Assert.Equal(game.Player.Items.Where(i => i.ItemID == 13001).Sum(i => i.Num) - snacks,
+                    BattleReportWin.g_Instance.m_BoxGrid.GetComponentsInChildren<Box>().Where(b => b.m_ItemData != null && b.m_ItemData.ItemID == 13001).Sum(b => b.m_ItemData.Num)));
                 Assert.Equal(new[] { "Fight-together stages are open." }, Popups());
                 Assert.Equal("done", PlayerPrefs.GetString("UnlockMessage-FightTogether"));
             }

@@ -208,11 +208,13 @@ namespace GameServer
                     }
                 }
 
+                List<DB_ITEM_DATA> saved = new List<DB_ITEM_DATA>();
                 List<DB_MAP_DATA> maps = player.Rows<DB_MAP_DATA>("maps");
                 DB_MAP_DATA record = maps.FirstOrDefault(m => m.uMapXID == map.id && m.cMapDifficulty == difficulty);
                 if (record == null)
                 {
-                    // The first clear records the stage (which opens the next one) and gives its reward.
+                    // The first clear records the stage (which opens the next one) and gives its reward,
+                    // which the report shows in its own box, not among the drops.
                     record = new DB_MAP_DATA();
                     record.lUID = maps.Count == 0 ? 1 : maps.Max(m => m.lUID) + 1;
                     record.lPlayerID = player.LoginId;
@@ -220,14 +222,13 @@ namespace GameServer
                     record.cMapDifficulty = difficulty;
                     maps.Add(record);
                     if (_GAMEDATA_<uint, _ITEMDATA_>.GetData(map.uFirstRewardItemID) != null)
-                        drops.AddRange(Enumerable.Repeat(map.uFirstRewardItemID, map.uFirstRewardItemNum));
+                        saved.Add(ShopGoods.AddItem(player, map.uFirstRewardItemID, map.uFirstRewardItemNum));
                 }
                 record.lClearTime = DateTime.Now;
                 reply.bGetStars = new byte[3];
                 reply.bOldStars = (byte[])record.bAchievements.Clone();
 
                 List<DB_ITEM_DATA> got = new List<DB_ITEM_DATA>();
-                List<DB_ITEM_DATA> saved = new List<DB_ITEM_DATA>();
                 foreach (IGrouping<uint, uint> drop in drops.GroupBy(d => d))
                 {
                     DB_ITEM_DATA item = ShopGoods.AddItem(player, drop.Key, drop.Count());
