@@ -41,6 +41,12 @@ namespace TELRELIN.Client.Tests
             using (Game game = new Game())
             {
                 game.Login();
+                // A stage's set points bring a first shard; the support stages' notice is confirmed.
+                BattleTests.WinNextStage(game);
+                game.Touch("click MainScreen/m_DisAbleObj6");
+                game.Wait(() => TouchScreen.Find("PopupWnd/m_ConfirmButton") != null);
+                game.Touch("click PopupWnd/m_ConfirmButton");
+                Assert.Equal(1, ItemCount(game.Player, 18001));
                 FightBossObj card = OpenBossTab(game);
                 Assert.Equal("Golem lair-Alice", game.Label("FightBossObj/m_StageName"));
                 Assert.Equal("300 / 300", game.Label("FightBossObj/m_HPValue"));
@@ -66,9 +72,10 @@ namespace TELRELIN.Client.Tests
                 DB_FIGHTBOSS_DATA boss = game.Player.Rows<DB_FIGHTBOSS_DATA>("fightBoss").Single();
                 Assert.Equal(0, boss.iHp);
                 Assert.Equal(game.Player.InviteId, game.Player.Rows<DB_AWARDFIGHTBOSS_DATA>("fightBossAward").Single().KillInviteid);
-                // The slayer's 3 and the top damage's 2 shards, and 1 from the set-point tier that the golem's points reach.
-                Assert.Equal(3 + 2 + 1, ItemCount(game.Player, 18001));
-                Assert.Equal(3 + 2 + 1, GData.PlayerParams.m_Items.Values.Where(i => i.ItemID == 18001).Sum(i => i.Num));
+                // The report lists the slayer's 3 and the top damage's 2 shards, which join the stage's one.
+                Assert.Equal(new[] { 3 + 2 }, BattleReportWin.g_Instance.m_BoxGrid.GetComponentsInChildren<Box>().Where(b => b.m_ItemData != null && b.m_ItemData.ItemID == 18001).Select(b => b.m_ItemData.Num));
+                Assert.Equal(1 + 3 + 2, ItemCount(game.Player, 18001));
+                Assert.Equal(1 + 3 + 2, GData.PlayerParams.m_Items.Values.Where(i => i.ItemID == 18001).Sum(i => i.Num));
             }
         }
 

@@ -209,8 +209,9 @@ namespace GameServer
                 {
                     award.KillInviteid = player.InviteId;
                     boss.SettlementTime = DateTime.Now;
-                    reply.saveItems = GiveBossAwards(player, boss, award).ToArray();
-                    reply.GetAward.ItemDatas = reply.saveItems.Select(i => DB_ITEM_DATA.CreateItem(i.ItemID, i.Num, player.LoginId)).ToArray();
+                    List<DB_ITEM_DATA> given = new List<DB_ITEM_DATA>();
+                    reply.saveItems = GiveBossAwards(player, boss, award, given).ToArray();
+                    reply.GetAward.ItemDatas = given.GroupBy(i => i.ItemID).Select(g => DB_ITEM_DATA.CreateItem(g.Key, g.Sum(i => i.Num), player.LoginId)).ToArray();
                 }
                 Log("C2M_BattleEnd: fight boss " + boss.id + ", damage " + damage + ", health left " + boss.iHp);
             }
@@ -220,8 +221,8 @@ namespace GameServer
             return true;
         }
 
-        /// <summary>Each award rule of the boss stage's group to its winner; the fighter's own item rows are returned.</summary>
-        List<DB_ITEM_DATA> GiveBossAwards(Player fighter, DB_FIGHTBOSS_DATA boss, DB_AWARDFIGHTBOSS_DATA award)
+        /// <summary>Each award rule of the boss stage's group to its winner; the fighter's own item rows are returned, and what they got is added to given.</summary>
+        List<DB_ITEM_DATA> GiveBossAwards(Player fighter, DB_FIGHTBOSS_DATA boss, DB_AWARDFIGHTBOSS_DATA award, List<DB_ITEM_DATA> given)
         {
             List<DB_ITEM_DATA> mine = new List<DB_ITEM_DATA>();
             _MAPDATA_ map = _GAMEDATA_<uint, _MAPDATA_>.GetData(boss.uMapXID);
@@ -238,7 +239,10 @@ namespace GameServer
                 }
                 DB_ITEM_DATA item = ShopGoods.AddItem(p, rule.uAwardID, rule.nAwardNum);
                 if (p == fighter && item != null)
+                {
                     mine.Add(item);
+                    given.Add(DB_ITEM_DATA.CreateItem(rule.uAwardID, rule.nAwardNum, p.LoginId));
+                }
             }
             return mine.Distinct().ToList();
         }
