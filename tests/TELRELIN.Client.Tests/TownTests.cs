@@ -262,7 +262,7 @@ namespace TELRELIN.Client.Tests
         }
     }
 
-    /// <summary>One account with the buildings' items and a hero of the library's collection; each test logs in again and goes to a building from the main screen.</summary>
+    /// <summary>One account with the hostel's flowers and a hero of the library's collection; each test logs in again and goes to a building from the main screen.</summary>
     public sealed class BuildingFixture : IDisposable
     {
         public readonly Game Game = new Game();
@@ -271,12 +271,9 @@ namespace TELRELIN.Client.Tests
         {
             Game.Login("Bea");
             Player p = Game.Player;
-            foreach (uint id in new uint[] { 17001, 15101 })
-            {
-                DB_ITEM_DATA item = DB_ITEM_DATA.CreateItem(id, 10, p.LoginId);
-                item.lUniqueID = p.NewUid(item.lUniqueID);
-                p.Items.Add(item);
-            }
+            DB_ITEM_DATA item = DB_ITEM_DATA.CreateItem(15101, 10, p.LoginId);
+            item.lUniqueID = p.NewUid(item.lUniqueID);
+            p.Items.Add(item);
             p.Points = 100;
             ShopGoods.AddHero(p, 101, 1);
             // The day's second login brings the calendar.
@@ -316,8 +313,19 @@ namespace TELRELIN.Client.Tests
         }
 
         [Fact]
-        public void TheLaboratoryResearchesAHeroForAReagent()
+        public void TheLaboratoryResearchesAHeroForAReagentBoughtInTheTownShop()
         {
+            OpenBuilding("Shop", () => SelectCocWnd.g_Instance != null);
+            Game.Touch("click SelectCocWnd/m_CocWndBtn");
+            Func<CommodityUnit> cell = () => CocWnd.g_Instance.GetComponentsInChildren<CommodityUnit>().FirstOrDefault(u => u.GetComponentsInChildren<ItemUnit>().Any(i => i.m_ItemXml != null && i.m_ItemXml.id == 17001));
+            Game.Wait(() => CocWnd.g_Instance != null && cell() != null);
+            Game.Touch("click " + Game.PathOf(cell()));
+            Game.Wait(() => CommodityInfoWnd.g_Instance != null);
+            Game.Touch("click CommodityInfoWnd/m_ConfirmButton");
+            Game.Touch("click PopupWnd/m_ConfirmButton");
+            Game.Wait(() => GData.PlayerParams.m_Items.Values.Any(i => i.ItemID == 17001));
+            Game.Touch("click MainScreen/m_DisAbleObj6");
+
             OpenBuilding("Laboratory", () => LaboratoryWnd.g_Instance != null);
             Game.Touch("click m_PlusImg");
             Game.Touch("click " + Game.Showing("Hero 1", "m_Grid"));
@@ -325,7 +333,7 @@ namespace TELRELIN.Client.Tests
             PullLever();
             Assert.Equal("Use 1 Lab Reagent to research " + hero.HeroData.pName + "?", Game.Label("PopupWnd/m_MessageLabel"));
             Game.Touch("click PopupWnd/m_ConfirmButton");
-            Game.Wait(() => LaboratoryWnd.g_Instance.m_ItemNum.text == "9/1");
+            Game.Wait(() => LaboratoryWnd.g_Instance.m_ItemNum.text == "0/1");
             Engine.Run(1.5f);
             DB_HERO_DATA server = Me.Heroes.First(h => h.heroID == 1001);
             Assert.Equal(server.lab_atk, hero.lab_atk);
@@ -333,7 +341,7 @@ namespace TELRELIN.Client.Tests
             Assert.Equal(server.lab_crit, hero.lab_crit);
             Assert.Equal((hero.nAttack - hero.lab_atk) + "(" + hero.lab_atk + "/50)", Game.Label("LaboratoryWnd/m_HeroValue0"));
             Assert.True(LaboratoryWnd.g_Instance.m_ResultGroup.activeSelf);
-            Assert.Equal(9, Me.Items.Where(i => i.ItemID == 17001).Sum(i => i.Num));
+            Assert.Equal(0, Me.Items.Where(i => i.ItemID == 17001).Sum(i => i.Num));
         }
 
         [Fact]
