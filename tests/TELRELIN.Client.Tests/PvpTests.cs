@@ -210,6 +210,8 @@ namespace TELRELIN.Client.Tests
             Assert.Equal(new[] { "Ranks 1-10 1000 gold for the top 10 in challenges." }, Awards(wnd));
             // The titles of the overall board and the floor's.
             Click("TowerWnd/m_RightButton", () => wnd.m_TitleLabel.text == "Overall ranking");
+            // The overall board's own tab lists the activity's awards.
+            Click("TowerWnd/m_TypeTags6", () => Awards(wnd).SequenceEqual(new[] { "Ranks 1-10 1000 gold for the top 10 in battles joined." }));
             Click("TowerWnd/m_LeftButton", () => wnd.m_TitleLabel.text == "Floor ranking");
         }
 

@@ -26,6 +26,8 @@ namespace GameServer
 
         /// <summary>The arena activities' param0: the _PVPDESIGNATION_ group whose titles PVPAutomaticSkill gives in their fights.</summary>
         public const int PvpDesignationGroup = 1;
+        /// <summary>The tower activity's param1: the _TOWER_BOSS_AWARD_DATA group that the tower window's overall board lists.</summary>
+        public const int TowerAwardGroup = 1;
 
         /// <summary>The mode activities: each runs all of this week (id = type * 100 + 1).</summary>
         static DB_ACTIVITY_DATA[] ModeActivities()
@@ -42,6 +44,8 @@ namespace GameServer
                 a.time_end = 700;
                 if (type == DB_ACTIVITY_DATA.PVP_1V1 || type == DB_ACTIVITY_DATA.PVP_3V3)
                     a.param0 = PvpDesignationGroup;
+                else if (type == DB_ACTIVITY_DATA.TOWER_BOSS)
+                    a.param1 = TowerAwardGroup;
                 return a;
             }).ToArray();
         }
