@@ -211,14 +211,14 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (!IsSerialized(f)) continue;
+                    // a field that the code sets itself from GetComponent holds nothing in the prefab: the component
+                    // stands beside its owner, which the code asks for it only where it wants it
+                    if (Use(f).FromGetComponent.Contains(f.MetadataToken)) continue;
                     // a field hidden from the inspector holds in the prefab no object but what the code gives it:
-                    // a reference stays null, a list or array of them is empty
-                    if (f.IsDefined(typeof(HideInInspector), true) && HoldsObjects(f.FieldType))
-                    {
-                        if (f.GetValue(c) == null && f.FieldType != f.FieldType.GetElementType() && !typeof(Object).IsAssignableFrom(f.FieldType))
-                            f.SetValue(c, f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Activator.CreateInstance(f.FieldType));
-                        continue;
-                    }
+                    // a reference stays null, a list or array that the code starts empty stays so; one that the code
+                    // leaves without a value is the prefab's own, holding as many as the code makes in its place
+                    bool hidden = f.IsDefined(typeof(HideInInspector), true) && HoldsObjects(f.FieldType);
+                    if (hidden && (f.GetValue(c) != null || typeof(Object).IsAssignableFrom(f.FieldType))) continue;
                     object cur = f.GetValue(c);
                     // an array that the code sized but left empty gets its element objects, as the prefab's array would hold them
                     Array arr = cur as Array;
@@ -227,8 +227,16 @@ namespace UnityEngine
                             if (!(arr.GetValue(i) is Object) || !Object.IsAlive((Object)arr.GetValue(i)))
                                 arr.SetValue(PlaceholderChild(arr.GetType().GetElementType(), f.Name + i, c, depth), i);
                     if (cur is Object ? Object.IsAlive((Object)cur) : cur != null) continue;
-                    object v = FillValue(f.FieldType, f.Name, c, depth);
+                    object v = FillValue(f.FieldType, f.Name, c, depth, hidden ? CodeCount(f) : PlaceholderListLength);
                     if (v != null) f.SetValue(c, v);
+                    // a part named for its component (BattleMainUI._AutoBtn: BattleAutoBtn, a class named as the owner's
+                    // first word and the field) carries it, as the prefab's part does
+                    Type named = v is GameObject ? NamedPart(f) : null;
+                    if (named != null) ((GameObject)v).AddComponentInternal(named, depth + 1);
+                    // a part of the owner's own code that no code reads is one that nothing shows: the prefab keeps it hidden
+                    if (v is Component && ((Component)v).transform.m_Parent == c.transform && v.GetType().Assembly == f.DeclaringType.Assembly
+                        && !Use(f).Read.Contains(f.MetadataToken))
+                        ((Component)v).gameObject.SetActiveQuiet(false);
                     // a part whose parent the code takes (part.transform.parent) hangs in the prefab from a holder of
                     // its own, not from the owner, which the code would else move or scale in the holder's stead
                     Transform vt = v is GameObject ? ((GameObject)v).transform : v is Component ? ((Component)v).transform : null;
@@ -259,13 +267,77 @@ namespace UnityEngine
             return set.Contains(f.MetadataToken);
         }
 
-        static bool Calls(MethodInfo m, byte[] il, int at, string name)
+        sealed class CodeUse { internal HashSet<int> Read = new HashSet<int>(), FromGetComponent = new HashSet<int>(); }
+        static readonly Dictionary<Module, CodeUse> s_Use = new Dictionary<Module, CodeUse>();
+
+        // The fields that some method of their module reads (ldfld, ldflda), and those that it sets (stfld) right
+        // from a component's GetComponent
+        static CodeUse Use(FieldInfo f)
+        {
+            CodeUse use;
+            if (!s_Use.TryGetValue(f.Module, out use))
+            {
+                s_Use[f.Module] = use = new CodeUse();
+                foreach (Type t in f.Module.GetTypes())
+                    foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        MethodBody body = m.GetMethodBody();
+                        byte[] il = body != null ? body.GetILAsByteArray() : null;
+                        for (int i = 0; il != null && i + 5 <= il.Length; i++)
+                        {
+                            if (il[i] == 0x7B || il[i] == 0x7C) use.Read.Add(BitConverter.ToInt32(il, i + 1));
+                            if (il[i] == 0x7D && i >= 5 && Calls(m, il, i - 5, "GetComponent", typeof(Component)))
+                                use.FromGetComponent.Add(BitConverter.ToInt32(il, i + 1));
+                        }
+                    }
+            }
+            return use;
+        }
+
+        // How many of a list the code makes itself: the bound (ldc.i4 then clt or blt) of the loop of a method of
+        // its class that adds to it
+        static int CodeCount(FieldInfo f)
+        {
+            foreach (MethodInfo m in f.DeclaringType.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                MethodBody body = m.GetMethodBody();
+                byte[] il = body != null ? body.GetILAsByteArray() : null;
+                bool adds = false;
+                for (int i = 0; il != null && i + 12 <= il.Length && !adds; i++)
+                    adds = il[i] == 0x7B && BitConverter.ToInt32(il, i + 1) == f.MetadataToken && (Calls(m, il, i + 6, "Add", null) || Calls(m, il, i + 7, "Add", null));
+                for (int i = 0; adds && i + 3 <= il.Length; i++)
+                {
+                    int n = il[i] >= 0x16 && il[i] <= 0x1E ? il[i] - 0x16 : -1, at = i + 1;
+                    if (il[i] == 0x1F) { n = il[i + 1]; at = i + 2; }
+                    if (n > 0 && at + 1 < il.Length && (il[at] == 0xFE && il[at + 1] == 0x04 || il[at] == 0x32 || il[at] == 0x3F)) return n;
+                }
+            }
+            return PlaceholderListLength;
+        }
+
+        // The component class that a GameObject field is named for: its name is a first part of the owner's class
+        // name followed by the field's name without its m_ or _
+        static Type NamedPart(FieldInfo f)
+        {
+            string stem = f.Name.StartsWith("m_", StringComparison.Ordinal) ? f.Name.Substring(2) : f.Name.TrimStart('_');
+            foreach (Type t in f.DeclaringType.Assembly.GetTypes())
+                if (typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && t != f.DeclaringType && stem.Length > 0 && t.Name.Length > stem.Length
+                    && t.Name.EndsWith(stem, StringComparison.Ordinal) && f.DeclaringType.Name.StartsWith(t.Name.Substring(0, t.Name.Length - stem.Length), StringComparison.Ordinal))
+                    return t;
+            return null;
+        }
+
+        static bool Calls(MethodInfo m, byte[] il, int at, string name) { return Calls(m, il, at, name, typeof(Object)); }
+
+        // a call of the method named, declared by the type given (null: any; Object: any of the engine's)
+        static bool Calls(MethodInfo m, byte[] il, int at, string name, Type declaring)
         {
             if (il[at] != 0x28 && il[at] != 0x6F) return false;   // call, callvirt
             try
             {
                 MethodBase callee = m.Module.ResolveMethod(BitConverter.ToInt32(il, at + 1));
-                return callee.Name == name && callee.DeclaringType.Assembly == typeof(Object).Assembly;
+                return callee.Name == name && (declaring == null || callee.DeclaringType == declaring
+                    || declaring == typeof(Object) && callee.DeclaringType.Assembly == typeof(Object).Assembly);
             }
             catch (Exception) { return false; }
         }
@@ -277,13 +349,13 @@ namespace UnityEngine
             return typeof(Object).IsAssignableFrom(t);
         }
 
-        static object FillValue(Type ft, string fieldName, Component owner, int depth)
+        static object FillValue(Type ft, string fieldName, Component owner, int depth, int count = PlaceholderListLength)
         {
             if (ft == typeof(string)) return "";
             if (ft.IsArray)
             {
                 Type et = ft.GetElementType();
-                List<object> items = FillList(et, fieldName, owner, depth);
+                List<object> items = FillList(et, fieldName, owner, depth, count);
                 Array a = Array.CreateInstance(et, items.Count);
                 for (int i = 0; i < items.Count; i++) a.SetValue(items[i], i);
                 return a;
@@ -291,11 +363,11 @@ namespace UnityEngine
             if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
             {
                 IList l = (IList)Activator.CreateInstance(ft);
-                foreach (object o in FillList(ft.GetGenericArguments()[0], fieldName, owner, depth)) l.Add(o);
+                foreach (object o in FillList(ft.GetGenericArguments()[0], fieldName, owner, depth, count)) l.Add(o);
                 return l;
             }
             if (typeof(GameObject) == ft || typeof(Component).IsAssignableFrom(ft))
-                return IsSingleton(ft) ? Enclosing(ft, owner) : KeepsOwnerUnserialized(ft, owner) ? Beside(ft, owner, depth)
+                return IsSingleton(ft) || BackReference(ft, owner) ? Enclosing(ft, owner) : KeepsOwnerUnserialized(ft, owner) ? Beside(ft, owner, depth)
                     : depth < MaxFillDepth ? PlaceholderChild(ft, fieldName, owner, depth) : null;
             if (typeof(Object).IsAssignableFrom(ft)) return null;
             if (!ft.IsValueType && ft.IsDefined(typeof(SerializableAttribute), false) && depth < MaxFillDepth)
@@ -327,6 +399,12 @@ namespace UnityEngine
             return null;
         }
 
+        // ...and so does a field of the game's own class that a component above holds (BattleAutoBtn.m_BattleMainUI)
+        static bool BackReference(Type t, Component owner)
+        {
+            return t.Assembly == owner.GetType().Assembly && Enclosing(t, owner) != null;
+        }
+
         // A part that keeps its owner only in a field no prefab fills (not serialized) takes the owner with
         // GetComponent: the prefab holds the two on one object
         static bool KeepsOwnerUnserialized(Type t, Component owner)
@@ -349,11 +427,11 @@ namespace UnityEngine
             return owner.gameObject.AddComponentInternal(t, depth);
         }
 
-        static List<object> FillList(Type et, string fieldName, Component owner, int depth)
+        static List<object> FillList(Type et, string fieldName, Component owner, int depth, int count)
         {
             List<object> r = new List<object>();
             if ((et == typeof(GameObject) || typeof(Component).IsAssignableFrom(et)) && depth < MaxFillDepth)
-                for (int i = 0; i < PlaceholderListLength; i++)
+                for (int i = 0; i < count; i++)
                 {
                     object o = PlaceholderChild(et, fieldName + i, owner, depth);
                     if (o == null) break;

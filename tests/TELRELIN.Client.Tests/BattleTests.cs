@@ -12,6 +12,8 @@ namespace TELRELIN.Client.Tests
     {
         static Player Saved(Game game) { return game.Player; }
 
+        static string Sprite(string path) { return GameObject.HeldComponents<UISprite>(TouchScreen.Find(path))[0].spriteName; }
+
         /// <summary>From the main screen or the stage map to the first chapter's stage list.</summary>
         static void OpenFirstChapter(Game game)
         {
@@ -79,12 +81,17 @@ namespace TELRELIN.Client.Tests
                 Assert.Equal(1f, Time.timeScale);
                 Assert.Equal(errors, UnityEngine.Debug.ErrorCount);
 
-                // The auto and speed-up buttons carry their components, as on the battle window.
-                TouchScreen.Find("_AutoBtn").GetComponent<BattleAutoBtn>();
-                TouchScreen.Find("_SpeedUpBtn").GetComponent<BattleSpeedUpBtn>();
+                // No first reward in this battle: its panel stays hidden.
+                Assert.Null(TouchScreen.Find("_battleFirstReward"));
+
+                // A tap switches auto on (kept for the next battles) and one speeds the battle up, as the button shows.
+                Assert.Equal("Battle (31)", Sprite("_AutoBtn/m_BG"));
+                Assert.Equal("SpeedUp1", Sprite("_SpeedUpBtn/m_BG"));
                 game.Touch("click _AutoBtn");
                 game.Touch("click _SpeedUpBtn");
                 Assert.Equal(1, PlayerPrefs.GetInt("BattleAuto"));
+                Assert.Equal("Battle (30)", Sprite("_AutoBtn/m_BG"));
+                Assert.Equal("SpeedUp2", Sprite("_SpeedUpBtn/m_BG"));
                 Assert.Equal(1.3f, Time.timeScale);
 
                 // The auto battle runs through its two waves without standing still.
@@ -116,6 +123,18 @@ namespace TELRELIN.Client.Tests
                 game.CloseCalendar();
                 Assert.Equal(17, Saved(game).Resources.ap);
                 Assert.Equal("17/21", game.Label("MainScreen/m_MainAP"));
+
+                // The next stage's battle (102) starts without an error, with auto still on.
+                errors = UnityEngine.Debug.ErrorCount;
+                OpenFirstChapter(game);
+                Assert.Equal("Main 1 stage 2", game.Label("MapPointObj/m_Title"));
+                game.Touch("click MapPointObj");
+                game.Wait(() => TeamWnd.g_Instance != null);
+                game.Touch("click TeamWnd/m_Btn");
+                game.Wait(() => BattleMain._instance != null && BattleMain._instance._allMonsterUnitList.Count > 0);
+                Engine.Run(3f);
+                Assert.Equal("Battle (30)", Sprite("_AutoBtn/m_BG"));
+                Assert.Equal(errors, UnityEngine.Debug.ErrorCount);
             }
         }
 

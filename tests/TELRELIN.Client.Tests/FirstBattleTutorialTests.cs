@@ -20,8 +20,6 @@ namespace TELRELIN.Client.Tests
                 game.Wait(() => BattleMain._instance != null && TutorialTests.Shows(speedUp));
                 Assert.NotNull(TouchScreen.Find("TutorialWnd/m_Arrow"));
                 Assert.Equal(2, BattleMain._instance._allPlayerUnitList.Count);
-                // The speed-up button carries its component, as on the battle window.
-                TouchScreen.Find("_SpeedUpBtn").GetComponent<BattleSpeedUpBtn>();
                 // The tap speeds the battle up and starts the heroes and the monsters.
                 TutorialTests.Tap(game, () => TutorialWnd.g_Instance.bSetEvent);
                 Assert.Equal(1.5f, Time.timeScale);

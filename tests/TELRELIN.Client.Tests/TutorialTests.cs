@@ -126,7 +126,6 @@ namespace TELRELIN.Client.Tests
                 // The battle of stage 101, won; its report moves the lesson on, and closing it records the lesson.
                 Tap(game, () => !TutorialWnd.g_Instance.gameObject.activeSelf);
                 game.Wait(() => BattleMain._instance != null && BattleMain._instance._allMonsterUnitList.Count > 0);
-                TouchScreen.Find("_SpeedUpBtn").GetComponent<BattleSpeedUpBtn>();
                 game.Touch("click PopupWnd/m_ConfirmButton");
                 game.Touch("click _AutoBtn");
                 game.Touch("click _SpeedUpBtn");
