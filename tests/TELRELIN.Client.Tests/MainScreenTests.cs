@@ -103,8 +103,13 @@ namespace TELRELIN.Client.Tests
             Assert.Equal("3", game.Label("MainScreen/m_QuestRequest"));
             Assert.Equal("2", game.Label("MainScreen/m_NewAward"));
 
+            // The team window shows team 1's heroes in its four slots.
             game.Touch("click MainScreen/m_TeamButton");
             game.Wait(() => TeamWnd.g_Instance != null && MainScreenControll.g_Instance.m_DisAbleObj[6].activeSelf);
+            List<string> team = player.Heroes.Where(h => h.acParty[0] != 0).Select(h => h.HeroData.pName).ToList();
+            Assert.NotEmpty(team);
+            Assert.Equal(team.OrderBy(n => n), Enumerable.Range(0, team.Count).Select(i => game.Label("TeamWnd/m_cuiTeamHeroList" + i + "/_labelHeroName")).OrderBy(n => n));
+            Assert.Null(TouchScreen.Find("TeamWnd/m_cuiTeamHeroList4"));
             game.Touch("click MainScreen/m_DisAbleObj6");
             game.Wait(() => TeamWnd.g_Instance == null);
             Assert.True(MainScreenControll.g_Instance.m_DisAbleObj[0].activeSelf);
@@ -208,12 +213,18 @@ namespace TELRELIN.Client.Tests
             ClosePopup();
             Assert.DoesNotContain(player.Rows<DB_AWARD_DATA>("award"), a => a.uAwardID == 102);
 
-            // A change of the party counts the step, which is then claimed.
+            // A change of the party counts the step, which is then claimed: Organize puts the strongest heroes
+            // in the slots, and the server keeps that party.
             game.Touch("click MainScreen/m_TeamButton");
             game.Wait(() => TeamWnd.g_Instance != null);
             game.Touch("click TeamWnd/m_OrganizeButton");
             game.Touch("click PopupWnd/m_ConfirmButton");
             game.Wait(() => game.Label("MainScreen/m_NewComerNum") == "Progress 1/1");
+            List<DB_HERO_DATA> slots = TeamWnd.g_Instance.m_cuiTeamHeroList.Select(h => h.m_dbHeroData).ToList();
+            Assert.Equal(player.Heroes.Count, slots.Count(h => h != null));
+            for (int i = 0; i < player.Heroes.Count; i++)
+                Assert.Equal(i + 1, player.Heroes.Single(h => h.lUniqueID == slots[i].lUniqueID).acParty[0]);
+            Assert.Equal(player.Heroes.Count, player.Heroes.Count(h => h.acParty[0] != 0));
             game.Touch("click MainScreen/m_DisAbleObj6");
             game.Wait(() => TeamWnd.g_Instance == null);
             game.Touch("click MainScreen/m_NewComerGetBtn");
