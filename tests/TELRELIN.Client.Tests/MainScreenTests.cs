@@ -218,6 +218,9 @@ namespace TELRELIN.Client.Tests
             game.Touch("click MainScreen/m_TeamButton");
             game.Wait(() => TeamWnd.g_Instance != null);
             game.Touch("click TeamWnd/m_OrganizeButton");
+            // (a slot is empty: the popup offers Fill besides Confirm, which organizes the whole party)
+            Assert.Equal("Organize", game.Label("PopupWnd/m_TitleLabel"));
+            Assert.Equal("Fill", game.Label("PopupWnd/m_CancelButton"));
             game.Touch("click PopupWnd/m_ConfirmButton");
             game.Wait(() => game.Label("MainScreen/m_NewComerNum") == "Progress 1/1");
             List<DB_HERO_DATA> slots = TeamWnd.g_Instance.m_cuiTeamHeroList.Select(h => h.m_dbHeroData).ToList();
