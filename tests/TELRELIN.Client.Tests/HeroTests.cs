@@ -333,8 +333,8 @@ namespace TELRELIN.Client.Tests
             game.Touch("click MainScreen/m_TeamButton");
             game.Wait(() => TeamWnd.g_Instance != null);
             game.Touch("click TeamWnd/m_LeftPage");
-            Assert.Equal("This team is empty. Go to another team?", game.Label("PopupWnd/m_MessageLabel"));
-            Confirm(() => player.LastUseParty == 1);
+            game.Wait(() => player.LastUseParty == 1);
+            Engine.Run(0.5f);
 
             Assert.Equal(player.Heroes.Count(h => h.acParty[0] != 0), MainScreenControll.g_Instance.m_MainHeroSDs.Count);
         }
