@@ -199,6 +199,13 @@ namespace TELRELIN.Client.Tests
                 Assert.Equal(uid, GData.PlayerParams.GetHerosByParty(2).Values.Single().lUniqueID);
                 DB_HERO_DATA mate = helper._dbHeroData;
                 Assert.Contains(BattleMain._instance._allPlayerUnitList, u => u._unitData._dbHeroData.lUniqueID == mate.lUniqueID && u._unitData._dbHeroData.heroID == mate.heroID);
+
+                // After the win, the report's taps end in the offer to ask the helper, not yet a friend, for friendship.
+                Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance != null, 180f, false), "no win report");
+                Assert.True(Engine.RunUntil(() => TouchScreen.Find("PopupWnd") != null || game.Touch(TouchScreen.Find("BattleReportWin/m_LevelUpWnd") != null
+                    ? "click BattleReportWin/m_LevelUpWnd" : "click BattleReportWin/m_BottomTip") == null, 60f), "no friend offer");
+                Assert.Equal("Send this player a friend request?", game.Label("PopupWnd/m_MessageLabel"));
+                Assert.Equal(helper._labelPlayerName.text, PopupWnd.g_Instance.m_FriendNameLabel.text);
             }
         }
 

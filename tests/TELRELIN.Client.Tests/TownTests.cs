@@ -87,6 +87,7 @@ namespace TELRELIN.Client.Tests
             Game.Touch("type m_IDInput " + mio);
             Game.Touch("click m_Search");
             Game.Wait(() => PopupWnd.g_Instance != null && PopupWnd.g_Instance.m_FriendNameLabel.text == "Mio");
+            Assert.Equal("Send this player a friend request?", Game.Label("PopupWnd/m_MessageLabel"));
             Game.Touch("click PopupWnd/m_ConfirmButton");
             Game.Wait(() => GData.PlayerParams.m_CheckAddFriendList.ContainsKey(mio));
             Assert.Single(m_In.Other("Mio").Rows<TELRELIN.Network.Protocols.GameClient.GameServer.M2C_DB_CHECKFRIEND_DATA>("friendRequests"));
