@@ -39,8 +39,9 @@ namespace TELRELIN.Client.Tests
             }
         }
 
-        /// <summary>Plays the first chapter's newest open stage to its win and taps through the report to the stage map.</summary>
-        internal static void WinNextStage(Game game)
+        /// <summary>Plays the first chapter's newest open stage to its win, lets report (if given) look at its win report,
+        /// and taps through the report to the stage map.</summary>
+        internal static void WinNextStage(Game game, Action report = null)
         {
             OpenFirstChapter(game);
             game.Touch("click MapPointObj");
@@ -48,6 +49,11 @@ namespace TELRELIN.Client.Tests
             game.Touch("click TeamWnd/m_Btn");
             game.Wait(() => BattleMain._instance != null && BattleMain._instance._allMonsterUnitList.Count > 0);
             Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance != null, 180f, false), "no win report");
+            if (report != null)
+            {
+                game.Wait(() => TouchScreen.Find("BattleReportWin/m_GetExp") != null);
+                report();
+            }
             Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance == null || game.Touch(TouchScreen.Find("BattleReportWin/m_BottomTip") != null
                 ? "click BattleReportWin/m_BottomTip" : TouchScreen.Find("BattleReportWin/m_LevelUpWnd") != null
                 ? "click BattleReportWin/m_LevelUpWnd" : "click BattleReportWin/m_BackToTown") == null, 60f), "the report stays");

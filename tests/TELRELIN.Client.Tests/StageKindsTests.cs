@@ -35,19 +35,7 @@ namespace TELRELIN.Client.Tests
         /// <summary>Wins the next stage of Main 1, lets report (if given) look at its win report, and goes back to the main screen.</summary>
         static void Clear(Game game, Action report = null)
         {
-            game.Touch("click m_AdventureBtn");
-            game.Wait(() => TouchScreen.Find("m_ChapterObjGrid/001") != null);
-            game.Touch("click m_ChapterObjGrid/001");
-            game.Touch("click MapPointObj");
-            game.Wait(() => TeamWnd.g_Instance != null);
-            game.Touch("click TeamWnd/m_Btn");
-            Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance != null, 180f, false), "no win report");
-            game.Wait(() => TouchScreen.Find("BattleReportWin/m_GetExp") != null);
-            if (report != null)
-                report();
-            Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance == null || game.Touch(TouchScreen.Find("BattleReportWin/m_BottomTip") != null
-                ? "click BattleReportWin/m_BottomTip" : TouchScreen.Find("BattleReportWin/m_LevelUpWnd") != null
-                ? "click BattleReportWin/m_LevelUpWnd" : "click BattleReportWin/m_BackToTown") == null, 60f), "the report stays");
+            BattleTests.WinNextStage(game, report);
             game.Touch("click MainScreen/m_DisAbleObj6");
             game.Wait(() => MainMapWnd.g_Instance == null);
         }
