@@ -319,13 +319,19 @@ namespace UnityEngine
         // name followed by the field's name without its m_ or _
         static Type NamedPart(FieldInfo f)
         {
+            Type named;
+            if (s_Named.TryGetValue(f, out named)) return named;
             string stem = f.Name.StartsWith("m_", StringComparison.Ordinal) ? f.Name.Substring(2) : f.Name.TrimStart('_');
             foreach (Type t in f.DeclaringType.Assembly.GetTypes())
                 if (typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && t != f.DeclaringType && stem.Length > 0 && t.Name.Length > stem.Length
                     && t.Name.EndsWith(stem, StringComparison.Ordinal) && f.DeclaringType.Name.StartsWith(t.Name.Substring(0, t.Name.Length - stem.Length), StringComparison.Ordinal))
-                    return t;
-            return null;
+                {
+                    named = t;
+                    break;
+                }
+            return s_Named[f] = named;
         }
+        static readonly Dictionary<FieldInfo, Type> s_Named = new Dictionary<FieldInfo, Type>();
 
         static bool Calls(MethodInfo m, byte[] il, int at, string name) { return Calls(m, il, at, name, typeof(Object)); }
 
