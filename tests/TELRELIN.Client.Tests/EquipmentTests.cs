@@ -117,6 +117,7 @@ namespace TELRELIN.Client.Tests
             // (20 + 2 * level 1) * 1.2^0
             Assert.Equal("22", m_Game.Label("EquipDetailWnd/m_EquipATK"));
             Assert.Equal("LV.1", m_Game.Label("EquipDetailWnd/m_Level"));
+            Assert.Equal("A warrior's weapon; exceeding it adds attack and defence.", m_Game.Label("EquipDetailWnd/m_EquipComment"));
 
             m_Game.Touch("click EquipDetailWnd/m_LockBtn");
             m_Game.Wait(() => (GData.PlayerParams.m_Equips[equip.lUniqueID].flag & 0x80000000u) != 0);
