@@ -122,6 +122,8 @@ namespace TELRELIN.Client.Tests
             _MONTHDATA_ today = _MONTHDATA_.GetMonthData(DateTime.Now.Month).First(m => m.id % 100 == 1);
             Assert.Equal(today.TitleName, game.Label("MonthLogin/m_LoginTitle"));
             Assert.Equal(_ITEMDATA_.GetData(today.Item[0]).pComment, game.Label("MonthLogin/m_AwardDetail"));
+            game.Wait(() => PopupWnd.g_Instance != null);
+            Assert.Equal("Day 1: Skill Bookx1", game.Label("PopupWnd/m_MessageLabel"));
             DB_AWARD_RECORD calendar = player.Rows<DB_AWARD_RECORD>("awardrecord").Single(r => r.AwardType == (byte)DB_AWARD_RECORD.AWARD_TYPE.LOGIN_MONTH);
             Assert.Equal(1, calendar.Count);
             Assert.Equal(Player.StartItemNum + today.ItemNum[0], BagCount(today.Item[0]));
