@@ -206,8 +206,14 @@ namespace TELRELIN.Client.Tests
                 DB_HERO_DATA mate = helper._dbHeroData;
                 Assert.Contains(BattleMain._instance._allPlayerUnitList, u => u._unitData._dbHeroData.lUniqueID == mate.lUniqueID && u._unitData._dbHeroData.heroID == mate.heroID);
 
-                // After the win, the report's taps end in the offer to ask the helper, not yet a friend, for friendship.
+                // The win gives the friend points that the helper list promised, shown on the report and added to the player's;
+                // the report's taps end in the offer to ask the helper, not yet a friend, for friendship.
                 Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance != null, 180f, false), "no win report");
+                game.Wait(() => TouchScreen.Find("BattleReportWin/m_GetFriendPoints") != null);
+                Assert.Equal("+5", helper._FriendAdd.text);
+                Assert.Equal("5", game.Label("BattleReportWin/m_GetFriendPoints"));
+                Assert.Equal(5, GData.PlayerParams.GetFriendPoint());
+                Assert.Equal(5, game.Player.Resources.iFriendPoint);
                 Assert.True(Engine.RunUntil(() => TouchScreen.Find("PopupWnd") != null || game.Touch(TouchScreen.Find("BattleReportWin/m_LevelUpWnd") != null
                     ? "click BattleReportWin/m_LevelUpWnd" : "click BattleReportWin/m_BottomTip") == null, 60f), "no friend offer");
                 Assert.Equal("Send this player a friend request?", game.Label("PopupWnd/m_MessageLabel"));

@@ -115,6 +115,8 @@ namespace TELRELIN.Client.Tests
             // The activity's title group (param0) gives hero 1001 its title's 100 HP, and no other hero.
             Game.Wait(() => BattleMain._instance._allUnitList.Any(u => u._battleHero.m_DBHeroData.heroID == 1001 && u._battleHero.m_iMaxHP == u._battleHero.m_DBHeroData.nHP + 100));
             Assert.All(BattleMain._instance._allUnitList.Where(u => u._battleHero.m_DBHeroData.heroID != 1001), u => Assert.Equal(u._battleHero.m_DBHeroData.nHP, u._battleHero.m_iMaxHP));
+            // The battle's board names both sides.
+            Assert.Equal(new[] { "Pia", rival.m_NameLabel.text }, new[] { Game.Label("BattleMainWnd/m_PVPName0"), Game.Label("BattleMainWnd/m_PVPName1") });
 
             Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance != null, 240f, false), "no win report");
             Engine.Run(3f);
@@ -362,6 +364,8 @@ namespace TELRELIN.Client.Tests
             Assert.Equal("This rival has no ore. Raid anyway?", Game.Label("PopupWnd/m_MessageLabel"));
             Click("PopupWnd/m_ConfirmButton", () => TeamWnd.g_Instance != null);
             FightWithAllHeroes();
+            // The battle's board, under the report, names the rival.
+            Assert.Equal("Kai", Game.Label("BattleMainWnd/m_PVPName1"));
 
             Assert.Equal("0", BattleReportWin.g_Instance.m_GetMineral.text);
             Assert.Equal(mineral, row.nMineral);

@@ -444,11 +444,11 @@ namespace TELRELIN.Client.Tests
                 Assert.Equal("Clear Main 1 stage 2 while the chapter event runs.", ReleaseChapterAwardWnd.g_Instance.GetComponentsInChildren<ReleaseChapterAwardUnit>()[0].m_Comment.text);
                 game.Touch("click ReleaseChapterAwardWnd/m_ExitBtn");
 
-                // Main 1 stage 2, the award's stage, won: the next login carries chapter 1.
+                // Main 1 stage 2, the award's stage, won: its win releases chapter 1, which the main screen offers.
                 BattleTests.WinNextStage(game);
                 BattleTests.WinNextStage(game);
                 Assert.Contains(game.Player.Rows<DB_MAP_DATA>("maps"), m => m.uMapXID == 102);
-                game.Login();
+                game.Touch("click MainScreen/m_DisAbleObj6");
                 game.Wait(() => TouchScreen.Find("PopupWnd/m_MessageLabel") != null);
                 Assert.Equal("A chapter reward is waiting.", game.Label("PopupWnd/m_MessageLabel"));
                 Assert.Equal(1, GData.PlayerParams.m_ReleaseActivityChapter);

@@ -58,8 +58,11 @@ namespace TELRELIN.Client.Tests
                 int snacks = game.Player.Items.Where(i => i.ItemID == 13001).Sum(i => i.Num);
                 Clear(game, () => Assert.Equal(game.Player.Items.Where(i => i.ItemID == 13001).Sum(i => i.Num) - snacks,
                     BattleReportWin.g_Instance.m_BoxGrid.GetComponentsInChildren<Box>().Where(b => b.m_ItemData != null && b.m_ItemData.ItemID == 13001).Sum(b => b.m_ItemData.Num)));
-                Assert.Equal(new[] { "Fight-together stages are open." }, Popups());
+                // Stage 2 also releases chapter 1: the offer of its reward, opened after the notice, takes the notice's place
+                // (a new PopupWnd closes the open one).
+                Assert.Equal(new[] { "A chapter reward is waiting." }, Popups());
                 Assert.Equal("done", PlayerPrefs.GetString("UnlockMessage-FightTogether"));
+                Assert.True(GData.PlayerParams.IsCanFightTogether());
             }
         }
 

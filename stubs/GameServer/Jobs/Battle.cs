@@ -115,6 +115,7 @@ namespace GameServer
             player.Values["battle.type"] = req.cBattleType;
             player.Values["battle.seed"] = reply.iRandSeed;
             player.Values["battle.oldap"] = player.Resources.ap + cost;
+            player.Values["battle.friendpoints"] = helper == null ? 0 : HelperFriendPoints(player, req.sSupportInviteID);
             Log("C2M_CreateBattle: map " + req.uMapID + ", " + heroes.Count + " heroes, seed " + reply.iRandSeed);
             SendResources(c, player);
             Send(c, reply);
@@ -146,6 +147,16 @@ namespace GameServer
             return SendHero(mate, hero, WornEquips(mate, hero), location);
         }
 
+        /// <summary>The friend points that the helper list promises for a helper (CUIHeroHelper): game value 14001's
+        /// Val1 for a friend's, its Val2 for another's; 25 and 5 without the row.</summary>
+        static int HelperFriendPoints(Player player, string inviteId)
+        {
+            _GAMEVAL_ val = _GAMEDATA_<uint, _GAMEVAL_>.GetData(14001);
+            if (Friends(player).Any(f => f.pFriendID == inviteId))
+                return val == null ? 25 : val.Val1;
+            return val == null ? 5 : val.Val2;
+        }
+
         [Handles(ProtocolID.C2M_BattleEnd)]
         void BattleEnd(Connection c, ProtocolBase request)
         {
@@ -168,6 +179,7 @@ namespace GameServer
             reply.playerOldLevel = (ushort)player.Resources.level;
             reply.oldAP = (int)player.Value("battle.oldap");
             reply.iTotalRevivePrice = (int)player.Value("battle.revives") * _GAMEVAL_.GetReviveCost();
+            int friendPoints = (int)player.Value("battle.friendpoints");
             foreach (string key in player.Values.Keys.Where(k => k.StartsWith("battle.")).ToList())
                 player.Values.Remove(key);
 
@@ -180,6 +192,8 @@ namespace GameServer
                 reply.GetAward.nAddMoney = wave.m_Money;
                 player.Resources.exp += wave.m_Exp;
                 player.Resources.money += wave.m_Money;
+                reply.friendPoints = (byte)friendPoints;
+                player.Resources.iFriendPoint += friendPoints;
                 int level = _EXPDATA_.g_PlayerExp.FindLevel(player.Resources.exp);
                 if (level > player.Resources.level)
                 {
@@ -225,6 +239,8 @@ namespace GameServer
                         saved.Add(ShopGoods.AddItem(player, map.uFirstRewardItemID, map.uFirstRewardItemNum));
                 }
                 record.lClearTime = DateTime.Now;
+                // A cleared award stage releases its chapter: the main screen offers the award on the way back.
+                reply.iReleaseActivityChapter = ReleaseChapter(player);
                 reply.bGetStars = new byte[3];
                 reply.bOldStars = (byte[])record.bAchievements.Clone();
 

@@ -65,6 +65,7 @@ namespace GameServer
             reply.iRandSeed = new System.Random().Next();
             reply.sBattleUID = Guid.NewGuid().ToString("N");
             reply.aBSHero = heroes.ToArray();
+            reply.sOtherPlayerName = raid ? rival.stPlayerName : "";
             reply.cResult = BattleStarted;
             player.Values["mode.type"] = req.cBattleType;
             player.Values["mode.seed"] = reply.iRandSeed;

@@ -64,6 +64,7 @@ namespace GameServer
             reply.iRandSeed = new System.Random().Next();
             reply.sBattleUID = Guid.NewGuid().ToString("N");
             reply.aBSHero = heroes.ToArray();
+            reply.sOtherPlayerName = rival.Name;
             reply.cResult = BattleStarted;
             player.Values["pvp.rival"] = rival.LoginId;
             player.Values["pvp.type"] = req.cBattleType;
