@@ -159,6 +159,7 @@ namespace TELRELIN.Client.Tests
                 game.Touch("click _battleOptBtn");
                 game.Touch("click btnSurrender");
                 Assert.Equal("Give up this battle?", game.Label("PopupWnd/m_MessageLabel"));
+                Assert.Equal("Confirm", game.Label("PopupWnd/m_TitleLabel"));
                 game.Touch("click PopupWnd/m_ConfirmButton");
                 BattleLoseTests.WaitRealtime(() => BattleReportLose.g_Instance != null);
                 Assert.Null(TouchScreen.Find("_battleOptWnd"));

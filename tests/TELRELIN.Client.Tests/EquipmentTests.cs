@@ -179,6 +179,9 @@ namespace TELRELIN.Client.Tests
             // A same equipment feeds twice the rank's 40 exp: level 2 of the equip curve.
             Assert.Equal("80", m_Game.Label("EquipMergeWnd/m_AddExp"));
             Assert.Equal("2", m_Game.Label("EquipMergeWnd/m_NextEquipLevel"));
+            m_Game.Touch("click EquipMergeWnd/m_ItemMergeBtn");
+            Assert.Equal("Confirm", m_Game.Label("PopupWnd/m_TitleLabel"));
+            m_Game.Touch("click PopupWnd/m_CancelButton");
 
             m_Game.Touch("click EquipMergeWnd/m_MergeOKBtn");
             Confirm(() => !GData.PlayerParams.m_Equips.ContainsKey(m_Fixture.Uid["MergeFood"]));
@@ -294,6 +297,7 @@ namespace TELRELIN.Client.Tests
             long money = m_Player.Resources.money;
             ClickEquip(wnd.m_SelectEquip, equip);
             m_Game.Touch("click EquipExceedWnd/m_OKBtn");
+            Assert.Equal("Confirm", m_Game.Label("PopupWnd/m_TitleLabel"));
             Confirm(() => GData.PlayerParams.m_Equips[equip.lUniqueID].bExceedFlag);
 
             Assert.Equal("50", m_Game.Label("EquipExceedWnd/m_NextLVInfo"));

@@ -362,6 +362,7 @@ namespace TELRELIN.Client.Tests
             // A rival with no ore: the raid asks first.
             Click(Game.Showing("Kai", "m_SelectOtherGrid"), () => PopupWnd.g_Instance != null);
             Assert.Equal("This rival has no ore. Raid anyway?", Game.Label("PopupWnd/m_MessageLabel"));
+            Assert.Equal("Confirm", Game.Label("PopupWnd/m_TitleLabel"));
             Click("PopupWnd/m_ConfirmButton", () => TeamWnd.g_Instance != null);
             FightWithAllHeroes();
             // The battle's board, under the report, names the rival.
