@@ -289,6 +289,7 @@ public partial class TeamWnd : BaseWnd
         switch (openType)
         {
             case OpenType.Normal:
+                GetTeamHeroObj();
                 break;
             case OpenType.Edit:
                 m_MainScreenControll.m_BackEvent.Push(new MainScreenControll.BackEvent(OnBackBtn));

@@ -215,10 +215,13 @@ namespace UnityEngine
                     // stands beside its owner, which the code asks for it only where it wants it
                     if (Use(f).FromGetComponent.Contains(f.MetadataToken)) continue;
                     // a field hidden from the inspector holds in the prefab no object but what the code gives it:
-                    // a reference stays null, a list or array that the code starts empty stays so; one that the code
-                    // leaves without a value is the prefab's own, holding as many as the code makes in its place
-                    bool hidden = f.IsDefined(typeof(HideInInspector), true) && HoldsObjects(f.FieldType);
-                    if (hidden && (f.GetValue(c) != null || typeof(Object).IsAssignableFrom(f.FieldType))) continue;
+                    // a reference stays null, a list or array of them is empty
+                    if (f.IsDefined(typeof(HideInInspector), true) && HoldsObjects(f.FieldType))
+                    {
+                        if (f.GetValue(c) == null && !typeof(Object).IsAssignableFrom(f.FieldType))
+                            f.SetValue(c, f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Activator.CreateInstance(f.FieldType));
+                        continue;
+                    }
                     object cur = f.GetValue(c);
                     // an array that the code sized but left empty gets its element objects, as the prefab's array would hold them
                     Array arr = cur as Array;
@@ -227,7 +230,7 @@ namespace UnityEngine
                             if (!(arr.GetValue(i) is Object) || !Object.IsAlive((Object)arr.GetValue(i)))
                                 arr.SetValue(PlaceholderChild(arr.GetType().GetElementType(), f.Name + i, c, depth), i);
                     if (cur is Object ? Object.IsAlive((Object)cur) : cur != null) continue;
-                    object v = FillValue(f.FieldType, f.Name, c, depth, hidden ? CodeCount(f) : PlaceholderListLength);
+                    object v = FillValue(f.FieldType, f.Name, c, depth);
                     if (v != null) f.SetValue(c, v);
                     // a part named for its component (BattleMainUI._AutoBtn: BattleAutoBtn, a class named as the owner's
                     // first word and the field) carries it, as the prefab's part does
@@ -243,6 +246,50 @@ namespace UnityEngine
                     if (vt != null && vt.m_Parent == c.transform && ParentTaken(f))
                         vt.SetParent(c.transform.AddPlaceholderChild(f.Name), false);
                 }
+            // a label that the code shows or hides with a part of its owner hangs from that part, which in the prefab holds it
+            for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
+                foreach (KeyValuePair<FieldInfo, FieldInfo> lp in ShownWith(t))
+                {
+                    Component label = lp.Key.GetValue(c) as Component;
+                    object part = lp.Value.GetValue(c);
+                    Transform pt = part is GameObject ? ((GameObject)part).transform : part is Component ? ((Component)part).transform : null;
+                    if (label != null && label.transform.m_Parent == c.transform && pt != null && pt.m_Parent == c.transform)
+                        label.transform.SetParent(pt, false);
+                }
+        }
+
+        static readonly Dictionary<Type, Dictionary<FieldInfo, FieldInfo>> s_ShownWith = new Dictionary<Type, Dictionary<FieldInfo, FieldInfo>>();
+
+        // The labels of a class, each with its part, that a method of the class sets from a value it is handed where it
+        // shows or hides that part by another value it is handed, and switches nothing else (CUITeamHero.SetMask:
+        // m_MaskObject.SetActive(flag); m_FlagLabel.text = str)
+        static Dictionary<FieldInfo, FieldInfo> ShownWith(Type t)
+        {
+            Dictionary<FieldInfo, FieldInfo> map;
+            if (s_ShownWith.TryGetValue(t, out map)) return map;
+            s_ShownWith[t] = map = new Dictionary<FieldInfo, FieldInfo>();
+            foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                MethodBody body = m.GetMethodBody();
+                byte[] il = body != null ? body.GetILAsByteArray() : null;
+                int switches = 0;
+                FieldInfo part = null;
+                List<FieldInfo> labels = new List<FieldInfo>();
+                for (int i = 0; il != null && i + 5 <= il.Length; i++)
+                {
+                    if (Calls(m, il, i, "SetActive", null)) switches++;
+                    // ldarg.0, ldfld (the field), ldarg.1..3, then the call
+                    if (i + 12 > il.Length || il[i] != 0x02 || il[i + 1] != 0x7B || il[i + 6] < 0x03 || il[i + 6] > 0x05) continue;
+                    FieldInfo f;
+                    try { f = m.Module.ResolveField(BitConverter.ToInt32(il, i + 2)); }
+                    catch (Exception) { continue; }
+                    if (Calls(m, il, i + 7, "SetActive", null)) part = f;
+                    else if (Calls(m, il, i + 7, "set_text", null)) labels.Add(f);
+                }
+                if (switches == 1 && part != null)
+                    foreach (FieldInfo l in labels) map[l] = part;
+            }
+            return map;
         }
 
         static readonly Dictionary<Module, HashSet<int>> s_ParentTaken = new Dictionary<Module, HashSet<int>>();
@@ -294,27 +341,6 @@ namespace UnityEngine
             return use;
         }
 
-        // How many of a list the code makes itself: the bound (ldc.i4 then clt or blt) of the loop of a method of
-        // its class that adds to it
-        static int CodeCount(FieldInfo f)
-        {
-            foreach (MethodInfo m in f.DeclaringType.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-            {
-                MethodBody body = m.GetMethodBody();
-                byte[] il = body != null ? body.GetILAsByteArray() : null;
-                bool adds = false;
-                for (int i = 0; il != null && i + 12 <= il.Length && !adds; i++)
-                    adds = il[i] == 0x7B && BitConverter.ToInt32(il, i + 1) == f.MetadataToken && (Calls(m, il, i + 6, "Add", null) || Calls(m, il, i + 7, "Add", null));
-                for (int i = 0; adds && i + 3 <= il.Length; i++)
-                {
-                    int n = il[i] >= 0x16 && il[i] <= 0x1E ? il[i] - 0x16 : -1, at = i + 1;
-                    if (il[i] == 0x1F) { n = il[i + 1]; at = i + 2; }
-                    if (n > 0 && at + 1 < il.Length && (il[at] == 0xFE && il[at + 1] == 0x04 || il[at] == 0x32 || il[at] == 0x3F)) return n;
-                }
-            }
-            return PlaceholderListLength;
-        }
-
         // The component class that a GameObject field is named for: its name is a first part of the owner's class
         // name followed by the field's name without its m_ or _
         static Type NamedPart(FieldInfo f)
@@ -355,13 +381,13 @@ namespace UnityEngine
             return typeof(Object).IsAssignableFrom(t);
         }
 
-        static object FillValue(Type ft, string fieldName, Component owner, int depth, int count = PlaceholderListLength)
+        static object FillValue(Type ft, string fieldName, Component owner, int depth)
         {
             if (ft == typeof(string)) return "";
             if (ft.IsArray)
             {
                 Type et = ft.GetElementType();
-                List<object> items = FillList(et, fieldName, owner, depth, count);
+                List<object> items = FillList(et, fieldName, owner, depth);
                 Array a = Array.CreateInstance(et, items.Count);
                 for (int i = 0; i < items.Count; i++) a.SetValue(items[i], i);
                 return a;
@@ -369,7 +395,7 @@ namespace UnityEngine
             if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
             {
                 IList l = (IList)Activator.CreateInstance(ft);
-                foreach (object o in FillList(ft.GetGenericArguments()[0], fieldName, owner, depth, count)) l.Add(o);
+                foreach (object o in FillList(ft.GetGenericArguments()[0], fieldName, owner, depth)) l.Add(o);
                 return l;
             }
             if (typeof(GameObject) == ft || typeof(Component).IsAssignableFrom(ft))
@@ -433,11 +459,11 @@ namespace UnityEngine
             return owner.gameObject.AddComponentInternal(t, depth);
         }
 
-        static List<object> FillList(Type et, string fieldName, Component owner, int depth, int count)
+        static List<object> FillList(Type et, string fieldName, Component owner, int depth)
         {
             List<object> r = new List<object>();
             if ((et == typeof(GameObject) || typeof(Component).IsAssignableFrom(et)) && depth < MaxFillDepth)
-                for (int i = 0; i < count; i++)
+                for (int i = 0; i < PlaceholderListLength; i++)
                 {
                     object o = PlaceholderChild(et, fieldName + i, owner, depth);
                     if (o == null) break;

@@ -91,6 +91,14 @@ namespace TELRELIN.Client.Tests
             game.Touch("click OrderObject/m_OrderButtonsGrid/OrderButton#" + (option + 1));
         }
 
+        /// <summary>How many hero cards the team window shows (each with its name label); none says a hero is on an expedition.</summary>
+        static int TeamCards()
+        {
+            string[] shown = TouchScreen.Show().Split('\n').Where(l => l.Contains("/TeamWnd/")).ToArray();
+            Assert.DoesNotContain(shown, l => l.Contains("\"On expedition\""));
+            return shown.Count(l => l.Contains("/_labelHeroName "));
+        }
+
         void Confirm(Func<bool> done)
         {
             game.Touch("click PopupWnd/m_ConfirmButton");
@@ -312,6 +320,7 @@ namespace TELRELIN.Client.Tests
             game.Touch("click m_HeroBtnVer3");
             game.Touch("click m_HeroEditTeamBtn");
             game.Wait(() => TeamWnd.g_Instance != null && TeamWnd.g_Instance.m_cuiTeamHeroList.Count == 4);
+            Assert.Equal(4, TeamCards());
             // Team 1: the first slot's hero, dragged one slot (280 of the 640 high UI on a 720 pixel screen) right, changes place with the second's.
             long first = TeamWnd.g_Instance.m_cuiTeamHeroList[0].m_dbHeroData.lUniqueID, second = TeamWnd.g_Instance.m_cuiTeamHeroList[1].m_dbHeroData.lUniqueID;
             game.Touch("drag TeamHero(Clone)#1 315 0");
@@ -337,6 +346,17 @@ namespace TELRELIN.Client.Tests
             Engine.Run(0.5f);
 
             Assert.Equal(player.Heroes.Count(h => h.acParty[0] != 0), MainScreenControll.g_Instance.m_MainHeroSDs.Count);
+            Assert.Equal(4, TeamCards());
+
+            // A stage's team window: the four cards and the helper's.
+            game.Touch("click MainScreen/m_DisAbleObj6");
+            game.Wait(() => TeamWnd.g_Instance == null);
+            game.Touch("click m_AdventureBtn");
+            game.Wait(() => TouchScreen.Find("m_ChapterObjGrid/001") != null);
+            game.Touch("click m_ChapterObjGrid/001");
+            game.Touch("click MapPointObj");
+            game.Wait(() => TeamWnd.g_Instance != null);
+            Assert.Equal(5, TeamCards());
         }
 
         [Fact]
