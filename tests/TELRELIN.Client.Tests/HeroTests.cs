@@ -184,7 +184,7 @@ namespace TELRELIN.Client.Tests
 
             Assert.Equal(money - 100, player.Resources.money);
             Assert.Equal(money - 100, GData.PlayerParams.m_lMoney);
-            Assert.Equal("Placeholder skill, level 2.", game.Label("HeroDetailWnd/m_SkillComment0"));
+            Assert.Equal("Strikes one enemy for 220% damage.", game.Label("HeroDetailWnd/m_SkillComment0"));
             Assert.Equal("200", game.Label("HeroDetailWnd/m_Skill_1_UpgradeCostLabel"));
         }
 

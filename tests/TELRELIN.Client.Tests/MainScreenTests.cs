@@ -108,8 +108,9 @@ namespace TELRELIN.Client.Tests
             game.Wait(() => TeamWnd.g_Instance != null && MainScreenControll.g_Instance.m_DisAbleObj[6].activeSelf);
             List<string> team = player.Heroes.Where(h => h.acParty[0] != 0).Select(h => h.HeroData.pName).ToList();
             Assert.NotEmpty(team);
-            Assert.Equal(team.OrderBy(n => n), Enumerable.Range(0, team.Count).Select(i => game.Label("TeamWnd/m_cuiTeamHeroList" + i + "/_labelHeroName")).OrderBy(n => n));
-            Assert.Null(TouchScreen.Find("TeamWnd/m_cuiTeamHeroList4"));
+            Assert.Equal(team.OrderBy(n => n), Enumerable.Range(1, team.Count).Select(k => game.Label("TeamWnd/m_TeamHerosGrid/TeamHero(Clone)#" + k + "/_labelHeroName")).OrderBy(n => n));
+            Assert.Null(TouchScreen.Find("TeamWnd/m_TeamHerosGrid/TeamHero(Clone)#5"));
+            game.Showing("Gives no bonus in battle.", "TeamWnd");
             game.Touch("click MainScreen/m_DisAbleObj6");
             game.Wait(() => TeamWnd.g_Instance == null);
             Assert.True(MainScreenControll.g_Instance.m_DisAbleObj[0].activeSelf);
