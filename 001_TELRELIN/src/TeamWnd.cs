@@ -810,6 +810,7 @@ public partial class TeamWnd : BaseWnd
     public void OnClick_GoTeamEdit(GameObject go)
     {
         SetData(OpenType.Edit);
+        UpdateTeamHero();
     }
 
     public void CreateAllHelper(GameObject go)
@@ -867,6 +868,7 @@ public partial class TeamWnd : BaseWnd
         else if (!(m_OpenType == OpenType.Edit || m_OpenType == OpenType.MineralWarEdit))
         {
             SetData(m_OpenType);
+            UpdateTeamHero();
         }
         else
         {
