@@ -503,14 +503,15 @@ public class LaboratoryWnd : BaseWnd
                     string rightCri = ((selectedHero.fCrit - selectedHero.lab_crit) * 100f).ToString("0") + "%";
                     m_LeftVal[index].text = string.Format("{0}(+{1})", rightCri, (selectedHero.lab_crit * 100f).ToString("0") + "%");
                     m_RightVal[index].text = "[000000]" + rightCri + "[-]";
-                    // The colour check here compares against lab_atk, not lab_crit.
-                    if (selectedHero.lab_atk < info.FinalVal)
+                    // The colour check compares the old lab_crit with FinalVal turned into a fraction, as
+                    // SetAttrDBData stores it; the three stats below do the same with their own lab value.
+                    if (selectedHero.lab_crit < info.FinalVal / 100f)
                     {
                         // FinalVal is appended as the raw server number with a "%" sign, in the
                         // same hundredths unit that SetAttrDBData divides by 100.
                         m_RightVal[index].text += "[19691D](+" + info.FinalVal + "%)[-]";
                     }
-                    else if (selectedHero.lab_atk > info.FinalVal)
+                    else if (selectedHero.lab_crit > info.FinalVal / 100f)
                     {
                         m_RightVal[index].text += "[ff0000](+" + info.FinalVal + "%)[-]";
                     }
@@ -525,11 +526,11 @@ public class LaboratoryWnd : BaseWnd
                     string rightCriHurt = ((selectedHero.fCritHurt - selectedHero.lab_critHurt) * 100f).ToString("0") + "%";
                     m_LeftVal[index].text = string.Format("{0}(+{1})", rightCriHurt, (selectedHero.lab_critHurt * 100f).ToString("0") + "%");
                     m_RightVal[index].text = "[000000]" + rightCriHurt + "[-]";
-                    if (selectedHero.lab_atk < info.FinalVal)
+                    if (selectedHero.lab_critHurt < info.FinalVal / 100f)
                     {
                         m_RightVal[index].text += "[19691D](+" + info.FinalVal + "%)[-]";
                     }
-                    else if (selectedHero.lab_atk > info.FinalVal)
+                    else if (selectedHero.lab_critHurt > info.FinalVal / 100f)
                     {
                         m_RightVal[index].text += "[ff0000](+" + info.FinalVal + "%)[-]";
                     }
@@ -544,11 +545,11 @@ public class LaboratoryWnd : BaseWnd
                     string rightRes = ((selectedHero.fResist - selectedHero.lab_resist) * 100f).ToString("0") + "%";
                     m_LeftVal[index].text = string.Format("{0}(+{1})", rightRes, (selectedHero.lab_resist * 100f).ToString("0") + "%");
                     m_RightVal[index].text = "[000000]" + rightRes + "[-]";
-                    if (selectedHero.lab_atk < info.FinalVal)
+                    if (selectedHero.lab_resist < info.FinalVal / 100f)
                     {
                         m_RightVal[index].text += "[19691D](+" + info.FinalVal + "%)[-]";
                     }
-                    else if (selectedHero.lab_atk > info.FinalVal)
+                    else if (selectedHero.lab_resist > info.FinalVal / 100f)
                     {
                         m_RightVal[index].text += "[ff0000](+" + info.FinalVal + "%)[-]";
                     }
@@ -563,11 +564,11 @@ public class LaboratoryWnd : BaseWnd
                     string rightHurt = ((selectedHero.fHurt - selectedHero.lab_hurt) * 100f).ToString("0") + "%";
                     m_LeftVal[index].text = string.Format("{0}(+{1})", rightHurt, (selectedHero.lab_hurt * 100f).ToString("0") + "%");
                     m_RightVal[index].text = "[000000]" + rightHurt + "[-]";
-                    if (selectedHero.lab_atk < info.FinalVal)
+                    if (selectedHero.lab_hurt < info.FinalVal / 100f)
                     {
                         m_RightVal[index].text += "[19691D](+" + info.FinalVal + "%)[-]";
                     }
-                    else if (selectedHero.lab_atk > info.FinalVal)
+                    else if (selectedHero.lab_hurt > info.FinalVal / 100f)
                     {
                         m_RightVal[index].text += "[ff0000](+" + info.FinalVal + "%)[-]";
                     }

@@ -263,7 +263,7 @@ namespace TELRELIN.Client.Tests
         }
     }
 
-    /// <summary>One account with the hostel's flowers and a hero of the library's collection; each test logs in again and goes to a building from the main screen.</summary>
+    /// <summary>One account with the hostel's flowers, a hero of the library's collection and hero 1 researched to the lab's top attack; each test logs in again and goes to a building from the main screen.</summary>
     public sealed class BuildingFixture : IDisposable
     {
         public readonly Game Game = new Game();
@@ -277,6 +277,8 @@ namespace TELRELIN.Client.Tests
             p.Items.Add(item);
             p.Points = 100;
             ShopGoods.AddHero(p, 101, 1);
+            // Hero 1's attack stands at the laboratory's top.
+            p.Heroes.First(h => h.heroID == 1001).lab_atk = 50;
             // The day's second login brings the calendar.
             Game.Login();
             Game.CloseCalendar();
@@ -342,6 +344,10 @@ namespace TELRELIN.Client.Tests
             Assert.Equal(server.lab_crit, hero.lab_crit);
             Assert.Equal((hero.nAttack - hero.lab_atk) + "(" + hero.lab_atk + "/50)", Game.Label("LaboratoryWnd/m_HeroValue0"));
             Assert.True(LaboratoryWnd.g_Instance.m_ResultGroup.activeSelf);
+            // Each percent stat is coloured by its own old (0) and new value, not by the attack that stood at the top.
+            float[] now = { hero.lab_crit, hero.lab_critHurt, hero.lab_resist, hero.lab_hurt };
+            for (int i = 0; i < now.Length; i++)
+                Assert.EndsWith((now[i] > 0 ? "[19691D](+" : "[000000](+") + Math.Round(now[i] * 100f) + "%)[-]", Game.Label("LaboratoryWnd/m_RightVal" + (i + 3)));
             Assert.Equal(0, Me.Items.Where(i => i.ItemID == 17001).Sum(i => i.Num));
         }
 
