@@ -31,6 +31,7 @@ public static class TouchScreen
 		case "release":
 			go = Reach(Find(rest));
 			if (go == null) return "no active object " + rest;
+			if (!Catches(go)) return "";
 			if (verb == "release")
 			{
 				UICamera.Release(go);
@@ -46,6 +47,7 @@ public static class TouchScreen
 			string[] words = rest.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 			go = words.Length > 2 ? Reach(Find(string.Join(" ", words, 0, words.Length - 2))) : null;
 			if (go == null) return "no active object " + rest;
+			if (!Catches(go)) return "";
 			// The finger goes down on the object, moves that many pixels, and lifts: no click follows a drag.
 			Vector2 delta = new Vector2(float.Parse(words[words.Length - 2], CultureInfo.InvariantCulture), float.Parse(words[words.Length - 1], CultureInfo.InvariantCulture));
 			PutFinger(go);
@@ -113,9 +115,10 @@ public static class TouchScreen
 			StringBuilder labels = new StringBuilder();
 			foreach (UILabel label in GameObject.HeldComponents<UILabel>(go))
 				labels.Append(" \"").Append(label.text).Append('"');
-			bool clickable = IsClickable(go);
-			bool drag = Takes(go, new[] { "OnDrag", "OnDragStart", "OnDragEnd" }, new[] { "onDrag", "onDragStart", "onDragEnd" });
-			bool press = Takes(go, new[] { "OnPress" }, new[] { "onPress", "onPressed", "onRelease" });
+			bool catches = Catches(go);
+			bool clickable = catches && IsClickable(go);
+			bool drag = catches && Takes(go, new[] { "OnDrag", "OnDragStart", "OnDragEnd" }, new[] { "onDrag", "onDragStart", "onDragEnd" });
+			bool press = catches && Takes(go, new[] { "OnPress" }, new[] { "onPress", "onPressed", "onRelease" });
 			if (clickable || drag || press || labels.Length > 0)
 				sb.Append(clickable ? '*' : ' ').Append(drag ? 'D' : ' ').Append(press ? 'P' : ' ').Append(' ').Append(paths.Of(go)).Append(labels).Append('\n');
 		}
@@ -151,6 +154,16 @@ public static class TouchScreen
 		Camera cam = UICamera.mainCamera;
 		if (cam != null)
 			Input.SetMousePosition(cam.WorldToScreenPoint(go.transform.position));
+	}
+
+	/// <summary>
+	/// Whether a touch on the object is caught, as UICamera's raycast would catch it: not where the colliders it holds
+	/// are all switched off (one that holds none, as a stand-in's object may, catches it).
+	/// </summary>
+	static bool Catches(GameObject go)
+	{
+		List<Collider> colliders = GameObject.HeldComponents<Collider>(go);
+		return colliders.Count == 0 || colliders.Exists(c => c.enabled);
 	}
 
 	static bool IsClickable(GameObject go)

@@ -22,6 +22,11 @@ namespace TELRELIN.Client.Tests
                 Assert.Equal(2, BattleMain._instance._allPlayerUnitList.Count);
                 // The tap speeds the battle up and starts the heroes and the monsters.
                 TutorialTests.Tap(game, () => TutorialWnd.g_Instance.bSetEvent);
+                // The lesson's battle switches the auto and speed buttons' colliders off: show marks neither and a touch does nothing.
+                Assert.DoesNotContain(TouchScreen.Show().Split('\n'), l => l.EndsWith("/_AutoBtn") || l.EndsWith("/_SpeedUpBtn"));
+                game.Touch("click _AutoBtn");
+                game.Touch("click _SpeedUpBtn");
+                Assert.Equal("Battle (31)", GameObject.HeldComponents<UISprite>(TouchScreen.Find("_AutoBtn/m_BG"))[0].spriteName);
                 Assert.Equal(1.5f, Time.timeScale);
 
                 // The monsters fall, the win fades to white and back to the main screen, which sends the lesson's bit.
