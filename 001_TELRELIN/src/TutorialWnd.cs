@@ -1427,6 +1427,8 @@ public class TutorialWnd : MonoBehaviour
         locked = true;
 
         MainScreenControll.g_Instance.OpenMainScreen();
+        MainScreenControll.g_Instance.m_DisAbleObj[6].GetComponent<BoxCollider>().enabled = true;
+        MainScreenControll.g_Instance.m_DisAbleObj[7].GetComponent<BoxCollider>().enabled = true;
         LoadingBoard.Close();
 
         // The finish callback is dropped so that skipping does not run the code meant for a

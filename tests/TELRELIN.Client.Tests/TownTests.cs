@@ -70,6 +70,9 @@ namespace TELRELIN.Client.Tests
             Assert.Equal("3", m_In.Row("Kai").m_FriendLevel.text);
             m_In.Click(Game.Showing("Kai") + "/m_GiftBtn", () => GData.PlayerParams.m_Friends[kai].lUserSendTime.Date == DateTime.Today);
             Assert.Equal(GameServerStandIn.GiftFriendPoints, m_In.Other("Kai").Resources.iFriendPoint);
+            Game.Touch("click " + Game.Showing("Kai") + "/m_FightBtn");
+            Assert.Equal("Notice", Game.Label("PopupWnd/m_TitleLabel"));
+            Game.Touch("click PopupWnd/m_ConfirmButton");
 
             Game.Touch("click " + Game.Showing("Kai") + "/m_DelBtn");
             Assert.Equal("Remove Kai from your friends?", Game.Label("PopupWnd/m_MessageLabel"));
