@@ -359,11 +359,12 @@ namespace TELRELIN.Client.Tests
             Assert.Equal(5, TeamCards());
             // Its edit, and the back from it, show the team's heroes.
             string[] team = player.Heroes.Where(h => h.acParty[0] != 0).Select(h => h.HeroData.pName).OrderBy(n => n).ToArray();
+            Func<string[]> named = () => Enumerable.Range(1, 4).Select(k => game.Label("TeamWnd/m_TeamHerosGrid/TeamHero(Clone)#" + k + "/_labelHeroName")).Where(n => n != "").OrderBy(n => n).ToArray();
             game.Touch("click TeamWnd/m_ToEditOrAuto");
             Assert.Equal(4, TeamCards());
-            Assert.Equal(team, Enumerable.Range(1, 4).Select(k => game.Label("TeamWnd/m_TeamHerosGrid/TeamHero(Clone)#" + k + "/_labelHeroName")).Where(n => n != "").OrderBy(n => n));
+            Assert.Equal(team, named());
             game.Touch("click MainScreen/m_DisAbleObj7");
-            Assert.Equal(team, Enumerable.Range(1, 4).Select(k => game.Label("TeamWnd/m_TeamHerosGrid/TeamHero(Clone)#" + k + "/_labelHeroName")).Where(n => n != "").OrderBy(n => n));
+            Assert.Equal(team, named());
         }
 
         [Fact]
