@@ -228,7 +228,7 @@ public class FragmentWnd : BaseWnd {
             return;
         }
         //改變兌換列表
-        m_CommodityInformation.SetData(_SWITCH_COMMODITY_.CommodityType.Hero, m_ItemXml.id, 0, 0, 0);
+        m_CommodityInformation.SetData(_SWITCH_COMMODITY_.CommodityType.Item, m_ItemXml.id, 0, 0, 0);
         m_CommodityInformation.m_SwitchNum.text = string.Empty;
         m_CommodityInformation.m_GetNum.text = string.Empty;
         //push當前畫面回到一個英雄選單

@@ -364,6 +364,7 @@ namespace TELRELIN.Client.Tests
             Assert.Equal(4, TeamCards());
             Assert.Equal(team, named());
             game.Touch("click MainScreen/m_DisAbleObj7");
+            Assert.Equal(5, TeamCards());
             Assert.Equal(team, named());
         }
 
@@ -462,6 +463,9 @@ namespace TELRELIN.Client.Tests
                 game.Touch("click SelectCocWnd/m_SwitchFragmentBtn");
                 game.Wait(() => FragmentWnd.g_Instance != null && Row(1003) != null);
                 game.Touch("click " + Row(1003));
+                // The exchange panel names what the trade gives: the hero's seal.
+                Assert.Equal("Hero 3 Seal", game.Label("FragmentWnd/m_CommodityInformation/m_AwardName"));
+                Assert.StartsWith("Ranks up Hero 3;", game.Label("FragmentWnd/m_CommodityInformation/m_ItemComment"));
                 game.Touch("click FragmentWnd/m_CounterPlusButton");
                 game.Touch("click FragmentWnd/m_CounterPlusButton");
                 game.Touch("click FragmentWnd/m_OkButton");
