@@ -1397,12 +1397,10 @@ public class TutorialWnd : MonoBehaviour
     {
         PopupWnd popWnd2 = null;
 
-        // Backing out of the skip confirmation starts the battle anyway and lets the loading board
-        // close.
+        // Backing out of the skip confirmation starts the battle, as the Fight choice does.
         PopupWnd.Function confrimFunc = () =>
             {
-                StartCoroutine(BattleMain._instance.InitTutorialBattle());
-                LoadingBoard.SetCanClose();
+                StartCoroutine(BattleMain.CreateTutorialBattleWnd());
                 if (popWnd2 != null)
                 {
                     Destroy(popWnd2.gameObject);

@@ -7,14 +7,24 @@ namespace TELRELIN.Client.Tests
     /// <summary>The first-login lesson's fight path: the first battle.</summary>
     public class FirstBattleTutorialTests
     {
-        [Fact]
-        public void ANewPlayerFightsTheFirstBattleAndTheFirstLoginLessonEnds()
+        /// <summary>backOut: Skip, then Cancel at "Skip the tutorial?", starts the same battle as Fight.</summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ANewPlayerFightsTheFirstBattleAndTheFirstLoginLessonEnds(bool backOut)
         {
             using (Game game = new Game())
             {
                 game.Login("Bob", false);
                 TutorialTests.Tap(game, () => TouchScreen.Find("PopupWnd/m_ConfirmButton") != null);
-                game.Touch("click PopupWnd/m_ConfirmButton");
+                if (backOut)
+                {
+                    game.Touch("click PopupWnd/m_CancelButton");
+                    Assert.Equal("Skip the tutorial?", game.Label("PopupWnd/m_MessageLabel"));
+                    game.Touch("click PopupWnd/m_CancelButton");
+                }
+                else
+                    game.Touch("click PopupWnd/m_ConfirmButton");
 
                 const string speedUp = "Your heroes fight on their own. Tap to speed the battle up.";
                 game.Wait(() => BattleMain._instance != null && TutorialTests.Shows(speedUp));
