@@ -58,9 +58,31 @@ namespace TELRELIN.Client.Tests
                 int snacks = game.Player.Items.Where(i => i.ItemID == 13001).Sum(i => i.Num);
                 Clear(game, () => Assert.Equal(game.Player.Items.Where(i => i.ItemID == 13001).Sum(i => i.Num) - snacks,
                     BattleReportWin.g_Instance.m_BoxGrid.GetComponentsInChildren<Box>().Where(b => b.m_ItemData != null && b.m_ItemData.ItemID == 13001).Sum(b => b.m_ItemData.Num)));
-                // Stage 2 also releases chapter 1: the offer of its reward, opened after the notice, takes the notice's place
-                // (a new PopupWnd closes the open one).
+                // Stage 2 also releases chapter 1 and opens no area: the offer of its reward shows alone (a new PopupWnd
+                // closes the open one), and its button claims it (its rewards popup closed too).
                 Assert.Equal(new[] { "A chapter reward is waiting." }, Popups());
+                Assert.False(GData.PlayerParams.IsCanFightTogether());
+                game.Touch("click PopupWnd/m_ConfirmButton");
+                game.Wait(() => GData.PlayerParams.m_ReleaseActivityChapter == 0);
+                game.Touch("click PopupWnd/m_ConfirmButton");
+
+                // Main 2 stage 1, won after its story is skipped, opens the fight-together stages: their notice shows alone.
+                game.Touch("click m_AdventureBtn");
+                game.Wait(() => TouchScreen.Find("m_ChapterObjGrid/001") != null);
+                game.Touch("click m_ChapterObjGrid/001");
+                Assert.Equal("Main 2", game.Label("MainMapWnd/m_Chapter"));
+                game.Touch("click MapPointObj");
+                game.Wait(() => TeamWnd.g_Instance != null);
+                game.Touch("click TeamWnd/m_Btn");
+                game.Wait(() => DialogWnd.g_Instance != null);
+                game.Touch("click DialogWnd/m_SkipBtn");
+                Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance != null, 180f, false), "no win report");
+                Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance == null || game.Touch(TouchScreen.Find("BattleReportWin/m_BottomTip") != null
+                    ? "click BattleReportWin/m_BottomTip" : "click BattleReportWin/m_LevelUpWnd") == null, 60f), "the report stays");
+                game.Touch("click MainScreen/m_DisAbleObj6");
+                game.Wait(() => MainMapWnd.g_Instance == null);
+                Assert.Equal("Fight-together stages are open.", game.Label("PopupWnd/m_MessageLabel"));
+                Assert.Single(Popups());
                 Assert.Equal("done", PlayerPrefs.GetString("UnlockMessage-FightTogether"));
                 Assert.True(GData.PlayerParams.IsCanFightTogether());
             }
