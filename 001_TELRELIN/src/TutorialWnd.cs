@@ -1397,10 +1397,12 @@ public class TutorialWnd : MonoBehaviour
     {
         PopupWnd popWnd2 = null;
 
-        // Backing out of the skip confirmation starts the battle, as the Fight choice does.
+        // Backing out of the skip confirmation starts the battle, as the Fight choice does, and lets the
+        // loading board close.
         PopupWnd.Function confrimFunc = () =>
             {
                 StartCoroutine(BattleMain.CreateTutorialBattleWnd());
+                LoadingBoard.SetCanClose();
                 if (popWnd2 != null)
                 {
                     Destroy(popWnd2.gameObject);
