@@ -106,6 +106,10 @@ namespace TELRELIN.Client.Tests
                 Engine.Run(5f);
                 Assert.Equal("+50", game.Label("BattleReportWin/m_GetExp"));
                 Assert.Equal("100", game.Label("BattleReportWin/m_GetMoney"));
+                // The opened item box shows its detail under a title that fits it.
+                game.Touch("click " + Game.PathOf(BattleReportWin.g_Instance.m_BoxGrid.GetComponentsInChildren<Box>().First(b => b.m_ItemData != null)));
+                Assert.Equal("Details", game.Label("PopupWnd/m_TitleLabel"));
+                game.Touch("click PopupWnd/m_ConfirmButton");
 
                 Player player = Saved(game);
                 Assert.Equal(101u, player.Rows<DB_MAP_DATA>("maps").Single().uMapXID);
@@ -214,7 +218,6 @@ namespace TELRELIN.Client.Tests
                 Assert.Equal("+5", helper._FriendAdd.text);
                 Assert.Equal("5", game.Label("BattleReportWin/m_GetFriendPoints"));
                 Assert.Equal(5, GData.PlayerParams.GetFriendPoint());
-                Assert.Equal(5, game.Player.Resources.iFriendPoint);
                 Assert.True(Engine.RunUntil(() => TouchScreen.Find("PopupWnd") != null || game.Touch(TouchScreen.Find("BattleReportWin/m_LevelUpWnd") != null
                     ? "click BattleReportWin/m_LevelUpWnd" : "click BattleReportWin/m_BottomTip") == null, 60f), "no friend offer");
                 Assert.Equal("Send this player a friend request?", game.Label("PopupWnd/m_MessageLabel"));

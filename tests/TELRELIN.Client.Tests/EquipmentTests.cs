@@ -127,6 +127,11 @@ namespace TELRELIN.Client.Tests
             m_Game.Touch("click EquipDetailWnd/m_LockBtn");
             m_Game.Wait(() => (GData.PlayerParams.m_Equips[equip.lUniqueID].flag & 0x80000000u) == 0);
             Assert.Equal(0u, equip.flag & 0x80000000u);
+
+            // Back in the list, the mage's book says what it gives.
+            m_Game.Touch("click MainScreen/m_DisAbleObj7");
+            ClickEquip(wnd.m_SelectEquip, m_Player.Equips.First(e => e.uEquipID == 2003));
+            Assert.Equal("A mage's magic book that adds attack.", m_Game.Label("EquipDetailWnd/m_EquipComment"));
         }
 
         [Fact]

@@ -364,6 +364,7 @@ namespace TELRELIN.Client.Tests
             Assert.Equal("This rival has no ore. Raid anyway?", Game.Label("PopupWnd/m_MessageLabel"));
             Assert.Equal("Confirm", Game.Label("PopupWnd/m_TitleLabel"));
             Click("PopupWnd/m_ConfirmButton", () => TeamWnd.g_Instance != null);
+            Assert.Equal("Attack party", Game.Label("TeamWnd/_apCost"));
             FightWithAllHeroes();
             // The battle's board, under the report, names the rival.
             Assert.Equal("Kai", Game.Label("BattleMainWnd/m_PVPName1"));

@@ -264,6 +264,7 @@ namespace TELRELIN.Client.Tests
             m_Game.Wait(() => CocWnd.g_Instance.GetComponentsInChildren<ItemUnit>().Any(i => i.m_ItemXml != null && i.m_ItemXml.id == 13001 && i.m_SelectLabel.text == "Sold"));
 
             SelectCommodity("Flower");
+            Assert.Equal("A gift: raises Hero 1's affection by 5, any other hero's by 1.", m_Game.Label("CommodityInfoWnd/m_ItemComment"));
             m_Game.Touch("click CommodityInfoWnd/m_ConfirmButton");
             Assert.Equal("Not enough fame.", m_Game.Label("PopupWnd/m_MessageLabel"));
             m_Game.Touch("click PopupWnd/m_ConfirmButton");
@@ -293,6 +294,8 @@ namespace TELRELIN.Client.Tests
             m_Game.Touch("click GuildMain/m_Buttons8");
             SelectCommodity("Rank Stone 1");
             Assert.Equal("Guild store", m_Game.Label("CocWnd/m_Title"));
+            const string stoneText = "A rank-1 trophy stone from awards and shops; nothing uses it up.";
+            Assert.Equal(stoneText, m_Game.Label("CommodityInfoWnd/m_ItemComment"));
             int stones = Owned(12001);
             m_Game.Touch("click CommodityInfoWnd/m_ConfirmButton");
             Assert.Equal("Buy Rank Stone 1 for 30 Guild coins?", m_Game.Label("PopupWnd/m_MessageLabel"));
@@ -301,6 +304,12 @@ namespace TELRELIN.Client.Tests
 
             Assert.Equal(70, member.currency);
             m_Game.Wait(() => m_Game.Label("CocWnd/m_GuildCurrencyValue") == "70");
+
+            // The bag says the same and offers no limit break, which does not take the stone.
+            m_Game.Touch("click MainScreen/m_DisAbleObj6");
+            SelectItem(12001);
+            Assert.Equal(stoneText, m_Game.Label("ItemWnd/m_ItemCommonLabel"));
+            Assert.Equal("Use", m_Game.Label("ItemWnd/m_UseButtonLabel"));
         }
 
         /// <summary>From the town's shop building to the shop menu.</summary>
