@@ -39,14 +39,17 @@ namespace TELRELIN.Client.Tests
             }
         }
 
-        /// <summary>Plays the first chapter's newest open stage to its win, lets report (if given) look at its win report,
-        /// and taps through the report to the stage map.</summary>
+        /// <summary>Plays the first chapter's newest open stage to its win (its story, if any, skipped), lets report (if given)
+        /// look at its win report, and taps through the report to the stage map.</summary>
         internal static void WinNextStage(Game game, Action report = null)
         {
             OpenFirstChapter(game);
             game.Touch("click MapPointObj");
             game.Wait(() => TeamWnd.g_Instance != null);
             game.Touch("click TeamWnd/m_Btn");
+            game.Wait(() => DialogWnd.g_Instance != null || BattleMain._instance != null);
+            if (DialogWnd.g_Instance != null)
+                game.Touch("click DialogWnd/m_SkipBtn");
             game.Wait(() => BattleMain._instance != null && BattleMain._instance._allMonsterUnitList.Count > 0);
             Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance != null, 180f, false), "no win report");
             if (report != null)

@@ -71,16 +71,7 @@ namespace TELRELIN.Client.Tests
                 game.Wait(() => TouchScreen.Find("m_ChapterObjGrid/001") != null);
                 game.Touch("click m_ChapterObjGrid/001");
                 Assert.Equal("Main 2", game.Label("MainMapWnd/m_Chapter"));
-                game.Touch("click MapPointObj");
-                game.Wait(() => TeamWnd.g_Instance != null);
-                game.Touch("click TeamWnd/m_Btn");
-                game.Wait(() => DialogWnd.g_Instance != null);
-                game.Touch("click DialogWnd/m_SkipBtn");
-                Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance != null, 180f, false), "no win report");
-                Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance == null || game.Touch(TouchScreen.Find("BattleReportWin/m_BottomTip") != null
-                    ? "click BattleReportWin/m_BottomTip" : "click BattleReportWin/m_LevelUpWnd") == null, 60f), "the report stays");
-                game.Touch("click MainScreen/m_DisAbleObj6");
-                game.Wait(() => MainMapWnd.g_Instance == null);
+                Clear(game);
                 Assert.Equal("Fight-together stages are open.", game.Label("PopupWnd/m_MessageLabel"));
                 Assert.Single(Popups());
                 Assert.Equal("done", PlayerPrefs.GetString("UnlockMessage-FightTogether"));
