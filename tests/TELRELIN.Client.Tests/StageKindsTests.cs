@@ -12,16 +12,24 @@ namespace TELRELIN.Client.Tests
     {
         const uint MossShard = 18100;
 
-        /// <summary>Logs in with the moss shards in the bag, opens the bag on them and touches find.</summary>
+        /// <summary>Logs in with the moss shards in the bag, having won Main 1 stage 1 (its notice closed), opens the bag on them and touches find.</summary>
         static void FindMossShard(Game game, int count)
         {
             game.Login();
+            Clear(game);
+            game.Touch("click PopupWnd/m_ConfirmButton");
             ShopGoods.AddItem(game.Player, MossShard, count);
             game.Login();
             game.CloseCalendar();
+            Find(game, MossShard);
+        }
+
+        /// <summary>From the main screen, opens the bag on the item and touches find.</summary>
+        static void Find(Game game, uint item)
+        {
             game.Touch("click m_ItemButton");
             game.Wait(() => ItemWnd.g_Instance != null && ItemWnd.g_Instance.gameObject.activeInHierarchy);
-            game.Touch("click " + Game.PathOf(ItemWnd.g_Instance.GetComponentsInChildren<ItemUnit>().First(u => u.m_DBItem != null && u.m_DBItem.ItemID == MossShard && u.gameObject.activeInHierarchy)));
+            game.Touch("click " + Game.PathOf(ItemWnd.g_Instance.GetComponentsInChildren<ItemUnit>().First(u => u.m_DBItem != null && u.m_DBItem.ItemID == item && u.gameObject.activeInHierarchy)));
             game.Touch("click ItemWnd/m_FindItemBtn");
             game.Wait(() => FindItemStageWnd.g_Instance != null && FindItemStageWnd.g_Instance.gameObject.activeInHierarchy);
         }
@@ -80,17 +88,17 @@ namespace TELRELIN.Client.Tests
         }
 
         [Fact]
-        public void AnItemsFindButtonListsTheStagesThatDropItAndASupportBattleThereBringsItWhileTheSupportStagesStayLocked()
+        public void AnItemsFindButtonListsTheOpenStagesThatDropItAndASupportBattleThereBringsIt()
         {
             using (Game game = new Game())
             {
                 FindMossShard(game, 1);
                 Assert.Equal("Moss Shard", game.Label("FindItemStageWnd/m_ItemNameLabel"));
-                Assert.Equal(new[] { "MapPointObjA000210", "MapPointObjA000211", "MapPointObjB" },
+                // Mossy ruins (support) but not yet Moss hollow (fight together, open from Main 2 stage 1).
+                Assert.Equal(new[] { "MapPointObjA000210", "MapPointObjB" },
                     FindItemStageWnd.g_Instance.m_MapPointObjs.Select(o => o.name));
                 Assert.Equal("Mossy ruins", game.Label("MapPointObjA000210/m_Title"));
                 Assert.Equal("AP 4", game.Label("MapPointObjA000210/m_AP"));
-                Assert.Equal("Moss hollow", game.Label("MapPointObjA000211/m_Title"));
 
                 game.Touch("click MapPointObjA000210");
                 game.Wait(() => TeamWnd.g_Instance != null);
@@ -104,17 +112,35 @@ namespace TELRELIN.Client.Tests
                 Assert.Equal("+40", game.Label("BattleReportWin/m_GetExp"));
 
                 Player player = game.Player;
-                Assert.Equal(210u, player.Rows<DB_MAP_DATA>("maps").Single().uMapXID);
+                Assert.Equal(new[] { 101u, 210u }, player.Rows<DB_MAP_DATA>("maps").Select(m => m.uMapXID));
                 Assert.Equal(2, player.Items.Single(i => i.ItemID == MossShard).Num);
                 Assert.Equal(2, GData.PlayerParams.m_Items.Values.Single(i => i.ItemID == MossShard).Num);
 
-                // Leaving the report heads for the support stages, still locked before Main 1 stage 1 is cleared.
-                for (int i = 0; i < 5 && TouchScreen.Find("PopupWnd/m_MessageLabel") == null; i++)
-                {
-                    game.Touch("click BattleReportWin/m_BottomTip");
-                    Engine.Run(1f);
-                }
-                Assert.Equal("Clear Main 1 stage 1 first.", game.Label("PopupWnd/m_MessageLabel"));
+                // Leaving the report, the support stages open, lands on the bare main screen (no window opens their area).
+                game.Touch("click BattleReportWin/m_BottomTip");
+                game.Wait(() => BattleReportWin.g_Instance == null);
+                Engine.Run(1f);
+                Assert.Null(TouchScreen.Find("PopupWnd"));
+                Assert.NotNull(TouchScreen.Find("MainScreen/m_AdventureBtn"));
+            }
+        }
+
+        [Fact]
+        public void APlayerWhoHasWonNoStageIsOfferedNoSupportStageNorTheFirstLessonsBattle()
+        {
+            using (Game game = new Game())
+            {
+                game.Login();
+                ShopGoods.AddItem(game.Player, MossShard, 1);
+                ShopGoods.AddItem(game.Player, 13001, 1);
+                game.Login();
+                game.CloseCalendar();
+                Find(game, MossShard);
+                Assert.Equal(new[] { "MapPointObjB" }, FindItemStageWnd.g_Instance.m_MapPointObjs.Select(o => o.name));
+                game.Touch("click MainScreen/m_DisAbleObj6");
+                // The Hero Snack's stages: Main 1 stage 1 alone, neither the first lesson's battle (map 2) nor a support stage.
+                Find(game, 13001);
+                Assert.Equal(new[] { "MapPointObjA000101" }, FindItemStageWnd.g_Instance.m_MapPointObjs.Select(o => o.name).Where(n => n.StartsWith("MapPointObjA")));
             }
         }
 
