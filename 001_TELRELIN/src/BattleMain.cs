@@ -1133,7 +1133,7 @@ public class BattleMain : Battle
 
     private void ReCountDownBuff()
     {
-        foreach (var u in _allPlayerUnitList)
+        foreach (var u in _allUnitList)
         {
             foreach (var buffEffect in u.m_BuffEffectIDs)
             {
@@ -2378,7 +2378,7 @@ public class BattleMain : Battle
                 battleTimer.text = "00:" + timeSpan.TotalSeconds.ToString("00");
             }
         }
-        else
+        else if (_stateManager.GetCurStateID() != 2 || _currentWave == _maxWave) // a change into a wave before the last waits for its NormalBattle
         {
             battleTimer.text = "00:00";
             battleTimer.SetActive(false);
@@ -2397,7 +2397,10 @@ public class BattleMain : Battle
                 }
             }
             EndTimeCheckEndBattle();
-            Pause(true);
+            if (_stateManager.GetCurStateID() != 2) // BattleChangeWave
+            {
+                Pause(true);
+            }
         }
     }
     private void EndTimeCheckEndBattle()
