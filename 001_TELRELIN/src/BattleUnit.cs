@@ -854,7 +854,7 @@ public class BattleUnit : Battle {
             this.m_NormalHitTime = waitTime;
             // After the last hit, wait out the rest of the attack animation before releasing
             // NormalAttack's WaitWhile.
-            if (index == skillData.fAttackHitTime.Length - 1) {
+            if (index >= skillData.fAttackHitTime.Length - 1) {
                 this.m_NormalHitTime = this._unitRender.m_AtkAnimationEndTime;
                 yield return new WaitForSeconds(this.m_NormalHitTime - waitTime);
                 this.m_StopNormalHit = true;
