@@ -390,7 +390,8 @@ public class BattleUnitRender : Battle
         _changeSlotName = empty2;
         _spriteChangeSprite = sprite;
         component.skeleton.AttachUnitySprite(_changeSlotName, _spriteChangeSprite);
-        // haveViceEquip is only ever set true here, never cleared; SetAttach recomputes it.
+        // haveViceEquip is recomputed here for the new gear; SetAttach recomputes it as well.
+        haveViceEquip = false;
         if (component.skeleton.FindSlot(_changeSlotName + "_2") != null)
         {
             haveViceEquip = true;
@@ -673,9 +674,9 @@ public class BattleUnitRender : Battle
             trackEntry.Time = startClip / 30f;
         if (endClip != 0.0)
             trackEntry.EndTime = endClip / 30f;
-        // One-shot clips queue a looping idle behind them unless the caller drives the follow-up
-        // itself through isAttackDisplay.
-        if (!flag && !isAttackDisplay)
+        // One-shot clips other than death queue a looping idle behind them unless the caller
+        // drives the follow-up itself through isAttackDisplay.
+        if (!flag && !isAttackDisplay && unitState != UnitState.DEATH)
             state.AddAnimation(b, "fp", true, 0f);
         // With bUseCastToAttack, a looping idle is queued one second after the cast clip.
         if (unitState == UnitState.CAST && bUseCastToAttack)
