@@ -310,6 +310,9 @@ public class CocWnd : BaseWnd
     /// </summary>
     public void OnRefreshButtonClick()
     {
+        if (m_dbCocData == null)
+            return;
+
         if (m_dbCocData.refreshCount >= _GAMEVAL_.GetCocRefreshCountLimit(m_dbCocData.typeValue))
         {
             PopupWnd.Create(((uint)_STRING_INDEX.STRING_POPUP_TITLE), PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData((uint)_STRING_INDEX.STRING_UI_COCWND_POPUP_REFRESH_LIMIT);
