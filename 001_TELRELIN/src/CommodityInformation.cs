@@ -126,9 +126,10 @@ public class CommodityInformation : MonoBehaviour
                     m_AwardName.text = equipData.pName;
                     m_EquipATKValue.text = addInfo.nAttack.ToString();
                     m_EquipDEFValue.text = addInfo.nDefense.ToString();
-                    // Assumes the equipment skill exists; a missing skill record makes this line
-                    // throw.
-                    m_EquipSkillComment.text = equipSkillData.pName + "\n" + equipSkillData.pDetail;
+                    // A missing skill record leaves the skill comment empty.
+                    m_EquipSkillComment.text = equipSkillData != null
+                        ? equipSkillData.pName + "\n" + equipSkillData.pDetail
+                        : string.Empty;
 
                     // Zero means no exclusive hero, so the profession string fills the same format
                     // text.
