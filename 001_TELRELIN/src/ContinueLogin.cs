@@ -67,9 +67,9 @@ public class ContinueLogin : MonoBehaviour
         }
 
         string defaultTitle = _STRINGDATA_.GetString(4705);
-        // m_KeepAward is dereferenced here, so Open expects a match; a missing row or a count with
-        // no Finval entry throws before the window is built.
-        m_KeepLoginTitle.text = string.IsNullOrEmpty(m_KeepAward.Name) ? defaultTitle : m_KeepAward.Name;
+        // A missing row or a count with no Finval entry leaves m_KeepAward null, and the default
+        // title is shown.
+        m_KeepLoginTitle.text = (m_KeepAward == null || string.IsNullOrEmpty(m_KeepAward.Name)) ? defaultTitle : m_KeepAward.Name;
 
         // Today's reward is shown before Init and Load, so the detail panel is filled even if
         // building the day list later fails.
