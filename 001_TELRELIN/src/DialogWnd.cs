@@ -98,6 +98,7 @@ public class DialogWnd : MonoBehaviour
     // Next dialog.
     private bool m_bShowing = false;
     private bool isAutoDialog = false;
+    private Coroutine m_AutoDialogCoroutine = null;
 
     // The tween does what after the object out of the screen.
     private byte LeftCutOut = 0;
@@ -418,7 +419,7 @@ public class DialogWnd : MonoBehaviour
 
         // Only the first line's id is sent, and only when the player's saved dialog list does not
         // already hold it.
-        if (m_NowDialog != null && !GData.PlayerParams.m_DBDialogDataList.Any(IsNowDialogSaved))
+        if (m_NowDialog != null && MainScreenControll.g_Instance != null && !GData.PlayerParams.m_DBDialogDataList.Any(IsNowDialogSaved))
         {
             C2M_SaveDialogData Msg = new C2M_SaveDialogData(); //대화보기완료후 신호보내기
             Msg.unDialogXmlID = m_NowDialog.id;
@@ -432,12 +433,15 @@ public class DialogWnd : MonoBehaviour
     // Click the AUTO button.
     public void ClickAuto(GameObject go)
     {
-        // Each click starts a new AutoDialog with the flag's current value. Turning auto off
-        // starts a loop that exits at once, and the earlier loop stops advancing because it checks
-        // the flag each time.
+        // Each click stops the earlier AutoDialog and starts a new one with the flag's current
+        // value. Turning auto off starts a loop that exits at once.
         isAutoDialog = !isAutoDialog;
         ChangeAutoStateColor();
-        StartCoroutine(AutoDialog(isAutoDialog));
+        if (m_AutoDialogCoroutine != null)
+        {
+            StopCoroutine(m_AutoDialogCoroutine);
+        }
+        m_AutoDialogCoroutine = StartCoroutine(AutoDialog(isAutoDialog));
     }
     // Change the color of AUTO sprite.
     private void ChangeAutoStateColor()
@@ -655,7 +659,7 @@ public class DialogWnd : MonoBehaviour
                         AnimatedOut = ObjCutOut(_DIALOG_.Pos.RIGHT);
                     }
                 }
-                else if (m_MidHero.transform.localPosition.y < -360 && m_MidHeroPic.alpha != 0)
+                else if (m_MidHero.transform.localPosition.y >= -360 && m_MidHeroPic.alpha != 0)
                 {
                     if (nextDialog.cPos == _DIALOG_.Pos.MID && m_uMidHeroGID != nextDialog.uHGID)
                     {
@@ -1238,7 +1242,7 @@ public class DialogWnd : MonoBehaviour
                 var heroData = _HERODATA_.GetData(m_NowDialog.uHGID);
                 // The slide-in target includes the face offset. With face x 260 on a 400-wide
                 // picture, it is -353 - 60 = -413, starting from -1693.
-                int _x = (heroData == null) ? 0 : heroData.nFacePos[0] - m_LeftHeroPic.width / 2;
+                int _x = (heroData == null || heroData.nFacePos.Length <= 0) ? 0 : heroData.nFacePos[0] - m_LeftHeroPic.width / 2;
                 originPos = new Vector3(LEFT_HERO.x - _x, m_LeftHero.transform.localPosition.y, m_LeftHero.transform.localPosition.z);
                 m_LeftHeroTweenA.enabled = false;
                 m_LeftHeroPic.alpha = 1;
@@ -1362,7 +1366,7 @@ public class DialogWnd : MonoBehaviour
             if (m_NowDialog.cCutIn == _DIALOG_.Cut.CUT_IN_OUT)
             {
                 var heroData = _HERODATA_.GetData(m_NowDialog.uHGID);
-                int _x = (heroData == null) ? 0 : heroData.nFacePos[0] - m_RightHeroPic.width / 2;
+                int _x = (heroData == null || heroData.nFacePos.Length <= 0) ? 0 : heroData.nFacePos[0] - m_RightHeroPic.width / 2;
                 originPos = new Vector3(RIGHT_HERO.x - _x, m_RightHero.transform.localPosition.y, m_RightHero.transform.localPosition.z);
                 m_RightHeroTweenA.enabled = false;
                 m_RightHeroPic.alpha = 1;
@@ -1586,7 +1590,7 @@ public class DialogWnd : MonoBehaviour
             }
             // "{0}" is replaced by the player name. The rest of the text then has to be a valid
             // format string.
-            if (m_NowDialog.pTalk.IndexOf("{0}") >= 0)
+            if (!string.IsNullOrEmpty(m_NowDialog.pTalk) && m_NowDialog.pTalk.IndexOf("{0}") >= 0)
             {
                 m_TalkText.text = string.Format(m_NowDialog.pTalk, GData.PlayerParams.m_pName);
             }
