@@ -119,7 +119,7 @@ public class EditorHero : MonoBehaviour
         else
             m_HeroAni.AnimationName = "at1";
 
-        if (m_NowDBEquipData != null && m_NowEquipData.id == 120)
+        if (m_NowEquipData != null && m_NowEquipData.id == 120)
             m_HeroAni.AnimationName = "at1";
 
         m_HeroAni.timeScale = timeScale;
@@ -142,7 +142,7 @@ public class EditorHero : MonoBehaviour
         else
             atkStr = "at1";
 
-        if (m_NowDBEquipData != null && m_NowEquipData.id == 120)
+        if (m_NowEquipData != null && m_NowEquipData.id == 120)
             atkStr = "at1";
 
         return atkStr;
@@ -236,7 +236,8 @@ public class EditorHero : MonoBehaviour
         {
             m_NowDBEquipData = new DB_EQUIP_DATA();
             m_NowDBEquipData.uEquipID = uEquipXID;
-            m_NowDBEquipData.cRank = kEquipData.cInitRank;
+            if (kEquipData != null)
+                m_NowDBEquipData.cRank = kEquipData.cInitRank;
             m_NowDBEquipData.cElement = bElement;
         }
         // The element always comes from bElement, even when the equipment record came from the
@@ -514,12 +515,9 @@ public class EditorHero : MonoBehaviour
             }
             else
             {
-                // The bone is looked up only while unset, so after a weapon change it keeps
-                // pointing at the earlier weapon's bone unless equip 112 overrides it.
-                if (m_WeaponBone01 == null)
-                {
-                    m_WeaponBone01 = m_HeroAni.skeleton.FindBone(m_pSlotName);
-                }
+                // The bone is looked up on every change, so it follows the current weapon slot
+                // and model.
+                m_WeaponBone01 = m_HeroAni.skeleton.FindBone(m_pSlotName);
             }
 
             // Growth formula 6 falls back to the "WP EX" bone when no bone matches the slot name.
@@ -539,6 +537,12 @@ public class EditorHero : MonoBehaviour
                 {
                     m_WeaponBone02 = m_HeroAni.skeleton.FindBone("wp_02_2");
                 }
+            }
+            else
+            {
+                Destroy(m_WeaponBackEffect02Object);
+                Destroy(m_WeaponForeEffect02Object);
+                m_WeaponBone02 = null;
             }
         }
         else
