@@ -22,15 +22,14 @@ public class EffectAttackerBack : Effect {
 		// nParam[0] is the duration in units of 1/10000 s, so time * 10000 is the elapsed time in
 		// the same unit.
 		if (time * 10000 < _effectData.nParam [0]) {
-			// The power of 1 leaves the fraction linear. The offset is added to the current
-			// position every frame, so the steps build on each other rather than being set from
-			// the start.
+			// The power of 1 leaves the fraction linear. The offset is added to the start
+			// position every frame, so each step is set from the start.
 			Vector3 newPos = _dir * Mathf.Pow (time * 10000 / _effectData.nParam [0], 1);
-			_battleUnit._pos = new Battle.BattlePointData (_battleUnit._pos.x + (int)newPos.x, _battleUnit._pos.y + (int)newPos.y);
+			_battleUnit._pos = new Battle.BattlePointData (_pos.x + (int)newPos.x, _pos.y + (int)newPos.y);
 		} else {
-			// Once the duration has passed, the unit is placed exactly at _oldpos plus _dir,
+			// Once the duration has passed, the unit is placed exactly at the start position plus _dir,
 			// however far the per-frame steps had gone.
-			_battleUnit._pos = new Battle.BattlePointData ((_battleUnit._oldpos).x + (int)_dir.x, (_battleUnit._oldpos).y + (int)_dir.y);
+			_battleUnit._pos = new Battle.BattlePointData (_pos.x + (int)_dir.x, _pos.y + (int)_dir.y);
 		}
 		if (time * 10000 >= _effectData.nParam [0]) {
 			Destroy (this);
