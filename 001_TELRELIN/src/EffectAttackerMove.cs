@@ -23,9 +23,9 @@ public class EffectAttackerMove : Effect {
 	protected override void OnUpdate (float time) {
 		if (time * 10000 < _effectData.nParam [0]) {
 			// nParam[0] is in units of 1/10000 s. The linear fraction of _dir is added to the
-			// current position every frame.
+			// recorded start position every frame.
 			Vector3 newPos = _dir * Mathf.Pow (time * 10000 / _effectData.nParam [0], 1);
-			_battleUnit._pos = new Battle.BattlePointData (_battleUnit._pos.x + (int)newPos.x, _battleUnit._pos.y + (int)newPos.y);
+			_battleUnit._pos = new Battle.BattlePointData ((_battleUnit._oldpos).x + (int)newPos.x, (_battleUnit._oldpos).y + (int)newPos.y);
 		} else {
 			// Once time is up, the unit is placed at _oldpos plus _dir.
 			_battleUnit._pos = new Battle.BattlePointData ((_battleUnit._oldpos).x + (int)_dir.x, (_battleUnit._oldpos).y + (int)_dir.y);
