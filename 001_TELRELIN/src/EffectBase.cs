@@ -55,9 +55,9 @@ public class EffectBase : MonoBehaviour
         }
 
         long StartTime = System.DateTime.Now.Ticks - m_StartTime;
-        // This compares elapsed DateTime ticks with nParam[4] / 10000. It requires
+        // This compares elapsed DateTime seconds with nParam[4] / 10000. It requires
         // m_EffectData.nParam to have at least five entries.
-        if(m_EffectData != null && StartTime >= m_EffectData.nParam[4]/10000.0f)
+        if(m_EffectData != null && StartTime / (double)System.TimeSpan.TicksPerSecond >= m_EffectData.nParam[4]/10000.0f)
         {
             m_bEndShow = true;
         }
