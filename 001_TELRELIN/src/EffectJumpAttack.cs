@@ -58,11 +58,11 @@ public class EffectJumpAttack : Effect
         if (time < (float)_effectData.nParam[2] / 10000f)
         {
             float per = time * 10000f / _effectData.nParam[2];
-            // Position is added to every frame, so X drifts by per*dx/10 each frame rather than
-            // being set to a point on the path.
-            float posX = per * m_Dif.x / 10;
+            // The position is set from the start each frame: X moves per*dx along the path and Y
+            // follows the sine arc.
+            float posX = per * m_Dif.x;
             float posY = Mathf.Sin(per * Mathf.PI) * _effectData.nParam[3];
-            _battleUnit._unitData._objUnitSkeletonAnimation.transform.position += new Vector3(posX, posY, m_Sourse.z);
+            _battleUnit._unitData._objUnitSkeletonAnimation.transform.position = m_Sourse + new Vector3(posX, posY, 0);
         }
         else if (time < (float)_effectData.nParam[2] / 10000f + m_attackTime)
         {
