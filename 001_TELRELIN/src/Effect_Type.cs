@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using System.Linq;
 
 /// <summary>
 /// ************针指型类型******
@@ -39,8 +40,7 @@ public class EffectParticleTraceLinear : Effect
 		if (_bGetAllTarget && _targetUnit != null)
 		{
 			// In pierce mode the end point lies on the line from the projectile through the aim
-			// point, at a distance of _nPierce from the projectile. It is not placed at the target
-			// itself.
+			// point, _nPierce past the aim point, so the projectile flies through the target.
 			if (_bIsPireceMode)
 			{
 				// The aim point is the target position plus an offset of (nParam[1], nParam[2],
@@ -69,19 +69,19 @@ public class EffectParticleTraceLinear : Effect
 					float newy = 0;
 					
 					// With tana = dy/dx, a = sqrt(n² / (tana² + 1)) is the x-offset of a point n
-					// units from the start along the aim line. Example: n = 10, tana = 0.75 gives
+					// units past the aim point along the aim line. Example: n = 10, tana = 0.75 gives
 					// a = 8 and y-offset 6. _nPierce is an int, so n*n is integer math and can
 					// overflow for very large values.
 					float a = (float)Math.Sqrt(((_nPierce*_nPierce)/(tana*tana+1)));
 					if(p.x > _createParticle.GetTransform().position.x)
 					{
-						newx = _createParticle.GetTransform().position.x + a;
+						newx = p.x + a;
 						newy = tana * (newx - _createParticle.GetTransform().position.x) + _createParticle.GetTransform().position.y;
 						_target = new Vector3(newx,newy,p.z);
 					}
 					else
 					{
-						newx = _createParticle.GetTransform().position.x - a;
+						newx = p.x - a;
 						newy = tana * (newx - _createParticle.GetTransform().position.x) + _createParticle.GetTransform().position.y;
 						_target = new Vector3(newx,newy,p.z);
 					}
@@ -130,13 +130,13 @@ public class EffectParticleTraceLinear : Effect
 					float a = (float)Math.Sqrt(((_nPierce*_nPierce)/(tana*tana+1)));
 					if(p.x > _createParticle.GetTransform().position.x)
 					{
-						newx = _createParticle.GetTransform().position.x + a;
+						newx = p.x + a;
 						newy = tana * (newx - _createParticle.GetTransform().position.x) + _createParticle.GetTransform().position.y;
 						_target = new Vector3(newx,newy,p.z);
 					}
 					else
 					{
-						newx = _createParticle.GetTransform().position.x - a;
+						newx = p.x - a;
 						newy = tana * (newx - _createParticle.GetTransform().position.x) + _createParticle.GetTransform().position.y;
 						_target = new Vector3(newx,newy,p.z);
 					}
@@ -204,13 +204,13 @@ public class EffectParticleTraceLinear : Effect
 					float a = (float)Math.Sqrt(((_nPierce*_nPierce)/(tana*tana+1)));
 					if(p.x > _StartV3.x)
 					{
-						newx = _StartV3.x + a;
+						newx = p.x + a;
 						newy = tana * (newx - _StartV3.x) + _StartV3.y;
 						_target = new Vector3(newx,newy,p.z);
 					}
 					else
 					{
-						newx = _StartV3.x - a;
+						newx = p.x - a;
 						newy = tana * (newx - _StartV3.x) + _StartV3.y;
 						_target = new Vector3(newx,newy,p.z);
 					}
@@ -258,13 +258,13 @@ public class EffectParticleTraceLinear : Effect
 					float a = (float)Math.Sqrt(((_nPierce*_nPierce)/(tana*tana+1)));
 					if(p.x > _StartV3.x)
 					{
-						newx = _StartV3.x + a;
+						newx = p.x + a;
 						newy = tana * (newx - _StartV3.x) + _StartV3.y;
 						_target = new Vector3(newx,newy,p.z);
 					}
 					else
 					{
-						newx = _StartV3.x - a;
+						newx = p.x - a;
 						newy = tana * (newx - _StartV3.x) + _StartV3.y;
 						_target = new Vector3(newx,newy,p.z);
 					}
@@ -370,6 +370,7 @@ public class EffectPointAllTargetParticle : Effect
 	protected ParticleSystem[] _particleSystems;
 	protected ParticleEmitter[] _particleEmitters;
 	protected List<Material> _materials;
+	List<GameObject> _extraGos = new List<GameObject>();
 	bool isStart = false;
 	
 	
@@ -442,45 +443,56 @@ public class EffectPointAllTargetParticle : Effect
 			return;
 		}
 		
-		// There is only one spawned object, so each pass of the loop re-parents and moves it. It
-		// ends at the last target in the list, and the particles are restarted on every pass.
+		// The first target uses the spawned object; each further target gets its own copy, which
+		// is placed and has its particles started on its own pass.
 		List<BattleUnit> targetList = _battleUnit.GetAttackTarget();
+		bool bFirst = true;
 		
 		foreach (BattleUnit _target in targetList)
 		{
+			GameObject go = _go;
+			if (!bFirst)
+			{
+				go = (GameObject)GameObject.Instantiate(_go);
+				RenderQueueController.AddRenderQueueController(go);
+				_extraGos.Add(go);
+				_particleSystems = _particleSystems.Concat(go.GetComponentsInChildren<ParticleSystem>()).ToArray();
+				_particleEmitters = _particleEmitters.Concat(go.GetComponentsInChildren<ParticleEmitter>()).ToArray();
+			}
+			bFirst = false;
 			// A value of 1 in nParam[6] attaches the effect to the unit so it follows the unit.
 			// Otherwise the effect is placed once under the shared effect area using the unit's
 			// world position.
 			if (_effectData.nParam[6] == 1)
 			{
-				_go.transform.parent = _target.transform;
+				go.transform.parent = _target.transform;
 				if (_effectData.nParam[5] == 0)
 				{//先括友x，y，z，用模型
-					_go.transform.localPosition = new Vector3 (_target._orientation*_effectData.nParam[1], _effectData.nParam[2], _effectData.nParam[3]);
+					go.transform.localPosition = new Vector3 (_target._orientation*_effectData.nParam[1], _effectData.nParam[2], _effectData.nParam[3]);
 				}
 				else
 				{
-					_go.transform.localPosition = new Vector3 (_target._orientation*_effectData.nParam[1], _target._unitRender._objUnitSkeletonAnimationPos.y + _effectData.nParam[2], _effectData.nParam[3]);
+					go.transform.localPosition = new Vector3 (_target._orientation*_effectData.nParam[1], _target._unitRender._objUnitSkeletonAnimationPos.y + _effectData.nParam[2], _effectData.nParam[3]);
 				}
 			}
 			else
 			{
-				_go.transform.parent = _battleMain._effectArea.transform;
+				go.transform.parent = _battleMain._effectArea.transform;
 				if (_effectData.nParam[5] == 0)
 				{//先括友x，y，z，用模型
-					_go.transform.localPosition = new Vector3(_battleUnit._orientation * _effectData.nParam[1] + _target.transform.position.x, _target.transform.position.y + _effectData.nParam[2],
+					go.transform.localPosition = new Vector3(_battleUnit._orientation * _effectData.nParam[1] + _target.transform.position.x, _target.transform.position.y + _effectData.nParam[2],
 						                                          _target.transform.localPosition.z + _effectData.nParam[3]);
 				}
 				else
 				{
-					_go.transform.localPosition = new Vector3(_battleUnit._orientation * _effectData.nParam[1] + _target.transform.position.x,
+					go.transform.localPosition = new Vector3(_battleUnit._orientation * _effectData.nParam[1] + _target.transform.position.x,
 					                                     _target._unitRender._objUnitSkeletonAnimationPos.y + _target.transform.position.y + _effectData.nParam[2],
 						                                          _target.transform.localPosition.z + _effectData.nParam[3]);
 				}
 			} 
 			isStart = true;
 
-			foreach (ParticleSystem ps in _particleSystems)
+			foreach (ParticleSystem ps in go.GetComponentsInChildren<ParticleSystem>())
 			{
 				// Simulate(0, true, true) resets the particle systems and their children before
 				// Play, so pooled or reused prefabs start from an empty state.
@@ -505,23 +517,33 @@ public class EffectPointAllTargetParticle : Effect
 	}
 	
 	/// <summary>
-	/// Unlike EffectThrowParticle, this version has no re-entry guard. Every frame with _endShow
-	/// set starts another ShowEndEffect coroutine.
+	/// Like EffectThrowParticle, the flag starts the ShowEndEffect coroutine only once while
+	/// _endShow stays set.
 	/// </summary>
 	public override void Interrupt()
 	{
+		if (_interrupted)
+			return;
+		_interrupted = true;
 		StartCoroutine(ShowEndEffect(BackAction));
 	}
 	
 	/// <summary>
-	/// The spawned object is not a child of this component, so it has to be destroyed explicitly
-	/// here or it would stay in the scene.
+	/// The spawned objects are not children of this component, so they have to be destroyed
+	/// explicitly here or they would stay in the scene.
 	/// </summary>
 	void OnDestroy()
 	{
 		if (_go != null)
 		{
 			GameObject.Destroy(_go);
+		}
+		foreach (GameObject extra in _extraGos)
+		{
+			if (extra != null)
+			{
+				GameObject.Destroy(extra);
+			}
 		}
 	}
 	
@@ -645,9 +667,9 @@ public class EffectPointParticle : Effect
 				}
 				else
 				{
-					// The x offset follows _targetUnit's orientation, but the y offset uses the
-					// skeleton height of the attacker's _attackTarget.
-					_go.transform.localPosition = new Vector3(_targetUnit._orientation * _effectData.nParam[1],  _battleUnit._attackTarget._unitRender._objUnitSkeletonAnimationPos.y + _effectData.nParam[2],
+					// The x offset follows _targetUnit's orientation, and the y offset uses the
+					// skeleton height of _targetUnit.
+					_go.transform.localPosition = new Vector3(_targetUnit._orientation * _effectData.nParam[1],  _targetUnit._unitRender._objUnitSkeletonAnimationPos.y + _effectData.nParam[2],
 					                                          _effectData.nParam[3]);
 				}
 			}
@@ -677,6 +699,9 @@ public class EffectPointParticle : Effect
 	
 	public override void Interrupt()
 	{
+		if (_interrupted)
+			return;
+		_interrupted = true;
 		StartCoroutine(ShowEndEffect(BackAction));
 	}
 	
