@@ -316,7 +316,7 @@ public class EquipExceedWnd : BaseWnd {
                 {
                     // With no owned copy left, the slot shows a grayed template of the equip
                     // itself. This only fills the picture, and OnClickOKBtn counts only slots with
-                    // a DB record.
+                    // a real record (unique ID not 0).
                     m_CostEquipUnits[i].SetData(m_Equip.EquipData);
                     m_CostEquipUnits[i].m_EquipPic.spriteName = m_Equip.EquipData.GetEquipSpriteName(m_Equip.cRank);
                     m_CostEquipUnits[i].m_RankpPic.spriteName = GData.PlayerParams.GetEquipRankSprite(m_Equip.cRank);
@@ -563,7 +563,7 @@ public class EquipExceedWnd : BaseWnd {
         m_Materials.Clear();
         foreach (var c in m_CostEquipUnits)
         {
-            if (c.m_DBEquipData != null)
+            if (c.m_DBEquipData != null && c.m_DBEquipData.lUniqueID != 0)
                 m_Materials.Add(c.m_DBEquipData.lUniqueID);
         }
         if (m_Materials.Count < m_CostNum)
