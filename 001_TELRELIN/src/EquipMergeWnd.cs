@@ -943,6 +943,7 @@ public class EquipMergeWnd : BaseWnd
         isOver = false;
         m_SelectDepleteEquip.m_LastWnd = gameObject;
         m_SelectDepleteEquip.m_NowSelectDBEquipList = selectedDBEquip;
+        m_SelectDepleteEquip.OnClickMultiItem -= this.OnClickSelectEquipS;
         m_SelectDepleteEquip.OnClickMultiItem += this.OnClickSelectEquipS;
         m_SelectDepleteEquip.m_TipText.text = GameData._STRINGDATA_.GetString(2900);
         // This back handler closes the fodder picker and refreshes the counts from the filled
