@@ -31,11 +31,13 @@ public class ExplanationAnimation0105 : MonoBehaviour
 	private Type			m_Type;
 
 	/// <summary>
-	/// Positions are not reset here; the drag branch puts the finger and weapon back at the end of
-	/// each pass instead.
+	/// Positions are reset here to the restart positions; the drag branch also puts the finger and
+	/// weapon back at the end of each pass.
 	/// </summary>
 	void OnEnable()
 	{
+		m_Finger.transform.localPosition = new Vector3(0, -230, -15);
+		m_DragWeapon.transform.localPosition = new Vector3(-150, -100, -10);
 		StartCoroutine(Play());
 	}
 
