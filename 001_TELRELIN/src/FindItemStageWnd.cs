@@ -258,6 +258,7 @@ public class FindItemStageWnd : BaseWnd
 		m_MapPointObjGrid.transform.DetachChildren();
 
 		var mapPointObj = GData.dataLoadManager.LoadUI<MapPointObj>("THSGUIEx/MapWnd/MapPointObj", true);
+		var mapPointObjTemplate = mapPointObj;
 
 		var listSorted = GetOutPutList(m_BeSelectItemUnit);
 
@@ -269,9 +270,8 @@ public class FindItemStageWnd : BaseWnd
 			var mapAreaData = _GAMEDATA_<uint,_MAPAREADATA_>.GetData(mapData.uAreaXID);
 			if(mapAreaData == null) continue;
 
-			// The previous clone is used as the template for the next one. Each row is copied from
-			// the row before it, not from the loaded prefab.
-			mapPointObj = Object.Instantiate(mapPointObj) as MapPointObj;
+			// Each row is copied from the loaded prefab, not from the row before it.
+			mapPointObj = Object.Instantiate(mapPointObjTemplate) as MapPointObj;
 
 			DB_MAP_DATA dbMapData = new DB_MAP_DATA();
 			dbMapData.uMapXID = mapData.id;
@@ -336,7 +336,7 @@ public class FindItemStageWnd : BaseWnd
 
 		// A fixed text row is always appended after the stage rows. Because of this, the list is
 		// never empty when the no-stage label is checked below.
-		mapPointObj = Object.Instantiate(mapPointObj) as MapPointObj;
+		mapPointObj = Object.Instantiate(mapPointObjTemplate) as MapPointObj;
 		mapPointObj.name = "MapPointObjB";
 		mapPointObj.transform.SetParent(m_MapPointObjGrid.transform);
 		mapPointObj.transform.localPosition = Vector3.zero;
@@ -351,7 +351,7 @@ public class FindItemStageWnd : BaseWnd
 			{
 				if(_GAMEDATA_<uint,_COMMODITY_DATA_>.GetDataList().Any(data=>(data.articleTypeValue == 1 && data.articleXID == itemData.id)))
 				{
-					mapPointObj = Object.Instantiate(mapPointObj) as MapPointObj;
+					mapPointObj = Object.Instantiate(mapPointObjTemplate) as MapPointObj;
 					mapPointObj.name = "MapPointObjC";
 					mapPointObj.transform.SetParent(m_MapPointObjGrid.transform);
 					mapPointObj.transform.localPosition = Vector3.zero;
@@ -362,7 +362,7 @@ public class FindItemStageWnd : BaseWnd
 
 				if(_GAMEDATA_<uint,_EXPLOREDATA_>.GetDataList().ToList().Exists(data=>(data.GetItemID == itemData.id)))
 				{
-					mapPointObj = Object.Instantiate(mapPointObj) as MapPointObj;
+					mapPointObj = Object.Instantiate(mapPointObjTemplate) as MapPointObj;
 					mapPointObj.name = "MapPointObjC";
 					mapPointObj.transform.SetParent(m_MapPointObjGrid.transform);
 					mapPointObj.transform.localPosition = Vector3.zero;
@@ -594,13 +594,15 @@ public class FindItemStageWnd : BaseWnd
 			loadActionSet();
 		}
 
-		// After starting the battle, the related windows are closed. Back is pressed twice when
-		// the item window is open, so that window is unwound too.
+		// After starting the battle, the related windows are closed. When the item window is
+		// open, it is shown again and this window is closed too.
 		DelectWnd();
 		OnBackBtn(null);
 		if(ItemWnd.g_Instance != null)
 		{
-			OnBackBtn(null);
+			Back();
+			ItemWnd.g_Instance.SetActive(true);
+			Object.Destroy(gameObject);
 		}
 	}
 
