@@ -149,13 +149,13 @@ public class FragmentExchangeUnit : MonoBehaviour {
         {
             UIEventListener.Get(m_Button.gameObject).onDrag = drag;
             UIEventListener.Get(gameObject).onDrag = drag;
-            UIEventListener.Get(item).onDrag = drag;
+            UIEventListener.Get(item.gameObject).onDrag = drag;
         }
         if (press != null)
         {
             UIEventListener.Get(m_Button.gameObject).onPress = press;
             UIEventListener.Get(gameObject).onPress = press;
-            UIEventListener.Get(item).onPress = press;
+            UIEventListener.Get(item.gameObject).onPress = press;
         }
     }
 
