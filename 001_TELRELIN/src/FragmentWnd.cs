@@ -416,9 +416,9 @@ public class FragmentWnd : BaseWnd {
             PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message, null, null, null).SetMessageData(3718);
             return;
         }
-        // Asks for confirmation only when the amount already held is above the item's stack limit;
-        // otherwise the exchange request is sent at once.
-        if (m_ItemDate != null && m_ItemNum > m_ItemDate.ItemData.Stack) {
+        // Asks for confirmation only when the amount held plus the amount exchanged is above the
+        // item's stack limit; otherwise the exchange request is sent at once.
+        if (m_ItemDate != null && m_ItemNum + m_CounterNumber > m_ItemDate.ItemData.Stack) {
             PopupWnd.Function Ok = () => { SendSwitchFragment(); return true; };
             PopupWnd.Create(2529, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Message, Ok, null, null).SetMessageData(_STRINGDATA_.GetString(3716));
         } else {
