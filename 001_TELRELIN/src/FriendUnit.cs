@@ -152,7 +152,7 @@ public class FriendUnit : MonoBehaviour
             m_VisitBtn.SetActive(true);
 			// Sending is allowed once per server day. A zero tick count means nothing has been
 			// sent yet. This repeats the ChackCanSendGift test to detach the click handler.
-			if (Friend.lUserSendTime.Ticks != 0 && Friend.lUserSendTime.Date == GData.ServerTime.Date)
+			if (Friend != null && Friend.lUserSendTime.Ticks != 0 && Friend.lUserSendTime.Date == GData.ServerTime.Date)
 			{
 				UIEventListener.Get(m_GiftBtn).onClick = null;
 			}
