@@ -213,7 +213,7 @@ public class GuildEditWnd : MonoBehaviour
         if (m_CountCoroutine != null)
             StopCoroutine(m_CountCoroutine);
 
-        if (isState)
+        if (isState && m_LevelLimitCheck.value)
         {
             if (button == m_PlusButton)
                 m_CountCoroutine = StartCoroutine(CountCoroutine(Plus));
