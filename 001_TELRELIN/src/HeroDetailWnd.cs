@@ -1143,7 +1143,9 @@ public class HeroDetailWnd : BaseWnd
 		foreach (BoxCollider obj in m_InfoObj)
 		{
 			obj.enabled = bSet;
+			UIEventListener.Get(obj.gameObject).onDrag -= this.OnVoiceObjDrag;
 			UIEventListener.Get(obj.gameObject).onDrag += this.OnVoiceObjDrag;
+			UIEventListener.Get(obj.gameObject).onPress -= this.OnVoiceObjPress;
 			UIEventListener.Get(obj.gameObject).onPress += this.OnVoiceObjPress;
 		}
 	}
@@ -1400,8 +1402,8 @@ public class HeroDetailWnd : BaseWnd
 
 			m_SkillIcons[0].atlas = GData.dataLoadManager.LoadAtlas("Data/ICON/Skill1/Skill1");
 			m_SkillIcons[1].atlas = GData.dataLoadManager.LoadAtlas("Data/ICON/Skill1/Skill1");
-			m_SkillIcons[0].spriteName = heroSkill.pSprite;
-			m_SkillIcons[1].spriteName = heroSkill2.pSprite;
+			m_SkillIcons[0].spriteName = (heroSkill == null) ? string.Empty : heroSkill.pSprite;
+			m_SkillIcons[1].spriteName = (heroSkill2 == null) ? string.Empty : heroSkill2.pSprite;
 
 			switch (heroBuff.cCondition)
 			{
