@@ -247,6 +247,9 @@ public class HeroEquipWnd : BaseWnd {
 		}
 		else
 		{
+			m_NowSelectEquip = null;
+			if(null != m_HeroEquipAttachObj)
+				DestroyImmediate(m_HeroEquipAttachObj.gameObject);
 			m_HeroATK.text		= dbHeroData.nAttack.ToString();
 			m_HeroDEF.text		= dbHeroData.nDefense.ToString();
 		}
@@ -358,6 +361,8 @@ public class HeroEquipWnd : BaseWnd {
 		
 		//Get Equip
 		m_NowSelectEquip = equipUnit.m_DBEquipData;
+		if(null == m_HeroEquipAttachObj)
+			SetHeroAni();
 		GData.CreateEffectObject("Data/par/Skill/100041/100041buff", m_HeroSD.transform, 2f, new Vector3(0,64,-300));
 	}
 
@@ -414,8 +419,11 @@ public class HeroEquipWnd : BaseWnd {
 
 			// This uses the preview made in SetHeroAni, which exists only once a hero and an item
 			// were both known.
-			m_HeroEquipAttachObj.UpdateEquipPic(dbEquipData);
-			m_HeroEquipAttachObj.SetAtk(1);
+			if(null != m_HeroEquipAttachObj)
+			{
+				m_HeroEquipAttachObj.UpdateEquipPic(dbEquipData);
+				m_HeroEquipAttachObj.SetAtk(1);
+			}
 		}
 		else
 		{
@@ -438,6 +446,8 @@ public class HeroEquipWnd : BaseWnd {
 
 	public void ChangeHeroEquip(GameObject obj)
 	{
+        if (null == m_NowSelectHero || null == m_NowSelectEquip)
+            return;
         // 当前使用的装备是不是选中的
         if (m_NowSelectHero.lEquipUIDs[0] == m_NowSelectEquip.lUniqueID)
         {
