@@ -990,7 +990,7 @@ public class HeroLevelUpWnd : BaseWnd
         // The extra line from string 2870 is appended only when the slot exp would pass the
         // level-limit threshold.
         PopupWnd.Create(498, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Cost, func, null, null)
-            .SetCostData(511, m_nNeedCostMoney, 499, m_Hero.exp + exp > _EXPDATA_.g_HeroExp.GetExp(m_Hero.GetLevelLimit()) ? "\n"+ _STRINGDATA_.GetString(2870):string.Empty);
+            .SetCostData(511, m_nNeedCostMoney, 499, m_Hero.exp + Math.Max(exp, m_lSumAddEXP) > _EXPDATA_.g_HeroExp.GetExp(m_Hero.GetLevelLimit()) ? "\n"+ _STRINGDATA_.GetString(2870):string.Empty);
     }
 
     public void DoSendData()
