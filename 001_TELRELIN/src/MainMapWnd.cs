@@ -1233,7 +1233,7 @@ public class MainMapWnd : BaseWnd
 			else
 				index = index + 1;
 
-		} while (index == noChange && !m_TeamHeroXmls.TryGetValue( index, out xml ) );
+		} while (index != noChange && !m_TeamHeroXmls.TryGetValue( index, out xml ) );
 
 	}
 	
@@ -1249,7 +1249,7 @@ public class MainMapWnd : BaseWnd
 		{
 			// m_lLastAPTime is in DateTime ticks (100 ns), so 1800000000 ticks is 180 s. The label
 			// shows the time left until that point as mm:ss, for example 95 s left shows "01:35".
-			m_APTime.text = new DateTime(GData.PlayerParams.m_lLastAPTime + 1800000000L - GData.ServerTime.Ticks).ToString("mm:ss");
+			m_APTime.text = new DateTime(Math.Max(0L, GData.PlayerParams.m_lLastAPTime + 1800000000L - GData.ServerTime.Ticks)).ToString("mm:ss");
 		}
 		// The running countdown is stopped before a new one starts, so two coroutines never write
 		// to the same labels.
@@ -1266,7 +1266,7 @@ public class MainMapWnd : BaseWnd
 		// called again to restart it.
 		while(GData.PlayerParams.GetTotalAP() < GData.PlayerParams.GetEnergyLimit())
 		{
-			m_APTime.text = new DateTime(GData.PlayerParams.m_lLastAPTime + 1800000000L - GData.ServerTime.Ticks).ToString("mm:ss");
+			m_APTime.text = new DateTime(Math.Max(0L, GData.PlayerParams.m_lLastAPTime + 1800000000L - GData.ServerTime.Ticks)).ToString("mm:ss");
 			m_AP.text = GData.PlayerParams.GetTotalAP().ToString() + "/"+GData.PlayerParams.GetEnergyLimit().ToString();
 			yield return new WaitForSeconds(1);
 		}
