@@ -2555,7 +2555,7 @@ public class MainScreenControll : MonoBehaviour
         {
             // The stamina countdown is the last recovery time plus 1800000000 ticks (180 s) minus
             // the server time, shown as minutes and seconds. For example, 75 s left shows 01:15.
-            m_MainAddTime.text = (new DateTime(GData.PlayerParams.m_lLastAPTime + 1800000000L - GData.ServerTime.Ticks)).ToString("mm:ss");
+            m_MainAddTime.text = (new DateTime(Math.Max(0L, GData.PlayerParams.m_lLastAPTime + 1800000000L - GData.ServerTime.Ticks))).ToString("mm:ss");
         }
         m_MainShortAP.text = m_MainAP.text;
         m_MainMoney.text = GData.GetValueToString(GData.PlayerParams.m_lMoney);
@@ -2593,11 +2593,11 @@ public class MainScreenControll : MonoBehaviour
         lvexp -= lowExp;
         int maxLevel = _EXPDATA_.g_PlayerExp.GetMaxLevel();
         // At the top level the upper bound is the max level's own exp, so the range is measured
-        // against that level rather than a level past the table.
+        // against that level rather than a level past the table; that empty range shows a full bar.
         long upperExp = _EXPDATA_.g_PlayerExp.GetExp((iLevel < maxLevel) ? iLevel + 1 : maxLevel) - lowExp;
 
         m_PlayerEXP.text = string.Format(_STRINGDATA_.GetString(4817), upperExp - lvexp);
-        m_EXPBar.fillAmount = (float)lvexp / (float)upperExp;
+        m_EXPBar.fillAmount = upperExp > 0 ? (float)lvexp / (float)upperExp : 1f;
 
         m_MainPoint.text = GData.GetValueToString(GData.PlayerParams.GetPoint() + GData.PlayerParams.GetFreePoint());
         m_MainShortPoint.text = m_MainPoint.text;
@@ -2610,7 +2610,7 @@ public class MainScreenControll : MonoBehaviour
         }
         else
         {
-            m_MainAddTime.text = (new DateTime(GData.PlayerParams.m_lLastAPTime + 1800000000L - GData.ServerTime.Ticks)).ToString("mm:ss");
+            m_MainAddTime.text = (new DateTime(Math.Max(0L, GData.PlayerParams.m_lLastAPTime + 1800000000L - GData.ServerTime.Ticks))).ToString("mm:ss");
         }
         m_MainShortAP.text = m_MainAP.text;
         m_MainShortAP.color = m_MainAP.color;
