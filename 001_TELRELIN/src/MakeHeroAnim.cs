@@ -121,13 +121,17 @@ public class MakeHeroAnim : MonoBehaviour
 
     private bool m_IsOpenMachine = true;
 
-    private AudioSource m_MachineSound = new AudioSource();
+    private AudioSource m_MachineSound;
 
-    private AudioSource m_BubbleSound = new AudioSource();
+    private AudioSource m_BubbleSound;
+
+    private bool m_OpenSceneLoopsStarted;
 
     private void Awake()
     {
         m_SpecialShow = false;
+        m_MachineSound = base.gameObject.AddComponent<AudioSource>();
+        m_BubbleSound = base.gameObject.AddComponent<AudioSource>();
         m_Speed = 1f;
         m_PillarSpeed = 0.08f;
         m_WaterSpeed = 0.2f;
@@ -288,6 +292,7 @@ public class MakeHeroAnim : MonoBehaviour
         {
             yield return new WaitForSeconds(0.3f);
         }
+        m_OpenSceneLoopsStarted = true;
         // These loops start in both passes because they never finish, so there is no final frame
         // to jump to.
         MainScreenControll.g_Instance.m_DisAbleObj[4].SetActive(true);
@@ -808,13 +813,14 @@ public class MakeHeroAnim : MonoBehaviour
     }
 
     /// <summary>
-    /// Tapping the black background skips the opening, restarting it with skipFlag. Coroutines from
-    /// the first pass are not stopped here, so both may run at once.
+    /// Tapping the black background skips the opening, restarting it with skipFlag. The first pass
+    /// is stopped first; taps after its loops have started are ignored.
     /// </summary>
     public void ToMoblloTarget()
     {
-        if (!m_MakeHeroWnd.IsOpOpenScene)
+        if (!m_MakeHeroWnd.IsOpOpenScene && !m_OpenSceneLoopsStarted)
         {
+            StopAllCoroutines();
             StartCoroutine(OpenSceneAnim(true));
         }
     }
