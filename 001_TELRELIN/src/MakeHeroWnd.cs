@@ -162,9 +162,9 @@ public class MakeHeroWnd : BaseWnd {
         m_DrawItems = protocol.DrawItems.ToList(); // 抽到的道具
         m_DrawEquips = protocol.DrawEquips.ToList(); // 抽到的裝備
 
-        // The bonus hero adds to this count only when it is flagged as a repeat.
+        // The bonus hero, new or repeat, adds one to this count.
         int cCradnums = m_NewDrawBDHeroDataList.Count + m_RepeatDrawBDHeroDataList.Count + m_DrawItems.Count + m_DrawEquips.Count; // 網路回傳的抽卡數量
-        if (m_IsAdditionalHeroRepeat) {
+        if (m_AdditionalDrawDBHeroData.HeroData != null) {
             cCradnums++;
         }
 
@@ -1326,7 +1326,8 @@ public class MakeHeroWnd : BaseWnd {
             MainScreenControll.g_Instance.m_BackEvent.Push(new MainScreenControll.BackEvent(CloseAllHeroDetail));
         }
 
-        // index must fall within m_AllDrawBDHeroDataList; the neighbours are index-1 and index+1.
+        // The hero's position in m_AllDrawBDHeroDataList gives the neighbours index-1 and index+1.
+        index = m_AllDrawBDHeroDataList.IndexOf(dbHero);
         if (index > 0) {
             HeroInfo(m_AllDrawBDHeroDataList[index - 1], -1280f);
             m_LeftBtn.SetActive(true);
