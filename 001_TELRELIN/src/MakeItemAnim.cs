@@ -119,7 +119,8 @@ public class MakeItemAnim : MonoBehaviour {
         TweenPosition.Begin(m_DoorLeft, m_DoorSpeed * m_Speed, new Vector3(8f, 0f, 0f));
         TweenPosition.Begin(m_DoorRight, m_DoorSpeed * m_Speed, new Vector3(198f, 0f, 0f));
         yield return new WaitForSeconds(m_DoorSpeed * m_Speed);
-        m_LeaderSD.SetHeroSDObjForPatch(0);
+        if (m_LeaderSD != null)
+            m_LeaderSD.SetHeroSDObjForPatch(0);
         if (m_Skeleton != null)
             m_Skeleton.timeScale = 1f;
         GData.PlayAudioClip("03a", null);
@@ -336,7 +337,7 @@ public class MakeItemAnim : MonoBehaviour {
         StartCoroutine(SummSpritAni(m_BGWateRight, atlas3, 179, 184, m_WateSpeed * m_Speed, true));
 
         // The leader is built here too when skipping came before DoorAnim created it; if no leader
-        // hero is found it stays null and the next line throws.
+        // hero is found it stays null and is left out.
         if (m_LeaderSD == null)
         {
             SDHeroLeader();
@@ -344,7 +345,8 @@ public class MakeItemAnim : MonoBehaviour {
         // Duration 0.001 makes the tween jump almost at once to the same end positions DoorAnim
         // uses.
         TweenPosition.Begin(m_HeroLeader, 0.001f, new Vector3(-413f, 104f, 49f));
-        m_LeaderSD.SetHeroSDObjForPatch(0);
+        if (m_LeaderSD != null)
+            m_LeaderSD.SetHeroSDObjForPatch(0);
         if (m_Skeleton != null)
             m_Skeleton.timeScale = 1f;
 
@@ -385,7 +387,8 @@ public class MakeItemAnim : MonoBehaviour {
         this.m_MakeItemWnd.m_Solution.SetActive(false);
         m_HeroAni.loop = true;
         m_HeroAni.AnimationName = "fp";
-        m_LeaderSD.SetHeroSDObjForPatch(0);
+        if (m_LeaderSD != null)
+            m_LeaderSD.SetHeroSDObjForPatch(0);
         if (m_Skeleton != null)
             m_Skeleton.timeScale = 1f;
 
@@ -508,11 +511,13 @@ public class MakeItemAnim : MonoBehaviour {
             yield break;
         m_HeroAni.loop = false;
         m_HeroAni.AnimationName = "turn";
-        m_LeaderSD.SetHeroSDObjForPatch(1);
+        if (m_LeaderSD != null)
+            m_LeaderSD.SetHeroSDObjForPatch(1);
         if (m_Skeleton != null)
             m_Skeleton.timeScale = 1f;
         yield return new WaitForSeconds((isSkip && IsClosePond) ? 0 : m_Speed * 1.7f);
-        m_LeaderSD.SetHeroSDObjForPatch(0);
+        if (m_LeaderSD != null)
+            m_LeaderSD.SetHeroSDObjForPatch(0);
         if (m_Skeleton != null)
             m_Skeleton.timeScale = 1f;
 
