@@ -214,9 +214,8 @@ public class MakeItemWnd : BaseWnd
         //卡片順序陣列數量
         int cardCount = m_NewDrawBDHeroDataList.Count + m_RepeatDrawBDHeroDataList.Count + m_DrawItems.Count + m_DrawEquips.Count;
 
-        // A repeat extra hero gets a slot of its own. A new extra hero adds no slot, so its card
-        // reads past the end of m_CradSorts, and ElementAtOrDefault then gives it slot 0.
-        if (m_IsAdditionalHeroRepeat)
+        // An extra hero, new or repeat, gets a slot of its own.
+        if (m_AdditionalDrawDBHeroData.HeroData != null)
         {
             cardCount += 1;
         }
