@@ -748,6 +748,7 @@ public class MineralWarWnd : BaseWnd
         // fixed slices of this order: indices 0-4 are Master and 15-19 are Simple.
         List<RivalInfo> rivalInfos = dataList.OrderByDescending( x => OrderBattlePlayer( x.mineralWar ) ).ToList();
 
+        m_ChangeRivalCity = data.bCityType;
         OpenCountdownChangeRival(data.upBattleRivalTime);
 
         // The list opens on the Master tier, which is why sprite index 3 is highlighted first.
@@ -1050,7 +1051,7 @@ public class MineralWarWnd : BaseWnd
             yield return new WaitForSeconds( 1.0f );
         }
 
-        // Sends the city stored by the last OnClickChangeRival; before any click this is still 0.
+        // Sends the city of the rival list last opened, or of the last OnClickChangeRival.
         C2M_ChangeRival send = new C2M_ChangeRival();
         send.bCityType = m_ChangeRivalCity;
         MainScreenControll.g_Instance.PostPacket(send, true);
@@ -1087,7 +1088,13 @@ public class MineralWarWnd : BaseWnd
         UIEventListener.Get( m_GoBattle ).onClick = OpenMineralPit;
         UIEventListener.Get( m_UpDataTeamBtn ).onClick = OpenSelectGarrisonHero;
 
-        m_MainScreenControll.m_BackEvent.Push( new MainScreenControll.BackEvent( g_Instance.ClearCampWnd ) );
+        // The close handler is pushed only when it is not the newest entry already, so opening
+        // the camp again or returning to it from the pit leaves a single one.
+        MainScreenControll.BackEvent close = new MainScreenControll.BackEvent( g_Instance.ClearCampWnd );
+        if( m_MainScreenControll.m_BackEvent.Count == 0 || m_MainScreenControll.m_BackEvent.Peek() != close )
+        {
+            m_MainScreenControll.m_BackEvent.Push( close );
+        }
     }
 
     public void SetPlayerData()
@@ -1097,7 +1104,7 @@ public class MineralWarWnd : BaseWnd
         // Top contributor in the loaded list; if it is the player, the local record is used so the
         // panel shows the player's newest numbers.
         DB_MINERAL_WAR_DATA data = m_DBMineralWarDataList.OrderByDescending( x => x.nContribution ).FirstOrDefault();
-        if( data.lAccountID == m_DBMineralWar.lAccountID )
+        if( data == null || data.lAccountID == m_DBMineralWar.lAccountID )
         {
             data = m_DBMineralWar;
         }
