@@ -370,6 +370,10 @@ public class Mining : MonoBehaviour
                 SetBossAttr(m_BossAttr2, boss02Xml);
             }
         }
+        else
+        {
+            m_BossUnit2.SetActive(false);
+        }
     }
 
     private void SetBossPic(UISprite pic, _MONSTERDATA_ xml)
@@ -533,6 +537,8 @@ public class Mining : MonoBehaviour
         // packet below therefore carries the new event's id, not the original one.
         m_MiningEventXml = _GAMEDATA_<uint, _MININGEVENT_>.GetData((uint)(m_MiningEventXml.Val2));
         SetChanceItem();
+        m_PayBtn.SetActive(true);
+        m_NoPayBtn.SetActive(true);
         C2M_MiningEventDestiny c2mGet = new C2M_MiningEventDestiny();
         c2mGet.nBtnIndex = m_BtnIndex;
         c2mGet.uEventID = m_MiningEventXml.id;
