@@ -163,8 +163,9 @@ public class MonthLoginControl : MonoBehaviour
     //建立登入奖励単位集
     private void CreateMonthLoginItemSet()
     {
-        // The cell pool is built once; later page switches only rebind the existing 14 cells.
-        if (m_AllAwardSet.Count == m_ShowLimit) return;
+        // The cell pool is built once; later page switches only rebind the existing cells.
+        int cellCount = Math.Max(m_ShowLimit, m_MonthList.Count - m_ShowLimit);
+        if (m_AllAwardSet.Count == cellCount) return;
 
 
         //クリアオリジナルダ奖励単位集
@@ -176,7 +177,7 @@ public class MonthLoginControl : MonoBehaviour
 
         m_AllAwardSet.Clear();
 
-        for (int i = 0; i < m_ShowLimit; i++)
+        for (int i = 0; i < cellCount; i++)
         {
             MonthLoginItemSet ItemSet = MonthLoginItemSet.Create(m_AwardSetGrid.transform);
             ItemSet.transform.localPosition = Vector3.zero;
@@ -214,31 +215,32 @@ public class MonthLoginControl : MonoBehaviour
             obj.SetActive(false);
         }
 
-        // Walks days (page-1)*14 up to page*14-1, bounded by the table length; on page 2 a 30-day
-        // month fills cells 0..15 from days 14..29 and leaves the rest hidden.
-        for (int i = (m_NowPage * m_ShowLimit) - m_ShowLimit; i < m_MonthList.Count && i < (m_NowPage * m_ShowLimit); i++)
+        // Walks days from (page-1)*14, bounded by the table length; page 1 stops before index 14
+        // and page 2 runs to the end of the table, so a 30-day month fills cells 0..15.
+        for (int i = (m_NowPage * m_ShowLimit) - m_ShowLimit; i < m_MonthList.Count && (m_NowPage >= 2 || i < m_ShowLimit); i++)
         {
             if (m_MonthList.ElementAtOrDefault(i) == null) continue;
 
-            // i % 14 maps the day index onto the pooled cell, so day 15 (index 14) lands in cell
-            // 0.
-            m_AllAwardSet[i % m_ShowLimit].SetMonthData(m_MonthList[i].id);
-            m_AllAwardSet[i % m_ShowLimit].SetActive(true);
+            // Subtracting the page start maps the day index onto the pooled cell, so day 15
+            // (index 14) lands in cell 0.
+            int cell = i - ((m_NowPage * m_ShowLimit) - m_ShowLimit);
+            m_AllAwardSet[cell].SetMonthData(m_MonthList[i].id);
+            m_AllAwardSet[cell].SetActive(true);
 
-            m_AllAwardSet[i % m_ShowLimit].m_ClickFunc = AwardClick;
+            m_AllAwardSet[cell].m_ClickFunc = AwardClick;
 
             //如果有可领取的登录奖励且此面板打开时未关闭则自动改变成特效以及领取状态
-            if (m_AllAwardSet[i % m_ShowLimit].m_OK.gameObject.activeSelf && m_AwardRecord != null && m_MonthList[i].id % 100 == m_AwardRecord.Count)
+            if (m_AllAwardSet[cell].m_OK.gameObject.activeSelf && m_AwardRecord != null && m_MonthList[i].id % 100 == m_AwardRecord.Count)
             {
                 // The claim popup callback is attached only while m_ShowMonthLoginAward is false,
                 // i.e. when a record was passed in by the caller.
                 if (!m_ShowMonthLoginAward)
                 {
-                    m_AllAwardSet[i % m_ShowLimit].m_ShowMonthEffectFunc = ShowMonthEffect;
+                    m_AllAwardSet[cell].m_ShowMonthEffectFunc = ShowMonthEffect;
                 }
 
-                m_AllAwardSet[i % m_ShowLimit].ShowEffectForMonth();
-                m_AllAwardSet[i % m_ShowLimit].m_Select1.SetActive(true);
+                m_AllAwardSet[cell].ShowEffectForMonth();
+                m_AllAwardSet[cell].m_Select1.SetActive(true);
             }
         }
     }
