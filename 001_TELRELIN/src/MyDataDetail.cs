@@ -168,11 +168,11 @@ public class MyDataDetail : BaseWnd
         exp -= endExp;
         int maxLevel = TELRELIN.GameData._EXPDATA_.g_PlayerExp.GetMaxLevel();
         // Exp is shown relative to the current level's threshold; at max level the span collapses
-        // to zero, so the bar divides 0 by 0. For example, thresholds of 1000 at the current level
-        // and 1500 at the next with exp 1200 give "200/500" and a bar fill of 0.4.
+        // to zero, so the bar is shown full with no denominator. For example, thresholds of 1000 at
+        // the current level and 1500 at the next with exp 1200 give "200/500" and a bar fill of 0.4.
         long buttomExp = TELRELIN.GameData._EXPDATA_.g_PlayerExp.GetExp(level < maxLevel ? level + 1 : maxLevel) - endExp;
-        m_PlayerEXP.text = exp + "/" + buttomExp;
-        m_EXPBar.fillAmount = (float)exp / (float)buttomExp;
+        m_PlayerEXP.text = buttomExp > 0 ? exp + "/" + buttomExp : exp.ToString();
+        m_EXPBar.fillAmount = buttomExp > 0 ? (float)exp / (float)buttomExp : 1f;
 
         m_AccountID.text = TELRELIN.GameData._STRINGDATA_.GetString(4938) + accountID;
         m_GuildName.text = TELRELIN.GameData._STRINGDATA_.GetString(4939) + guildName;
