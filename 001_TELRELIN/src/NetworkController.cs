@@ -73,10 +73,11 @@ public class NetworkController : MonoBehaviour
 		
 		while (true)
 		{
-			// Waits for Connected or FailedConnect only. An exception sets DisConnected, and this
-			// loop keeps waiting.
+			// Waits for Connected, FailedConnect or DisConnected. An exception sets DisConnected,
+			// which also ends this loop.
 			if (connectStatus == ConnectStatus.Connected ||
-				connectStatus == ConnectStatus.FailedConnect)
+				connectStatus == ConnectStatus.FailedConnect ||
+				connectStatus == ConnectStatus.DisConnected)
 			{
 				break;
 			}
