@@ -352,7 +352,7 @@ public class PVPAutomaticSkill:Battle
         {
             // Titles must be added before RandomBattleUnit and ComputeSkillProbability, because
             // they read m_PrioritylUIDs and m_SkillSuccProbs.
-            AddPVPBuff(GData.PlayerParams.m_MainPVPInfo.PlayerPVP.nContinuousWinNum, battleMain._allUnitList);
+            AddPVPBuff(GData.PlayerParams.m_MainPVPInfo.PlayerPVP.nContinuousWinNum, battleMain._allPlayerUnitList);
 
             // Battle type 10 looks up activity type 36, and type 11 looks up 37.
             var activityType = battleMain._battleCreateProtocol.cBattleType == 10 ? (byte)36 : (byte)37;
