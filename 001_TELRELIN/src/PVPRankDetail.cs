@@ -71,9 +71,17 @@ public class PVPRankDetail : MonoBehaviour
 
         m_ActivityType = activityData.type;
 
-        // Whether there is a first entry is not checked. A first hero with a unique id of 0 closes
+        // A missing first entry, or a first hero with a unique id of 0, closes
         // the popup.
-        DB_HERO_DATA heroData = data.PVPHeroList1s.ElementAtOrDefault(0).PVPHero;
+        PVPHeroInfo firstInfo = data.PVPHeroList1s.ElementAtOrDefault(0);
+
+        if (firstInfo == null)
+        {
+            UnityEngine.Object.Destroy(gameObject);
+            return;
+        }
+
+        DB_HERO_DATA heroData = firstInfo.PVPHero;
 
         if(heroData.lUniqueID == 0)
         {
@@ -203,7 +211,7 @@ public class PVPRankDetail : MonoBehaviour
              m_ChatHeroUnitList.Add(heroUnit);
             }
 
-            PVPHeroInfo pvpInfo = pvpInfos.ElementAtOrDefault(i);
+            PVPHeroInfo pvpInfo = pvpInfos != null ? pvpInfos.ElementAtOrDefault(i) : null;
 
             if(pvpInfo!=null)
             {
