@@ -125,6 +125,7 @@ public class PVPRankReward : BaseWnd
 		m_DBPVPRank1.Clear();
 		m_DBPVPRank11.Clear();
 		m_DBPVPRank51.Clear();
+		m_RankDatas.Clear();
 		// Players sharing a score share one place, and the next place follows directly. Scores 90,
 		// 90, 80 give place 1 to both 90s and place 2 to the 80.
 		List<DB_PVP_DATA> dataPVPs = data.PVPDatas.OrderByDescending((DB_PVP_DATA x) => x.nScore).ToList();
@@ -133,8 +134,8 @@ public class PVPRankReward : BaseWnd
 		// ends once all entries are placed; an empty list adds no places.
 		for (num = 1; dataPVPs.Count > 0; num++)
 		{
-			// m_RankDatas is never cleared here, so places left from an earlier call are skipped
-			// and new groups go to the next free number.
+			// m_RankDatas is cleared above, so no place is taken yet and each group gets the next
+			// number.
 			if (m_RankDatas.ContainsKey(num))
 			{
 				continue;
