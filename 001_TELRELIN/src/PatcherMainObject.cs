@@ -41,6 +41,8 @@ public class PatcherMainObject : MonoBehaviour {
 
     private float beginX;
 
+    private bool _isDownloadFailed;
+
     // Obb用
     // ----
     public GameObject m_CheckBox;
@@ -147,6 +149,10 @@ public class PatcherMainObject : MonoBehaviour {
         }
 
         yield return DownloadAssetBundles();
+
+        if (_isDownloadFailed) {
+            yield break;
+        }
 
         yield return new WaitForEndOfFrame();
         Destroy(gameObject);
@@ -272,6 +278,8 @@ public class PatcherMainObject : MonoBehaviour {
             .ToList();
 
         // ダウンロード開始
+        int downloadedCount = 0;
+        int totalCount = cachedAssetBundles.Count(c => !c.Cached);
         foreach (var o in cachedAssetBundles.Where(o => !o.Cached)) {
 #if !UNITY_EDITOR
             using (UnityWebRequest r = UnityWebRequest.GetAssetBundle(
@@ -280,14 +288,17 @@ public class PatcherMainObject : MonoBehaviour {
                 0))
             {
                 UnityWebRequestAsyncOperation async = r.SendWebRequest();
-                Coroutine corotine = StartCoroutine(ShowProgress(r, 0, cachedAssetBundles.Count(c => c.Cached)));
+                Coroutine corotine = StartCoroutine(ShowProgress(r, downloadedCount, totalCount));
                 yield return async;
                 StopCoroutine(corotine);
 
                 AssetBundle ab = DownloadHandlerAssetBundle.GetContent(r);
                 if (ab == null) {
                     ShowFail(o.AssetBundle + ": format fail");
+                    _isDownloadFailed = true;
+                    yield break;
                 }
+                downloadedCount++;
             }
 #endif
         }
