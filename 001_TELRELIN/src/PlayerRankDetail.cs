@@ -128,7 +128,7 @@ public class PlayerRankDetail : MonoBehaviour {
 
             WineralWarHeroInfo data1 = data.mineralWarPartyHeroList.ElementAtOrDefault(i);
 
-            // Slots with no entry are not hidden, so a unit shown by an earlier call stays
+            // Slots with no entry are hidden, so a unit shown by an earlier call does not stay
             // visible.
             if (data1 != null)
             {
@@ -141,6 +141,10 @@ public class PlayerRankDetail : MonoBehaviour {
                 //英雄信息
                 m_ChatHeroUnitList[i].SetData(data1.mineralWarHero, equipData);
                 m_ChatHeroUnitList[i].gameObject.SetActive(true);
+            }
+            else
+            {
+                m_ChatHeroUnitList[i].gameObject.SetActive(false);
             }
         }
     }
