@@ -162,6 +162,7 @@ public class PlayerUnitIcon : Battle
 		StartCoroutine(CalcBuff());
 
 		UIEventListener.Get(m_ChangeBtn).onClick = OnClickChangeWeapon;        // 切換武器點擊
+		if (0f < this.m_ChangeTime) this.StartChangeEquipCDCountDown();
     }
 
 	void CheckAndModifyEquipMask(UISprite sp, _EQUIPDATA_ data)
@@ -683,7 +684,7 @@ public class PlayerUnitIcon : Battle
 		if (m_BattleUnit.m_BuffEffectIDs.ContainsKey(tBuffEffect))
 			m_BattleUnit.m_BuffEffectIDs[tBuffEffect] = Time.time;
 		// The cooldown is stored in real seconds; for example, a 6 s cooldown at time scale 2 is 3
-		// s, and the countdown below takes 0.5 × scale off each half second.
+		// s, and the countdown below takes 0.5 ÷ scale off each half second of battle time.
 		this.m_ChangeTime = data.EquipData.fChangeEquipCD / BattleMain.TimeScale;
 		this.StartChangeEquipCDCountDown();
 	}
@@ -704,7 +705,7 @@ public class PlayerUnitIcon : Battle
 			// The label shows the remaining time rounded to whole seconds.
 			this.m_ChangeLabel.text = ((int)Math.Round(this.m_ChangeTime)).ToString();
 			yield return new WaitForSeconds(0.5f);
-			this.m_ChangeTime -= 0.5f * BattleMain.TimeScale;
+			this.m_ChangeTime -= 0.5f / BattleMain.TimeScale;
 		}
 
 		this.m_ChangeTime = 0.0f;
