@@ -195,8 +195,8 @@ public class PopupWnd : MonoBehaviour
     /// </summary>
     void Initialize(string title, MainType mainType, MinorType minorType, Function confirmFunction, Function cancelFunction, Function closeFunction)
     {
-        // Destroy is deferred, so the old popup's OnDestroy clears g_Instance later. That may null
-        // out the reference to this new popup too.
+        // Destroy is deferred, so the old popup's OnDestroy runs later. It clears g_Instance only
+        // while g_Instance still refers to that old popup.
         if (g_Instance != null)
         {
             g_Instance.DestroyObject();
@@ -575,7 +575,10 @@ public class PopupWnd : MonoBehaviour
 
     void OnDestroy()
     {
-        g_Instance = null;
+        if (g_Instance == this)
+        {
+            g_Instance = null;
+        }
     }
 
     #endregion
