@@ -37,8 +37,9 @@ public class SceneEffect : MonoBehaviour
 
         m_ParentTransform = parentTransform;
 
-        // Old effects are destroyed before the new ones start. Coroutines already running are not
-        // stopped here and keep adding to the list.
+        // Old effects are destroyed before the new ones start. Coroutines already running are
+        // stopped here so they add nothing more to the list.
+        StopAllCoroutines();
         foreach (GameObject effectObject in m_EffectObjectList)
         {
             DestroyImmediate(effectObject);
