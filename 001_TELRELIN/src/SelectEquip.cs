@@ -619,11 +619,10 @@ public class SelectEquip : BaseWnd
         {
             m_EquipParamTypeSelects[key] = false;
         }
-        // This turns on element key 0 while clearing the rest, so "all" is stored as a filter on
-        // that key. The value 0 is also saved for the element.
-        m_EquipParamTypeSelects[0] = true;
+        // Every element key stays off, so "all" means no element filter. The value -1 is saved for
+        // the element, the same default Init uses.
         PlayerPrefs.SetInt(SELECT_EQUIP_JOB, 0);
-        PlayerPrefs.SetInt(SELECT_EQUIP_ATTR, 0);
+        PlayerPrefs.SetInt(SELECT_EQUIP_ATTR, -1);
         GetSelectEquipListToUpdatePage();
     }
 
