@@ -312,6 +312,7 @@ public class SelectFriend : BaseWnd
                 m_HeroHelperList.Add(heroHelper);
             }
             m_HeroHelperList[i].Init(m_DBHeroHelperDataList[i], m_DBHeroHelperDataList[i]._inviteID == m_SelectHelperInviteID);
+            m_HeroHelperList[i].m_ClickFunc -= ClickOnItem;
             m_HeroHelperList[i].m_ClickFunc += ClickOnItem;
             m_HeroHelperList[i].m_DelHelperFuncBtnClick = m_DelHelperFuncBtnClick;
             m_HeroHelperList[i]._HeroUnit.OrderLabel((OrderObject.BattleHeroOrderType)m_OrderObject.m_Index);
