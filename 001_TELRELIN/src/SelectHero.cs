@@ -1346,8 +1346,8 @@ public class SelectHero : BaseWnd
         {
             foreach (HeroUnit unitObj in obj.selectObjS)
             {
-                // Assumes every unit in the rows has hero data; an empty slot would throw here.
-                if(unitObj.m_DBHeroData.heroID == 101u)
+                // Empty slots have no hero data and are skipped.
+                if(unitObj.m_DBHeroData != null && unitObj.m_DBHeroData.heroID == 101u)
                 {
 					OnClickItem(this, unitObj);
 					DestroyImmediate(gameObject);
