@@ -105,7 +105,7 @@ public class SelectHeroWnd : BaseWnd
         MainScreenControll.SetLock(false);
         if (g_Instance != null)
         {
-            CheckNewHeroData();
+            g_Instance.CheckNewHeroData();
         }
     }
 
@@ -126,7 +126,7 @@ public class SelectHeroWnd : BaseWnd
         MainScreenControll.SetLock(false);
         if (g_Instance != null)
         {
-            CheckNewHeroData();
+            g_Instance.CheckNewHeroData();
         }
     }
 
