@@ -215,11 +215,7 @@ public class SelectItem : BaseWnd
     // 页签显示设置 
     public void UpdatePage(List<DB_ITEM_DATA> dbItemDataList)
     {
-        // An empty list returns early, so the empty label below is never shown from this path and
-        // the previous rows stay as they were.
-        if (dbItemDataList.Count <= 0)
-            return;
-
+        // An empty list hides every row and shows the empty label.
         m_WrapContent.minIndex = -rowCount;
 
         m_WrapContent.Reset();
