@@ -169,6 +169,7 @@ public class SwitchCommodityWnd : BaseWnd
         // The page count is the offer count divided by 6, rounded up. For example, 13 offers give
         // 3 pages.
         m_MaxPageNumber = Mathf.CeilToInt((float)m_SwitchDataList.Count / 6.0f);
+        m_CurrentPageNumber = Math.Min(m_CurrentPageNumber, m_MaxPageNumber);
         Page();
 
         m_DialogLabel.text = _STRINGDATA_.GetString(3710);
