@@ -3156,7 +3156,7 @@ namespace TELRELIN.Data
 		/// </summary>
 		public List<DB_EQUIP_DATA> GetEquipExceedFeed(DB_EQUIP_DATA equip)
 		{
-			if (equip == null && !equip.bExceedFlag)
+			if (equip == null || equip.bExceedFlag)
 			{
 				return new List<DB_EQUIP_DATA>();
 			}
