@@ -1121,7 +1121,7 @@ namespace TELRELIN
 			int iOnePrice = 0;
 			// The cost shown in the confirm popup is read back from the label SetPriceText wrote.
 			// The label must therefore already be set for the current page before a draw is sent.
-			int.TryParse(number == 1 ? m_CoinOneLabel.text : m_CoinTenLabel.text, out iOnePrice);
+			int.TryParse((number == 1 ? m_CoinOneLabel.text : m_CoinTenLabel.text).Replace("[FF0000]", string.Empty), out iOnePrice);
 			switch (xml.eDrawType)
 			{
 				case _DRAWACTIVITY_.DrawType.DrawType_1:
