@@ -1010,9 +1010,9 @@ public partial class TeamWnd : BaseWnd
                 {
                     cuiTeamHero.CloseTeamHero(false);
                 }
-                // Returns after the first filled slot, so only that one card is refreshed.
-                return true;
             }
+            // Every filled slot has been refreshed.
+            return true;
         }
         return false;
     }
@@ -1927,6 +1927,10 @@ public partial class TeamWnd : BaseWnd
         // _teamIndex must stay 0..4 to match the five page buttons.
         m_PageBtns[_teamIndex].spriteName = "090808";
 
+        if (_teamHeroHelper != null && _teamHeroHelper.m_dbHeroData != null)
+        {
+            _teamHeroHelper.CloseTeamHero(true);
+        }
         SetInformation();
         // Changing page drops any borrowed helper.
         _heroHelperInviteID = string.Empty;
