@@ -276,7 +276,7 @@ public class TileManager
             return false;
         }
 
-        bool ret = ValidTile(self, tileX, tileY);
+        bool ret = ValidTile(self, tileX, tileY) && tileX >= TILE_X_MAX - TILE_PER_LINE && tileX <= TILE_X_MAX - 1;
         if (ret)
         {
             self.tileX = tileX;
