@@ -28,6 +28,7 @@ public class TownMonster : MonoBehaviour
     private GameObject m_SkillEffectObject;
     private Coroutine m_HurtAnimation;
     private Coroutine m_ShowDeadAni;
+    private Coroutine m_MoveCoroutine;
     #endregion
 
     public static TownMonster CreateTownMonster(Transform parentTransform)
@@ -148,7 +149,11 @@ public class TownMonster : MonoBehaviour
         UIEventListener.Get(gameObject).onClick = OnClickMonster;
 
         // 開始移動
-        StartCoroutine(Move());
+        if (m_MoveCoroutine != null)
+        {
+            StopCoroutine(m_MoveCoroutine);
+        }
+        m_MoveCoroutine = StartCoroutine(Move());
     }
 
     // 倒數秒數
@@ -300,9 +305,9 @@ public class TownMonster : MonoBehaviour
     {
         DB_TOWN_TREASURE_DATA data = protocol.dbTownTreasureData;
 
-        // Replies for other monsters, or replies with no data, are ignored. Each monster checks
-        // the reply against its own UID.
-        if (data == null || m_DBTownTreasureData.lUID != data.lUID)
+        // Replies for other monsters, replies with no data, or replies after the model is gone are
+        // ignored. Each monster checks the reply against its own UID.
+        if (data == null || m_DBTownTreasureData.lUID != data.lUID || m_HeroEquipAttach == null)
         {
             return;
         }
@@ -542,7 +547,8 @@ public class TownMonster : MonoBehaviour
             m_DBTownTreasureData.nHP -= 10;
 
             m_SkillEffectObject = GData.CreateEffectObject("Data/par/Skill/00/10", transform, 0f, Vector3.zero, Vector3.zero, Vector3.one, "TownMain");
-            SetHealth(m_DBTownTreasureData.nHP);
+            m_HealthValue.text = m_DBTownTreasureData.nHP.ToString();
+            m_HealthBar.fillAmount = (float)m_DBTownTreasureData.nHP / (float)m_TownTreasureData.nHP;
         }
         else
         {
