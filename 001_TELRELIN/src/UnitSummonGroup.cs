@@ -12,6 +12,7 @@ public class UnitSummonGroup : MonoBehaviour
     public Transform[] m_Axis;
     Animator m_Animator;
     bool m_IsSingle;
+    bool m_Stopped;
     Transform m_Parent;
     List<CardRevolve> m_CardRevolves = new List<CardRevolve>();
     List<DrawInfoCard> m_Cards = new List<DrawInfoCard>();
@@ -62,10 +63,14 @@ public class UnitSummonGroup : MonoBehaviour
 
     public IEnumerator PlayAnimator()
     {
+        m_Stopped = false;
+        m_Animator.enabled = true;
         if (m_IsSingle)
         {
             m_Animator.Play("UnitSummonSingle");
             yield return new WaitForSeconds(0.4f);
+            if (m_Stopped)
+                yield break;
 
             // PlayAnimator expects SetData to have added at least one card; otherwise index 0
             // throws.
@@ -79,6 +84,8 @@ public class UnitSummonGroup : MonoBehaviour
 
             foreach (var tar in m_CardRevolves)
             {
+                if (m_Stopped)
+                    yield break;
                 if (tar == null)
                     continue;
 
@@ -98,12 +105,13 @@ public class UnitSummonGroup : MonoBehaviour
     /// </summary>
     public void StopAnimator()
     {
+        m_Stopped = true;
         foreach (var item in m_CardRevolves)
         {
             if (item != null && item.m_Animator != null)
-                item.m_Animator.StopPlayback();
+                item.m_Animator.enabled = false;
         }
-        m_Animator.StopPlayback();
+        m_Animator.enabled = false;
 
         foreach (var item in m_Crystals)
         {
