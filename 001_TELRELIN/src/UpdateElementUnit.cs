@@ -60,13 +60,13 @@ public class UpdateElementUnit : MonoBehaviour {
         if (nIndex == 0) {
             nItemNum = equipRankSet.Val6;
         }
-        // Dictionary.Add throws if two of the element's material ids are equal, including two zero
-        // ids.
-        m_NeedItems.Add(System.Convert.ToUInt32(equipElementSet.Val1), equipRankSet.Val1 * nItemNum);
-        m_NeedItems.Add(System.Convert.ToUInt32(equipElementSet.Val2), equipRankSet.Val2 * nItemNum);
-        m_NeedItems.Add(System.Convert.ToUInt32(equipElementSet.Val3), equipRankSet.Val3 * nItemNum);
-        m_NeedItems.Add(System.Convert.ToUInt32(equipElementSet.Val4), equipRankSet.Val4 * nItemNum);
-        m_NeedItems.Add(System.Convert.ToUInt32(equipElementSet.Val5), equipRankSet.Val5 * nItemNum);
+        // If two of the element's material ids are equal, including two zero ids, the later amount
+        // is kept.
+        m_NeedItems[System.Convert.ToUInt32(equipElementSet.Val1)] = equipRankSet.Val1 * nItemNum;
+        m_NeedItems[System.Convert.ToUInt32(equipElementSet.Val2)] = equipRankSet.Val2 * nItemNum;
+        m_NeedItems[System.Convert.ToUInt32(equipElementSet.Val3)] = equipRankSet.Val3 * nItemNum;
+        m_NeedItems[System.Convert.ToUInt32(equipElementSet.Val4)] = equipRankSet.Val4 * nItemNum;
+        m_NeedItems[System.Convert.ToUInt32(equipElementSet.Val5)] = equipRankSet.Val5 * nItemNum;
 
         SetItemUnits();
     }
