@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using TELRELIN.GameData;
 
 /// <summary>
-/// Older timed effect base with m_ names; the particle-based lifetime check here uses raw ticks.
+/// Older timed effect base with m_ names; the lifetime check converts elapsed ticks to seconds.
 /// </summary>
 public class VirtualEffectBase : MonoBehaviour
 {
@@ -56,9 +56,9 @@ public class VirtualEffectBase : MonoBehaviour
 		}
 
 		long nowTime = System.DateTime.Now.Ticks - m_StartTime;
-		// Reads m_EffectData.nParam without the null check used above, so a null m_EffectData
-		// throws here.
-		if(nowTime >= (m_EffectData.nParam[4] / 10000.0f))
+		// Reads m_EffectData.nParam only when m_EffectData is set, with the elapsed ticks
+		// converted to seconds.
+		if(m_EffectData != null && nowTime / (double)System.TimeSpan.TicksPerSecond >= (m_EffectData.nParam[4] / 10000.0f))
 		{
 			m_bEndShow = true;
 		}
