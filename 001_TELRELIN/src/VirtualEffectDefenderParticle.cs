@@ -163,10 +163,13 @@ public class VirtualEffectDefenderParticle : VirtualEffect
     }
 
 	/// <summary>
-	/// Has no _interrupted guard, so every frame with _endShow set starts another end coroutine.
+	/// The _interrupted guard starts the end coroutine only once while _endShow stays set.
 	/// </summary>
 	public override void Interrupt()
 	{
+		if (_interrupted)
+			return;
+		_interrupted = true;
 		StartCoroutine(ShowEndEffect(BackAction));
     }
 
