@@ -62,11 +62,11 @@ public class VirtualEffectJumpAttack : VirtualEffect
                 // tIme11 is the jump progress from 0 to 1 over nParam[2]/10000 s; the sine makes
                 // the arc peak at nParam[3] at the midpoint.
                 float tIme11 = time * 10000f / _effectData.nParam[2];
-                float x = tIme11 * m_Dif.x / 10f;
+                float x = tIme11 * m_Dif.x;
                 float y = Mathf.Sin(tIme11 * Mathf.PI) * _effectData.nParam[3];
-                // This is added every frame, so the movement grows with the frame count rather
-                // than following a fixed curve; the Z part also adds m_Sourse.z each frame.
-                m_battleSD.GetSkeletonAnimation().transform.position += new Vector3(x, y, m_Sourse.z);
+                // The position is set from the start position each frame, so the movement
+                // follows a fixed curve; Z stays at m_Sourse.z.
+                m_battleSD.GetSkeletonAnimation().transform.position = new Vector3(m_Sourse.x + x, m_Sourse.y + y, m_Sourse.z);
 			}
 			else if(time < (_effectData.nParam[2] / 10000f + m_attackTime))
 			{
