@@ -61,20 +61,20 @@ public class VirtualEffectParticleTraceLinear : VirtualEffect
 
                         float t_CrossX = 0f;
                         float t_CrossY = 0f;
-                        // Δx = √(d²/(1+k²)) keeps the distance from the start exactly d; for
+                        // Δx = √(d²/(1+k²)) keeps the distance past the aim point exactly d; for
                         // example d = 5 and k = 0.75 give Δx = 4 and Δy = 3.
                         float t_CrossX_Delta = (float)Math.Sqrt(Math.Pow((double)_nPierce,2f) / (1 + Math.Pow((double)t_k, 2f)));
 
                         if (v3.x > _createParticle.GetTransform().position.x)
                         {
-                            t_CrossX = _createParticle.GetTransform().position.x + t_CrossX_Delta;
+                            t_CrossX = v3.x + t_CrossX_Delta;
                             t_CrossY = t_k * (t_CrossX - _createParticle.GetTransform().position.x) + _createParticle.GetTransform().position.y;
                             _target = new Vector3(t_CrossX, t_CrossY, v3.z);
 
                         }
                         else
                         {
-                            t_CrossX = _createParticle.GetTransform().position.x - t_CrossX_Delta;
+                            t_CrossX = v3.x - t_CrossX_Delta;
                             t_CrossY = t_k * (t_CrossX - _createParticle.GetTransform().position.x) + _createParticle.GetTransform().position.y;
                             _target = new Vector3(t_CrossX, t_CrossY, v3.z);
                         }
@@ -134,14 +134,14 @@ public class VirtualEffectParticleTraceLinear : VirtualEffect
 
                         if (v3.x > _createParticle.GetTransform().position.x)
                         {
-                            t_CrossX = _createParticle.GetTransform().position.x + t_CrossX_Delta;
+                            t_CrossX = v3.x + t_CrossX_Delta;
                             t_CrossY = t_k * (t_CrossX - _createParticle.GetTransform().position.x) + _createParticle.GetTransform().position.y;
                             _target = new Vector3(t_CrossX, t_CrossY, v3.z);
 
                         }
                         else
                         {
-                            t_CrossX = _createParticle.GetTransform().position.x - t_CrossX_Delta;
+                            t_CrossX = v3.x - t_CrossX_Delta;
                             t_CrossY = t_k * (t_CrossX - _createParticle.GetTransform().position.x) + _createParticle.GetTransform().position.y;
                             _target = new Vector3(t_CrossX, t_CrossY, v3.z);
                         }
@@ -212,14 +212,14 @@ public class VirtualEffectParticleTraceLinear : VirtualEffect
 
                         if (v3.x > _StartV3.x)
                         {
-                            t_CrossX = _StartV3.x + t_CrossX_Delta;
+                            t_CrossX = v3.x + t_CrossX_Delta;
                             t_CrossY = t_k * (t_CrossX - _StartV3.x) + _StartV3.y;
                             _target = new Vector3(t_CrossX, t_CrossY, v3.z);
 
                         }
                         else
                         {
-                            t_CrossX = _StartV3.x - t_CrossX_Delta;
+                            t_CrossX = v3.x - t_CrossX_Delta;
                             t_CrossY = t_k * (t_CrossX - _StartV3.x) + _StartV3.y;
                             _target = new Vector3(t_CrossX, t_CrossY, v3.z);
                         }
@@ -269,14 +269,14 @@ public class VirtualEffectParticleTraceLinear : VirtualEffect
 
                         if (v3.x > _StartV3.x)
                         {
-                            t_CrossX = _StartV3.x + t_CrossX_Delta;
+                            t_CrossX = v3.x + t_CrossX_Delta;
                             t_CrossY = t_k * (t_CrossX - _StartV3.x) + _StartV3.y;
                             _target = new Vector3(t_CrossX, t_CrossY, v3.z);
 
                         }
                         else
                         {
-                            t_CrossX = _StartV3.x - t_CrossX_Delta;
+                            t_CrossX = v3.x - t_CrossX_Delta;
                             t_CrossY = t_k * (t_CrossX - _StartV3.x) + _StartV3.y;
                             _target = new Vector3(t_CrossX, t_CrossY, v3.z);
                         }
