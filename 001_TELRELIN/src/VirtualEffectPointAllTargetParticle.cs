@@ -149,8 +149,12 @@ public class VirtualEffectPointAllTargetParticle : VirtualEffect
 	
 	public override void Interrupt ()
 	{
-		// Each call starts a new end-effect coroutine, and OnUpdate calls this every frame while
-		// _endShow is set.
+		// Guarded, so repeated calls while _endShow stays set start only one coroutine.
+		if(_interrupted)
+		{
+			return;
+		}
+		_interrupted = true;
 		StartCoroutine(ShowEndEffect(BackAction));
 	}
 	
