@@ -147,7 +147,12 @@ public class VirtualEffectPointParticle : VirtualEffect
 	
 	public override void Interrupt ()
 	{
-		// Not guarded, so repeated calls while _endShow stays set start more coroutines.
+		// Guarded, so repeated calls while _endShow stays set start only one coroutine.
+		if(_interrupted)
+		{
+			return;
+		}
+		_interrupted = true;
 		StartCoroutine(ShowEndEffect(BackAction));
 	}
 	
