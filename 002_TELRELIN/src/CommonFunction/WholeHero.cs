@@ -166,7 +166,7 @@ namespace TELRELIN.CommonFunction
             float x2 = eX;
             float y2 = eY;
             float absX = System.Math.Abs(x2 - x1);
-            float x3 = x1 + (absX / 2f);
+            float x3 = x1 + ((x2 >= x1 ? absX : -absX) / 2f);
             float y3 = y1 + hight;
 
             if ((x1 - x2) * (x1 * x1 - x3 * x3) - (x1 - x3) * (x1 * x1 - x2 * x2) == 0) return;
