@@ -80,12 +80,14 @@ namespace TELRELIN.Coroutine
                 while (enumerator.MoveNext())
                 {
                     var kv = enumerator.Current;
+                    if (!m_Dict.ContainsKey(kv.Key))
+                        continue;
 
                     // Set before each step so code inside the coroutine can stop itself through
                     // StopCurrentCoroutine.
                     m_uCurrentCoroutine = kv.Key;
-                    // A coroutine stopped by another one earlier in this round still runs once
-                    // here, because it is still in the snapshot.
+                    // A coroutine stopped by another one earlier in this round is skipped here,
+                    // even though it is still in the snapshot.
                     if (!kv.Value.Execute())
                         m_Dict.Remove(kv.Key);
                 }
