@@ -263,15 +263,14 @@ namespace TELRELIN.Network
         }
 
         /// <summary>
-        /// Floats and doubles use the current culture, as do ParseFloat and ParseDouble, so text
-        /// written under one culture may not parse under another.
+        /// Floats and doubles use the invariant culture, as do ParseFloat and ParseDouble.
         /// </summary>
         public static string ArrayToString(float[] values)
         {
             string arrayString = "[";
             foreach (float v in values)
             {
-                arrayString += v.ToString() + ",";
+                arrayString += v.ToString(CultureInfo.InvariantCulture) + ",";
             }
             return arrayString + "]";
         }
@@ -281,7 +280,7 @@ namespace TELRELIN.Network
             string arrayString = "[";
             foreach (double v in values)
             {
-                arrayString += v.ToString() + ",";
+                arrayString += v.ToString(CultureInfo.InvariantCulture) + ",";
             }
             return arrayString + "]";
         }
@@ -308,7 +307,7 @@ namespace TELRELIN.Network
             string arrayString = "[";
             foreach (DateTime v in values)
             {
-                arrayString += v.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+                arrayString += v.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
             }
             return arrayString + "]";
         }
@@ -378,9 +377,9 @@ namespace TELRELIN.Network
             int l = p.IndexOf(',');
             if (l < 1) return false;
 
-            // Culture-dependent decimal parse; if it fails, value may already have been set to 0
+            // Invariant-culture decimal parse; if it fails, value may already have been set to 0
             // through the out argument before false is returned.
-            if (!float.TryParse(p.Substring(0, l), out value)) return false;
+            if (!float.TryParse(p.Substring(0, l), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value)) return false;
 
             p = p.Substring(l + 1);
 
@@ -396,7 +395,7 @@ namespace TELRELIN.Network
             if (l < 1) 
                 return false;
 
-            if (!Double.TryParse(p.Substring(0, l), out value))
+            if (!Double.TryParse(p.Substring(0, l), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value))
                 return false;
 
             p = p.Substring(l + 1);
@@ -610,6 +609,7 @@ namespace TELRELIN.Network
             // A missing "]" ends the loop at end of text and still succeeds.
             while (p != "" && p[0] != ']')
             {
+                if (p[0] == '}') return false;
                 long n = 0;
                 // Elements are hex; any nonzero value counts as true.
                 if (!ParseLong(ref p, ref n)) return false;
@@ -647,6 +647,7 @@ namespace TELRELIN.Network
 
             while (p != "" && p[0] != ']')
             {
+                if (p[0] == '}') return false;
                 string n = "";
                 // An empty element between commas gives an empty string.
                 if (!ParseString(ref p, ref n)) return false;
@@ -680,6 +681,7 @@ namespace TELRELIN.Network
 
             while (p != "" && p[0] != ']')
             {
+                if (p[0] == '}') return false;
                 float n = 0;
                 if (!ParseFloat(ref p, ref n)) return false;
 
@@ -712,6 +714,7 @@ namespace TELRELIN.Network
 
             while (p != "" && p[0] != ']')
             {
+                if (p[0] == '}') return false;
                 double n = 0;
                 if (!ParseDouble(ref p, ref n)) return false;
 
@@ -744,6 +747,7 @@ namespace TELRELIN.Network
 
             while (p != "" && p[0] != ']')
             {
+                if (p[0] == '}') return false;
                 long n = 0;
                 if (!ParseLong(ref p, ref n)) return false;
 
@@ -778,6 +782,7 @@ namespace TELRELIN.Network
 
             while (p != "" && p[0] != ']')
             {
+                if (p[0] == '}') return false;
                 long n = 0;
                 if (!ParseLong(ref p, ref n)) return false;
 
@@ -810,6 +815,7 @@ namespace TELRELIN.Network
 
             while (p != "" && p[0] != ']')
             {
+                if (p[0] == '}') return false;
                 long n = 0;
                 if (!ParseLong(ref p, ref n)) return false;
 
@@ -842,6 +848,7 @@ namespace TELRELIN.Network
 
             while (p != "" && p[0] != ']')
             {
+                if (p[0] == '}') return false;
                 long n = 0;
                 if (!ParseLong(ref p, ref n)) return false;
 
@@ -874,6 +881,7 @@ namespace TELRELIN.Network
 
             while (p != "" && p[0] != ']')
             {
+                if (p[0] == '}') return false;
                 long n = 0;
                 if (!ParseLong(ref p, ref n)) return false;
 
@@ -906,6 +914,7 @@ namespace TELRELIN.Network
 
             while (p != "" && p[0] != ']')
             {
+                if (p[0] == '}') return false;
                 long n = 0;
                 if (!ParseLong(ref p, ref n)) return false;
 
@@ -938,6 +947,7 @@ namespace TELRELIN.Network
 
             while (p != "" && p[0] != ']')
             {
+                if (p[0] == '}') return false;
                 UInt64 n = 0;
                 if (!ParseULong(ref p, ref n)) return false;
 
@@ -970,6 +980,7 @@ namespace TELRELIN.Network
 
             while (p != "" && p[0] != ']')
             {
+                if (p[0] == '}') return false;
                 long n = 0;
                 if (!ParseLong(ref p, ref n)) return false;
 
@@ -1004,6 +1015,7 @@ namespace TELRELIN.Network
 
             while (p != "" && p[0] != ']')
             {
+                if (p[0] == '}') return false;
                 DateTime n = DateTime.MinValue;
                 if (!ParseTime(ref p, ref n)) return false;
 
@@ -1041,6 +1053,7 @@ namespace TELRELIN.Network
             while (p != "" && p[0] != ']')
             {
                 T t;
+                if (p[0] != '{') return false;
                 if (!ParseProtocol<T>(ref p, out t)) return false;
 
                 list.Add(t);
