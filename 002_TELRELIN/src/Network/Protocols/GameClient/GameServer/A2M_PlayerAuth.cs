@@ -80,9 +80,9 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             ret += is_succeeded ? "1," : "0,";
             ret += login_id.ToString("x") + ",";
             ret += EndPointID.ToString("x") + ",";
-            // Throws when playerDBData is null, for example on a reply that was built but not
-            // filled in.
-            ret += "{" + playerDBData.ToString() + "},";
+            // An empty block is written when playerDBData is null, for example on a reply that was
+            // built but not filled in.
+            ret += "{" + (playerDBData != null ? playerDBData.ToString() : "") + "},";
 
             return ret;
         }
