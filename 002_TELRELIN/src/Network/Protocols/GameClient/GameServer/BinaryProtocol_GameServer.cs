@@ -599,9 +599,9 @@ namespace TELRELIN.Battle {
                 TELRELIN.Network.Protocols.GameClient.GameServer.fVector2 e = new TELRELIN.Network.Protocols.GameClient.GameServer.fVector2(ovalX, ovalY);
                 double dis = TELRELIN.Network.Protocols.GameClient.GameServer.fVector2.Distance(s, e);
                 // When the target's radius reaches the oval centre, the nearest-point test below
-                // has no meaning and the result is false, even though the two overlap.
+                // has no meaning and the result is true, since the two overlap.
                 if (dis <= tarSize)
-                    return false;
+                    return true;
 
                 // Moves from the target centre toward the oval centre by tarSize, giving the point
                 // of the target's circle nearest the oval. With the centres 200 apart and tarSize
