@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using TELRELIN.Network.Protocols;
 using TELRELIN.GameData;
 
@@ -173,19 +174,18 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             ret = ret + ArrayToString(lEquipUIDs) + ",";
             // Times are written to the second, so any fractions of a second are lost in the text
             // form.
-            ret = ret + feeling_time.ToString("yyyy/MM/dd HH:mm:ss") + ",";
-            ret = ret + townpatrolFeelUpdateTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+            ret = ret + feeling_time.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
+            ret = ret + townpatrolFeelUpdateTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
             ret = ret + acPartyMaxCount.ToString("x") + ",";
             ret = ret + ArrayToString(acParty) + ",";
             ret = ret + lab_hp.ToString("x") + ",";
             ret = ret + lab_atk.ToString("x") + ",";
             ret = ret + lab_def.ToString("x") + ",";
-            // Floats use default formatting rather than hex, so the text form depends on the
-            // current culture.
-            ret = ret + lab_crit.ToString() + ",";
-            ret = ret + lab_critHurt.ToString() + ",";
-            ret = ret + lab_resist.ToString() + ",";
-            ret = ret + lab_hurt.ToString() + ",";
+            // Floats use invariant-culture decimal formatting rather than hex.
+            ret = ret + lab_crit.ToString(CultureInfo.InvariantCulture) + ",";
+            ret = ret + lab_critHurt.ToString(CultureInfo.InvariantCulture) + ",";
+            ret = ret + lab_resist.ToString(CultureInfo.InvariantCulture) + ",";
+            ret = ret + lab_hurt.ToString(CultureInfo.InvariantCulture) + ",";
             ret = ret + nFeel_Hp.ToString("x") + ",";
             ret = ret + nFeel_Atk.ToString("x") + ",";
             ret = ret + nFeel_Def.ToString("x") + ",";
