@@ -194,8 +194,8 @@ public class EffectDefenderParticle : Effect
 		{
 			Destroy(this);
 		}
-        // Once the end flag is set, Interrupt starts ShowEndEffect again on every later update
-        // while it stays set.
+        // Once the end flag is set, Interrupt is called on every later update while it stays
+        // set; its _interrupted guard starts ShowEndEffect only once.
         if (_endShow)
         {
             Interrupt();
@@ -204,6 +204,9 @@ public class EffectDefenderParticle : Effect
 	
 	public override void Interrupt()
 	{
+		if (_interrupted)
+			return;
+		_interrupted = true;
         StartCoroutine(ShowEndEffect(BackAction));
 	}
 
