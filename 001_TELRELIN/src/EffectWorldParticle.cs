@@ -101,6 +101,9 @@ public class EffectWorldParticle : Effect
 
 	public override void Interrupt ()
 	{
+		if (_interrupted)
+			return;
+		_interrupted = true;
 		StartCoroutine(ShowEndEffect(BackAction));
 	}
 
