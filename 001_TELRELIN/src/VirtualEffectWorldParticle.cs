@@ -102,7 +102,12 @@ public class VirtualEffectWorldParticle : VirtualEffect
 	
 	public override void Interrupt ()
 	{
-		// Each call starts another end-effect coroutine; nothing prevents repeats.
+		// Guarded, so repeated calls while _endShow stays set start only one coroutine.
+		if(_interrupted)
+		{
+			return;
+		}
+		_interrupted = true;
 		StartCoroutine(ShowEndEffect(BackAction));
 	}
 	
