@@ -314,6 +314,22 @@ namespace TELRELIN.Client.Tests
         }
 
         [Fact]
+        public void ExceedWithoutASpareCopyAsksForMaterials()
+        {
+            EquipExceedWnd wnd = Open<EquipExceedWnd>("m_EquipExceedBtn");
+            // No other piece has the rank-five piece's rank, so its slot holds only the grayed picture.
+            DB_EQUIP_DATA equip = Spare("RankFive");
+            long money = m_Player.Resources.money;
+            ClickEquip(wnd.m_SelectEquip, equip);
+            m_Game.Touch("click EquipExceedWnd/m_OKBtn");
+            Assert.Equal("Not enough materials.", m_Game.Label("PopupWnd/m_MessageLabel"));
+            m_Game.Touch("click PopupWnd/m_ConfirmButton");
+
+            Assert.False(equip.bExceedFlag);
+            Assert.Equal(money, m_Player.Resources.money);
+        }
+
+        [Fact]
         public void SellGivesTheRanksPrice()
         {
             Open<EquipSellWnd>("m_EquipSellBtn");
