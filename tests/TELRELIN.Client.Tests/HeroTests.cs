@@ -419,6 +419,23 @@ namespace TELRELIN.Client.Tests
         }
 
         [Fact]
+        public void TheFoodPickerOfANewPlayerSaysItIsEmpty()
+        {
+            using (Game game = new Game())
+            {
+                game.Login();
+                game.Touch("click m_HeroBtnVer3");
+                game.Touch("click m_HeroLevelBtn");
+                game.Touch("click " + game.Showing("Hero 1", "m_Grid"));
+                game.Touch("click HeroLevelUpWnd/m_ItemTrans0");
+                game.Wait(() => SelectItem.g_Instance != null);
+
+                Assert.Equal("0", game.Label("SelectItem/m_ItemNum"));
+                Assert.NotNull(TouchScreen.Find("SelectItem/m_NullItemLabel"));
+            }
+        }
+
+        [Fact]
         public void ADrawnHeroIsFedRankedUpAndItsSkillRaisedWithTheQuestsMaterials()
         {
             using (Game game = new Game())
