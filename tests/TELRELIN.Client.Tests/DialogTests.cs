@@ -22,21 +22,26 @@ namespace TELRELIN.Client.Tests
             Assert.Equal(talk, game.Label("DialogWnd/m_TalkText"));
         }
 
+        /// <summary>From login to the first line of stage 401's story.</summary>
+        static void OpenStory(Game game)
+        {
+            game.Login();
+            BattleTests.WinNextStage(game);
+            BattleTests.WinNextStage(game);
+            game.Touch("click m_ChapterObjGrid/001");
+            Assert.Equal("Main 2", game.Label("MainMapWnd/m_Chapter"));
+            game.Touch("click MapPointObj");
+            game.Wait(() => TeamWnd.g_Instance != null);
+            game.Touch("click TeamWnd/m_Btn");
+            game.Wait(() => DialogWnd.g_Instance != null);
+        }
+
         [Fact]
         public void AStageStoryPlaysItsLinesWithNextAutoAndTheLogIsSavedAndSkipGoesToTheBattle()
         {
             using (Game game = new Game())
             {
-                game.Login();
-                BattleTests.WinNextStage(game);
-                BattleTests.WinNextStage(game);
-                game.Touch("click m_ChapterObjGrid/001");
-                Assert.Equal("Main 2", game.Label("MainMapWnd/m_Chapter"));
-                game.Touch("click MapPointObj");
-                game.Wait(() => TeamWnd.g_Instance != null);
-                game.Touch("click TeamWnd/m_Btn");
-
-                game.Wait(() => DialogWnd.g_Instance != null);
+                OpenStory(game);
                 WaitForLine(game, "Hero 18", "The road north is open at last.");
                 Assert.Equal("Main 2", game.Label("DialogWnd/m_TitleLabel"));
                 Assert.NotNull(TouchScreen.Find("DialogWnd/m_LeftHeroEmoticonsPic"));
@@ -61,6 +66,30 @@ namespace TELRELIN.Client.Tests
                 Assert.False(wnd.m_DialogLogObj.activeSelf);
 
                 game.Touch("click DialogWnd/m_SkipBtn");
+                game.Wait(() => BattleMain._instance != null);
+                Assert.Null(DialogWnd.g_Instance);
+            }
+        }
+
+        [Fact]
+        public void AutoTurnedOnOffAndOnAgainAdvancesAtItsOwnPace()
+        {
+            using (Game game = new Game())
+            {
+                OpenStory(game);
+                WaitForLine(game, "Hero 18", "The road north is open at last.");
+                game.Touch("click DialogWnd/m_AutoBtn");
+                float on = Time.time;
+                WaitForLine(game, "Hero 19", "Then we march before the enemy wakes.");
+                game.Touch("click DialogWnd/m_AutoBtn");
+                Engine.Run(on + 2f - Time.time);
+                game.Touch("click DialogWnd/m_AutoBtn");
+                WaitForLine(game, "Alice", "Follow me, all of you.");
+
+                // The last line stays its 3 s after auto came on again; the first turn's pace is gone.
+                Engine.Run(on + 3.5f - Time.time);
+                Assert.NotNull(DialogWnd.g_Instance);
+                Assert.Equal("Follow me, all of you.", game.Label("DialogWnd/m_TalkText"));
                 game.Wait(() => BattleMain._instance != null);
                 Assert.Null(DialogWnd.g_Instance);
             }
