@@ -1,3 +1,6 @@
+using System.Linq;
+using GameServer;
+using TELRELIN.Network.Protocols.GameClient.GameServer;
 using Xunit;
 
 namespace TELRELIN.Client.Tests
@@ -46,6 +49,27 @@ namespace TELRELIN.Client.Tests
                 Assert.Null(CreateCharacterWnd.g_Instance);
                 Assert.Equal(account, GData.g_pAccount);
                 Assert.Equal("Bob", game.Label("MainScreen/m_MainName"));
+            }
+        }
+
+        [Fact]
+        public void TheCalendarsSecondTabShowsTheDaysAfterThe28th()
+        {
+            using (Game game = new Game())
+            {
+                game.Login("Carol");
+                game.Player.TutorFlag = (long)C2M_SendTutorFlag.TUTOR_FLAG.FIRST_ALL;
+                game.Login();
+                game.CloseCalendar();
+                // The server counts this month's 29th login day.
+                game.Player.Rows<DB_AWARD_RECORD>("awardrecord").Single(r => r.AwardType == (byte)DB_AWARD_RECORD.AWARD_TYPE.LOGIN_MONTH).Count = 29;
+                game.Login();
+
+                game.Touch("click MainScreen/m_DialyCheckBtn");
+                game.Wait(() => MonthLoginControl.g_Instance != null);
+                Assert.Equal("Day 15", game.Label("MonthLogin/m_AwardSetGrid/MonthLoginItemSet#1/m_Day"));
+                Assert.Equal("Day 29", game.Label("MonthLogin/m_AwardSetGrid/MonthLoginItemSet#15/m_Day"));
+                Assert.Equal("Day 31", game.Label("MonthLogin/m_AwardSetGrid/MonthLoginItemSet#17/m_Day"));
             }
         }
     }

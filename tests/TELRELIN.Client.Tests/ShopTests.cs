@@ -170,6 +170,21 @@ namespace TELRELIN.Client.Tests
         }
 
         [Fact]
+        public void ATapOnTheDarkOpeningOfAHeroDrawSkipsItOnce()
+        {
+            OpenGacha();
+            m_Game.Touch("click ShopWnd/m_LotteryOne");
+            m_Game.Touch("click PopupWnd/m_ConfirmButton");
+            m_Game.Wait(() => MakeHeroWnd.g_Instance != null);
+            m_Game.Touch("wait 0.3");
+            m_Game.Touch("click m_MakeHeroAnim/m_BlackBG");
+            m_Game.Touch("wait 3");
+
+            // The skip lights the machine's four small lamps; the opening that it cut short lights none more.
+            Assert.Equal(4, MakeHeroWnd.g_Instance.GetComponentsInChildren<Transform>(true).Count(t => t.name == "sys_light0(Clone)"));
+        }
+
+        [Fact]
         public void TheOddsShowPerRankAndPerPiece()
         {
             OpenGacha();
