@@ -227,6 +227,11 @@ namespace TELRELIN.Client.Tests
             OpenHall();
             game.Touch("click GuildHallWnd/m_EditButton");
             game.Touch("type GuildEditWnd/m_Bulletin Meet at noon");
+            // Holding plus while the level limit is off leaves it off.
+            Assert.Equal(0, Me.Rows<DB_GUILD_DATA>("guild")[0].levelLimit);
+            game.Touch("press GuildEditWnd/m_PlusButton");
+            game.Touch("wait 1");
+            game.Touch("release GuildEditWnd/m_PlusButton");
             game.Touch("click GuildEditWnd/m_BadgeUnitTransform/GuildBadgeUnit");
             // The second badge of the list.
             Assert.Equal("0002", TouchScreen.Find("m_GuildBadgeUnitsGrid/GuildBadgeUnit#2").GetComponent<GuildBadgeUnit>().m_Badge.spriteName);
@@ -240,6 +245,7 @@ namespace TELRELIN.Client.Tests
             Assert.Equal("Meet at noon", GuildMain.g_Instance.GetComponentsInChildren<GuildBulletinWnd>().Last().m_Bulletin.text);
             Assert.Equal("0002", Me.Rows<DB_GUILD_DATA>("guild")[0].badgeIconName);
             Assert.Equal("Meet at noon", Me.Rows<DB_GUILD_DATA>("guild")[0].bulletin);
+            Assert.Equal(0, Me.Rows<DB_GUILD_DATA>("guild")[0].levelLimit);
         }
 
         void OpenDonation()
