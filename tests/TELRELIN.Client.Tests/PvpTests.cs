@@ -332,6 +332,17 @@ namespace TELRELIN.Client.Tests
         }
 
         [Fact]
+        public void BackFromTheMinesLeavesTheCampWithOneBackStep()
+        {
+            MineralWarWnd wnd = OpenCamp();
+            int steps = MainScreenControll.g_Instance.m_BackEvent.Count;
+            Click("MineralWarWnd/m_GoBattle", () => wnd.m_MineralPit.activeSelf);
+            Click("MainScreen/m_DisAbleObj7", () => !wnd.m_MineralPit.activeSelf);
+            Assert.True(wnd.m_Camp.activeSelf);
+            Assert.Equal(steps, MainScreenControll.g_Instance.m_BackEvent.Count);
+        }
+
+        [Fact]
         public void RivalsOfAnotherCityAreShownAndChangedForMoney()
         {
             MineralWarWnd wnd = OpenCamp();
