@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {
     /// <summary>
@@ -180,28 +182,28 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             Result += eBuffType.ToString("x") + ",";
 
             // Floats use float.ToString() in decimal, not hex, so ParseFloat must read them in
-            // decimal. The format follows the current culture's number settings.
-            Result += fContinueTime.ToString() + ",";
+            // decimal. The format uses the invariant culture's number settings.
+            Result += fContinueTime.ToString(CultureInfo.InvariantCulture) + ",";
 
             Result += iEffectAdd.ToString("x") + ",";
 
-            Result += fEffectScale.ToString() + ",";
+            Result += fEffectScale.ToString(CultureInfo.InvariantCulture) + ",";
 
-            Result += fEffectProbability.ToString() + ",";
+            Result += fEffectProbability.ToString(CultureInfo.InvariantCulture) + ",";
 
             Result += eClearBuffType.ToString("x") + ",";
 
             Result += iEffectTotal.ToString("x") + ",";
 
-            Result += fTriggerTime.ToString() + ",";
+            Result += fTriggerTime.ToString(CultureInfo.InvariantCulture) + ",";
 
-            Result += fTimeLeft.ToString() + ",";
+            Result += fTimeLeft.ToString(CultureInfo.InvariantCulture) + ",";
 
             Result += "{" + vFirstPos.ToString() + "}" + ",";
 
-            Result += moveX.ToString() + ",";
+            Result += moveX.ToString(CultureInfo.InvariantCulture) + ",";
 
-            Result += moveY.ToString() + ",";
+            Result += moveY.ToString(CultureInfo.InvariantCulture) + ",";
 
             return Result;
         }
