@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using TELRELIN.Network.Protocols;
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {
@@ -73,7 +74,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			s_temp += bIsOver?"1,":"0,";
 			// Unlike the integer fields, the float is written in plain decimal, not hex, so it
 			// must be read back with ParseFloat.
-			s_temp += fEffectScale.ToString() + ",";
+			s_temp += fEffectScale.ToString(CultureInfo.InvariantCulture) + ",";
 			s_temp += iEffectValue.ToString("x") + ",";
 			return s_temp;
 		}
