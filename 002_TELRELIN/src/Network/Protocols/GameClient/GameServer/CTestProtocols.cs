@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {
@@ -84,9 +85,9 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			if( ret != "" ) ret="{"+ret+"},";
 			
 			// The ID is written as lowercase hex, so 26 becomes "1a,". The probability uses
-			// float's default ToString.
+			// invariant-culture decimal.
 			ret+=uHeroID.ToString("x")+",";
-			ret+=fProbability.ToString()+",";
+			ret+=fProbability.ToString(CultureInfo.InvariantCulture)+",";
 			
 			return ret;
 		}
@@ -199,9 +200,9 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			string ret=base.DefaultToString();
 			if( ret != "" ) ret="{"+ret+"},";
 			
-			// The ID is written as lowercase hex. The probability uses float's default ToString.
+			// The ID is written as lowercase hex. The probability uses invariant-culture decimal.
 			ret+=uEquipID.ToString("x")+",";
-			ret+=fProbability.ToString()+",";
+			ret+=fProbability.ToString(CultureInfo.InvariantCulture)+",";
 			
 			return ret;
 		}
