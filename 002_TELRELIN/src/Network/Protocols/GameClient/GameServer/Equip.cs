@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using TELRELIN.GameData;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
@@ -132,8 +133,8 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 
       if (p != "") p = "{" + p + "},";
 
-      // Integers are written in hex without a prefix; the float is written in current-culture
-      // decimal form, so it must be parsed back under the same culture.
+      // Integers are written in hex without a prefix; the float is written in invariant-culture
+      // decimal form, as ParseFloat reads it back.
       p = p + lUniqueID.ToString("x") + ",";
       p = p + lPlayerID.ToString("x") + ",";
       p = p + uEquipID.ToString("x") + ",";
@@ -148,7 +149,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
       p += (bExceedFlag? "1,": "0,");
       p = p + nExceedATK.ToString("x") + ",";
       p = p + nExceedDEF.ToString("x") + ",";
-      p = p + fExceedAbility.ToString() + ",";
+      p = p + fExceedAbility.ToString(CultureInfo.InvariantCulture) + ",";
 
       return p;
     }
