@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Net.Sockets;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
@@ -97,7 +98,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             s += uItemID.ToString("x") + ",";
             s += cRank.ToString("x") + ",";
             s += nNum.ToString("x") + ",";
-            s += fProbability.ToString() + ",";
+            s += fProbability.ToString(CultureInfo.InvariantCulture) + ",";
             return s;
         }
         /// <summary>
