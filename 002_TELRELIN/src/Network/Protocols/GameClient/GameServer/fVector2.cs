@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {
@@ -60,10 +61,10 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             string res = base.DefaultToString();
             if (res != "")
                 res = ("{" + res + "},");
-            // The floats use the current culture, so a locale with a comma decimal separator, as
-            // in "1,5", produces an extra field in this comma-separated form.
-            res = (res + "" + fX.ToString() + ",");
-            res = (res + "" + fY.ToString() + ",");
+            // The floats use the invariant culture, so a locale with a comma decimal separator
+            // does not add a field to this comma-separated form.
+            res = (res + "" + fX.ToString(CultureInfo.InvariantCulture) + ",");
+            res = (res + "" + fY.ToString(CultureInfo.InvariantCulture) + ",");
             return res;
         }
         public override bool DefaultParse(ref string p)
