@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {
 	/// <summary>
@@ -104,9 +105,9 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			s += pIP + ",";
 			s += wPort.ToString("x") + ",";
 			// Text form keeps time only to the second, so a round trip through text loses
-			// fractions of a second. The slash separators follow the current culture's date
+			// fractions of a second. The slash separators follow the invariant culture's date
 			// separator.
-			s += server_time.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+			s += server_time.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
 			return s;
 		}
 		
