@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {
 	/// <summary>
@@ -109,7 +110,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			str += invite_level.ToString("x") + ",";
 			str += "{" + Leader.ToString() + "},";
 			// Seconds precision only; sub-second parts of the time are dropped in the text form.
-			str += invite_loginTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+			str += invite_loginTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
 			str += pMsg + ",";
 			return str;
 		}
