@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {
 	/// <summary>
@@ -100,7 +101,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			str += InviteID + ",";
 			str += Level.ToString("x") + ",";
 			str += "{" + Leader.ToString() + "},";
-			str += LoginTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+			str += LoginTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
 			str += IsAgree ? "1," : "0,";
 			str += IsAdd ? "1," : "0,";
 			return str;
