@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {
@@ -167,9 +168,9 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             res = (res + "" + Name + ",");
             res = (res + "" + Condition + ",");
             res = (res + "" + Type.ToString("x") + ",");
-            res = (res + "" + RegTime.ToString("yyyy/MM/dd HH:mm:ss") + ",");
-            res = (res + "" + StartTime.ToString("yyyy/MM/dd HH:mm:ss") + ",");
-            res = (res + "" + ExpireTime.ToString("yyyy/MM/dd HH:mm:ss") + ",");
+            res = (res + "" + RegTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",");
+            res = (res + "" + StartTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",");
+            res = (res + "" + ExpireTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",");
             res = (res + "" + Reputation.ToString("x") + ",");
             res = (res + "" + Money.ToString("x") + ",");
             res = (res + "" + Point.ToString("x") + ",");
