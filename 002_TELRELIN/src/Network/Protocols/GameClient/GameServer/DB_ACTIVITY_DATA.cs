@@ -1,6 +1,7 @@
 #pragma warning disable 1591
 
 using System;
+using System.Globalization;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {
@@ -158,8 +159,8 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             if (R != "") R = "{" + R + "},";
             // Integers are written in hex, so the text parsers must read them back as hex.
             R += this.id.ToString("x") + ",";
-            R += this.date_start.ToString("yyyy/MM/dd HH:mm:ss") + ",";
-            R += this.date_end.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+            R += this.date_start.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
+            R += this.date_end.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
             R += this.time_start.ToString("x") + ",";
             R += this.time_end.ToString("x") + ",";
             R += this.type.ToString("x") + ",";
