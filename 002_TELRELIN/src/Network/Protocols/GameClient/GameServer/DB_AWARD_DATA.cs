@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {
@@ -69,7 +70,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             if (res != "")
                 res = ("{" + res + "},");
             res = (res + "" + uAwardID.ToString("x") + ",");
-            res = (res + "" + lFinishTime.ToString("yyyy/MM/dd HH:mm:ss") + ",");
+            res = (res + "" + lFinishTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",");
             return res;
         }
         /// <summary>
