@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using TELRELIN.Network;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
@@ -84,10 +85,10 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			result += accountID.ToString("x") + ",";
 			result += typeValue.ToString("x") + ",";
 			// Times keep only whole seconds in 24-hour form, so a round trip through text drops
-			// milliseconds. The "/" is the current culture's date separator.
-			result += autoRefreshTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+			// milliseconds. The "/" is the invariant culture's date separator.
+			result += autoRefreshTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
 			result += refreshCount.ToString("x") + ",";
-			result += updateRefreshCountTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+			result += updateRefreshCountTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
 			return result;
 		}
 
