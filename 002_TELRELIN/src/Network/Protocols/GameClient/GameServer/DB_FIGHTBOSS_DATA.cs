@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using TELRELIN.GameData;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
@@ -144,9 +145,9 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             str = (str + iHp.ToString("x")) + ",";
             // Times print to whole seconds, so a text round trip drops milliseconds and the
             // DateTime kind.
-            str = (str + (StartTime.ToString("yyyy/MM/dd HH:mm:ss") + "")) + ",";
-            str = (str + (DeathTime.ToString("yyyy/MM/dd HH:mm:ss") + "")) + ",";
-            str = (str + (SettlementTime.ToString("yyyy/MM/dd HH:mm:ss") + "")) + ",";
+            str = (str + (StartTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + "")) + ",";
+            str = (str + (DeathTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + "")) + ",";
+            str = (str + (SettlementTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + "")) + ",";
 
             return str;
         }
