@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {
@@ -116,13 +117,13 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
                 res = ("{" + res + "},");
 
             res = (res + "" + id.ToString("x") + ",");
-            res = (res + "" + date.ToString("yyyy/MM/dd HH:mm:ss") + ",");
+            res = (res + "" + date.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",");
             res = (res + "" + bType.ToString("x") + ",");
             res = (res + "" + title + ",");
             res = (res + "" + content + ",");
             res = (res + "" + uPic.ToString("x") + ",");
-            res = (res + "" + lStartTime.ToString("yyyy/MM/dd HH:mm:ss") + ",");
-            res = (res + "" + lEndTime.ToString("yyyy/MM/dd HH:mm:ss") + ",");
+            res = (res + "" + lStartTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",");
+            res = (res + "" + lEndTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",");
             res = (res + "" + pUrl + ",");
             res = (res + "" + sort.ToString("x") + ",");
             return res;
