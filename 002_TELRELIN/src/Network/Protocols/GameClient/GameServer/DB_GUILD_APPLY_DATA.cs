@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 
 using TELRELIN.Network.Protocols;
@@ -120,7 +121,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			str += "{" + this.dbSamplePlayerData.ToString() + "},";
 
 			str += this.guildID.ToString("x") + ",";
-			str += this.apply_time.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+			str += this.apply_time.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
 			 
 			
             return str;
