@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 
 using TELRELIN.Network.Protocols;
@@ -161,8 +162,8 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			str += this.presidentAccountID.ToString("x") + ",";
 			// Times use a fixed "yyyy/MM/dd HH:mm:ss" pattern with no time zone, so only second
 			// precision survives the text round trip.
-			str += this.createTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
-			str += this.presidentResetTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+			str += this.createTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
+			str += this.presidentResetTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
 			// Booleans become "1" or "0", which ParseBool must accept.
 			str += ((this.needApply == true) ? "1" : "0") + ",";
 			// Numbers are hex: a level limit of 30 is written "1e".
@@ -174,7 +175,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 
 			str += this.totalContribution.ToString("x") + ",";
 
-			str += this.deleteTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+			str += this.deleteTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
 			 
 			
             return str;
