@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 
 using TELRELIN.Network.Protocols;
@@ -118,7 +119,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 
 			str += this.purchasedMachineNumber.ToString("x") + ",";
 			str += this.fuelDailyCount.ToString("x") + ",";
-			str += this.refuelingTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+			str += this.refuelingTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
 			// A byte in hex; an origin level of 12 appears as "c".
 			str += this.originLevel.ToString("x") + ",";
 			 
