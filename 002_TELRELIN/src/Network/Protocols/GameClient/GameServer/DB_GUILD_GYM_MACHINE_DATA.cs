@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 
 using TELRELIN.Network.Protocols;
@@ -138,9 +139,9 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 
 			// Written as "1" or "0" to match ParseBool.
 			str += ((this.purchased == true) ? "1" : "0") + ",";
-			str += this.startTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+			str += this.startTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
 			// MinValue times print as "0001/01/01 00:00:00", which ParseTime must read back.
-			str += this.useTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+			str += this.useTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
 			
 			str += this.fuelExp.ToString("x") + ",";
 			 
