@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 
 using TELRELIN.Network.Protocols;
@@ -127,7 +128,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 
 			// The type byte goes out in hex, so GymFuel is written "2,".
 			str += this.typeValue.ToString("x") + ",";
-			str += this.recordTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+			str += this.recordTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
 
 			// The message is written unescaped, so a comma inside it would end the field early
 			// when parsed back.
