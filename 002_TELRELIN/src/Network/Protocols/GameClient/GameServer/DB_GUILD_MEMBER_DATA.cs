@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 
 using TELRELIN.Network.Protocols;
@@ -148,8 +149,8 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			str += "{" + this.dbSamplePlayerData.ToString() + "},";
 
 			str += this.postTypeValue.ToString("x") + ",";
-			str += this.joinTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
-			str += this.lastDonateTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+			str += this.joinTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
+			str += this.lastDonateTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
 			str += this.donateDailyCount.ToString("x") + ",";
 			str += this.currency.ToString("x") + ",";
 			str += this.contribution.ToString("x") + ",";
