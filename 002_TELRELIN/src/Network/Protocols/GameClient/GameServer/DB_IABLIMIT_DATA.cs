@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {
@@ -121,7 +122,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			str += iTotleBuy.ToString("x") + ",";
 			// Time text keeps only whole seconds, so a text round trip drops any fraction of a
 			// second.
-			str += lCreateTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+			str += lCreateTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
 			return str;
 		}
 		
