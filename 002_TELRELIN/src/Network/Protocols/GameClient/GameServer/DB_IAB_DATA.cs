@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {
@@ -113,7 +114,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			// that follows.
 			str += pProduct + ",";
 			// Seconds precision only; fractions of a second are lost in text form.
-			str += lCreateTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+			str += lCreateTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
 			return str;
 		}
 		
