@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml.Serialization;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
@@ -97,12 +98,12 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             str = str + cRank.ToString("x") + ",";
             // Milliseconds are dropped here, so a parsed time can differ from the packed one by
             // under a second.
-            str = str + lClearTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+            str = str + lClearTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
             // The flag is written as "1" or "0" to match ParseBool.
             str += (bFakeData ? "1" : "0") + ",";
             str = str + ProtocolBase.ArrayToString(bAchievements) + ",";
             str = str + nDailyNum.ToString("x") + ",";
-            str = str + lDailyUpTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+            str = str + lDailyUpTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
             return str;
         }
 
