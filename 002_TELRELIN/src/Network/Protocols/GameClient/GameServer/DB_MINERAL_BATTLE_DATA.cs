@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {
     /// <summary>
@@ -88,7 +90,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             ret = ret + ArrayToString(lBattlePlayerIDs) + ",";
             ret = ret + ArrayToString(nBattleWins) + ",";
             // Seconds precision only; fractional time is lost on a text round trip.
-            ret = ret + dtUpTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+            ret = ret + dtUpTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
             return ret;
         }
 
