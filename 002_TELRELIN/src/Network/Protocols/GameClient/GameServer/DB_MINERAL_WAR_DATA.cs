@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {
     /// <summary>
@@ -169,7 +171,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             ret = ret + ArrayToString(uMiningEventIDs) + ",";
             ret = ret + ArrayToString(MiningEventFills) + ",";
             // Time is written only to whole seconds, so a text round trip drops milliseconds.
-            ret = ret + dtEventUpTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+            ret = ret + dtEventUpTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
             ret = ret + nMiningBingo.ToString("x") + ",";
             return ret;
         }
