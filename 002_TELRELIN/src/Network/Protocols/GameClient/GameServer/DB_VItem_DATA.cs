@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {
@@ -116,11 +117,11 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             // bReuse is written as 1 or 0 rather than True or False. ParseBool reads this same
             // field back.
             res = (res + "" + (bReuse ? 1 : 0) + ",");
-            res = (res + "" + lExpireTime.ToString("yyyy/MM/dd HH:mm:ss") + ",");
+            res = (res + "" + lExpireTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",");
             // lAID is written in hex, and a negative value prints its two's-complement form.
             res = (res + "" + lAID.ToString("x") + ",");
             res = (res + "" + cPlayerSID.ToString("x") + ",");
-            res = (res + "" + lRecTime.ToString("yyyy/MM/dd HH:mm:ss") + ",");
+            res = (res + "" + lRecTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",");
             return res;
         }
         /// <summary>
