@@ -1,6 +1,7 @@
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {
     using System;
+    using System.Globalization;
     /// <summary>
     /// Stored bonus record for one player's exploration, with its start and update times, a
     /// progress flag, a buff id, a count and a location.
@@ -113,10 +114,10 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             sResult = sResult + uExploreID.ToString("x") + ",";
             // The time text is limited to whole seconds, so sub-second precision is lost in a text
             // round trip but kept in binary. The "/" separator and the digits come from the
-            // current culture.
-            sResult = sResult + StartTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+            // invariant culture.
+            sResult = sResult + StartTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
             sResult = sResult + cFlag.ToString("x") + ",";
-            sResult = sResult + UpdateTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+            sResult = sResult + UpdateTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
             sResult = sResult + uBuffID.ToString("x") + ",";
             sResult = sResult + nNum.ToString("x") + ",";
             sResult = sResult + nLocation.ToString("x") + ",";
@@ -239,7 +240,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             sResult = sResult + ExploreID.ToString("x") + ",";
             sResult = sResult + lHero1.ToString("x") + ",";
             sResult = sResult + lHero2.ToString("x") + ",";
-            sResult = sResult + EndTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+            sResult = sResult + EndTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
             
             return sResult;
         }
