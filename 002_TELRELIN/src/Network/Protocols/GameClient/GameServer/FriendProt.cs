@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {
@@ -135,12 +136,12 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			// The nested record sits inside braces so that its own commas do not mix with this
 			// record's fields.
 			text = text + "{" + Leader.ToString() + "},";
-			// "/" in a custom DateTime format is replaced by the current culture's date separator,
+			// The invariant culture keeps "/" as the date separator,
 			// and seconds are the finest unit kept, so fractions of a second are lost in the text
 			// form. DateTime.MinValue prints as 0001/01/01 00:00:00 with "/" as the separator.
-			text = text + lLoginTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
-			text = text + ColdTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
-			return text + lUserSendTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+			text = text + lLoginTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
+			text = text + ColdTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
+			return text + lUserSendTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
 		}
 
 		/// <summary>
@@ -318,7 +319,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			text = text + InviteeID + ",";
 			text = text + InviteName + ",";
 			text = text + InviteLevel.ToString("x") + ",";
-			text = text + InviteLoginTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+			text = text + InviteLoginTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
 			text = text + Type.ToString("x") + ",";
 			return text + "{" + InviteLeader.ToString() + "},";
 		}
@@ -564,7 +565,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			text = text + name + ",";
 			text = text + level.ToString("x") + ",";
 			text = text + invite_id + ",";
-			text = text + login_time.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+			text = text + login_time.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
 			return text + "{" + Leader.ToString() + "},";
 		}
 
@@ -810,7 +811,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			text = text + name + ",";
 			text = text + level.ToString("x") + ",";
 			text = text + invite_id + ",";
-			text = text + login_time.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+			text = text + login_time.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
 			return text + "{" + Leader.ToString() + "},";
 		}
 
@@ -1215,7 +1216,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			text = text + invite_leader.ToString("x") + ",";
 			// Same text format as the other times, so only whole seconds survive a text round
 			// trip.
-			return text + invite_loginTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+			return text + invite_loginTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
 		}
 
 		public override bool DefaultParse(ref string p)
