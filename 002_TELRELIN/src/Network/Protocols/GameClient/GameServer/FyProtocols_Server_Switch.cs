@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {
@@ -452,9 +453,9 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 
             info += uniqueID.ToString("x") + ",";
             // The text form keeps whole seconds only, so milliseconds and DateTime.Kind are lost
-            // when text is parsed back. The '/' in a custom .NET format is replaced by the current
-            // culture's date separator, so the text can differ between machines.
-            info += StartDayTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+            // when text is parsed back. The invariant culture keeps the '/' separator, so the text
+            // is the same on every machine.
+            info += StartDayTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
             info += uGroupID.ToString("x") + ",";
             // nNum is signed but written in hex, so -1 appears as "ffffffff". Any reader of this
             // text must take that into account.
