@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {
@@ -812,7 +813,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             // The time is written to the second, so any fraction of a second is lost when the text
             // is parsed back; the date format also depends on the slash being written as a
             // literal.
-            strRet += eventEffectEndTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+            strRet += eventEffectEndTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
             return strRet;
 	    }
         public override bool DefaultParse(ref string p)
@@ -1002,8 +1003,8 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             strRet += nHP.ToString("x") + ",";
             strRet += nDefense.ToString("x") + ",";
             strRet += nReduceAttack.ToString("x") + ",";
-            strRet += dtInvincible.ToString("yyyy/MM/dd HH:mm:ss") + ",";
-            strRet += dtCreateMonster.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+            strRet += dtInvincible.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
+            strRet += dtCreateMonster.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
             // The flag is written as "1" or "0", and ParseBool has to accept that form.
             strRet += (isDoubleReward ? "1" : "0") + ",";
             return strRet;
