@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {
@@ -579,7 +580,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             p += this.nRemainFreePoint.ToString("x") + ",";
             // The time is written with only whole seconds, so any fractional seconds are lost on a
             // round trip through text, although the binary form may keep them.
-            p += this.lCreateTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+            p += this.lCreateTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
             return p;
         }
 
