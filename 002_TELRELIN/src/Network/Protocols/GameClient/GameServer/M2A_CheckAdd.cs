@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {
 	/// <summary>
@@ -103,7 +104,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			str += Level.ToString("x") + ",";
 			str += "{" + Leader.ToString() + "},";
 			// Seconds only; MinValue prints as 0001/01/01 00:00:00.
-			str += LoginTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+			str += LoginTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
 			return str;
 		}
 
