@@ -1,6 +1,7 @@
 #pragma warning disable 1591
 
 using System;
+using System.Globalization;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {
@@ -102,7 +103,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             R += this.cScore.ToString("x") + ",";
             // Text output keeps whole seconds only, so sub-second parts of lUpdateTime do not
             // survive a text round trip.
-            R += this.lUpdateTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+            R += this.lUpdateTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
 
             return R;
         }
