@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {
     /// <summary>
@@ -335,7 +337,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 
             // Fixed pattern without milliseconds, so the text round trip drops sub-second
             // precision.
-            ret += (lBirth_Date).ToString("yyyy/MM/dd HH:mm:ss") + ",";
+            ret += (lBirth_Date).ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
 
             ret += ArrayToString(FriendList) + ",";
             ret += ArrayToString(CheckCFriendList) + ",";
