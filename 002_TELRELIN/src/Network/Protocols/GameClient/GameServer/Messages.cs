@@ -142,6 +142,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {
     using System;
+    using System.Globalization;
     using TELRELIN.GameData;
 
     /// <summary>
@@ -288,7 +289,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             __value += LastPercent.ToString("x") + ",";
             // The time is written with seconds precision, so sub-second ticks are lost on a text
             // round trip.
-            __value += UpdateTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+            __value += UpdateTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
             return __value;
         }
 
