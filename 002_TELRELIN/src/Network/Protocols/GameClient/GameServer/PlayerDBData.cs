@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {
@@ -325,10 +326,10 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			str = str + ((int)nBonusAP).ToString("x") + ",";
 			// The time format drops fractional seconds, so a text round trip of 12:00:00.750 comes
 			// back as 12:00:00.
-			str = str + dtCreate.ToString("yyyy/MM/dd HH:mm:ss") + ",";
-			str = str + dtLogin.ToString("yyyy/MM/dd HH:mm:ss") + ",";
-			str = str + dtLogout.ToString("yyyy/MM/dd HH:mm:ss") + ",";
-			str = str + dtInitiativeQuitGuild.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+			str = str + dtCreate.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
+			str = str + dtLogin.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
+			str = str + dtLogout.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
+			str = str + dtInitiativeQuitGuild.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
 			str = str + pIPAddress + ",";
 			str = str + ((long)lLeader).ToString("x") + ",";
 			str = str + pInviteId + ",";
@@ -340,9 +341,9 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			str = str + ((long)lDrawFlag).ToString("x") + ",";
 			str = str + usedAssisters + ",";
 			str = str + ((int)iActivityPoint).ToString("x") + ",";
-			str = str + dtActivityPointEndTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+			str = str + dtActivityPointEndTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
 			str = str + ((int)iFightBossProb).ToString("x") + ",";
-			str = str + dtNextFightBossTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+			str = str + dtNextFightBossTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
 			str = str + ((int)iHeroExpand).ToString("x") + ",";
 			str = str + ((int)iEquipExpand).ToString("x") + ",";
 			// Nested records are wrapped in braces, and ParseProtocol reads them back.
