@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {
@@ -164,7 +165,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             result = result + this.MailHeroId.ToString("x") + ",";
             // The text form keeps only whole seconds, so sub-second parts of SendTime are lost
             // when it round-trips through text.
-            result = result + this.SendTime.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+            result = result + this.SendTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
             return result;
         }
 
