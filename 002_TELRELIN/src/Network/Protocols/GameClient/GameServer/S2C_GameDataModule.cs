@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
@@ -393,7 +394,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             hReturn += nHealth.ToString("x") + ","; 
             // The date is formatted to whole seconds, so any sub-second part of dtWake is lost on
             // a trip through text. The binary form goes through Pack_datetime instead.
-            hReturn += dtWake.ToString("yyyy/MM/dd HH:mm:ss") + ","; 
+            hReturn += dtWake.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ","; 
             // lKillStealerAID is written as 64-bit hex and read back with ParseLong. An ID above
             // the int range still round-trips.
             hReturn += lKillStealerAID.ToString("x") + ","; 
