@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {
@@ -115,8 +116,8 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			str = str + ((uint)unChatPictureXID).ToString("x") + ",";
 			str = str + ((int)lastUseParty).ToString("x") + ",";
 			// Fractional seconds are dropped in the text form.
-			str = str + dtLogin.ToString("yyyy/MM/dd HH:mm:ss") + ",";
-			str = str + dtLogout.ToString("yyyy/MM/dd HH:mm:ss") + ",";
+			str = str + dtLogin.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
+			str = str + dtLogout.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + ",";
 			return str;
 		}
 		
