@@ -42,5 +42,26 @@ namespace TELRELIN.Tests
             // Each step advances only the innermost routine: 3 steps for Outer, 2 for each Inner.
             Assert.Equal(7, steps);
         }
+
+        static IEnumerator Stop(CoroutineManager manager, uint[] handle)
+        {
+            manager.StopCoroutine(handle[0]);
+            yield break;
+        }
+
+        [Fact]
+        public void ACoroutineStoppedEarlierInTheRoundTakesNoStep()
+        {
+            var log = new List<string>();
+            var manager = new CoroutineManager();
+            var handle = new uint[1];
+            manager.StartCoroutine(Stop(manager, handle));
+            handle[0] = manager.StartCoroutine(Inner(log, "a"));
+
+            manager.Execute();
+
+            Assert.Empty(log);
+            Assert.False(manager.HaveCoroutine(handle[0]));
+        }
     }
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.Threading.Tasks;
 using TELRELIN.Network;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using TELRELIN.Network.Protocols.LogServer;
@@ -49,6 +51,37 @@ namespace TELRELIN.Tests
             var unpacker = new BinaryUnpacker(data);
             Assert.Equal(-5, unpacker.Get_sbyte());
             Assert.Equal(new sbyte[] { -1, 2, -128 }, unpacker.GetArray_sbyte());
+        }
+
+        [Fact]
+        public void TextFormReadsBackUnderACultureWithOtherSeparators()
+        {
+            var culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            culture.NumberFormat.NumberDecimalSeparator = ",";
+            culture.DateTimeFormat.DateSeparator = ".";
+            CultureInfo saved = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = culture;
+            try
+            {
+                var time = new DateTime(2020, 1, 2, 3, 4, 5);
+                var hero = DB_HERO_DATA.Load(new DB_HERO_DATA { heroID = 1001, feeling_time = time, lab_crit = 1.5f, nFeel_Hp = 7 }.ToString());
+                Assert.Equal((1001u, time, 1.5f, 7), (hero.heroID, hero.feeling_time, hero.lab_crit, hero.nFeel_Hp));
+
+                Assert.True(ProtocolBase.ParseArray(ProtocolBase.ArrayToString(new[] { 0.5f, 2f }), out float[] floats));
+                Assert.Equal(new[] { 0.5f, 2f }, floats);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = saved;
+            }
+        }
+
+        [Fact]
+        public async Task ArrayTextCutShortByABraceFailsInsteadOfHanging()
+        {
+            var parse = Task.Run(() => ProtocolBase.ParseArray("[1,}", out int[] _) | ProtocolBase.ParseArray("[{},}", out DB_MAP_DATA[] _));
+            Assert.Same(parse, await Task.WhenAny(parse, Task.Delay(5000)));
+            Assert.False(await parse);
         }
     }
 }
