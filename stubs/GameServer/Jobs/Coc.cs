@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the shops (town, PVP and guild store) and the exchanges (issue 13).
+// Stand-in for the game's server: the shops (town, PVP and guild store) and the exchanges.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Stand-in for the game's server: release-chapter rewards and limited packs (issue 13).
+// Stand-in for the game's server: release-chapter rewards and limited packs.
 using System;
 using System.Collections.Generic;
 using System.Linq;

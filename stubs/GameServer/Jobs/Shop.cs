@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the item bag, the gacha, shops and purchases (issue 13).
+// Stand-in for the game's server: the item bag, the gacha, shops and purchases.
 using System;
 using System.Collections.Generic;
 using System.Linq;
