@@ -297,8 +297,8 @@ public class BattleReportWin : MonoBehaviour {
         m_PVP.SetActive(true);
         // The gain is the new score minus the score stored before this battle. Example: 1250 new
         // against 1200 stored shows "1250(+50)".
-        int num1 = m_SendData.nScore - GData.PlayerParams.m_MainPVPInfo.PlayerPVP.nScore;
-        m_GetPVPScore.text = m_SendData.nScore.ToString() + "(+" + num1 + ")";
+        int scoreGain = m_SendData.nScore - GData.PlayerParams.m_MainPVPInfo.PlayerPVP.nScore;
+        m_GetPVPScore.text = m_SendData.nScore.ToString() + "(+" + scoreGain + ")";
         // The new-record marker shows only when the score beats the stored maximum.
         if (m_SendData.nScore > GData.PlayerParams.m_MainPVPInfo.PlayerPVP.nMaxScore)
             m_GetNetPVPScore.SetActive(true);

@@ -86,28 +86,28 @@ public class ChargeObj : MonoBehaviour
             if (data.cType == 19)
             {
                 this.m_CountLabel.text = data.pName;
-                _OPENBOX_ data2 = _GAMEDATA_<uint, _OPENBOX_>.GetData(data.uParam1[0]);
-                string text2 = string.Empty;
-                foreach (uint id in data2.nItemIds)
+                _OPENBOX_ boxData = _GAMEDATA_<uint, _OPENBOX_>.GetData(data.uParam1[0]);
+                string itemNames = string.Empty;
+                foreach (uint id in boxData.nItemIds)
                 {
-                    _ITEMDATA_ data3 = _GAMEDATA_<uint, _ITEMDATA_>.GetData(id);
-                    if (data3 != null)
+                    _ITEMDATA_ itemData = _GAMEDATA_<uint, _ITEMDATA_>.GetData(id);
+                    if (itemData != null)
                     {
-                        if (text2 != string.Empty)
+                        if (itemNames != string.Empty)
                         {
-                            if (data2.cType == 1)
+                            if (boxData.cType == 1)
                             {
-                                text2 += " and ";
+                                itemNames += " and ";
                             }
-                            else if (data2.cType == 2)
+                            else if (boxData.cType == 2)
                             {
-                                text2 += " or ";
+                                itemNames += " or ";
                             }
                         }
-                        text2 += data3.pName;
+                        itemNames += itemData.pName;
                     }
                 }
-                this.m_CountLabel.text = text2;
+                this.m_CountLabel.text = itemNames;
             }
             else
             {

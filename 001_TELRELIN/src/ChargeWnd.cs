@@ -146,12 +146,12 @@ public class ChargeWnd : BaseWnd
         {
             return;
         }
-        ChargeObj component2 = UnityEngine.Object.Instantiate<UnityEngine.GameObject>(GData.dataLoadManager.LoadObject("THSGUIEx/ShopWnd/ChargeObj")).GetComponent<ChargeObj>();
-        component2.transform.parent = m_ChargeObjAreaGrid.transform;
-        component2.transform.localPosition = m_ChargeObjAreaGrid.transform.localPosition;
-        component2.SetChargeObj(iabData, OnChargeObjDelegate);
-        component2.gameObject.AddComponent<UIDragScrollView>();
-        m_ChargeObjs.Add(component2);
+        ChargeObj chargeObj = UnityEngine.Object.Instantiate<UnityEngine.GameObject>(GData.dataLoadManager.LoadObject("THSGUIEx/ShopWnd/ChargeObj")).GetComponent<ChargeObj>();
+        chargeObj.transform.parent = m_ChargeObjAreaGrid.transform;
+        chargeObj.transform.localPosition = m_ChargeObjAreaGrid.transform.localPosition;
+        chargeObj.SetChargeObj(iabData, OnChargeObjDelegate);
+        chargeObj.gameObject.AddComponent<UIDragScrollView>();
+        m_ChargeObjs.Add(chargeObj);
     }
 
     private IEnumerator ResetPosition()

@@ -36,30 +36,30 @@ public class HitObj : MonoBehaviour {
 		else
 		{
 			// Damage and miss text uses purple for the left side and orange for the right.
-			string str1 = left ? "purple" : "orange";
+			string sideColor = left ? "purple" : "orange";
 			if (hurt == 0)
 			{
-				CloneSprite(string.Format("{0}_{1}", str1, "miss"), new Vector3(begin_pos, 0, -1));
+				CloneSprite(string.Format("{0}_{1}", sideColor, "miss"), new Vector3(begin_pos, 0, -1));
 			}
 			else
 			{
-				string str2 = string.Empty;
+				string typeColor = string.Empty;
 				switch (cPrevailType)
 				{
 				case 0: //物理
-					str2 = "white";
+					typeColor = "white";
 					break;
 				case 1: //法术
-					str2 = "yellow";
+					typeColor = "yellow";
 					break;
 				case 2: //真实
-					str2 = "black";
+					typeColor = "black";
 					break;
 				}
-				CloneSprite( string.Format("{0}_{1}_minus", str1, str2), new Vector3(begin_pos - NORMAL_GAP, 0, -1) );
+				CloneSprite( string.Format("{0}_{1}_minus", sideColor, typeColor), new Vector3(begin_pos - NORMAL_GAP, 0, -1) );
 				for ( int i = 0; i < strHurt.Length; i ++ )
 				{
-					CloneSprite( string.Format("{0}_{1}_{2}", str1, str2, strHurt[i]), new Vector3( begin_pos + NORMAL_GAP*i, 0, -1 ) );
+					CloneSprite( string.Format("{0}_{1}_{2}", sideColor, typeColor, strHurt[i]), new Vector3( begin_pos + NORMAL_GAP*i, 0, -1 ) );
 				}
 			}
 		}

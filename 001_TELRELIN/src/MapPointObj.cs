@@ -227,12 +227,12 @@ public class MapPointObj : MonoBehaviour
 			}
 			// Collects drops from the boss, second boss and every monster for the stage's
 			// difficulty; a zero id just fails the lookup.
-			List<uint> list = new List<uint>();
-			list.Add(this.m_MapData.uBoss);
-			list.Add(this.m_MapData.uSecBoss);
-			list.AddRange(this.m_MapData.uMonsters);
-			List<DB_ITEM_DATA> list2 = new List<DB_ITEM_DATA>();
-			using (List<uint>.Enumerator enumerator = list.GetEnumerator())
+			List<uint> dropperIds = new List<uint>();
+			dropperIds.Add(this.m_MapData.uBoss);
+			dropperIds.Add(this.m_MapData.uSecBoss);
+			dropperIds.AddRange(this.m_MapData.uMonsters);
+			List<DB_ITEM_DATA> fullStacks = new List<DB_ITEM_DATA>();
+			using (List<uint>.Enumerator enumerator = dropperIds.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
@@ -248,25 +248,25 @@ public class MapPointObj : MonoBehaviour
 							// Each item id is checked once, and it is listed only when the player
 							// already holds at least a full stack of it, so a confirm popup can
 							// warn before entering.
-							if (itemData != null && list2.Find((DB_ITEM_DATA data) => data.ItemID == _unItemXID) == null)
+							if (itemData != null && fullStacks.Find((DB_ITEM_DATA data) => data.ItemID == _unItemXID) == null)
 							{
 								DB_ITEM_DATA dB_ITEM_DATA = GData.PlayerParams.m_Items.Values.ToList<DB_ITEM_DATA>().Find((DB_ITEM_DATA data) => (ulong)data.ItemID == (ulong)((long)itemData.id));
 								if (dB_ITEM_DATA != null && dB_ITEM_DATA.Num >= (long)((ulong)itemData.Stack))
 								{
-									list2.Add(dB_ITEM_DATA);
+									fullStacks.Add(dB_ITEM_DATA);
 								}
 							}
 						}
 					}
 				}
 			}
-			if (list2.Any<DB_ITEM_DATA>())
+			if (fullStacks.Any<DB_ITEM_DATA>())
 			{
 				PopupWnd.Create(1011u, PopupWnd.MainType.Confirm, PopupWnd.MinorType.UnitsMessage, delegate
 				{
 					this.EnterStage();
 					return true;
-				}, null, null).SetUnitsMessageData(list2, 2052u);
+				}, null, null).SetUnitsMessageData(fullStacks, 2052u);
 			}
 			else
 			{

@@ -356,25 +356,25 @@ public class OrderObject : MonoBehaviour
 		}
 		if (g_Instance.m_DisAbleObj[6].activeSelf)
 		{
-			GameObject gameObject = g_Instance.m_DisAbleObj[6];
-			UISprite[] componentsInChildren = gameObject.GetComponentsInChildren<UISprite>();
-			gameObject.GetComponent<BoxCollider>().enabled = !flag;
-			foreach (UISprite uisprite in componentsInChildren)
+			GameObject entry = g_Instance.m_DisAbleObj[6];
+			UISprite[] sprites = entry.GetComponentsInChildren<UISprite>();
+			entry.GetComponent<BoxCollider>().enabled = !flag;
+			foreach (UISprite uisprite in sprites)
 			{
 				uisprite.color = ((!flag) ? Color.white : Color.gray);
 			}
 		}
 		if (g_Instance.m_DisAbleObj[7].activeSelf)
 		{
-			GameObject gameObject2 = g_Instance.m_DisAbleObj[7];
-			UISprite[] componentsInChildren2 = gameObject2.GetComponentsInChildren<UISprite>();
-			UILabel[] componentsInChildren3 = gameObject2.GetComponentsInChildren<UILabel>();
-			gameObject2.GetComponent<BoxCollider>().enabled = !flag;
-			foreach (UISprite uisprite2 in componentsInChildren2)
+			GameObject entry = g_Instance.m_DisAbleObj[7];
+			UISprite[] sprites = entry.GetComponentsInChildren<UISprite>();
+			UILabel[] labels = entry.GetComponentsInChildren<UILabel>();
+			entry.GetComponent<BoxCollider>().enabled = !flag;
+			foreach (UISprite uisprite in sprites)
 			{
-				uisprite2.color = ((!flag) ? Color.white : Color.gray);
+				uisprite.color = ((!flag) ? Color.white : Color.gray);
 			}
-			foreach (UILabel uilabel in componentsInChildren3)
+			foreach (UILabel uilabel in labels)
 			{
 				uilabel.color = ((!flag) ? Color.white : Color.gray);
 			}
