@@ -625,8 +625,8 @@ public class BattleMain : Battle
         {
             _battleMainUI._battleOptBtn.GetComponent<BoxCollider>().enabled = false;//防止連開新手戰鬥
         }
-        foreach (BattleUnit _Tp1 in _allUnitList) {
-            _Tp1.StartAI();
+        foreach (BattleUnit unit in _allUnitList) {
+            unit.StartAI();
         }
         if (_PVPAutomaticSkill != null) {
             if (m_AutomaticPlaySkill != null) { StopCoroutine(m_AutomaticPlaySkill); }

@@ -777,9 +777,9 @@ public class BattleUnit : Battle {
         this.NormalIndex = 0;
         this.m_StopNormalHit = false;
         // An empty hit-time table still counts as one hit.
-        int num = xmlSkill.fAttackHitTime.Length <= 0 ? 1 : xmlSkill.fAttackHitTime.Length;
-        int num2 = info == null ? atk % num : info.damage % num;
-        int num3 = info == null ? (atk - num2) / num : (info.damage - num2) / num;
+        int hitCount = xmlSkill.fAttackHitTime.Length <= 0 ? 1 : xmlSkill.fAttackHitTime.Length;
+        int remainder = info == null ? atk % hitCount : info.damage % hitCount;
+        int damagePerHit = info == null ? (atk - remainder) / hitCount : (info.damage - remainder) / hitCount;
         bool isNormalCrit = info == null ? false : info.isCrit;
         bool tutorialMode = TutorialWnd.g_Instance != null && TutorialWnd.g_Instance.TutorialXML.uGroupID == 1;
         List<TELRELIN.Battle.BattleBuff> normalBuffs = new List<TELRELIN.Battle.BattleBuff>();
@@ -792,8 +792,8 @@ public class BattleUnit : Battle {
                 normalBuffs.Add(new TELRELIN.Battle.BattleBuff(xmlSkill.eBuff_2, xmlSkill.fValue_5, xmlSkill.fValue_6, xmlSkill.fValue_7, xmlSkill.fValue_8, atk, new fVector2(0f, 0f), null));
             }
         }
-        for (int i = 0; i < num; i++) {
-            int hithp = i == num - 1 ? num3 + num2 : num3;
+        for (int i = 0; i < hitCount; i++) {
+            int hithp = i == hitCount - 1 ? damagePerHit + remainder : damagePerHit;
             byte prevailType = info == null ? (byte)0 : info.cPrevailType;
             this.m_NormalAttackHpDamge.Add(StartCoroutine(this.ShowNormal(xmlSkill, i, unit, hithp, isNormalCrit, prevailType, effectTimeScale, normalBuffs)));
         }
@@ -2087,9 +2087,9 @@ public class BattleUnit : Battle {
             return tarUnit.transform.localPosition;
         }
         else {
-            List<BattleUnit> list2 = (this._battleHero.m_bLeft ? this._battleMain._allPlayerUnitList : this._battleMain._allMonsterUnitList);
-            if (list2.Count > 1) {
-                tarUnit = (from x in list2.FindAll(x => x != this)
+            List<BattleUnit> allies = (this._battleHero.m_bLeft ? this._battleMain._allPlayerUnitList : this._battleMain._allMonsterUnitList);
+            if (allies.Count > 1) {
+                tarUnit = (from x in allies.FindAll(x => x != this)
                            orderby Mathf.Abs(Vector2.Distance(this.transform.localPosition, x.transform.localPosition)) ascending
                            select x).FirstOrDefault();
                 if (tarUnit != null) {
@@ -2097,8 +2097,8 @@ public class BattleUnit : Battle {
                 }
             }
             else {
-                List<BattleUnit> list3 = (this._battleHero.m_bLeft ? this._battleMain._allMonsterUnitList : this._battleMain._allPlayerUnitList);
-                tarUnit = (from x in list3 orderby Mathf.Abs(Vector2.Distance(this.transform.localPosition, x.transform.localPosition)) ascending select x).FirstOrDefault();
+                List<BattleUnit> enemies = (this._battleHero.m_bLeft ? this._battleMain._allMonsterUnitList : this._battleMain._allPlayerUnitList);
+                tarUnit = (from x in enemies orderby Mathf.Abs(Vector2.Distance(this.transform.localPosition, x.transform.localPosition)) ascending select x).FirstOrDefault();
                 if (tarUnit != null) {
                     return tarUnit.transform.localPosition;
                 }

@@ -145,22 +145,22 @@ public class BattleUnitRender : Battle
                 m_SkillHintPic.SetActive(true);
                 m_SkillHintPic.spriteName = !isLeft ? "range_enemy" : "range_our";
                 m_SkillHintPic.height = Convert.ToInt32(width);
-                var num = tarPos.x - base.transform.position.x;
-                var num2 = tarPos.y - base.transform.position.y;
-                var num3 = Math.Atan2(num2, num);
+                var dx = tarPos.x - base.transform.position.x;
+                var dy = tarPos.y - base.transform.position.y;
+                var angle = Math.Atan2(dy, dx);
                 // When the target lies to the left, the hint root is mirrored on x and the picture
                 // is flipped 180 degrees about y, so the atan2 angle still points at the target.
                 if (base.transform.position.x > tarPos.x)
                 {
                     m_SkillHintObj.transform.localScale = new Vector3(-1f, 1f, 1f);
                     m_SkillHintPic.transform.localEulerAngles =
-                        new Vector3(0.0f, 180f, (float) (num3 / Math.PI * 180.0));
+                        new Vector3(0.0f, 180f, (float) (angle / Math.PI * 180.0));
                 }
                 else
                 {
                     m_SkillHintObj.transform.localScale = new Vector3(1f, 1f, 1f);
                     m_SkillHintPic.transform.localEulerAngles =
-                        new Vector3(0.0f, 0.0f, (float) (num3 / Math.PI * 180.0));
+                        new Vector3(0.0f, 0.0f, (float) (angle / Math.PI * 180.0));
                 }
 
                 m_SkillHintPic.width = 1280;
@@ -184,8 +184,8 @@ public class BattleUnitRender : Battle
                 // The target circle keeps the base scale of 0.6 up to range 128; beyond that it
                 // grows in proportion, so range 256 gives 1.2.
                 if (skillRange <= 128) return;
-                var num4 = skillRange / 128f * 0.6f;
-                m_TarSkillHintCircle.transform.localScale = new Vector3(num4, num4, 1f);
+                var circleScale = skillRange / 128f * 0.6f;
+                m_TarSkillHintCircle.transform.localScale = new Vector3(circleScale, circleScale, 1f);
                 return;
             default:
                 return;
@@ -241,11 +241,11 @@ public class BattleUnitRender : Battle
                 {
                     // Uninterruptible comes from the current equipment for heroes and from monster
                     // data for monsters.
-                    var flag = !_unitData.IsMonster && _unitData._currentDBEquipData != null &&
+                    var heroNoInterrupt = !_unitData.IsMonster && _unitData._currentDBEquipData != null &&
                                _unitData._currentDBEquipData.EquipData.cNotInterruptAtk;
-                    var flag2 = _unitData.IsMonster && _unitData._monsterData != null &&
+                    var monsterNoInterrupt = _unitData.IsMonster && _unitData._monsterData != null &&
                                 _unitData._monsterData.cNotInterruptAtk;
-                    if (!flag && !flag2)
+                    if (!heroNoInterrupt && !monsterNoInterrupt)
                         return false;
                 }
 

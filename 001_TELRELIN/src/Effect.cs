@@ -75,14 +75,14 @@ public class Effect : MonoBehaviour
 			// nStartTime 5000 at scale 1 subtracts 0.5 s.
 			num -= (float)_effectData.nStartTime * _effectTimeScale / 10000f;
 			// DateTime ticks are 100 ns, so dividing by 10000 gives milliseconds.
-			long num2 = (DateTime.Now.Ticks - _startDateTime) / 10000;
+			long elapsedMs = (DateTime.Now.Ticks - _startDateTime) / 10000;
 			if (_destroyTime == 0)
 			{
 				// Lazily taken from nParam[4] when still 0; dividing by 10 gives milliseconds if
 				// nParam is in the same 1/10000 s unit, e.g. 20000 becomes 2000 ms.
 				_destroyTime = _effectData.nParam[4] / 10;
 			}
-			if (num2 >= _destroyTime)
+			if (elapsedMs >= _destroyTime)
 			{
 				_endShow = true;
 			}

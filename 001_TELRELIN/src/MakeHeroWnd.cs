@@ -1170,7 +1170,7 @@ public class MakeHeroWnd : BaseWnd {
         }
 
         uint itemID = 0;
-        string text1 = "";
+        string drawText = "";
         DB_ITEM_DATA changeItem = GData.PlayerParams.GetChangeItem(xml.eCoinType);
         switch (xml.eCoinType) {
             case _DRAWACTIVITY_.CoinType.PayPoint: // 道具
@@ -1181,10 +1181,10 @@ public class MakeHeroWnd : BaseWnd {
                         itemID = changeItem.ItemData.id;
                     }
                     GData.PlayAudioClip("013b");
-                    text1 = _STRINGDATA_.GetString(3504);
+                    drawText = _STRINGDATA_.GetString(3504);
                 } else {
                     GData.PlayAudioClip("013c");
-                    text1 = string.Format(_STRINGDATA_.GetString(3540), m_AddHeroNum);
+                    drawText = string.Format(_STRINGDATA_.GetString(3540), m_AddHeroNum);
                 }
                 break;
             case _DRAWACTIVITY_.CoinType.FreePoint: // 超能力
@@ -1195,10 +1195,10 @@ public class MakeHeroWnd : BaseWnd {
                         itemID = changeItem.ItemData.id;
                     }
                     GData.PlayAudioClip("013b");
-                    text1 = _STRINGDATA_.GetString(3504);
+                    drawText = _STRINGDATA_.GetString(3504);
                 } else {
                     GData.PlayAudioClip("013c");
-                    text1 = string.Format(_STRINGDATA_.GetString(3540), m_AddHeroNum);
+                    drawText = string.Format(_STRINGDATA_.GetString(3540), m_AddHeroNum);
                 }
                 break;
             case _DRAWACTIVITY_.CoinType.Money: // 金錢
@@ -1209,10 +1209,10 @@ public class MakeHeroWnd : BaseWnd {
                         itemID = changeItem.ItemData.id;
                     }
                     GData.PlayAudioClip("013a");
-                    text1 = _STRINGDATA_.GetString(3504);
+                    drawText = _STRINGDATA_.GetString(3504);
                 } else {
                     GData.PlayAudioClip("013c");
-                    text1 = string.Format(_STRINGDATA_.GetString(3540), m_AddHeroNum);
+                    drawText = string.Format(_STRINGDATA_.GetString(3540), m_AddHeroNum);
                 }
                 break;
             case _DRAWACTIVITY_.CoinType.Reputation: // 名聲
@@ -1222,10 +1222,10 @@ public class MakeHeroWnd : BaseWnd {
                         itemID = changeItem.ItemData.id;
                     }
                     GData.PlayAudioClip("013a");
-                    text1 = _STRINGDATA_.GetString(3504);
+                    drawText = _STRINGDATA_.GetString(3504);
                 } else {
                     GData.PlayAudioClip("013c");
-                    text1 = string.Format(_STRINGDATA_.GetString(3540), m_AddHeroNum);
+                    drawText = string.Format(_STRINGDATA_.GetString(3540), m_AddHeroNum);
                 }
                 break;
             case _DRAWACTIVITY_.CoinType.Item: // 殘章道具
@@ -1235,7 +1235,7 @@ public class MakeHeroWnd : BaseWnd {
                 }
                 itemID = changeItem.ItemID;
                 GData.PlayAudioClip("013c");
-                text1 = string.Format(_STRINGDATA_.GetString(3540), m_AddHeroNum);
+                drawText = string.Format(_STRINGDATA_.GetString(3540), m_AddHeroNum);
                 break;
         }
 
@@ -1243,7 +1243,7 @@ public class MakeHeroWnd : BaseWnd {
         if (xml.eCoinType == _DRAWACTIVITY_.CoinType.Item) {
             PopupWnd.Create(2566, PopupWnd.MainType.Confirm, PopupWnd.MinorType.ItemExchange, Yes).SetItemExchangeData(changeItem, 1, 10);
         } else {
-            PopupWnd.Create(3006, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Cost, Yes).SetCostData(itemID, m_Price, 3521, text1);
+            PopupWnd.Create(3006, PopupWnd.MainType.Confirm, PopupWnd.MinorType.Cost, Yes).SetCostData(itemID, m_Price, 3521, drawText);
         }
     }
 

@@ -283,24 +283,24 @@ public class MakeItemAnim : MonoBehaviour {
     public void SpecialEffect(string effectName, Transform trans, Vector3 mobile, float stopTime = 0f)
     {
         string path1 = "Data/par/Sys_effect/";
-        GameObject obj1 = GameObject.Instantiate(GData.dataLoadManager.LoadObject(path1 + effectName)) as GameObject;
-        GameMainObject.InitTransform(trans, obj1.transform, mobile);
-        NGUITools.SetLayer(obj1, LayerMask.NameToLayer("Main"));
-        RenderQueueController.AddRenderQueueController(obj1);
+        GameObject effectObj = GameObject.Instantiate(GData.dataLoadManager.LoadObject(path1 + effectName)) as GameObject;
+        GameMainObject.InitTransform(trans, effectObj.transform, mobile);
+        NGUITools.SetLayer(effectObj, LayerMask.NameToLayer("Main"));
+        RenderQueueController.AddRenderQueueController(effectObj);
         // A non-zero stopTime destroys the effect after that many seconds; otherwise it is kept,
         // sys_call02a by itself and the rest in m_EffectObjList.
         if (stopTime != 0f)
         {
-            GameObject.Destroy(obj1, stopTime);
+            GameObject.Destroy(effectObj, stopTime);
         }
         else
         {
             if (effectName == "sys_call02a")
             {
-                m_Effectcall02a = obj1;
+                m_Effectcall02a = effectObj;
             }
             else
-                m_EffectObjList.Add(obj1);
+                m_EffectObjList.Add(effectObj);
         }
     }
 

@@ -222,9 +222,9 @@ public class PVPRankReward : BaseWnd
 				{
 					List<DB_PVP_DATA> dataPVPs = new List<DB_PVP_DATA>();
 					dataPVPs = m_RankDatas[firstNum + i];
-					foreach (DB_PVP_DATA item in dataPVPs)
+					foreach (DB_PVP_DATA rankData in dataPVPs)
 					{
-						GetPlayerRankUnit(i, firstNum, item);
+						GetPlayerRankUnit(i, firstNum, rankData);
 					}
 				}
 			}
@@ -243,9 +243,9 @@ public class PVPRankReward : BaseWnd
 				{
 					List<DB_PVP_DATA> dataPVPs2 = new List<DB_PVP_DATA>();
 					dataPVPs2 = m_RankDatas[firstNum + j];
-					foreach (DB_PVP_DATA item2 in dataPVPs2)
+					foreach (DB_PVP_DATA rankData in dataPVPs2)
 					{
-						GetPlayerRankUnit(j, firstNum, item2);
+						GetPlayerRankUnit(j, firstNum, rankData);
 					}
 				}
 			}
@@ -264,9 +264,9 @@ public class PVPRankReward : BaseWnd
 				{
 					List<DB_PVP_DATA> dataPVPs3 = new List<DB_PVP_DATA>();
 					dataPVPs3 = m_RankDatas[firstNum + k];
-					foreach (DB_PVP_DATA item3 in dataPVPs3)
+					foreach (DB_PVP_DATA rankData in dataPVPs3)
 					{
-						GetPlayerRankUnit(k, firstNum, item3);
+						GetPlayerRankUnit(k, firstNum, rankData);
 					}
 				}
 			}
