@@ -135,6 +135,34 @@ namespace TELRELIN.Client.Tests
         }
 
         [Fact]
+        public void AWinStreakStrengthensThePlayersHeroesAndNotTheRivals()
+        {
+            PVPWnd wnd = OpenArena1V1();
+            DB_PVP_DATA row = MyPvp(36);
+            row.lHeroUID1s = Me.Heroes.Select(h => h.lUniqueID).ToArray();
+            // Three wins in a row: pvpbuff.xml's tier of 3 wins gives 10 more attack.
+            row.nContinuousWinNum = 3;
+            Click("PVPWnd/m_ChangeRivalBtn", () => wnd.m_ContinuousLabel.text == "Win streak: 3");
+            PVPPlayerObj rival = TouchScreen.Find("PVPPlayerObj#1").GetComponent<PVPPlayerObj>();
+            DB_PVP_DATA rivalRow = Game.Server.State.Players.First(p => p.LoginId == rival.DBPVPData.lAID).Rows<DB_PVP_DATA>("pvp").First(r => r.uActivityID == row.uActivityID);
+            rivalRow.lHeroUID1s = rivalRow.lHeroUID1s.Take(1).ToArray();
+            Click("PVPPlayerObj#1", () => BattleMain._instance != null);
+            BattleMain battle = BattleMain._instance;
+            // Each hero's attack as it stands on the field before the fight starts.
+            Game.Wait(() => battle._allPlayerUnitList.Count == Me.Heroes.Count && battle._allMonsterUnitList.Count == 1);
+            System.Collections.Generic.Dictionary<BattleUnit, int> atk = battle._allUnitList.ToDictionary(u => u, u => u._battleHero.GetTotalAtk(0));
+            Game.Wait(() => battle._allPlayerUnitList.All(u => u._battleHero.GetTotalAtk(0) == atk[u] + 10));
+            Assert.All(battle._allMonsterUnitList, u => Assert.Equal(atk[u], u._battleHero.GetTotalAtk(0)));
+
+            Assert.True(Engine.RunUntil(() => BattleReportWin.g_Instance != null, 240f, false), "no win report");
+            Engine.Run(3f);
+            Click("BattleReportWin/m_PVP", () => PVPWnd.g_Instance != null);
+            // The other tests start from no fights.
+            row.nScore = row.nMaxScore = row.nWin = row.nContinuousWinNum = row.nTreasure = 0;
+            row.nChallengeNum--;
+        }
+
+        [Fact]
         public void TheRankingOpensWithThePlayersByScore()
         {
             PVPWnd wnd = OpenArena1V1();
