@@ -69,7 +69,7 @@ namespace GameServer
 
         /// <summary>
         /// port 0 takes free ports. statePath null puts the file beside the program; settingDir
-        /// null finds 001_TELRELIN/Resources/setting from the current or the program's folder up.
+        /// null finds TELRELIN.Client/Resources/setting from the current or the program's folder up.
         /// </summary>
         public GameServerStandIn(int port = DefaultPort, string statePath = null, string settingDir = null)
         {
@@ -84,7 +84,7 @@ namespace GameServer
             {
                 for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
                 {
-                    string candidate = Path.Combine(dir.FullName, "001_TELRELIN", "Resources", "setting");
+                    string candidate = Path.Combine(dir.FullName, "TELRELIN.Client", "Resources", "setting");
                     if (Directory.Exists(candidate))
                         return candidate;
                 }
@@ -105,7 +105,7 @@ namespace GameServer
         public void Start()
         {
             if (m_SettingDir == null)
-                throw new DirectoryNotFoundException("001_TELRELIN/Resources/setting not found; give the setting folder");
+                throw new DirectoryNotFoundException("TELRELIN.Client/Resources/setting not found; give the setting folder");
             LoadSettings(m_SettingDir);
             m_State = PlayerState.Load(m_StatePath);
 
