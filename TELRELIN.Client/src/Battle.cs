@@ -74,10 +74,11 @@ public class Battle : MonoBehaviour
 			foreach (TELRELIN.GameData._EFFECTDATA_ effectData in TELRELIN.GameData._EFFECTDATA_.Range(skillGroup))
 			{
 				// DEFENDER_START marks the end of the attacker part. The flag is set inside the
-				// switch, so the loop stops on the entry after it.
+				// switch, so the loop stops on the entry after it. The flyIndex filter lets that
+				// entry through whatever its nIndex.
 				if (reachDefenderPart)
 					break;
-				if (flyIndex != 0 && effectData.nIndex != flyIndex)
+				if (flyIndex != 0 && effectData.nIndex != flyIndex && effectData.cType != TELRELIN.GameData._EFFECTDATA_.Type.Hit)
 					continue;
 
 				switch (effectData.cType)
@@ -421,11 +422,10 @@ public class Battle : MonoBehaviour
 					continue;
 
 				effect = flyObj.gameObject.AddComponent<EffectFlyObjectParticle>();
-				// nParam values are scaled by 10000. removeDelay uses float division.
-				// destroyPrevEffDelay uses integer division, which drops the fraction: for
-				// example, 15000 becomes 1.
+				// nParam values are in 1/10000 s. removeDelay is in seconds; destroyPrevEffDelay
+				// is in milliseconds: for example, 15000 becomes 1500.
 				flyObj.removeDelay = effectData.nParam[4] / 10000f;
-				flyObj.destroyPrevEffDelay = effectData.nParam[5] / 10000;
+				flyObj.destroyPrevEffDelay = effectData.nParam[5] / 10;
 				effect._effectID = effectID;
 				effectList.Add(effect);
 				effectID++;
@@ -462,15 +462,15 @@ public class Battle : MonoBehaviour
 
 	/// <summary>
 	/// Returns the end time of one effect entry, in the same unit that CreateEffect later
-	/// multiplies by 10000 ticks (one millisecond). nStartTime is always scaled; nParam[4], the
-	/// duration, is scaled only when scaleDuration is true. Example: start 20000, duration 30000,
-	/// scale 0.5, scaled: (10000 + 15000) / 10000 = 2. Unscaled: (10000 + 30000) / 10000 = 4.
-	/// Integer division drops any remainder, so totals under 10000 become 0.
+	/// multiplies by 10000 ticks (one millisecond). Both values are in 1/10000 s, so the sum is
+	/// divided by 10. nStartTime is always scaled; nParam[4], the duration, is scaled only when
+	/// scaleDuration is true. Example: start 20000, duration 30000, scale 0.5, scaled:
+	/// (10000 + 15000) / 10 = 2500. Unscaled: (10000 + 30000) / 10 = 4000.
 	/// </summary>
 	static int GetEffectEndTime(TELRELIN.GameData._EFFECTDATA_ effectData, float effectTimeScale, bool scaleDuration)
 	{
 		int duration = scaleDuration ? (int)(effectData.nParam[4] * effectTimeScale) : effectData.nParam[4];
-		return (Mathf.RoundToInt(effectData.nStartTime * effectTimeScale) + duration) / 10000;
+		return (Mathf.RoundToInt(effectData.nStartTime * effectTimeScale) + duration) / 10;
 	}
 
 	public class BattlePointData
@@ -605,19 +605,17 @@ public class Battle : MonoBehaviour
 
             int index = 0;
             // A stored weapon index for this slot takes priority. Otherwise the last saved index
-            // is used, defaulting to 0. from is dereferenced here, before the null check that
-            // follows.
-            if (!BattleUnit.dieWeapon.TryGetValue(from.index, out index)) {
+            // is used, defaulting to 0. Without from there is no slot, so the saved index is used.
+            if (from == null || !BattleUnit.dieWeapon.TryGetValue(from.index, out index)) {
                 index = PlayerPrefs.GetInt("NowWeaponIndex", 0);
             }
             _currentDBEquipData = _dbEquipData[index];
 
+            // When from is null, no skeleton is created.
             if(from != null) {
                 _unitSkeletonAnimation = SetSkeletonAnimation(uint.Parse(thisDBHero.HeroData.pSprite), from, trans);
+                _unitSkeletonAnimation.timeScale = BattleMain.TimeScale;
             }        
-
-            // When from is null, no skeleton is created and this line throws.
-            _unitSkeletonAnimation.timeScale = BattleMain.TimeScale;
 
             _modelAtlas = "Atlas/Atlas_Battle";
             _unitID = _dbHeroData.heroID;
@@ -689,9 +687,8 @@ public class Battle : MonoBehaviour
 
             if(from != null) {
                 _unitSkeletonAnimation = SetSkeletonAnimation(uint.Parse(data.pSprite), from, trans);
+                _unitSkeletonAnimation.timeScale = BattleMain.TimeScale;
             }            
-
-            _unitSkeletonAnimation.timeScale = BattleMain.TimeScale;
 
             _modelAtlas = "Atlas/Atlas_Battle";
             _unitID = data.id;
@@ -966,12 +963,12 @@ public class Battle : MonoBehaviour
                     // Normal attacks take their damage from the weapon or the monster's attack
                     // rather than from the skill. The max distance is the body size plus the
                     // weapon range.
-                    _attackAdd = (isMonster) ? monsterData.iAtk[_mapDifficulty] : (dbEquipData.nAttack + _unitData._currentDBEquipData.nElementAtk);
+                    _attackAdd = (isMonster) ? monsterData.iAtk[_mapDifficulty] : (dbEquipData.nAttack + dbEquipData.nElementAtk);
                     _minAttackDistance = (isMonster) ? monsterData.minAttackDis : _equipData.iMinAttackDis;
                     _maxAttackDistance = (isMonster) ? (monsterData.iSize + monsterData.attackRange) : (heroData.iSize + _equipData.iAttackRange);
                     _attackCD = 0f;
-                    // Adds the hit times a second time, so for normal attacks the list holds every
-                    // entry twice.
+                    // Rebuilds the hit times, so for normal attacks the list holds every entry once.
+                    _attackHitTime.Clear();
                     if (skillData.fAttackHitTime.Length > 0)
                     {
                         _attackHitTime.AddRange(skillData.fAttackHitTime.ToList());
