@@ -715,7 +715,7 @@ public class EffectEditor : MonoBehaviour
                     break;
                 }
 
-                if (flyIndex != 0 && data.nIndex != flyIndex)
+                if (flyIndex != 0 && data.nIndex != flyIndex && data.cType != _EFFECTDATA_.Type.Hit)
                     continue;
                 switch(data.cType)
                 {
@@ -732,9 +732,9 @@ public class EffectEditor : MonoBehaviour
                         addEffectObj = attacker.gameObject.AddComponent<VirtualEffectAttackerParticle>();
                         addEffectObj._effectID = effectID;
                         rtnEffs.Add(addEffectObj);
-                        // Lifetime is (scaled start + scaled nParam[4]) / 10000, using integer
-                        // division. For example, 20000 + 30000 at scale 1 gives 5.
-                        int time = (Mathf.RoundToInt(data.nStartTime * effectTimeScale) + (int)(data.nParam[4] * effectTimeScale) )/ 10000;
+                        // Lifetime in milliseconds is (scaled start + scaled nParam[4]) / 10, both in
+                        // 1/10000 s. For example, 20000 + 30000 at scale 1 gives 5000.
+                        int time = (Mathf.RoundToInt(data.nStartTime * effectTimeScale) + (int)(data.nParam[4] * effectTimeScale) )/ 10;
                         if (time > maxTime)
                             maxTime = time;
                         effectID++;
@@ -743,7 +743,7 @@ public class EffectEditor : MonoBehaviour
                         addEffectObj = attacker.gameObject.AddComponent<VirtualEffectAttackerParticle>();
                         addEffectObj._effectID = effectID;
                         rtnEffs.Add(addEffectObj);
-                        time = (Mathf.RoundToInt(data.nStartTime * effectTimeScale) + (int)(data.nParam[4] * effectTimeScale)) / 10000;
+                        time = (Mathf.RoundToInt(data.nStartTime * effectTimeScale) + (int)(data.nParam[4] * effectTimeScale)) / 10;
                         if (time > maxTime)
                             maxTime = time;
                         effectID++;
@@ -752,7 +752,7 @@ public class EffectEditor : MonoBehaviour
                         addEffectObj = attacker.gameObject.AddComponent<VirtualEffectWorldParticle>();
                         addEffectObj._effectID = effectID;
                         rtnEffs.Add(addEffectObj);
-                        time = (Mathf.RoundToInt(data.nStartTime * effectTimeScale) + (int)(data.nParam[4] * effectTimeScale)) / 10000;
+                        time = (Mathf.RoundToInt(data.nStartTime * effectTimeScale) + (int)(data.nParam[4] * effectTimeScale)) / 10;
                         if (time > maxTime)
                             maxTime = time;
                         effectID++;
@@ -761,7 +761,7 @@ public class EffectEditor : MonoBehaviour
                         addEffectObj = attacker.gameObject.AddComponent<VirtualEffectPointParticle>();
                         addEffectObj._effectID = effectID;
                         rtnEffs.Add(addEffectObj);
-                        time = (Mathf.RoundToInt(data.nStartTime * effectTimeScale) + (int)(data.nParam[4] * effectTimeScale)) / 10000;
+                        time = (Mathf.RoundToInt(data.nStartTime * effectTimeScale) + (int)(data.nParam[4] * effectTimeScale)) / 10;
                         if (time > maxTime)
                             maxTime = time;
                         effectID++;
@@ -770,7 +770,7 @@ public class EffectEditor : MonoBehaviour
                         addEffectObj = attacker.gameObject.AddComponent<VirtualEffectPointAllTargetParticle>();
                         addEffectObj._effectID = effectID;
                         rtnEffs.Add(addEffectObj);
-                        time = (Mathf.RoundToInt(data.nStartTime * effectTimeScale) + (int)(data.nParam[4] * effectTimeScale)) / 10000;
+                        time = (Mathf.RoundToInt(data.nStartTime * effectTimeScale) + (int)(data.nParam[4] * effectTimeScale)) / 10;
                         if (time > maxTime)
                             maxTime = time;
                         effectID++;
@@ -782,7 +782,7 @@ public class EffectEditor : MonoBehaviour
                         addEffectObj.m_targetSD = attacker._attackTarget;
                         addEffectObj._targetPos = attacker._effectTargetPos;
                         rtnEffs.Add(addEffectObj);
-                        time = (Mathf.RoundToInt(data.nStartTime * effectTimeScale) + (int)(data.nParam[4] * effectTimeScale)) / 10000;
+                        time = (Mathf.RoundToInt(data.nStartTime * effectTimeScale) + (int)(data.nParam[4] * effectTimeScale)) / 10;
                         if (time > maxTime)
                             maxTime = time;
                         effectID++;
@@ -929,8 +929,8 @@ public class EffectEditor : MonoBehaviour
                 v.Init();
                 v._effectTimeScale = effectTimeScale;
             }
-            // One tick is 100 ns, so 10000 ticks per unit of maxTime: a maxTime of 5 adds 50000
-            // ticks. _endEffectTime is only ever pushed later, never earlier.
+            // One tick is 100 ns, so 10000 ticks per millisecond of maxTime: a maxTime of 5 adds
+            // 50000 ticks. _endEffectTime is only ever pushed later, never earlier.
             long endeffTime = DateTime.Now.Ticks + 10000L * maxTime;
             if (endeffTime > attacker._endEffectTime)
                 attacker._endEffectTime = endeffTime;
@@ -966,7 +966,7 @@ public class EffectEditor : MonoBehaviour
                         addEffectObj.m_targetSD = targetUnit;
                         rtnEffs.Add(addEffectObj);
                         // Unlike type 0, nParam[4] is not scaled by effectTimeScale here.
-                        int time = (Mathf.RoundToInt(data.nStartTime * effectTimeScale) +  data.nParam[4]) / 10000;
+                        int time = (Mathf.RoundToInt(data.nStartTime * effectTimeScale) +  data.nParam[4]) / 10;
                         if (time > maxTime)
                             maxTime = time;
                         effectID++;
@@ -976,7 +976,7 @@ public class EffectEditor : MonoBehaviour
                         addEffectObj.m_targetSD = targetUnit;
                         addEffectObj._effectID = effectID;
                         rtnEffs.Add(addEffectObj);
-                        time = (Mathf.RoundToInt(data.nStartTime * effectTimeScale) + data.nParam[4]) / 10000;
+                        time = (Mathf.RoundToInt(data.nStartTime * effectTimeScale) + data.nParam[4]) / 10;
                         if (time > maxTime)
                             maxTime = time;
                         effectID++;
@@ -1070,7 +1070,7 @@ public class EffectEditor : MonoBehaviour
                         flyObj.removeDelay = data.nParam[4] / 10000.0f;
                         // Integer division before assignment: 25000 gives 2, dropping the
                         // fraction.
-                        flyObj.destroyPrevEffDelay = data.nParam[5] / 10000;
+                        flyObj.destroyPrevEffDelay = data.nParam[5] / 10;
                         addEffectObj._effectID = effectID;
                         rtnEffs.Add(addEffectObj);
                         effectID++;
