@@ -51,5 +51,57 @@ namespace TELRELIN.Tests
             Assert.Equal(first.damage, again.damage);
             Assert.Equal(first.rolls, again.rolls);
         }
+
+        [Fact]
+        public void ImmunityFollowsTheIncomingSkillABarrierGivesNoCritAndASlowedHeroMoves()
+        {
+            TestData.Load(new Dictionary<string, string>
+            {
+                // Hero attack 100, no crit, move speed 100; its own hero skill (group 7000) is magical.
+                ["hero"] = "<hero><row id='1001' atk='300' hp='300' def='30' hero_skill='7000' move_speed='100'/></hero>",
+                ["equip"] = "<equip><row id='2001' atk='0' atkrate='0' def='0' defrate='0' attack_speed='1'/></equip>",
+                // 7100 is a physical skill and 7200 a magic one, both aimed at enemies.
+                ["skill"] = "<skill><row id='7001' skill_group='7000' skill_lv='1' skill_type='2' who='3' attack_type='2'/>" +
+                            "<row id='7101' skill_group='7100' skill_lv='1' skill_type='1' who='3' attack_type='1' attack_scale='1'/>" +
+                            "<row id='7201' skill_group='7200' skill_lv='1' skill_type='1' who='3' attack_type='2' attack_scale='1'/></skill>",
+            });
+            CommonFunction.CommonFunction.battleRandom = new TELRELIN.Random(5);
+            BattleHero NewHero()
+            {
+                var hero = new BattleHero(new DB_HERO_DATA { heroID = 1001, level = 1, rank = 1 },
+                    new[] { new DB_EQUIP_DATA { uEquipID = 2001, cRank = 1 } }, new List<DB_TECH_DATA>(), "p1", true);
+                Assert.True(hero.SetBattleHero());
+                return hero;
+            }
+            int Hit(BattleHero defender, uint skillId) => defender.GetLessenHurt(NewHero(), 100,
+                _GAMEDATA_<uint, _SKILLDATA_>.GetData(skillId), DB_EQUIP_DATA.ELEMENT_TYPE.NONE,
+                _HERODATA_.ProfessionType.None, 0, 0, false).damage;
+
+            // A physically immune defender takes no physical damage but does take magic damage,
+            // whatever its own hero skill is.
+            BattleHero physImmune = NewHero();
+            physImmune.AddBuff(new BattleBuff { eEffect = _SKILLDATA_.Effect.PhysicalResist });
+            Assert.Equal(0, Hit(physImmune, 7101));
+            Assert.True(Hit(physImmune, 7201) > 0);
+            BattleHero magicImmune = NewHero();
+            magicImmune.AddBuff(new BattleBuff { eEffect = _SKILLDATA_.Effect.MagicResist });
+            Assert.True(Hit(magicImmune, 7101) > 0);
+            Assert.Equal(0, Hit(magicImmune, 7201));
+
+            // The defender's barrier does not raise the attacker's crit chance.
+            BattleHero barrier = NewHero();
+            barrier.AddBuff(new BattleBuff { eEffect = _SKILLDATA_.Effect.Barrier, fEffectScale = 1, fEffectProbability = 1 });
+            for (int i = 0; i < 20; i++)
+                Assert.False(barrier.GetLessenHurt(NewHero(), 100, _GAMEDATA_<uint, _SKILLDATA_>.GetData(7101),
+                    DB_EQUIP_DATA.ELEMENT_TYPE.NONE, _HERODATA_.ProfessionType.None, 0, 0, true).isCrit);
+
+            // Move time is distance over the hero's own speed scaled by a slow buff:
+            // 100 / (100 x 0.5) = 2 seconds.
+            BattleHero walker = NewHero();
+            walker.m_TargetPos = new fVector2(100, 0);
+            walker.AddBuff(new BattleBuff { eEffect = _SKILLDATA_.Effect.Speed, fEffectScale = 0.5f });
+            Assert.True(walker.GetMoveTime());
+            Assert.Equal(2f, walker.m_ShouldMoveTime);
+        }
     }
 }

@@ -771,12 +771,12 @@ namespace TELRELIN.Battle
                 return tInfo;
             }
 
-            if (m_HeroSkill.eAttackType == _SKILLDATA_.AttackType.PhysicalAttack && m_BattleBuffs.ContainsKey((byte)_SKILLDATA_.Effect.PhysicalResist))
+            if (skill != null && skill.eAttackType == _SKILLDATA_.AttackType.PhysicalAttack && m_BattleBuffs.ContainsKey((byte)_SKILLDATA_.Effect.PhysicalResist))
             {
                 return tInfo;
             }
 
-            if (m_HeroSkill.eAttackType == _SKILLDATA_.AttackType.MagicAttack && m_BattleBuffs.ContainsKey((byte)_SKILLDATA_.Effect.MagicResist))
+            if (skill != null && skill.eAttackType == _SKILLDATA_.AttackType.MagicAttack && m_BattleBuffs.ContainsKey((byte)_SKILLDATA_.Effect.MagicResist))
             {
                 return tInfo;
             }
@@ -981,7 +981,7 @@ namespace TELRELIN.Battle
                 if (attacker != null)
                 {
                     int nRandom = Utility.GetRandomInt(1, 1000);
-                    int nBuffCritc = tBuff != null ? Convert.ToInt32(tBuff.fEffectProbability * 1000) : 0;
+                    int nBuffCritc = tTempBuff != null ? Convert.ToInt32(tTempBuff.fEffectProbability * 1000) : 0;
                     if (nBuffCritc + nAttackCri + nAttackEquipCri + nPVP - nTarCir >= nRandom)
                     {
                         tInfo.isCrit = true;
@@ -1168,9 +1168,8 @@ namespace TELRELIN.Battle
                 return false;
             
             double Distance = fVector2.Distance(m_vPos, m_TargetPos);
-            // The base speed of 1 is scaled by the Speed buff and truncated to int, so any buff
-            // scale below 1 gives 0 and no move.
-            int MoveSpeed = (int)GetBuffMoveSpeed(1);
+            // The hero's own move speed is scaled by the Speed buff; a speed of 0 gives no move.
+            float MoveSpeed = GetBuffMoveSpeed(m_iMoveSpeed);
             if (MoveSpeed == 0 || Distance == 0)
                 return false;
 
