@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 
 namespace TELRELIN.GameData
@@ -63,8 +64,8 @@ namespace TELRELIN.GameData
         /// </summary>
         public _SKILLDATA_()
         {
-            // Every constructed instance is added and nothing ever clears it, so loading again
-            // appends duplicates.
+            // Every constructed instance is added; Load clears the map first, so a reload keeps
+            // only the new rows.
             if (dicSkillDatas.ContainsKey(uSkillGroup))
                 dicSkillDatas[uSkillGroup].Add(this);
             else
@@ -117,6 +118,14 @@ namespace TELRELIN.GameData
         public float fValue_7 = GetFloat("value_7", 0); // value_7
         public float fValue_8 = GetFloat("value_8", 0); // value_8
         public string pDetail = GetString("explain"); // 技能说明
+        /// <summary>
+        /// Clears the group lists before the rows are built again.
+        /// </summary>
+        public static new void Load(List<Hashtable> Data_list)
+        {
+            dicSkillDatas.Clear();
+            _GAMEDATA_<uint, _SKILLDATA_>.Load(Data_list);
+        }
         /// <summary>
         /// Returns null, not an empty list, for an unknown group.
         /// </summary>
