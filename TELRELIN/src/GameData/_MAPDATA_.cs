@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using TELRELIN.Battle;
 
@@ -10,6 +11,14 @@ namespace TELRELIN.GameData {
     public class _MAPDATA_ : _GAMEDATA_<_MAPDATA_> {
         //从怪物ID，索引相关地图ID列表的hash表
         public static SortedList<uint, List<uint>> g_MonsterIndex = new SortedList<uint, List<uint>>();
+
+        /// <summary>
+        /// Clears g_MonsterIndex before the rows are built again.
+        /// </summary>
+        public static new void Load(List<Hashtable> Data_list) {
+            g_MonsterIndex.Clear();
+            _GAMEDATA_<uint, _MAPDATA_>.Load(Data_list);
+        }
 
         /// <summary>
         /// The difficulty byte of a map that the client builds itself for a battle.
