@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using TELRELIN.Battle;
@@ -17,6 +18,15 @@ namespace TELRELIN.GameData
         /// (1-based).
         /// </summary>
         public static SortedList<uint, List<uint>> g_ItemGroup = new SortedList<uint, List<uint>>();
+
+        /// <summary>
+        /// Clears g_ItemGroup before the rows are built again.
+        /// </summary>
+        public static new void Load(List<Hashtable> Data_list)
+        {
+            g_ItemGroup.Clear();
+            _GAMEDATA_<uint, _MONSTERDATA_>.Load(Data_list);
+        }
 
         //怪物名
         public string pName = GetString("name");
