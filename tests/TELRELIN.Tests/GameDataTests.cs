@@ -76,5 +76,31 @@ namespace TELRELIN.Tests
             Assert.False(oldItem.Valid);
             Assert.Equal("newer", _GAMEDATA_<uint, _ITEMDATA_>.GetData(2).pName);
         }
+
+        [Fact]
+        public void AReloadKeepsOnlyTheNewRowsInTheGroupIndexes()
+        {
+            // The second load is the same table after a patch: the skill's level 1 cost, the
+            // map's monster and the monster's drop group have changed.
+            foreach (string version in new[] { "old", "new" })
+            {
+                bool isNew = version == "new";
+                TestData.Load(new Dictionary<string, string>
+                {
+                    ["skill"] = "<skill><row id='8801' skill_group='8800' skill_lv='1' upgrade_cost='" + (isNew ? 200 : 100) + "'/>" +
+                                "<row id='8802' skill_group='8800' skill_lv='2'/></skill>",
+                    ["map"] = "<map><row id='8810' monsters='" + (isNew ? 8822 : 8821) + "' boss='8820'/></map>",
+                    ["monster"] = "<monster><row id='8830' hp='10' drop_item='" + (isNew ? 8842 : 8841) + "'/></monster>",
+                });
+            }
+
+            List<_SKILLDATA_> group = _SKILLDATA_.GetSkillDatas(8800);
+            Assert.Equal(new uint[] { 8801, 8802 }, group.Select(x => x.id));
+            Assert.Equal(200, group[0].nUpgradeCost);
+            Assert.Equal(new uint[] { 8810 }, _MAPDATA_.g_MonsterIndex[8820]);
+            Assert.False(_MAPDATA_.g_MonsterIndex.ContainsKey(8821));
+            Assert.Equal(new uint[] { 88301 }, _MONSTERDATA_.g_ItemGroup[8842]);
+            Assert.False(_MONSTERDATA_.g_ItemGroup.ContainsKey(8841));
+        }
     }
 }
