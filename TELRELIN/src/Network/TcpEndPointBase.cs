@@ -163,7 +163,17 @@ namespace TELRELIN.Network
 				case SOCKSETSTATE.SOCKET_PRECONNECTING:
                     SetSocketStatus(SOCKSETSTATE.SOCKET_CONNECTING);
 
-					IPAddress ipv6_addr = Dns.GetHostAddresses(m_RemoteConnectingIP).FirstOrDefault();
+					IPAddress ipv6_addr;
+					try
+					{
+						ipv6_addr = Dns.GetHostAddresses(m_RemoteConnectingIP).FirstOrDefault();
+					}
+					catch (SocketException)
+					{
+						SetSocketStatus(SOCKSETSTATE.SOCKET_NULL);
+						VC_ConnectResult(ConnectedResult.Failure);
+						return false;
+					}
 
 					if (ipv6_addr != null && ipv6_addr.AddressFamily == AddressFamily.InterNetworkV6)
 					{
@@ -189,6 +199,15 @@ namespace TELRELIN.Network
 						}
 						else
 						{
+							try
+							{
+								m_socket.EndConnect(m_Aysncs);
+							}
+							catch
+							{
+							}
+							m_socket.Close();
+							m_socket = null;
 							if ((DateTime.Now - m_ConnectStartTime).TotalMilliseconds > m_ConnectTimeOutTime)
 							{
 								SetSocketStatus(SOCKSETSTATE.SOCKET_NULL);
@@ -287,7 +306,21 @@ namespace TELRELIN.Network
 			TcpEndPointBase connection = (TcpEndPointBase)((object[])ar.AsyncState)[0];
 			byte[] buffer = (byte[])((object[])ar.AsyncState)[1];
 
-			int recvbytes = connection.m_socket.GetStream().EndRead(ar);
+			int recvbytes;
+			try
+			{
+				recvbytes = connection.m_socket.GetStream().EndRead(ar);
+			}
+			catch
+			{
+				// Closed by Think during the read, or a read error: the same end as a bad frame.
+				connection.m_readPacketQueue.Clear();
+				connection.currentReadPacketSize = 0;
+				connection.m_NetworkStreamAcceptFlag = true;
+				if (connection.SocketStatus == SOCKSETSTATE.SOCKET_CONNECT)
+					connection.SetSocketStatus(SOCKSETSTATE.SOCKET_ERRORCLOSING);
+				return;
+			}
 			for(int i = 0; i < recvbytes; ++i)
 				connection.m_readPacketQueue.Enqueue(buffer[i]);
 
@@ -328,8 +361,20 @@ namespace TELRELIN.Network
 
 					byte[] recv = new byte[packsize];
 					Buffer.BlockCopy(templatebin, PACK_SIZE_BIT, recv, 0, packsize);
-					byte[] decBin = ZlibStream.UncompressBuffer(recv);
-					ProtocolBase p = ProtocolBaseUtillity.CreateProtocolByBinary(decBin);
+					ProtocolBase p;
+					try
+					{
+						byte[] decBin = ZlibStream.UncompressBuffer(recv);
+						p = ProtocolBaseUtillity.CreateProtocolByBinary(decBin);
+					}
+					catch
+					{
+						connection.m_readPacketQueue.Clear();
+						connection.currentReadPacketSize = 0;
+						connection.m_NetworkStreamAcceptFlag = true;
+						connection.SetSocketStatus(SOCKSETSTATE.SOCKET_ERRORCLOSING);
+						return;
+					}
 					connection.currentReadPacketSize = 0;
 					if (p.ID != ProtocolID.Pong)
 					{
