@@ -78,6 +78,81 @@ namespace TELRELIN.Tests
             }
         }
 
+        [Fact]
+        public void ARefusedConnectTimesOutAndClosesTheFailedSocket()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            ushort port = (ushort)((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+
+            var tcp = new TcpClient();
+            var client = new TcpEndPoint(tcp);
+            ConnectedResult? result = null;
+            client.Connected += (s, e) => result = e.result;
+            client.StartConnect("127.0.0.1", port, 300);
+            Pump(() => result != null, client);
+            Assert.Equal(ConnectedResult.TimeOut, result);
+            Assert.Equal(TcpEndPoint.SOCKSETSTATE.SOCKET_NULL, client.SocketStatus);
+            Assert.Throws<ObjectDisposedException>(() => tcp.GetStream());
+        }
+
+        [Fact]
+        public void AnUnresolvableHostShowsAsAFailedConnect()
+        {
+            var client = new TcpEndPoint();
+            ConnectedResult? result = null;
+            client.Connected += (s, e) => result = e.result;
+            client.StartConnect("nonexistent.invalid", 1, 5000);
+            Pump(() => result != null, client);
+            Assert.Equal(ConnectedResult.Failure, result);
+            Assert.Equal(TcpEndPoint.SOCKSETSTATE.SOCKET_NULL, client.SocketStatus);
+        }
+
+        [Fact]
+        public void ACorruptFrameDisconnectsAndTheEndPointReadsAgainAfterReconnecting()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                ushort port = (ushort)((IPEndPoint)listener.LocalEndpoint).Port;
+                var client = new TcpEndPoint();
+                ConnectedResult? result = null;
+                bool disconnected = false;
+                ProtocolBase atClient = null;
+                client.Connected += (s, e) => result = e.result;
+                client.Disconnected += (s, e) => disconnected = true;
+                client.ProtocolReceived += (s, e) => atClient = e.protocol;
+                client.StartConnect("127.0.0.1", port, 5000);
+                Pump(() => result != null, client);
+                using (TcpClient first = listener.AcceptTcpClient())
+                {
+                    // A length of 5 followed by 5 bytes that are no zlib data.
+                    first.GetStream().Write(new byte[] { 5, 0, 0, 0, 1, 2, 3, 4, 5 }, 0, 9);
+                    Pump(() => disconnected, client);
+                }
+                Assert.Equal(TcpEndPoint.SOCKSETSTATE.SOCKET_NULL, client.SocketStatus);
+
+                result = null;
+                client.StartConnect("127.0.0.1", port, 5000);
+                Pump(() => result != null, client);
+                Assert.Equal(ConnectedResult.Success, result);
+                var server = new TcpEndPoint(listener.AcceptTcpClient(), 1);
+                server.SendProtocol(new M2C_MapLogin());
+                Pump(() => atClient != null, server, client);
+                Assert.IsType<M2C_MapLogin>(atClient);
+                client.Disconnect();
+                server.Disconnect();
+                client.Think();
+                server.Think();
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
         static byte[] ReadExactly(Stream stream, int count)
         {
             byte[] buffer = new byte[count];
