@@ -107,12 +107,11 @@ public class GuildSelectBadgeWnd : MonoBehaviour
     }
 
     /// <summary>
-    /// If nothing was selected, m_SelectGuildBadgeUnit is null and reading its badge throws when
-    /// the edit window is open.
+    /// If nothing was selected, the edit window keeps its badge and the window just closes.
     /// </summary>
     private void OnClickConfirmButton()
     {
-        if (GuildEditWnd.g_Instance != null)
+        if (GuildEditWnd.g_Instance != null && m_SelectGuildBadgeUnit != null)
             GuildEditWnd.g_Instance.SetBadgeUnit(m_SelectGuildBadgeUnit.m_Badge.spriteName);
 
         Close();
