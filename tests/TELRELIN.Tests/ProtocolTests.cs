@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Linq;
 using System.Threading.Tasks;
 using TELRELIN.Network;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
@@ -82,6 +83,13 @@ namespace TELRELIN.Tests
             var parse = Task.Run(() => ProtocolBase.ParseArray("[1,}", out int[] _) | ProtocolBase.ParseArray("[{},}", out DB_MAP_DATA[] _));
             Assert.Same(parse, await Task.WhenAny(parse, Task.Delay(5000)));
             Assert.False(await parse);
+        }
+
+        [Fact]
+        public void EachActionTypeHasAValueOfItsOwn()
+        {
+            var values = (SVR_DEFINE.ACTTYPE[])Enum.GetValues(typeof(SVR_DEFINE.ACTTYPE));
+            Assert.Equal(values.Length, values.Distinct().Count());
         }
     }
 }
