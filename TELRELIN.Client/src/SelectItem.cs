@@ -36,8 +36,8 @@ public class SelectItem : BaseWnd
     public event Action<SelectItem, ItemUnit> OnClickItem = null;
 
     // 点击对话窗口确定
-    public event Action<SelectItem, ItemUnit[]> OnClickMultiItem = null;
-    protected List<ItemUnit> m_NowSelectList = new List<ItemUnit>();
+    public event Action<SelectItem, DB_ITEM_DATA[]> OnClickMultiItem = null;
+    protected List<DB_ITEM_DATA> m_NowSelectList = new List<DB_ITEM_DATA>();
 
     public event Action OnBackAction = null;
 
@@ -285,16 +285,16 @@ public class SelectItem : BaseWnd
         }
         else
         {
-            // Multi-select toggles: a second click on a selected unit removes it, and new picks
-            // are ignored once the limit is reached. The list order drives the numbers shown on
-            // each unit.
-            if (m_NowSelectList.Contains(itemObj))
+            // Multi-select toggles: a second click on a selected item removes it, and new picks
+            // are ignored once the limit is reached. The list keeps the items, not the recycled
+            // row units, and its order drives the numbers shown on each unit.
+            if (m_NowSelectList.Contains(itemObj.m_DBItem))
             {
-                m_NowSelectList.Remove(itemObj);
+                m_NowSelectList.Remove(itemObj.m_DBItem);
                 itemObj.SetMutiCancelSelect();
             }
             else if (m_NowSelectList.Count < m_nSelectLimit)
-                m_NowSelectList.Add(itemObj);
+                m_NowSelectList.Add(itemObj.m_DBItem);
         }
 
         UpdateSelectFrame(itemObj);
@@ -335,7 +335,7 @@ public class SelectItem : BaseWnd
                     if (unit.m_DBItem == null)
                         continue;
 
-                    var matchUnit = m_NowSelectList.Find(x => x.m_DBItem != null && x.m_DBItem.ItemID == unit.m_DBItem.ItemID);
+                    var matchUnit = m_NowSelectList.Find(x => x != null && x.ItemID == unit.m_DBItem.ItemID);
                     if (matchUnit != null)
                     {
                         // Selection numbers are 1-based positions in the pick order, so the first
@@ -353,7 +353,7 @@ public class SelectItem : BaseWnd
 
     protected void ClickOK(GameObject go)
     {
-        // Hands over the units in pick order, then closes the window.
+        // Hands over the picked items in pick order, then closes the window.
         if (OnClickMultiItem != null)
             OnClickMultiItem(this, m_NowSelectList.ToArray());
         if (OnBackAction != null)
@@ -406,8 +406,10 @@ public class SelectItem : BaseWnd
         {
             foreach (var itemUnit in itemRow.selectObjS)
             {
-                // Every unit gets the same committed count. Units without data are not skipped
-                // here.
+                if (itemUnit.m_DBItem == null)
+                    continue;
+
+                // Every unit with data gets the same committed count.
                 itemUnit.SetNumberLabel(num + "/" + itemUnit.m_DBItem.Num);
             }
         }
