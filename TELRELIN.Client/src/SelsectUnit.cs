@@ -246,14 +246,14 @@ public class SelsectUnit : MonoBehaviour
 
         _ITEMDATA_ item = m_DBItem.ItemData;
 
+        m_ItemUnit.SetData(m_DBItem, OnClickItemUnit);        
+
         // Progress and the exchange or find button are set up only for hero, ability or equipment
         // shards with a positive count; any other item leaves them unset.
         if (item == null || (item.cType != (byte)_ITEMDATA_.ITEMTYPE.HERO_FRAGMENT && item.cType != (byte)_ITEMDATA_.ITEMTYPE.ITEM_FRAGMENT && item.cType != (byte)_ITEMDATA_.ITEMTYPE.EQUIP_FRAGMENT) || m_DBItem.Num <= 0)
         {
             return;
         }
-
-        m_ItemUnit.SetData(m_DBItem, OnClickItemUnit);        
 
         // uParam4[0] is the shard count needed for one exchange. For example, 30 of 20 fills the
         // bar and offers exchange; 5 of 20 fills it to 0.25 and offers find.
