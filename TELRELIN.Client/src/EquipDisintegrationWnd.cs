@@ -614,9 +614,8 @@ public class EquipDisintegrationWnd : BaseWnd
         m_DisintegrationSuccess.SetActive(false);
         m_Main.SetActive(true);
         // After a breakdown, the picker is rebuilt fresh, because ShowGetItemData destroyed the
-        // old one. The back handler is pushed again for it.
+        // old one. The window's back handler is still on the stack, so none is pushed for it.
         OnClickMainEquip();
-        g_Instance.m_MainScreenControll.m_BackEvent.Push(g_Instance.OnBackBtn);
     }
 
     #endregion

@@ -350,6 +350,7 @@ namespace TELRELIN.Client.Tests
         public void DisintegrationGivesMaterials()
         {
             EquipDisintegrationWnd wnd = Open<EquipDisintegrationWnd>("m_EquipBreakDownBtn");
+            int handlers = MainScreenControll.g_Instance.m_BackEvent.Count;
             long money = m_Player.Resources.money;
             int shards = m_Player.Items.First(i => i.ItemID == 16001).Num;
             ClickEquip(Picker(), Spare("Disintegrate"));
@@ -363,6 +364,13 @@ namespace TELRELIN.Client.Tests
             Assert.Equal(shards + 2, m_Player.Items.First(i => i.ItemID == 16001).Num);
             Assert.Equal(shards + 2, GData.PlayerParams.m_Items.Values.First(i => i.ItemID == 16001).Num);
             Assert.Equal(money - 100, m_Player.Resources.money);
+
+            // Closing the result brings the picker back under the window's one back handler; Back closes the window.
+            m_Game.Touch("click EquipDisintegrationWnd/m_DisintegrationSuccess");
+            Assert.Equal(handlers, MainScreenControll.g_Instance.m_BackEvent.Count);
+            m_Game.Touch("click MainScreen/m_DisAbleObj7");
+            m_Game.Wait(() => EquipDisintegrationWnd.g_Instance == null);
+            Assert.Empty(MainScreenControll.g_Instance.m_BackEvent);
         }
 
         /// <summary>The active picker that was opened last.</summary>
