@@ -51,7 +51,7 @@ public class SetPointWnd : BaseWnd
         g_Instance.transform.localPosition = new Vector3(g_Instance.transform.localPosition.x, g_Instance.transform.localPosition.y, 1000);
         g_Instance.m_MainScreenControll = MainScreenControll.g_Instance;
         // The back handler pushed here must be popped by any path that closes the window other
-        // than the back button itself, as OnClickGoChallenge does.
+        // than the back button itself, as OnClickGoChallenge and CheckSetPointActivity do.
         g_Instance.m_MainScreenControll.m_BackEvent.Push(g_Instance.OnBackBtn);
 
         g_Instance.StartCoroutine(g_Instance.SetPosition());
@@ -121,7 +121,7 @@ public class SetPointWnd : BaseWnd
 
         //排序
         //先排模式 再排集點數
-        m_SetPointXmls = (from x in xmlList orderby x.eRewardMode descending orderby x.nPoint descending select x).ToList();
+        m_SetPointXmls = (from x in xmlList orderby x.eRewardMode descending, x.nPoint descending select x).ToList();
 
         //領取完畢
         m_SetPointActivitys = getSetPointActivity.SetPointActivity.ToList();
@@ -268,6 +268,7 @@ public class SetPointWnd : BaseWnd
         {
             //活動時間已截止於XXX
             PopupWnd.Create(3006, PopupWnd.MainType.Alert, PopupWnd.MinorType.Message).SetMessageData(9010);
+            m_MainScreenControll.m_BackEvent.Pop();
             OnBackBtn(null);
             return null;
         }
