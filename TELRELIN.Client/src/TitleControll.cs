@@ -230,7 +230,7 @@ public class TitleControll : MonoBehaviour
 
 	/// <summary>
 	/// Runs the title sequence in order: logos, version label, background, heroes, game logo, then
-	/// one second later the start button and sound.
+	/// one second later the sound and start button (on OMPV after the verify answer).
 	/// </summary>
 	private IEnumerator Start()
 	{
@@ -245,18 +245,18 @@ public class TitleControll : MonoBehaviour
 		m_GameLogo.SetActive(true);
 		yield return new WaitForSeconds(1f);
 		GData.CreateEffectObject("Data/aloaduse/par/Sys_effect/sys_logo02a", m_GameLogo.transform, 0f, new Vector3(0f, 0f, -10f), null, null, "Main");
-		m_StartBtn.SetActive(true);
 		audioSource = gameObject.AddComponent<AudioSource>();
 		GData.PlayAudioClip("08a", audioSource);
 		// The connection entry is keyed by the numeric value of the server type, so each
 		// ServerType needs a matching _CONNECTION_ row.
 		m_ConnectionData = _GAMEDATA_<uint, _CONNECTION_>.GetData((uint)GData.g_ServerType);
 		// Only OMPV asks the verify service for a server address; other types keep the address
-		// from game data.
+		// from game data. The start button shows once the answer is in, so login uses it.
 		if (GData.g_ServerType == Utility.ServerType.OMPV)
 		{
 			yield return SwitchServerIP();
 		}
+		m_StartBtn.SetActive(true);
 	}
 
 	/// <summary>
