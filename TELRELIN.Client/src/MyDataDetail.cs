@@ -189,10 +189,9 @@ public class MyDataDetail : BaseWnd
             var heroData = TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._HERODATA_>.GetData(leaderHeroXID);
             if (heroData != null)
             {
-                // The hero record comes from the local player's own hero list even when showing
-                // another player, so another player's leader appears only if the local player owns
-                // a hero with the same id.
-                var serverHero = new System.Collections.Generic.List<TELRELIN.Network.Protocols.GameClient.GameServer.DB_HERO_DATA>(GData.PlayerParams.m_Heros.Values).Find(r => r.heroID == heroData.id);
+                // The hero record comes from the local player's own hero list only for the own
+                // profile; another player's leader is shown from the hero table.
+                var serverHero = bType == 0 ? new System.Collections.Generic.List<TELRELIN.Network.Protocols.GameClient.GameServer.DB_HERO_DATA>(GData.PlayerParams.m_Heros.Values).Find(r => r.heroID == heroData.id) : null;
                 if (serverHero != null)
                 {
                     // The portrait unit is created once and reused, so repeated SetData calls do
@@ -204,6 +203,14 @@ public class MyDataDetail : BaseWnd
                     m_LeaderHeroUnit.SetData(serverHero, false);
                     m_LeaderHeroUnit.ShowRank(serverHero.rank);
                     m_LeaderHeroUnit.SetRankFrameEffect( 0.75f );
+                }
+                else if (bType != 0)
+                {
+                    if (m_LeaderHeroUnit == null)
+                    {
+                        m_LeaderHeroUnit = HeroUnit.Create(m_HeroTrans);
+                    }
+                    m_LeaderHeroUnit.SetData(heroData, true);
                 }
             }
         }
