@@ -708,9 +708,10 @@ public class EditorHero : MonoBehaviour
 
     public void ResetToExclusiveTemporary()
     {
-        // This only records the current equipment and reapplies it; it does not restore
-        // m_OldSaveEquipData.
-        m_OldSaveEquipData = m_NowEquipData;
+        // The equipment saved by ChangeToExclusiveTemporary is put back and reapplied; without
+        // an earlier swap the current one is just reapplied.
+        if (m_OldSaveEquipData != null)
+            m_NowEquipData = m_OldSaveEquipData;
 
         ChangeEquip();
     }
