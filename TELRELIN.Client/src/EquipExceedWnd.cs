@@ -747,7 +747,6 @@ public class EquipExceedWnd : BaseWnd {
         SetExceedSuccessActive(false);
         m_ExceedSuccess.SetActive(false);
         OnClickMainEquip();
-        g_Instance.m_MainScreenControll.m_BackEvent.Push(g_Instance.OnBackBtn);       
     }    
 
     private void SetExceedSuccessActive(bool flag)
