@@ -298,6 +298,7 @@ namespace TELRELIN.Client.Tests
         public void ExceedUsesACopyAndRaisesTheLevelCap()
         {
             EquipExceedWnd wnd = Open<EquipExceedWnd>("m_EquipExceedBtn");
+            int handlers = MainScreenControll.g_Instance.m_BackEvent.Count;
             DB_EQUIP_DATA equip = Spare("Exceed");
             long money = m_Player.Resources.money;
             ClickEquip(wnd.m_SelectEquip, equip);
@@ -311,6 +312,14 @@ namespace TELRELIN.Client.Tests
             Assert.Null(Spare("ExceedMaterial"));
             Assert.False(GData.PlayerParams.m_Equips.ContainsKey(m_Fixture.Uid["ExceedMaterial"]));
             Assert.Equal(money - 1000, m_Player.Resources.money);
+
+            // Closing the result brings the picker back under the window's one back handler; Back closes the window.
+            Assert.True(wnd.m_ExceedSuccess.activeInHierarchy);
+            m_Game.Touch("click EquipExceedWnd/m_ExceedSuccess");
+            Assert.Equal(handlers, MainScreenControll.g_Instance.m_BackEvent.Count);
+            m_Game.Touch("click MainScreen/m_DisAbleObj7");
+            m_Game.Wait(() => EquipExceedWnd.g_Instance == null);
+            Assert.Empty(MainScreenControll.g_Instance.m_BackEvent);
         }
 
         [Fact]
